@@ -1,0 +1,86 @@
+/*
+ * Keeps a reduced copy of one equipped chip's property values and later checks a chip's properties
+ * against it. In stores each property shifted right by 8 bits under the chip's ID, replacing
+ * whatever was stored before. Out then compares the same shift of each incoming property with the
+ * stored copy and zeroes any that differ. In must run before Out for the same ID, or Out leaves
+ * the values untouched.
+ */
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ChipInGameToransu
+{
+    private static ChipInGameToransu _instance;
+    
+    static public ChipInGameToransu Instance
+    {
+        get
+        {
+            if ( _instance == null ) 
+            {
+                _instance = new ChipInGameToransu();
+            }
+
+            return _instance;
+        }
+    }
+
+
+    public ChipInGameToransu()
+    {
+        
+    }
+
+    // 현재 착용중인 칩의 정보를 가져옴
+    public Dictionary<GlobalEnum.CHIP, ChipInfo> m_dctChipInfo = new Dictionary<GlobalEnum.CHIP, ChipInfo>();
+    
+    public void In( GlobalEnum.CHIP _eID, ChipInfo _infChip )
+    {
+        // Clearing first means only the most recent chip is held, so Out for any other ID returns
+        // without changes.
+        m_dctChipInfo.Clear();
+
+        ChipInfo infoTransport = new ChipInfo();
+
+        foreach( int n in _infChip.nProperty )
+        {
+            infoTransport.nProperty.Add( n >> 8);
+        }
+
+        m_dctChipInfo.Add( _eID, infoTransport );
+    }
+
+    // 가져온 값인지 확인하고 설정
+    public void Out( GlobalEnum.CHIP _eID, ChipInfo _infChip )
+    {
+        ChipInfo infoOrigin;
+        if( m_dctChipInfo.ContainsKey( _eID ) )
+        {
+            infoOrigin = m_dctChipInfo[ _eID ];
+        }            
+        else
+        { 
+            return ;
+        }
+
+
+
+        Debug.Log( "Toransu - : " + _eID.ToString() );
+
+        int count = _infChip.nProperty.Count;
+        for (int i = 0; i < count; i++)
+        {
+            // Only the bits above the lowest 8 are compared, so 0x1234 and 0x12FF both match a
+            // stored 0x12, while 0x1334 gives 0x13 and is zeroed.
+            if( infoOrigin.nProperty[ i ] != _infChip.nProperty[ i ] >> 8 )
+            {
+                Debug.Log( "Toransu Error" );
+                _infChip.nProperty[ i ] = 0 ;
+            }
+            else
+            {
+                Debug.Log( "Property : " + i + " : " + _infChip.nProperty[i] );
+            }
+        }
+    }
+}
