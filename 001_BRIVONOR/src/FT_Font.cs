@@ -13,6 +13,7 @@ public class FT_Font
 
 	private bool bKerning;
 	private byte[] m_Data;
+	private GCHandle m_DataHandle;
 
 	public FT_Font(IntPtr lib, TextAsset font)
 	{
@@ -24,6 +25,7 @@ public class FT_Font
 		// is used.
 		Array.Copy(font.bytes, m_Data, m_Data.Length);
 
+		m_DataHandle = GCHandle.Alloc(m_Data, GCHandleType.Pinned);
 		int error = FT.FT_New_Memory_Face(lib, m_Data, m_Data.Length, 0, out face);
 
 		FT_Manager.CheckError(error);
@@ -112,5 +114,7 @@ public class FT_Font
 		// The face pointer is cleared afterwards; metric calls after Release are not supported.
 		FT.FT_Done_Face(face);
 		face = IntPtr.Zero;
+		if (m_DataHandle.IsAllocated)
+			m_DataHandle.Free();
 	}
 }

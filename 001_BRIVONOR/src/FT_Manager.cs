@@ -483,7 +483,7 @@ public class FT_Manager : UnityBehaviour
 
 						// Advance is read as 16.16 fixed point, so shifting by 16 gives whole
 						// pixels; e.g. 0x000A0000 gives 10.
-						charInfo.nextX = (rec.root.advance.x >> 16);
+						charInfo.nextX = (int)(rec.root.advance.x >> 16);
 
 						if(rec.bitmap.buffer != IntPtr.Zero)
 						{

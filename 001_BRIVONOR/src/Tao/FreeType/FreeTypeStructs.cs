@@ -12,10 +12,10 @@ namespace Tao.FreeType
 {
     public struct FT_BBox
     {
-        public int xMin;
-        public int yMin;
-        public int xMax;
-        public int yMax;
+        public long xMin;
+        public long yMin;
+        public long xMax;
+        public long yMax;
     }
 
     /// <summary>
@@ -50,9 +50,9 @@ namespace Tao.FreeType
     {
         public short height;
         public short width;
-        public int size;
-        public int x_ppem;
-        public int y_ppem;
+        public long size;
+        public long x_ppem;
+        public long y_ppem;
     }
 
     public struct FT_CharMapRec
@@ -122,17 +122,17 @@ namespace Tao.FreeType
     /// </summary>
     public struct FT_Matrix
     {
-        public int xx;
-        public int xy;
-        public int yx;
-        public int yy;
+        public long xx;
+        public long xy;
+        public long yx;
+        public long yy;
     }
 
     public struct FT_Open_Args
     {
         public uint flags;
         public IntPtr memory_base;
-        public int memory_size;
+        public long memory_size;
         public IntPtr pathname;
         public IntPtr stream;
         public IntPtr driver;
@@ -161,12 +161,12 @@ namespace Tao.FreeType
         public IntPtr conic_to;
         public IntPtr cubic_to;
         public int shift;
-        public int delta;
+        public long delta;
     }
 
     public struct FT_Parameter
     {
-        public uint tag;
+        public ulong tag;
         public IntPtr data;
     }
 
@@ -245,7 +245,7 @@ namespace Tao.FreeType
     public struct FT_StreamDesc
     {
         [FieldOffset(0)]
-        public int _value;
+        public long _value;
         [FieldOffset(0)]
         public IntPtr pointer;
     }
@@ -253,8 +253,8 @@ namespace Tao.FreeType
     public struct FT_StreamRec
     {
         public IntPtr _base;
-        public uint size;
-        public uint pos;
+        public ulong size;
+        public ulong pos;
         public FT_StreamDesc descriptor;
         public FT_StreamDesc pathname;
         public IntPtr read;
@@ -292,8 +292,8 @@ namespace Tao.FreeType
 
     public struct FT_Vector
     {
-        public int x;
-        public int y;
+        public long x;
+        public long y;
     }
 
     public struct MemoryRec_
