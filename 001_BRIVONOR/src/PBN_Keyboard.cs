@@ -2,10 +2,9 @@
  * Receives keyboard messages as strings, parses positional fields out of them, and forwards them
  * to the static show and input delegates that PBN_KeyboardHelper installs and clears.
  */
-using PBNHelper;
 using UnityEngine;
 
-public class PBN_Keyboard : PBN_NativeCallbackBase
+public class PBN_Keyboard : SOLVETRA_NativeCallbackBase
 {
 	public delegate void KeyboardShowDelegate(bool bShow, bool isCanceled);
 	public delegate void KeyboardInputDelegate(string inputText);

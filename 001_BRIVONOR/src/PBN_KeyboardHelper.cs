@@ -4,9 +4,8 @@
  * PBN_Keyboard clears that flag when the keyboard reports it was hidden.
  */
 using UnityEngine;
-using PBNHelper;
 
-public class PBN_KeyboardHelper : PBN_NativeBase
+public class PBN_KeyboardHelper : SOLVETRA_NativeBase
 {
 
 	#region Keyboard
@@ -34,7 +33,7 @@ public class PBN_KeyboardHelper : PBN_NativeBase
 		}
 	}
 	#endregion
-	#region Override PBN_NativeBase Functions Implement
+	#region Override SOLVETRA_NativeBase Functions Implement
 	protected override string GetCommandKey()
 	{
 		return "PBNKeyboardCommand";

@@ -6,10 +6,9 @@
  * static handler if one is set. Alert results are not broadcast; they are routed to
  * PBN_System_Helper, which holds the pending alert callback.
  */
-using PBNHelper;
 using UnityEngine;
 
-public class PBN_System : PBN_NativeCallbackBase
+public class PBN_System : SOLVETRA_NativeCallbackBase
 {
 	public delegate void ApplicationShowDelegate(EApplicationShowType showType);
 	public delegate void ApplicationTerminateDelegate(int status);

@@ -9,10 +9,9 @@
  * lookup yields a non-empty value.
  */
 using UnityEngine;
-using PBNHelper;
 using System.Net;
 
-public class PBN_System_Helper : PBN_NativeBase
+public class PBN_System_Helper : SOLVETRA_NativeBase
 {
 
 	#region Command
@@ -81,7 +80,7 @@ public class PBN_System_Helper : PBN_NativeBase
 	}
 	#endregion
 
-	#region Override PBN_NativeBase Functions Implement
+	#region Override SOLVETRA_NativeBase Functions Implement
 	protected override string GetCommandKey()
 	{
 		return "PBNSystemCommand";

@@ -1,12 +1,11 @@
 /*
  * Exposes a lazily created singleton that sends social-network commands (authorize, logout,
- * authorization check and publishing a feed message) through the PBN_NativeBase request calls,
+ * authorization check and publishing a feed message) through the SOLVETRA_NativeBase request calls,
  * tagged with the command and result keys returned below.
  */
 using UnityEngine;
-using PBNHelper;
 
-public class PBN_Weibo_Helper : PBN_NativeBase
+public class PBN_Weibo_Helper : SOLVETRA_NativeBase
 {
 	#region SNS Function
 
@@ -37,7 +36,7 @@ public class PBN_Weibo_Helper : PBN_NativeBase
 		}
 	}
 	#endregion
-	#region Override PBN_NativeBase Functions Implement
+	#region Override SOLVETRA_NativeBase Functions Implement
 	protected override string GetCommandKey()
 	{
 		return "PBNSNS_Weibo_Command";

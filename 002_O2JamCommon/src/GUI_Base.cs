@@ -312,7 +312,7 @@ public class GUI_Base : UnityBehaviour
 
 			case (GlobalEnum.GUIType.GamePlay) :
 				PB_Audio.AllMusicStop(false);
-				PBN_NativeViewHelper.Instance.ShowLoadingView();
+				SOLVETRA_NativeViewHelper.Instance.ShowLoadingView();
 				break;
 			case (GlobalEnum.GUIType.Title):
 				GlobalData.Instance.g_ActiveContents = GlobalEnum.ContentsSub.None;
@@ -388,7 +388,7 @@ public class GUI_Base : UnityBehaviour
 		mActivationInProgress = false;
 		GUIActivationBlock(false);
 
-		PBN_NativeViewHelper.Instance.HideLoadingView();
+		SOLVETRA_NativeViewHelper.Instance.HideLoadingView();
 	}
 
 
@@ -1002,8 +1002,8 @@ public class GUI_Base : UnityBehaviour
 
 		GlobalData.Instance.g_NativeOrientation = GlobalData.Instance.CurrentDisplay;
 
-		PBN_Image.OnImageLoadCompleteEvent += BRIVONOR.Singleton<DownloadData>.Instance.OnNativeImageLoadCompleteHandler;
-		PBN_Image.OnImageLoadFailedEvent += BRIVONOR.Singleton<DownloadData>.Instance.OnNativeImageLoadFailedHandler;
+		SOLVETRA_Image.OnImageLoadCompleteEvent += BRIVONOR.Singleton<DownloadData>.Instance.OnNativeImageLoadCompleteHandler;
+		SOLVETRA_Image.OnImageLoadFailedEvent += BRIVONOR.Singleton<DownloadData>.Instance.OnNativeImageLoadFailedHandler;
 		ImageCache.Instance.SetDefaultMaterial(m_ImageDefaultMaterial);
 
 		Color alphaColor = BlockInputObject.color;

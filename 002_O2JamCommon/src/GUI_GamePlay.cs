@@ -118,7 +118,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 	
 	private void OnApplicationShowEvent(PBN_System.EApplicationShowType showType)
 	{
-		if(showType == PBN_System.EApplicationShowType.Show)
+		if(showType == PBN_System.EApplicationShowType.applicationDidBecomeActive)
 		{
 			Debug.LogError("GUI_GamePlay - OnApplicationShowEvent");
 			
@@ -240,7 +240,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 		NetworkHandler.Instance.Add_G2C_Handler<G2C_PlayerMissionSpot>(
 			OnG2C_PlayerMissionSpotAck);
 		
-		PBN_LBS.OnLBSEvent = LBSResult;
+		SOLVETRA_LBS.OnLBSEvent = LBSResult;
 	}
 	
 	private void LBSResult(string msg)
@@ -749,11 +749,11 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 	{
 		if(bIndicator)
 		{
-			PBN_NativeViewHelper.Instance.ShowLoadingView();
+			SOLVETRA_NativeViewHelper.Instance.ShowLoadingView();
 		}
 		else
 		{
-			PBN_NativeViewHelper.Instance.HideLoadingView();
+			SOLVETRA_NativeViewHelper.Instance.HideLoadingView();
 		}
 		
 		// Shows or hides the input-blocking overlay. The native loading view follows bIndicator
@@ -884,7 +884,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 			GlobalData.Instance.g_ActiveContents = GlobalEnum.ContentsSub.MyInfo;
 			m_gamePlayManager.UnloadResources();
 			
-			PBN_NativeViewHelper.Instance.ShowLoadingView();
+			SOLVETRA_NativeViewHelper.Instance.ShowLoadingView();
 			_O2JamU_Application.Instance.LoadScene(GlobalEnum.LoadScene.GUI);
 			break;
         case SubScene.GamePlay:
@@ -937,7 +937,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
         case SubScene.GUI:
 		
 			m_gamePlayManager.UnloadResources();
-			PBN_NativeViewHelper.Instance.ShowLoadingView();
+			SOLVETRA_NativeViewHelper.Instance.ShowLoadingView();
 			_O2JamU_Application.Instance.LoadScene(GlobalEnum.LoadScene.GUI);
 			break;
         }

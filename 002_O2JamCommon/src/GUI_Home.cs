@@ -414,7 +414,7 @@ public class GUI_Home : GUIBehaviour
 				}
 				else if (BRIVONOR.FT_Manager.Language == LocalizeType.zh_CN || BRIVONOR.FT_Manager.Language == LocalizeType.zh_TW)
 				{
-					PBN_ChinaMobil_Helper.Instance.moreGame();
+					SOLVETRA_ChinaMobil_Helper.Instance.moreGame();
 				}
 				else
 				{

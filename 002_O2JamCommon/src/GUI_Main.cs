@@ -130,7 +130,7 @@ public class GUI_Main : GUI_Base
 
     void OnApplicationShowEvent(PBN_System.EApplicationShowType showType)
     {
-        if (showType == PBN_System.EApplicationShowType.ON)
+        if (showType == PBN_System.EApplicationShowType.applicationDidBecomeActive)
         {
             Debug.LogError("GUI_Main - OnApplicationShowEvent"); 
             GlobalData.Instance.UpdateCameraOrientation(true);
@@ -552,7 +552,7 @@ public class GUI_Main : GUI_Base
             PBN_System_Helper.Instance.ScheduleLocalNotification(
                 m_remainTicketTime.TotalSeconds,
                 GlobalData.GetString(StringDataEnum.PUSH.TICKET_EXPIRE),
-                PBN_System.ENotificationType.ONCE);
+                PBN_System.ENotificationType.NotificationEndTime);
         }
 
         // Early warning two days before expiry: with 5 days left it fires after 3 days, in

@@ -678,7 +678,7 @@ public class GUI_Title : GUIBehaviour
     {
         Debug.Log("processNotice()");
 
-        PBN_LBSHelper.Instance.ShowAgreementPopup();
+        SOLVETRA_LBSHelper.Instance.ShowAgreementPopup();
 
         Notice.gameObject.SetActiveRecursively(true);
         // The notice needs an EZAnimate component on the same object; a missing one throws here.

@@ -1131,7 +1131,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 	{
 		// Stopwatch end
 		TimeData.Instance.EndStopwatch();
-		PBN_LBSHelper.Instance.GameStart();
+		SOLVETRA_LBSHelper.Instance.GameStart();
 
 		m_chipInGameManager.End();
 		m_noteManager.m_mainSound = string.Empty;

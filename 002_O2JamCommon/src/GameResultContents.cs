@@ -226,7 +226,7 @@ public class GameResultContents : GUIBehaviour {
 	/// result animation ends.
 	/// </summary>
 	public void PreActive() {
-		PBN_LBSHelper.Instance.GameEnd();
+		SOLVETRA_LBSHelper.Instance.GameEnd();
 
 		m_bDemoPopup = false;
 
@@ -465,7 +465,7 @@ public class GameResultContents : GUIBehaviour {
 
 	void LBSBtnDown()
 	{
-		PBN_LBSHelper.Instance.ShowLeaderBoard (BRIVONOR.Singleton<NetworkData>.Instance.UserNickname);
+		SOLVETRA_LBSHelper.Instance.ShowLeaderBoard (BRIVONOR.Singleton<NetworkData>.Instance.UserNickname);
 	}
 	
 	void TwitterBtnDown() {

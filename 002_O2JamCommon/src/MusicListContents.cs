@@ -415,7 +415,7 @@ public class MusicListContents : MenuContentsBase
 		CheckBackButtonState(selectedMenu, select);
 		GlobalData.Instance.g_PrevMenuIsMyAlbum = false;
 
-        SOLVETRA_KeyboardHelper.Instance.Close();
+        PBN_KeyboardHelper.Instance.Close();
 
 		GlobalData.Instance.MenuMainSelected = mCurrentMainMenu;
 		switch(selectedMenu)
@@ -1123,7 +1123,7 @@ public class MusicListContents : MenuContentsBase
 			{
                 if (BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn == true)
                 {
-                    SOLVETRA_AD_Helper.Instance.CloseAD(SOLVETRA_AD_Helper.eType.e_POPCORN);
+                    PBN_AD_Helper.Instance.CloseAD(PBN_AD_Helper.eType.Popcorn);
                 }
 
 			}
@@ -1451,7 +1451,7 @@ public class MusicListContents : MenuContentsBase
 
         if (BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn == true)
         {
-            SOLVETRA_AD_Helper.Instance.CloseAD(SOLVETRA_AD_Helper.eType.e_POPCORN);
+            PBN_AD_Helper.Instance.CloseAD(PBN_AD_Helper.eType.Popcorn);
         }
 		
 		mMainMenuInstance.SelectMainMenuButton(true, mCurrentMainMenu);

@@ -38,8 +38,8 @@ public class MyAccountSNS : ContentsPanelBase
 
 		// Static handlers, so these screens are refreshed from the PBN classes; a later Init from
 		// another instance replaces them.
-		PBN_Twitter.UpdateTwitterStateHandler = UpdateTwitterState;
-		PBN_Facebook.UpdateFacebookStateHandler = UpdateFacebookState;
+		SOLVETRA_Twitter.UpdateTwitterStateHandler = UpdateTwitterState;
+		SOLVETRA_Facebook.UpdateFacebookStateHandler = UpdateFacebookState;
 		
 		m_FaceBookLogin.SetValueChangedDelegate(OnFacebookLoginClicked);
 		m_FaceBookLogout.SetValueChangedDelegate(OnFacebookLogoutClicked);
@@ -66,12 +66,12 @@ public class MyAccountSNS : ContentsPanelBase
 	
 	void UpdateFacebookState()
 	{
-		FacebookAccess(PBN_Facebook_Helper.Instance.IsAuthorized());
+		FacebookAccess(SOLVETRA_Facebook_Helper.Instance.IsAuthorized());
 	}
 	
 	void UpdateTwitterState()
 	{
-		TwitterAccess(PBN_Twitter_Helper.Instance.IsAuthorized());
+		TwitterAccess(SOLVETRA_Twitter_Helper.Instance.IsAuthorized());
 	}
 	
 	public void UpdateWeiboState()
@@ -147,32 +147,32 @@ public class MyAccountSNS : ContentsPanelBase
 	{
 		// The result handler is set just before Authorize so that only this request's result
 		// reaches the screen; each result callback clears it.
-		PBN_Facebook.OnFacebookResponseHandler = OnFacebookAuthResult;
-		PBN_Facebook_Helper.Instance.Authorize();
+		SOLVETRA_Facebook.OnFacebookResponseHandler = OnFacebookAuthResult;
+		SOLVETRA_Facebook_Helper.Instance.Authorize();
 	}
 
 	void OnFacebookLogoutClicked(IUIObject _Obj)
 	{
 		// The row is shown as unlinked at once, without waiting for a logout result.
 		FacebookAccess(false);
-		PBN_Facebook_Helper.Instance.Logout();
+		SOLVETRA_Facebook_Helper.Instance.Logout();
 	}
 	
 	void OnTwitterLoginClicked(IUIObject _Obj)
 	{
-		PBN_Twitter.OnTwitterResponseHandler = OnTwitterAuthResult;
-		PBN_Twitter_Helper.Instance.Authorize();
+		SOLVETRA_Twitter.OnTwitterResponseHandler = OnTwitterAuthResult;
+		SOLVETRA_Twitter_Helper.Instance.Authorize();
 	}
 
 	void OnTwitterLogoutClicked(IUIObject _Obj)
 	{
 		TwitterAccess(false);
-		PBN_Twitter_Helper.Instance.LogoffAll();
+		SOLVETRA_Twitter_Helper.Instance.LogoffAll();
 	}
 
 	void OnWeiboLoginClicked(IUIObject _Obj)
 	{
-		PBN_Weibo.OnWeiboResponseHandler = OnWeiboAuthResult;
+		SOLVETRA_Weibo.OnWeiboResponseHandler = OnWeiboAuthResult;
 		PBN_Weibo_Helper.Instance.Authorize();
 	}
 
@@ -182,69 +182,69 @@ public class MyAccountSNS : ContentsPanelBase
 		PBN_Weibo_Helper.Instance.Logout();
 	}
 
-	void OnTwitterAuthResult(PBN_Twitter.eTwitterResponse response, PBN_Twitter.eTwitterError error, string errMsg)
+	void OnTwitterAuthResult(SOLVETRA_Twitter.eTwitterResponse response, SOLVETRA_Twitter.eTwitterError error, string errMsg)
 	{
 		Debug.Log("response : "+response + " error : "+error);
 
 		// Unblocks input before the state is updated, for every response.
 		GUI_Main.Instance.BlockInput(false, false, true);
 
-		if( response == PBN_Twitter.eTwitterResponse.Login &&
-		    error == PBN_Twitter.eTwitterError.None )
+		if( response == SOLVETRA_Twitter.eTwitterResponse.Login &&
+		    error == SOLVETRA_Twitter.eTwitterError.None )
 		{
 			TwitterAccess(true);
 		}
-		else if( response == PBN_Twitter.eTwitterResponse.Logout &&
-		         error == PBN_Twitter.eTwitterError.None )
+		else if( response == SOLVETRA_Twitter.eTwitterResponse.Logout &&
+		         error == SOLVETRA_Twitter.eTwitterError.None )
 		{
 			TwitterAccess(false);
 		}
 		else
 		{
 			// Any other result or an error falls back to the helper's current authorization state.
-			TwitterAccess(PBN_Twitter_Helper.Instance.IsAuthorized());
+			TwitterAccess(SOLVETRA_Twitter_Helper.Instance.IsAuthorized());
 		}
 
-		PBN_Twitter.OnTwitterResponseHandler = null;
+		SOLVETRA_Twitter.OnTwitterResponseHandler = null;
 	}
 
-	void OnFacebookAuthResult(PBN_Facebook.eFacebookResponse response, PBN_Facebook.eFacebookError error, string errMsg)
+	void OnFacebookAuthResult(SOLVETRA_Facebook.eFacebookResponse response, SOLVETRA_Facebook.eFacebookError error, string errMsg)
 	{
-		PBN_Facebook.OnFacebookResponseHandler = null;
+		SOLVETRA_Facebook.OnFacebookResponseHandler = null;
 
 		GUI_Main.Instance.BlockInput(false, false, true);
 
 		// A failed Facebook or Weibo login leaves the row unchanged, unlike Twitter, which rereads
 		// the state.
-		if( response == PBN_Facebook.eFacebookResponse.Login )
+		if( response == SOLVETRA_Facebook.eFacebookResponse.Login )
 		{
-			if( error == PBN_Facebook.eFacebookError.None )
+			if( error == SOLVETRA_Facebook.eFacebookError.None )
 			{
 				FacebookAccess(true);
 			}
 		}
-		else if( response == PBN_Facebook.eFacebookResponse.Logout &&
-		    error == PBN_Facebook.eFacebookError.None )
+		else if( response == SOLVETRA_Facebook.eFacebookResponse.Logout &&
+		    error == SOLVETRA_Facebook.eFacebookError.None )
 		{
 			FacebookAccess(false);
 		}
 	}
 
-	void OnWeiboAuthResult(PBN_Weibo.eWeiboResponse response, PBN_Weibo.eWeiboError error, string errMsg)
+	void OnWeiboAuthResult(SOLVETRA_Weibo.eWeiboResponse response, SOLVETRA_Weibo.eWeiboError error, string errMsg)
 	{
-		PBN_Weibo.OnWeiboResponseHandler = null;
+		SOLVETRA_Weibo.OnWeiboResponseHandler = null;
 
 		GUI_Main.Instance.BlockInput(false, false, true);
 
-		if( response == PBN_Weibo.eWeiboResponse.Login )
+		if( response == SOLVETRA_Weibo.eWeiboResponse.Login )
 		{
-			if( error == PBN_Weibo.eWeiboError.None )
+			if( error == SOLVETRA_Weibo.eWeiboError.None )
 			{
 				WeiboAccess(true);
 			}
 		}
-		else if( response == PBN_Weibo.eWeiboResponse.Logout &&
-		    error == PBN_Weibo.eWeiboError.None )
+		else if( response == SOLVETRA_Weibo.eWeiboResponse.Logout &&
+		    error == SOLVETRA_Weibo.eWeiboError.None )
 		{
 			WeiboAccess(false);
 		}

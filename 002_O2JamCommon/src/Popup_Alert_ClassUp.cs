@@ -125,8 +125,8 @@ public class Popup_Alert_ClassUp : PopupBase
 		int nRamdom = Random.Range( 0 , 3 );
 		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_1 + nRamdom ) ) );
 
-		PBN_Facebook.OnFacebookResponseHandler = null;
-		PBN_Facebook_Helper.Instance.PublishFeed( strMessage, strCaption, strDescription );
+		SOLVETRA_Facebook.OnFacebookResponseHandler = null;
+		SOLVETRA_Facebook_Helper.Instance.PublishFeed( strMessage, strCaption, strDescription );
 	}
 
 	private void OnClickTwitter( IUIObject _Obj ){
@@ -138,9 +138,9 @@ public class Popup_Alert_ClassUp : PopupBase
 
 		// Handlers are static and overwritten on each click, so the latest popup receives the
 		// Twitter results.
-		PBN_Twitter.twitterAuthResultHandle = new PBN_Twitter.TwitterAuthResult( OnLoginResult );
-		PBN_Twitter.twitterPostResultHandle = new PBN_Twitter.TwitterPostResult( OnPostResult );
-		PBN_Twitter_Helper.Instance.TwitterPublishFeed( strMessage + strCaption + strDescription );
+		SOLVETRA_Twitter.twitterAuthResultHandle = new SOLVETRA_Twitter.TwitterAuthResult( OnLoginResult );
+		SOLVETRA_Twitter.twitterPostResultHandle = new SOLVETRA_Twitter.TwitterPostResult( OnPostResult );
+		SOLVETRA_Twitter_Helper.Instance.TwitterPublishFeed( strMessage + strCaption + strDescription );
 	}
 
 	private void OnClickWeibo( IUIObject _Obj ){
@@ -150,8 +150,8 @@ public class Popup_Alert_ClassUp : PopupBase
 		int nRamdom = Random.Range( 0 , 3 );
 		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_1 + nRamdom ) ) );
 
-		PBN_Weibo.weiboAuthResultHandle = new PBN_Weibo.WeiboAuthResult( OnLoginResult );
-		PBN_Weibo.weiboPostResultHandle = new PBN_Weibo.WeiboPostResult( OnPostResult );
+		SOLVETRA_Weibo.weiboAuthResultHandle = new SOLVETRA_Weibo.WeiboAuthResult( OnLoginResult );
+		SOLVETRA_Weibo.weiboPostResultHandle = new SOLVETRA_Weibo.WeiboPostResult( OnPostResult );
 		PBN_Weibo_Helper.Instance.WeiboPublishFeed( strMessage );
 	}
 

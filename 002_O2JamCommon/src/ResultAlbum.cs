@@ -112,7 +112,7 @@ public class ResultAlbum : ContentsPanelBase {
 
 		if( BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn == true )
 		{
-			PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.eAT_RESULT );
+			PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.Popcorn );
 		}
 
 	}
@@ -166,7 +166,7 @@ public class ResultAlbum : ContentsPanelBase {
 
 		if( BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn == true )
 		{
-			PBN_AD_Helper.Instance.CloseAD( PBN_AD_Helper.eType.eAT_RESULT );
+			PBN_AD_Helper.Instance.CloseAD( PBN_AD_Helper.eType.Popcorn );
 		}
 	}
 	
@@ -410,31 +410,31 @@ public class ResultAlbum : ContentsPanelBase {
 
 	private void FacebookPost(string str, string caption, string description)
 	{
-		PBN_Facebook.OnFacebookResponseHandler = OnTriggerFacebookResponse;
-		PBN_Facebook_Helper.Instance.PublishFeed(str, caption, description);
+		SOLVETRA_Facebook.OnFacebookResponseHandler = OnTriggerFacebookResponse;
+		SOLVETRA_Facebook_Helper.Instance.PublishFeed(str, caption, description);
 	}
 
 	private void WeiboPost(string str)
 	{
-		PBN_Weibo.OnWeiboResponseHandler = OnTriggerWeiboResponse;
+		SOLVETRA_Weibo.OnWeiboResponseHandler = OnTriggerWeiboResponse;
 		PBN_Weibo_Helper.Instance.WeiboPublishFeed(str);
 	}
 
 	private void TwitterPost(string str)
 	{
-		PBN_Twitter.twitterAuthResultHandle = OnLoginResult;
-		PBN_Twitter.twitterPostResultHandle = OnPostResult;
-		PBN_Twitter_Helper.Instance.TwitterPublishFeed("#O2JamU " + str + " #O2JamU ");
+		SOLVETRA_Twitter.twitterAuthResultHandle = OnLoginResult;
+		SOLVETRA_Twitter.twitterPostResultHandle = OnPostResult;
+		SOLVETRA_Twitter_Helper.Instance.TwitterPublishFeed("#O2JamU " + str + " #O2JamU ");
 	}
 
-	private void OnTriggerFacebookResponse(PBN_Facebook.eFacebookResponse response, PBN_Facebook.eFacebookError errorCode, string message)
+	private void OnTriggerFacebookResponse(SOLVETRA_Facebook.eFacebookResponse response, SOLVETRA_Facebook.eFacebookError errorCode, string message)
 	{
 		O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false, false);		
 	}
 	
-	private void OnTriggerWeiboResponse(PBN_Weibo.eWeiboResponse response, PBN_Weibo.eWeiboError errorCode, string message)
+	private void OnTriggerWeiboResponse(SOLVETRA_Weibo.eWeiboResponse response, SOLVETRA_Weibo.eWeiboError errorCode, string message)
 	{
-		PBN_Weibo.OnWeiboResponseHandler = null;
+		SOLVETRA_Weibo.OnWeiboResponseHandler = null;
 		O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false, false);		
 	}
 	
@@ -563,7 +563,7 @@ public class ResultAlbum : ContentsPanelBase {
 		{
 			GlobalData.Instance.ShowInmobiPreset = false;
 			GlobalData.Instance.InmobiShowTime = DateTime.Now;
-			PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.eAT_INMOBI );
+			PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.InmobiPreset );
 		}
 
 		if(GlobalData.Instance.ShowOptimizePreset)
@@ -586,7 +586,7 @@ public class ResultAlbum : ContentsPanelBase {
 			{
 				GlobalData.Instance.ShowInmobiPreset = false;
 				GlobalData.Instance.InmobiShowTime = DateTime.Now;
-				PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.eAT_INMOBI );
+				PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.InmobiPreset );
 			}
 			if(GlobalData.Instance.ShowOptimizePreset)
 			{			
@@ -605,7 +605,7 @@ public class ResultAlbum : ContentsPanelBase {
 	{
 		if(BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn == true)
 		{
-			PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.eAT_RESULT );
+			PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.Popcorn );
 		}
 		if(m_missionSpotData == null)
 			return;
@@ -620,7 +620,7 @@ public class ResultAlbum : ContentsPanelBase {
 			{
 				GlobalData.Instance.ShowInmobiPreset = false;
 				GlobalData.Instance.InmobiShowTime = DateTime.Now;
-				PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.eAT_INMOBI );
+				PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.InmobiPreset );
 			}
 			if(GlobalData.Instance.ShowOptimizePreset)
 			{			
@@ -673,7 +673,7 @@ public class ResultAlbum : ContentsPanelBase {
 		
 			if(BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn == true)
 			{
-				PBN_AD_Helper.Instance.CloseAD( PBN_AD_Helper.eType.eAT_RESULT );
+				PBN_AD_Helper.Instance.CloseAD( PBN_AD_Helper.eType.Popcorn );
 			}
 		}
 		else
@@ -682,7 +682,7 @@ public class ResultAlbum : ContentsPanelBase {
 			{
 				GlobalData.Instance.ShowInmobiPreset = false;
 				GlobalData.Instance.InmobiShowTime = DateTime.Now;
-				PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.eAT_INMOBI );
+				PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.InmobiPreset );
 			}
 			else if(GlobalData.Instance.ShowOptimizePreset)
 			{			
@@ -704,7 +704,7 @@ public class ResultAlbum : ContentsPanelBase {
 				MissionReward.Popup(gameObject, OnCloseMissionReward);
 				if(BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn == true)
 				{
-					PBN_AD_Helper.Instance.CloseAD( PBN_AD_Helper.eType.eAT_RESULT );
+					PBN_AD_Helper.Instance.CloseAD( PBN_AD_Helper.eType.Popcorn );
 				}
 			}
 			else
@@ -713,7 +713,7 @@ public class ResultAlbum : ContentsPanelBase {
 				{
 					GlobalData.Instance.ShowInmobiPreset = false;
 					GlobalData.Instance.InmobiShowTime = DateTime.Now;
-					PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.eAT_INMOBI );
+					PBN_AD_Helper.Instance.ShowAD( PBN_AD_Helper.eType.InmobiPreset );
 				}
 				else if(GlobalData.Instance.ShowOptimizePreset)
 				{			

@@ -316,7 +316,7 @@ public class ResultSingle : ContentsPanelBase
         //앨범곡을 플레이한경우 AD Popcorn 광고 띄우기를 한다.
         if (BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn)
         {
-            PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.AD_POPCORN);
+            PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.Popcorn);
         }
     }
 
@@ -637,7 +637,7 @@ public class ResultSingle : ContentsPanelBase
                 //앨범곡을 플레이한경우 AD Popcorn 광고 닫기를 한다.
                 if (BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn)
                 {
-                    PBN_AD_Helper.Instance.CloseAD(PBN_AD_Helper.eType.AD_POPCORN);
+                    PBN_AD_Helper.Instance.CloseAD(PBN_AD_Helper.eType.Popcorn);
                 }
             }
             else if (GlobalData.Instance.ShowInmobiPreset)
@@ -646,7 +646,7 @@ public class ResultSingle : ContentsPanelBase
                 // only once. InmobiShowTime records when it was shown.
                 GlobalData.Instance.ShowInmobiPreset = false;
                 GlobalData.Instance.InmobiShowTime = System.DateTime.Now;
-                PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.AD_INMOBI);
+                PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.InmobiPreset);
             }
             else if (GlobalData.Instance.ShowOptimizePreset)
             {
@@ -835,8 +835,8 @@ public class ResultSingle : ContentsPanelBase
         // and unblocks input.
         O2Singleton<GUI_GamePlay>.Ptr.Inputblock(true, true);
 
-        PBN_Facebook.OnFacebookResponseHandler = OnTriggerFacebookResponse;
-        PBN_Facebook_Helper.Instance.PublishFeed(str, caption, description);
+        SOLVETRA_Facebook.OnFacebookResponseHandler = OnTriggerFacebookResponse;
+        SOLVETRA_Facebook_Helper.Instance.PublishFeed(str, caption, description);
     }
 
     private void OnWeibo(GameObject obj)
@@ -845,13 +845,13 @@ public class ResultSingle : ContentsPanelBase
 
         string str = string.Format(GlobalData.GetString(popup.SNSType), new object[] { mPlayMusicData.mMusicInfo.title, GlobalData.Instance.GetRankTabel(m_byGrade), mPlayMusicData.score, GlobalData.Instance.OptionKey, GlobalData.Instance.OptionDifficulty });
 
-        PBN_Weibo.OnWeiboResponseHandler = OnTriggerWeiboResponse;
+        SOLVETRA_Weibo.OnWeiboResponseHandler = OnTriggerWeiboResponse;
         PBN_Weibo_Helper.Instance.WeiboPublishFeed(str);
     }
 
-    private void OnTriggerFacebookResponse(PBN_Facebook.eFacebookResponse response, PBN_Facebook.eFacebookError errorCode, string message)
+    private void OnTriggerFacebookResponse(SOLVETRA_Facebook.eFacebookResponse response, SOLVETRA_Facebook.eFacebookError errorCode, string message)
     {
-        PBN_Facebook.OnFacebookResponseHandler = null;
+        SOLVETRA_Facebook.OnFacebookResponseHandler = null;
         O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false, false);
     }
 
@@ -861,14 +861,14 @@ public class ResultSingle : ContentsPanelBase
 
         string str = string.Format(GlobalData.GetString(popup.SNSType), new object[] { mPlayMusicData.mMusicInfo.title, GlobalData.Instance.GetRankTabel(m_byGrade), mPlayMusicData.score, GlobalData.Instance.OptionKey, GlobalData.Instance.OptionDifficulty });
 
-        PBN_Twitter.twitterAuthResultHandle = OnLoginResult;
-        PBN_Twitter.twitterPostResultHandle = OnPostResult;
-        PBN_Twitter_Helper.Instance.TwitterPublishFeed(str);
+        SOLVETRA_Twitter.twitterAuthResultHandle = OnLoginResult;
+        SOLVETRA_Twitter.twitterPostResultHandle = OnPostResult;
+        SOLVETRA_Twitter_Helper.Instance.TwitterPublishFeed(str);
     }
 
-    private void OnTriggerWeiboResponse(PBN_Weibo.eWeiboResponse response, PBN_Weibo.eWeiboError errorCode, string message)
+    private void OnTriggerWeiboResponse(SOLVETRA_Weibo.eWeiboResponse response, SOLVETRA_Weibo.eWeiboError errorCode, string message)
     {
-        PBN_Weibo.OnWeiboResponseHandler = null;
+        SOLVETRA_Weibo.OnWeiboResponseHandler = null;
         O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false, false);
     }
 
@@ -901,21 +901,21 @@ public class ResultSingle : ContentsPanelBase
 
     private void FacebookPost(string str, string caption, string description)
     {
-        PBN_Facebook.OnFacebookResponseHandler = OnTriggerFacebookResponse;
-        PBN_Facebook_Helper.Instance.PublishFeed(str, caption, description);
+        SOLVETRA_Facebook.OnFacebookResponseHandler = OnTriggerFacebookResponse;
+        SOLVETRA_Facebook_Helper.Instance.PublishFeed(str, caption, description);
     }
 
     private void TwitterPost(string str)
     {
-        PBN_Twitter.twitterAuthResultHandle = OnLoginResult;
-        PBN_Twitter.twitterPostResultHandle = OnPostResult;
+        SOLVETRA_Twitter.twitterAuthResultHandle = OnLoginResult;
+        SOLVETRA_Twitter.twitterPostResultHandle = OnPostResult;
         // The hashtag is added on both sides of the message.
-        PBN_Twitter_Helper.Instance.TwitterPublishFeed("#O2JamU " + str + " #O2JamU ");
+        SOLVETRA_Twitter_Helper.Instance.TwitterPublishFeed("#O2JamU " + str + " #O2JamU ");
     }
 
     private void WeiboPost(string str)
     {
-        PBN_Weibo.OnWeiboResponseHandler = OnTriggerWeiboResponse;
+        SOLVETRA_Weibo.OnWeiboResponseHandler = OnTriggerWeiboResponse;
         PBN_Weibo_Helper.Instance.WeiboPublishFeed(str);
     }
 
@@ -1114,7 +1114,7 @@ public class ResultSingle : ContentsPanelBase
         {
             GlobalData.Instance.ShowInmobiPreset = false;
             GlobalData.Instance.InmobiShowTime = System.DateTime.Now;
-            PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.AD_INMOBI);
+            PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.InmobiPreset);
         }
 
         if (GlobalData.Instance.ShowOptimizePreset)
@@ -1141,7 +1141,7 @@ public class ResultSingle : ContentsPanelBase
             {
                 GlobalData.Instance.ShowInmobiPreset = false;
                 GlobalData.Instance.InmobiShowTime = System.DateTime.Now;
-                PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.AD_INMOBI);
+                PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.InmobiPreset);
             }
 
             if (GlobalData.Instance.ShowOptimizePreset)
@@ -1162,7 +1162,7 @@ public class ResultSingle : ContentsPanelBase
         //앨범곡을 플레이한경우 AD Popcorn 광고 띄우기를 한다.
         if (BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn)
         {
-            PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.AD_POPCORN);
+            PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.Popcorn);
         }
 
         // Without spot data this returns after the ad, so no clear popup and no close chain
@@ -1180,7 +1180,7 @@ public class ResultSingle : ContentsPanelBase
             {
                 GlobalData.Instance.ShowInmobiPreset = false;
                 GlobalData.Instance.InmobiShowTime = System.DateTime.Now;
-                PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.AD_INMOBI);
+                PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.InmobiPreset);
             }
 
             if (GlobalData.Instance.ShowOptimizePreset)
@@ -1243,14 +1243,14 @@ public class ResultSingle : ContentsPanelBase
             //앨범곡을 플레이한경우 AD Popcorn 광고 닫기를 한다.
             if (BRIVONOR.Singleton<NetworkData>.Instance.ADPopcorn)
             {
-                PBN_AD_Helper.Instance.CloseAD(PBN_AD_Helper.eType.AD_POPCORN);
+                PBN_AD_Helper.Instance.CloseAD(PBN_AD_Helper.eType.Popcorn);
             }
         }
         else if (GlobalData.Instance.ShowInmobiPreset)
         {
             GlobalData.Instance.ShowInmobiPreset = false;
             GlobalData.Instance.InmobiShowTime = System.DateTime.Now;
-            PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.AD_INMOBI);
+            PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.InmobiPreset);
         }
         else if (GlobalData.Instance.ShowOptimizePreset)
         {

@@ -97,9 +97,9 @@ public class StoreButton : UnityBehaviour
     /// </summary>
     private void OnG2C_RequestChinaMobileCpparamAckHandler(G2C_RequestChinaMobileCpparamAck packet)
     {
-        PBN_IAP.cpParam = packet.cpParam;
+        SOLVETRA_IAP.cpParam = packet.cpParam;
         BRIVONOR.Singleton<NetworkHandler>.Instance.Remove_G2C_Handler<G2C_RequestChinaMobileCpparamAck>(OnG2C_RequestChinaMobileCpparamAckHandler);
-        PBN_IAP_Helper.Instance.IAPRequestPayment(mProductId, (long)BRIVONOR.Singleton<NetworkData>.Instance.UserIndex, PBN_IAP.cpParam);
+        SOLVETRA_IAP_Helper.Instance.IAPRequestPayment(mProductId, (long)BRIVONOR.Singleton<NetworkData>.Instance.UserIndex, SOLVETRA_IAP.cpParam);
     }
 
     /// <summary>
@@ -270,8 +270,8 @@ public class StoreButton : UnityBehaviour
         }
         else
         {
-            if (bShow) PBN_NativeViewHelper.Instance.ShowLoadingView();
-            else PBN_NativeViewHelper.Instance.HideLoadingView();
+            if (bShow) SOLVETRA_NativeViewHelper.Instance.ShowLoadingView();
+            else SOLVETRA_NativeViewHelper.Instance.HideLoadingView();
         }
     }
 
@@ -304,8 +304,8 @@ public class StoreButton : UnityBehaviour
 
     void OnPurchaseOk()
     {
-        PBN_IAP.delegateOnAllPurchaseCompleted += OnPurchaseComplete;
-        PBN_IAP_Helper.Instance.IAPRequestPayment(mProductId, (long)BRIVONOR.Singleton<NetworkData>.Instance.UserIndex, PBN_IAP.cpParam);
+        SOLVETRA_IAP.delegateOnAllPurchaseCompleted += OnPurchaseComplete;
+        SOLVETRA_IAP_Helper.Instance.IAPRequestPayment(mProductId, (long)BRIVONOR.Singleton<NetworkData>.Instance.UserIndex, SOLVETRA_IAP.cpParam);
     }
 
     void OnPurchaseCancel()
@@ -470,7 +470,7 @@ public class StoreButton : UnityBehaviour
     {
         // Clears every subscriber, not just this button's, so the completion popup runs once per
         // purchase.
-        PBN_IAP.delegateOnAllPurchaseCompleted = null;
+        SOLVETRA_IAP.delegateOnAllPurchaseCompleted = null;
 
         // Guest players may be shown a popup to move to a full account after buying.
         if (GlobalData.Instance.CurrentLoginType == GlobalEnum.LoginType.GuestLogin
