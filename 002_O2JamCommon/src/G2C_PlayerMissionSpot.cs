@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using mrstJson;
 
 /// <summary>
 /// ORIGINAL CS FILE : P_TicketShopPacket.cs

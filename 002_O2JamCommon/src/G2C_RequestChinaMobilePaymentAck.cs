@@ -1,4 +1,3 @@
-using mrstJson;
 
 /// <summary>
 /// ORIGINAL CS FILE : P_CashPurchase.cs

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using mrstJson;
 
 /// <summary>
 /// ORIGINAL CS FILE : P_MusicList.cs

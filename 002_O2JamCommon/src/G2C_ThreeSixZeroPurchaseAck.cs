@@ -1,6 +1,5 @@
 using System;
 
-using mrstJson;
 
 /// <summary>
 /// ORIGINAL CS FILE : P_CashPurchase.cs

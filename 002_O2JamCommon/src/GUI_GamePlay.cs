@@ -294,7 +294,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 		m_bWaitPacket = true;
 			
 		NetworkHandler.Instance.OnServerConnectedHandler = OnServerConnected;
-		Network.Instance.ConnectTo(BRIVONOR.ServerType.Game);
+		Network.Instance.ConnectTo(BRIVONOR.ServerType.GameServer);
 	}
 	
 	
@@ -1237,7 +1237,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 	
 	private void OnServerConnected(BRIVONOR.ServerType server)
 	{
-		if (BRIVONOR.ServerType.Game == server)
+		if (BRIVONOR.ServerType.GameServer == server)
 		{
 			// 네트워크 서버에 로그인.
 			Network.Instance.Login();

@@ -232,7 +232,7 @@ public class GUI_Home : GUIBehaviour
 
 	void OnSessionExpired()
 	{
-		Network.Instance.DisconnectTo(BRIVONOR.ServerType.Login);
+		Network.Instance.DisconnectTo(BRIVONOR.ServerType.LoginServer);
 		GUI_Main.Instance.ActiveGUI(GlobalEnum.GUIType.Title, false);
 	}
 

@@ -371,7 +371,7 @@ public class GUI_Main : GUI_Base
         }
 
         /////// DUPLICATE /////////
-        if (error == (int)BRIVONOR.NormalErrorCode.DuplicateLogin || error == (int)BRIVONOR.DisconnectErrorCode.DuplicateLogout)
+        if (error == (int)BRIVONOR.DisconnectErrorCode.DuplicateLogin || error == (int)BRIVONOR.DisconnectErrorCode.DuplicateLogout)
         {
             ((UnityEngine.Component)m_homeNotice).gameObject.SetActiveRecursively(false);
             ActiveGUI(GlobalEnum.GUIType.Title, true);
@@ -437,7 +437,7 @@ public class GUI_Main : GUI_Base
                 Debug.Log("error - " + error.ToString());
                 // A version check error opens a second alert first, whose OK quits the app; the
                 // generic disconnect alert is still shown after it.
-                if (error == (int)BRIVONOR.NormalErrorCode.VersionCheckError)
+                if (error == (int)BRIVONOR.DisconnectErrorCode.VersionCheckError)
                 {
                     Debug.Log("BRIVONOR.DisconnectErrorCode.VersionCheckError");
                     Popup(PopupControl.Kind.Alert, Vector3.zero, OnVersionCheckedOk, alertError);
@@ -461,7 +461,7 @@ public class GUI_Main : GUI_Base
         GlobalData.Instance.UserName = string.Empty;
         GlobalData.Instance.Password = string.Empty;
 
-        Network.Instance.DisconnectTo(BRIVONOR.ServerType.NAUTILUS);
+        Network.Instance.DisconnectTo(BRIVONOR.ServerType.GameServer);
 
         Instance.ActiveGUI(GlobalEnum.GUIType.Title, false);
     }

@@ -104,7 +104,7 @@ public class GUI_Title : GUIBehaviour
 		// The connect callback is set before connecting so the handler is in place when the
 		// connection completes.
 		Singleton<NetworkHandler>.Instance.OnServerConnectedHandler = OnServerConnected;
-		Singleton<NetworkHandler>.Instance.ConnectToServer(ServerType.Login);
+		Singleton<NetworkHandler>.Instance.ConnectToServer(ServerType.LoginServer);
     }
 
     /// <summary>
@@ -262,7 +262,7 @@ public class GUI_Title : GUIBehaviour
     {
         Debug.Log("OnServerConnected(BRIVONOR.ServerType server)");
 
-		if (server == BRIVONOR.ServerType.Login)
+		if (server == BRIVONOR.ServerType.LoginServer)
 		{
             if (Network.Instance.findPassword == true)
             {
@@ -280,7 +280,7 @@ public class GUI_Title : GUIBehaviour
                 Network.Instance.Login();
             }
 		}
-		else if (server == BRIVONOR.ServerType.Game)
+		else if (server == BRIVONOR.ServerType.GameServer)
 		{
 		}
     }
@@ -317,76 +317,76 @@ public class GUI_Title : GUIBehaviour
 		// Codes not listed here leave the screen with the indicator hidden and no popup open.
 		switch((DisconnectErrorCode)nErrorCode)
 		{
-		case DisconnectErrorCode.DISCONNECT_USER_NO_EXIST_GCMMAIL:
+		case DisconnectErrorCode.ExistCertifyPhoneNeedFormalID:
             OnExistCertifyPhoneNeedFormalID();
 			break;
 
-        case DisconnectErrorCode.NOT_CERTIFY_EMAIL_DIFF:
+        case DisconnectErrorCode.NotCertifyEmailDiff:
             GUI_Main.Instance.Popup(AlertData.AlertType.NotCertifyEmailDiff, OnExistFormalID);
 			break;
 
-        case DisconnectErrorCode.DISCONNECT_EXIST_YOUR_USN:
+        case DisconnectErrorCode.ExistYourUSN:
             GUI_Main.Instance.Popup(AlertData.AlertType.NotCertifyEmailDiff, OnExistFormalID);
             break;
             
-        case DisconnectErrorCode.DISCONNECT_ALREADY_EXIST_NICKNAME:
+        case DisconnectErrorCode.AlreadyExistsNickname:
             GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_DUPLICATE, OnAlreadyExistAccount);
             break;
 
-        case DisconnectErrorCode.DISCONNECT_ALREADY_EXIST_EMAIL:
+        case DisconnectErrorCode.AlreadyExistsEmail:
             GUI_Main.Instance.Popup(AlertData.AlertType.AlreadyExistsEmail, OnAlreadyExistsEmail);
             break;
 
-        case DisconnectErrorCode.DISCONNECT_USER_NO_EXIST:
+        case DisconnectErrorCode.NoExistAccount:
             GUI_Main.Instance.Popup(AlertData.AlertType.NoExistAccount, OnNoExistAccount);
             break;
 
-        case DisconnectErrorCode.NOT_CERTIFY_EMAIL_PASS:
+        case DisconnectErrorCode.PasswordNotCertifyID:
             GUI_Main.Instance.Popup(AlertData.AlertType.FIND_PASSWORD_EMAIL_CONFIRM, OnFindPasswordEmailConfirm);
             break;
 
-        case DisconnectErrorCode.DISCONNECT_ALREADY_USE_DEVICE:
+        case DisconnectErrorCode.AlreadyExistDevice:
             OnAlreadyUseDevice();
             break;
             
-        case DisconnectErrorCode.DISCONNECT_MISMATCH_INFO:
+        case DisconnectErrorCode.InvalidPassword:
             GUI_Main.Instance.Popup(AlertData.AlertType.MismatchInfo, OnInvalidPassword);
             break;
 
-         case DisconnectErrorCode.DISCONNECT_ALREADY_USE_DEVICE_LOGIN:
+         case DisconnectErrorCode.GuideFormalLogin:
             GUI_Main.Instance.Popup(AlertData.AlertType.LOGIN_PLZ, OnDeviceUsed);
             break;
 
-        case DisconnectErrorCode.FIND_PASSWORD_EMAIL_SEND:
+        case DisconnectErrorCode.NormalPasswordConfirm:
             LoadingIndicator.gameObject.active = false;
             GUI_Main.Instance.Popup(AlertData.AlertType.FIND_PASSWORD_SUCCESS, OnFindPassword);
             break;
 
-        case DisconnectErrorCode.DISCONNECT_USER_ID_DONT_EMAIL:
+        case DisconnectErrorCode.NormalFindAccountConfirm:
             {
                 GUI_Main.Instance.Popup(AlertData.AlertType.FIND_ID, OnFindPassword);
                 break;
             }
 
-        case DisconnectErrorCode.CANT_FIND_EMAIL:
+        case DisconnectErrorCode.NoUsingEmailAddress:
             GUI_Main.Instance.Popup(AlertData.AlertType.EMAIL_NOT_FOUND, OnEmailNotFound);
             break;
 
-        case DisconnectErrorCode.FIND_PASSWORD_SEND_EMAIL:
+        case DisconnectErrorCode.PasswordNoExistEmail:
             GUI_Main.Instance.Popup(AlertData.AlertType.EMAIL_NOT_FOUND, OnFindPassword);
             break;
 
-        case DisconnectErrorCode.DISCONNECT_NICKNAME_CHARACTER:
+        case DisconnectErrorCode.CharacterError:
             GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_LENGTH, OnNicknameValid);
             break;
-        case DisconnectErrorCode.DISCONNECT_NICKNAME_LENGTH:
+        case DisconnectErrorCode.LengthError:
             GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_CHARACTER, OnNicknameValid);
             break;
-        case DisconnectErrorCode.THEME_MARKET_LOGIN_DUPLICATE_LOGIN:
+        case DisconnectErrorCode.DuplicateID:
             GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_CHARACTER, OnNicknameValid);
             break;
 
-        case DisconnectErrorCode.DISCONNECT_NOT_YET_EMAIL_CONFIRM:
+        case DisconnectErrorCode.NotYetConfirmedAccount:
             GUI_Main.Instance.Popup(AlertData.AlertType.NotYetConfirmedAccount, OnNotYetConfirmedAccount);
             break;
 		}
@@ -634,7 +634,7 @@ public class GUI_Title : GUIBehaviour
 		}
         else
         {
-            OnEVENT_NET_SERVER_DISCONNECTED(null, DisconnectErrorCode.DISCONNECT_ALREADY_USE_DEVICE, string.Empty);
+            OnEVENT_NET_SERVER_DISCONNECTED(null, DisconnectErrorCode.AlreadyExistDevice, string.Empty);
         }
 
 
@@ -785,7 +785,7 @@ public class GUI_Title : GUIBehaviour
                 // flow runs. The first argument is null, which the handler's params array receives
                 // as its first element, and the error code lands at index 1 where the handler
                 // reads it.
-                OnEVENT_NET_SERVER_DISCONNECTED(null, DisconnectErrorCode.DISCONNECT_ALREADY_USE_DEVICE, string.Empty);
+                OnEVENT_NET_SERVER_DISCONNECTED(null, DisconnectErrorCode.AlreadyExistDevice, string.Empty);
                 return;
             }
         }

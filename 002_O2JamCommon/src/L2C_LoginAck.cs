@@ -7,7 +7,7 @@ using BRIVONOR;
 /// <summary>
 /// Login reply holding the account, currency, shop, notice and level data.
 /// </summary>
-[PacketAttribute( PID_L2C.LoginAck, PacketLogType.read )]
+[PacketAttribute( PID_L2C.LoginAck, PacketLogType.Detail )]
 public class L2C_LoginAck
 {
 	public int							userIndex;

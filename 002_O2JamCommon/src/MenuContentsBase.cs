@@ -50,7 +50,7 @@ public class MenuContentsBase : UnityBehaviour
 
 	void OnActiveAnimEnd( EZAnimation anim )
 	{
-		BRIVONOR.ServerType netType = BRIVONOR.ServerType.Shared;
+		BRIVONOR.ServerType netType = BRIVONOR.ServerType.GameServer;
 		if ( !BRIVONOR.Singleton<Network>.Instance.CheckConnected(ref netType) )
 		{
 			// The panel only finishes activating while the shared server connection is up.

@@ -148,7 +148,7 @@ public class MyAccountProfile : ContentsPanelBase
 
 		GlobalData.Instance.CurrentLoginType = GlobalEnum.LoginType.None;
 
-		Singleton<Network>.Instance.DisconnectTo(BRIVONOR.ServerType.AccountServer);
+		Singleton<Network>.Instance.DisconnectTo(BRIVONOR.ServerType.GameServer);
 
 		GUI_Main.Instance.ActiveGUI(GlobalEnum.GUIType.Title, false);
 	}
@@ -311,7 +311,7 @@ public class MyAccountProfile : ContentsPanelBase
 
 		GlobalData.Instance.CurrentLoginType = GlobalEnum.LoginType.FormalLogin;
 
-		Singleton<Network>.Instance.DisconnectTo(BRIVONOR.ServerType.AccountServer);
+		Singleton<Network>.Instance.DisconnectTo(BRIVONOR.ServerType.GameServer);
 
 		// 타이틀 화면으로
 		GUI_Main.Instance.ActiveGUI(GlobalEnum.GUIType.Title, false);

@@ -105,21 +105,21 @@ public class Network : Singleton<Network>
 
 				if (m_LoginServer.CheckPingTimeout)
 				{
-					NetworkHandler.Instance.ServerDisconnected(ServerType.Login, -102, "Check your network state");
+					NetworkHandler.Instance.ServerDisconnected(ServerType.LoginServer, -102, "Check your network state");
 				}
 				else
 				{
-					NetworkHandler.Instance.ServerDisconnected(ServerType.Login, 113, GlobalData.GetString(StringDataEnum.Network.MAINTENANCE));
+					NetworkHandler.Instance.ServerDisconnected(ServerType.LoginServer, 113, GlobalData.GetString(StringDataEnum.Network.MAINTENANCE));
 				}
 			}
 			else
 			{
-				NetworkHandler.Instance.ServerConnected(ServerType.Login);
+				NetworkHandler.Instance.ServerConnected(ServerType.LoginServer);
 			}
 		}
 		else
 		{
-			NetworkHandler.Instance.ServerDisconnected(ServerType.Login, -103, "Please check \nyour network connection.");
+			NetworkHandler.Instance.ServerDisconnected(ServerType.LoginServer, -103, "Please check \nyour network connection.");
 		}
     }
 
@@ -127,7 +127,7 @@ public class Network : Singleton<Network>
     {
         if (error_code != 0)
         {
-            NetworkHandler.Instance.ServerDisconnected(ServerType.Login, error_code, error_string);
+            NetworkHandler.Instance.ServerDisconnected(ServerType.LoginServer, error_code, error_string);
         }
     }
 
@@ -135,14 +135,14 @@ public class Network : Singleton<Network>
     {
         if (bConnected)
         {
-            NetworkHandler.Instance.ServerConnected(ServerType.Game);
+            NetworkHandler.Instance.ServerConnected(ServerType.GameServer);
 
 			// G2C_GetRefreshedMyInfoAck 핸들러는 GameServer가 connected 된 상태에서만 등록할 수 있다.
 			// Login 중인 상태에서는 OnLoginServerConnected 혹은 OnLoginServerDisconnected 가 호출되려면 시간이 필요하므로 이곳에 등록한다.
 			NetworkHandler.Instance.Add_G2C_Handler<G2C_GetRefreshedMyInfoAck>(this.OnG2C_GetRefreshedMyInfoAck);
             #region One Store IAP Handler 등록/해제 설정
 
-            if (_O2JamU_Application.Instance.identifier == ApplicationIdentifier.ChinaMobileWithBravoLix)
+            if (_O2JamU_Application.Instance.identifier == ApplicationIdentifier.ChinaMobileWithMRoad)
             {
                 SOLVETRA_IAP.OnIAPPaymentChinaMobileReceiptEvent = new SOLVETRA_IAP.IAPPaymentChinaMobileReceipt(OnIAPPaymentChinaMobileEvent);
             }
@@ -157,7 +157,7 @@ public class Network : Singleton<Network>
         }
         else
         {
-            NetworkHandler.Instance.ServerDisconnected(ServerType.Game, -10, GlobalData.GetString(StringDataEnum.Network.DISCONNECTED));
+            NetworkHandler.Instance.ServerDisconnected(ServerType.GameServer, -10, GlobalData.GetString(StringDataEnum.Network.DISCONNECTED));
         }
     }
 
@@ -390,7 +390,7 @@ public class Network : Singleton<Network>
     {
         if (error_code != 0)
         {
-            NetworkHandler.Instance.ServerDisconnected(ServerType.Game, error_code, error_string);
+            NetworkHandler.Instance.ServerDisconnected(ServerType.GameServer, error_code, error_string);
         }
 
         NetworkHandler.Instance.Remove_G2C_Handler<G2C_GetRefreshedMyInfoAck>(this.OnG2C_GetRefreshedMyInfoAck);
@@ -462,13 +462,13 @@ public class Network : Singleton<Network>
     {
         if (m_GameServer.Connected == false)
         {
-            type = ServerType.Game;
+            type = ServerType.GameServer;
             return false;
         }
 
         if (m_LoginServer.Connected == true)
         {
-            type = ServerType.Login;
+            type = ServerType.LoginServer;
             return false;
         }
 
@@ -864,7 +864,7 @@ public class Network : Singleton<Network>
     {
         string host = string.Empty;
 
-        if (_identifier == ApplicationIdentifier.ChinaMobileWithBravoLix)
+        if (_identifier == ApplicationIdentifier.ChinaMobileWithMRoad)
         {
             host = SelectServer(eConnectServerList.ChinaMobileWithBravoLix);
         }
@@ -884,21 +884,21 @@ public class Network : Singleton<Network>
             }
             else if (m_LoginServer.Connected == true)
             {
-                ConnectTo(ServerType.Login);
+                ConnectTo(ServerType.LoginServer);
             }
         }
     }
 
     public void DisconnectTo(ServerType server)
     {
-        if (server == ServerType.Login)
+        if (server == ServerType.LoginServer)
         {
             if (m_LoginServer != null && m_LoginServer.Connected == true)
             {
                 m_LoginServer.Disconnect(0);
             }
         }
-        else if (server == ServerType.Game)
+        else if (server == ServerType.GameServer)
         {
             if (m_GameServer != null && m_GameServer.Connected == true)
             {
@@ -916,7 +916,7 @@ public class Network : Singleton<Network>
 			return false;
 		}
 
-        if (server == ServerType.Login)
+        if (server == ServerType.LoginServer)
 		{
 			Debug.Log("m_GameServer.Connected - " + m_GameServer.Connected + " m_LoginServer.Connected - : " + m_LoginServer.Connected);
 
@@ -934,7 +934,7 @@ public class Network : Singleton<Network>
 
 			return true;
 		}
-		else if (server == ServerType.Game)
+		else if (server == ServerType.GameServer)
 		{
 			if (m_GameServer.Connected == true)
             {

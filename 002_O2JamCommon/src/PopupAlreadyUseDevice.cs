@@ -20,7 +20,7 @@ public class PopupAlreadyUseDevice : PopupBase
 		// The first parameter must be a boxed int disconnect error code; an empty array throws.
 		BRIVONOR.DisconnectErrorCode errorCode = (BRIVONOR.DisconnectErrorCode)((int)_Params[0]);
 		// A missing MAC address is also treated as an unsupported device.
-		if( errorCode == BRIVONOR.DisconnectErrorCode.NOT_SUPPORT_DEVICE 
+		if( errorCode == BRIVONOR.DisconnectErrorCode.NotSupportDevice 
 		   || PBN_System_Helper.Instance.GetMacAddress() == null 
 		   || PBN_System_Helper.Instance.GetMacAddress() == string.Empty )
 		{

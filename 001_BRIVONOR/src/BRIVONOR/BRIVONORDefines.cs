@@ -82,6 +82,32 @@ namespace BRIVONOR
         NoUsingEmailAddress = 402,
         NotYetConfirmedAccount = 403,
         NormalFindAccountConfirm = 404,
+        // Codes the screens name that have no member under another name. The client's own
+        // connection losses are negative like ConnectFail.
+        ConnectionLost = -104,
+        ConnectTimeoutMedia = -105,
+        ConnectTimeoutLogin = -106,
+        DuplicateLogout = 105,
+        LoginDuplication = 114,
+        AccountIncorrectCoin = 500,
+        AccountIncorrectTicket = 501,
+        AccountIncorrectPurchaseToken = 502,
+        AccountNotSufficiencyMusic = 503,
+        AccountNotSufficiencyTicket = 504,
+        AccountNotSufficiencyCoin = 505,
+        AccountOutOfRangeExp = 506,
+        AccountOutOfRangeSCashOut = 507,
+        AccountOutOfRangeNCashOut = 508,
+        AccountNicknameDuplicated = 509,
+        AccountInvalidNickname = 510,
+        AccountOutOfCapacityPlayList = 511,
+        // GUI_Main passes these on to the screens with their code (403 as its comment says); the
+        // title screen's 402, 403 and 404 reach it through them.
+        RuleExpiredCoupon = 402,
+        RuleNotPurchasableCoupon = 403,
+        RuleExpiredEvent = 404,
+        NetworkDecodeFail = 600,
+        NetworkUnknownType = 601,
     }
 
     public enum DisconnectType
