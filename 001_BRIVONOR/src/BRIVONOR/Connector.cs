@@ -4,7 +4,7 @@
  *   <ClientConfig>
  *     <LoginConnector>
  *       <Host>127.0.0.1</Host>            host used by ConnectTo(hostname) in place of hostname
- *       <Port>47101</Port>                port used by ConnectTo(hostname)
+ *       <Port>27101</Port>                port used by ConnectTo(hostname)
  *       <ConnectTimeout>5000</ConnectTimeout>    ms before a connect counts as timed out
  *       <SessionLogType>None</SessionLogType>
  *       <CheckEmptyHandler>Log</CheckEmptyHandler>
@@ -123,6 +123,7 @@ namespace BRIVONOR
             IPAddress address;
             if (!IPAddress.TryParse(hostname, out address))
                 address = Dns.GetHostAddresses(hostname)[0];
+            IPEndPoint endPoint = new IPEndPoint(address, port);
 
             bCheckPingTimeout = false;
             bConnecting = true;
@@ -130,7 +131,7 @@ namespace BRIVONOR
 
             m_Socket = new Socket(address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             m_Socket.NoDelay = true;
-            m_ConnectTask = m_Socket.ConnectAsync(new IPEndPoint(address, port));
+            m_ConnectTask = m_Socket.ConnectAsync(endPoint);
 
             Log.Write("[{0}] Connecting to {1}:{2}", NodeName, address, port);
         }
