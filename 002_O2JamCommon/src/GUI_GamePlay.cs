@@ -101,7 +101,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 		// When the game server is not connected, the connection wait starts here.
 		// SendPlayerGameStartCostCheck, started after the fade-in, waits on m_bWaitPacket until it
 		// finishes.
-		if(!Network.Instance.GameServer.Connected)
+		if(!Network.Instance.get_GameServer.Connected)
 		{			
 			ConnectToServer();
 		}
@@ -306,7 +306,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 	{
 		if( (pause == false) && m_currentScene == SubScene.Result)
 		{
-			if(!Network.Instance.GameServer.Connected)
+			if(!Network.Instance.get_GameServer.Connected)
 			{			
 				ConnectToServer();
 			}
@@ -708,7 +708,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 		// The play-state flag is cleared only when connected. A disconnected server keeps its old
 		// value.
 		if(Network.Instance.is_Connected())
-			Network.Instance.GameServer.bPlayState = false;
+			Network.Instance.get_GameServer.bPlayState = false;
 		
 		m_BlockInput.active = false;
 		m_bAnimation = false;
@@ -954,7 +954,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 			yield return 0;
 		}
 		
-		if(!Network.Instance.GameServer.Connected)
+		if(!Network.Instance.get_GameServer.Connected)
 		{			
 			ConnectToServer();
 		}
@@ -1001,7 +1001,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 		while(m_bWaitPacket)
 			yield return 0;
 		
-		if(!Network.Instance.GameServer.Connected)
+		if(!Network.Instance.get_GameServer.Connected)
 		{			
 			ConnectToServer();
 		}
@@ -1020,7 +1020,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 			send.album_idx = albumIdx;			
 			send.key_level_type = GlobalData.Instance.GetKeyLevelType();		
 			send.music_idx = musicIndex;
-			Network.Instance.GameServer.SendPacket(send);
+			Network.Instance.get_GameServer.SendPacket(send);
 		}
 	}
 	
@@ -1031,7 +1031,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 			yield return 0;
 		}
 		
-		if(!Network.Instance.GameServer.Connected)
+		if(!Network.Instance.get_GameServer.Connected)
 		{			
 			ConnectToServer();
 		}
@@ -1215,7 +1215,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 			Debug.Log("StartNetworkWaitTimer");
 			// Connected is treated as success even when the wait is for a packet reply, so this
 			// can end an ack wait early.
-			if(Network.Instance.GameServer.Connected)
+			if(Network.Instance.get_GameServer.Connected)
 			{
 				m_bWaitPacket = false;
 				break;

@@ -565,7 +565,7 @@ public class GUI_Title : GUIBehaviour
     {
         // The disconnect call passes 404, which reaches OnEVENT_NET_SERVER_DISCONNECTED as an
         // error code and picks the follow-up popup through the same switch.
-        Network.Instance.LoginServer.Disconnect(404, string.Empty);
+        Network.Instance.get_LoginServer.Disconnect(404, string.Empty);
     }
 
     void OnL2C_FindPasswordAck(L2C_FindPasswordAck packet)

@@ -671,7 +671,7 @@ public class GameResultContents : GUIBehaviour {
 		}
 		else {
 			C2G_RequestRandomPlay packet = new C2G_RequestRandomPlay();
-			BRIVONOR.Singleton<Network>.Instance.GameServer.SendPacket(packet);
+			BRIVONOR.Singleton<Network>.Instance.get_GameServer.SendPacket(packet);
 		}
 
 		ShowAdFresca = false;

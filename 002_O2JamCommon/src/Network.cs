@@ -4,6 +4,7 @@ using BRIVONOR;
 using UnityEngine;
 using System.Net.Sockets;
 using System.ComponentModel;
+using O2JamCommon;
 
 
 public class Network : Singleton<Network>

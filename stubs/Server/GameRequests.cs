@@ -590,7 +590,7 @@ namespace ServerStandIn
         void OnRequestRandomPlay(ClientSession s, C2G_RequestRandomPlay packet)
         {
             List<Song> songs = Listed();
-            Song song = songs[new Random().Next(songs.Count)];
+            Song song = songs[new System.Random().Next(songs.Count)];
             G2C_RequestRandomPlayAck ack = new G2C_RequestRandomPlayAck();
             ack.album_idx = song.albumIdx;
             ack.music_idx = song.idx;

@@ -110,7 +110,7 @@ namespace ServerStandIn
         private Dictionary<long, Player> m_ConnectionKeys = new Dictionary<long, Player>();
         private PacketHandlerManager<ClientSession> m_LoginManager = new PacketHandlerManager<ClientSession>(typeof(PID_C2L));
         private PacketHandlerManager<ClientSession> m_GameManager = new PacketHandlerManager<ClientSession>(typeof(PID_C2G));
-        private Random m_Random = new Random();
+        private System.Random m_Random = new System.Random();
         private Thread m_Thread = null;
         private volatile bool m_bRunning = false;
         private int m_HeartbeatSeconds = 10;

@@ -72,7 +72,7 @@ namespace BRIVONOR
 
         public bool IsSerializable(FieldInfo info)
         {
-            return !info.IsNotSerialized;
+            return true;
         }
 
         public Delegate GetValueSerializerBoolean(bool bMemberValue) { return BooleanDelegate; }

@@ -7,6 +7,11 @@ namespace O2JamCommon
     /// </summary>
     public class GameServer : PassedConnector
     {
+        /// <summary>
+        /// Set while a song's start has been paid for and its result is not yet acknowledged.
+        /// </summary>
+        public bool bPlayState = false;
+
         public GameServer(string xml)
             : base(xml, false, "GameConnector", "O2JamU", new PacketHandlerManager<GameServer>(typeof(PID_G2C)), typeof(PID_C2G))
         {
