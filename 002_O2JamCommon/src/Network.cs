@@ -481,7 +481,7 @@ public class Network : Singleton<Network>
     private void InitNetwork()
     {
         // 게임버전 설정
-        SetGameVersion(SOLVETRA_System_Helper.Instance.GetGameVersion());
+        SetGameVersion(PBN_System_Helper.Instance.GetGameVersion());
 
         // 앱 마켓 별 접속 서버 설정
         SetConnectServer(_O2JamU_Application.Instance.GetAppIdentifier());
@@ -1078,8 +1078,8 @@ public class Network : Singleton<Network>
 		
 		packet.game_version = GAME_VERSION;
 		packet.login_platform = LoginPlattform.Mobile;
-		packet.usn = SOLVETRA_System_Helper.Instance.GetMacAddress();
-		packet.device_serial = SOLVETRA_System_Helper.Instance.GetMacAddress();
+		packet.usn = PBN_System_Helper.Instance.GetMacAddress();
+		packet.device_serial = PBN_System_Helper.Instance.GetMacAddress();
 
 		if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
 		{
@@ -1093,15 +1093,15 @@ public class Network : Singleton<Network>
 			
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				packet.device_type = SOLVETRA_System_Helper.Instance.GetModel();
+				packet.device_type = PBN_System_Helper.Instance.GetModel();
 			}
 			else if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				packet.device_type = iPhoneSettings.generation.ToString(); // any ios device "iPhone1,1" "iPad4,1" etc
 			}
 			
-			packet.os_version = SOLVETRA_System_Helper.Instance.GetOSVersion();
-			packet.push_token = SOLVETRA_System_Helper.Instance.GetPushServiceDeviceToken();
+			packet.os_version = PBN_System_Helper.Instance.GetOSVersion();
+			packet.push_token = PBN_System_Helper.Instance.GetPushServiceDeviceToken();
 			packet.isCarrierDataNetwork = (iPhoneSettings.internetReachability == iPhoneNetworkReachability.ReachableViaCarrierDataNetwork);
 		}
 		
