@@ -40,7 +40,7 @@ public class O2SoundManager : O2Pool<O2SoundManager, O2Sound>
 	/// <param name="bLoop">If set to <c>true</c> b loop.</param>
 	public bool Play(AudioClip clip,float dt, float fVolume =1 , float fPan = 1, bool bLoop =false)
 	{
-		O2Sound node = GetNode();
+		O2Sound node = GetNode() as O2Sound;
 		
 		if(node == null)
 			return false;

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System;
 using BRIVONOR;
-using Cross;
-using jfinancial.Generic.Utilitys;
-using Protocol;
-using jfsFSAIService.VO;
 
 /// <summary>
 /// Home screen: requests game settings and mission progress on activation and gates the menu

@@ -1,7 +1,5 @@
 using UnityEngine;
 using BRIVONOR;
-using Cross;
-using Protocol;
 
 /// <summary>
 /// Popup asking a guest to register a full account. Checking the toggle stops it from being shown

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using TalnoMex;
-using NET.GLOBALGAME.COMMON;
 
 /// <summary>
 /// Main screen controller: owns screen switching, the song-loading slide, the back key, server

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using NET.GLOBALGAME.COMMON;
-using TalnoMex;
 
 /// <summary>
 /// Screen that hosts the main contents panels and hands their lifecycle to ContentsControl.

@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using BRIVONOR;
-using GlobalEnum;
-using NetLib;
+using static GlobalEnum;
 using System;
 
 public class GUI_Title : GUIBehaviour

@@ -1,8 +1,6 @@
 using System.Text;
 
 using UnityEngine;
-using PQ3;
-using PQ3.MatchSR.Model;
 
 public class GUI_Tutorial_Chip : UnityBehaviour
 {

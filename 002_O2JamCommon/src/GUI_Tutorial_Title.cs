@@ -1,6 +1,4 @@
 using UnityEngine;
-using PQ3;
-using PQ3.MatchSR.Model;
 
 public class GUI_Tutorial_Title : UnityBehaviour
 {

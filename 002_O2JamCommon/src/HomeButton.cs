@@ -1,5 +1,4 @@
 using UnityEngine;
-using PQ3.MatchSR.Model;
 
 
 [RequireComponent(typeof(UIStateToggleBtn))]

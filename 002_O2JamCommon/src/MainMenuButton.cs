@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Veltanor.EZGUI;
 
 /// <summary> ButtonControl클래스를 상속한 MainMenuButton 버튼객체입니다.</summary>
 /// <remarks>MainMenuButton 버튼객체 입니다.

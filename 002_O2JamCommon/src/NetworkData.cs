@@ -9,8 +9,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using com.garrivio.magicphoto.battle;
-using com.garrivio.magicphoto.protocol;
 
 using Random = UnityEngine.Random;
 

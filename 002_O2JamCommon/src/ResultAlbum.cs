@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using PROTOCOL;
-using PROTOCOL.GAME.C2S;
-using PROTOCOL.GAME.S2C;
 
 /// <summary>
 /// Results panel for an album run: builds one row per played track, sends all scores in one packet,

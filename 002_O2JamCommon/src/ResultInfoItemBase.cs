@@ -1,5 +1,4 @@
 using UnityEngine;
-using PROTOCOL.GAME.S2C;
 
 /// <summary>
 /// Base for result panel parts: the public On* handlers are the ones subscribed to delegates, and

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PDM;
 
 /// <summary>
 /// One row of the result screen for a single played song; data arrives through UpdateMusicPlayData

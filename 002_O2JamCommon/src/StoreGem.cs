@@ -1,4 +1,3 @@
-using JDAndroid_ShopAPI;
 using UnityEngine;
 
 public class StoreGem : ContentsPanelBase

@@ -1,4 +1,3 @@
-using JDAndroid_ShopAPI;
 using UnityEngine;
 
 /// <summary>

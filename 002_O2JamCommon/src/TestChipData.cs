@@ -1,5 +1,8 @@
 using UnityEngine;
 
+// ChipInfo stands twice; the game builds the fuller copy in ChipInGameInterface.cs, so this one
+// stays out of the build.
+#if TEST_CHIP_INFO
 /// <summary>
 /// Serializable so chip entries can be edited in the inspector.
 /// </summary>
@@ -8,6 +11,7 @@ public class ChipInfo
 {
     public GlobalEnum.CHIP m_chip_id;
 }
+#endif
 /// <summary>
 /// Holds a chip list set up in the inspector.
 /// </summary>

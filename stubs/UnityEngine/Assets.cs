@@ -263,6 +263,17 @@ namespace UnityEngine
 		public static Camera mainCamera { get { return main; } }
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
 		public bool orthographic { get; set; }
+		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				var m = Matrix4x4.identity;
+				m.m00 = orthographic ? 1f / (orthographicSize * aspect) : 1f / (aspect * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f));
+				m.m11 = orthographic ? 1f / orthographicSize : (float)(1.0 / Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f));
+				return m;
+			}
+		}
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
@@ -320,6 +331,7 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public float pan { get; set; }
+		public float panLevel { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
@@ -361,6 +373,13 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c) { OneShots.Add(c); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { OneShots.Add(c); }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
+	}
+	public enum AudioSpeakerMode { Raw, Mono, Stereo, Quad, Surround, Mode5point1, Mode7point1, Prologic }
+	public static partial class AudioSettings
+	{
+		public static AudioSpeakerMode driverCaps { get { return AudioSpeakerMode.Stereo; } }
+		public static AudioSpeakerMode speakerMode { get; set; } = AudioSpeakerMode.Stereo;
+		public static int outputSampleRate { get; set; } = 44100;
 	}
 	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 

@@ -48,6 +48,8 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Host.Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Host.Destroy(obj, t); }
+		public static void DestroyObject(Object obj) { Host.Destroy(obj, 0f); }
+		public static void DestroyObject(Object obj, float t) { Host.Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Host.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
