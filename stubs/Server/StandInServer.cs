@@ -128,7 +128,8 @@ namespace ServerStandIn
             m_LoginManager.CheckEmptyHandler();
 
             new GameRequests(this).AddHandlers(m_GameManager);
-            m_GameManager.CheckEmptyHandler(CheckEmptyHandlerType.Exception);
+            // Logged, not thrown: the mission requests come in with GameRequests.Missions.cs.
+            m_GameManager.CheckEmptyHandler(CheckEmptyHandlerType.Log);
             m_GameManager.CheckEmptyHandler();
         }
 
