@@ -1,10 +1,6 @@
 using UnityEngine;
 using System;
 using BRIVONOR;
-using Cross;
-using jfinancial.Generic.Utilitys;
-using Protocol;
-using jfsFSAIService.VO;
 
 /// <summary>
 /// Home screen: requests game settings and mission progress on activation and gates the menu
@@ -232,7 +228,7 @@ public class GUI_Home : GUIBehaviour
 
 	void OnSessionExpired()
 	{
-		Network.Instance.DisconnectTo(BRIVONOR.ServerType.Login);
+		Network.Instance.DisconnectTo(BRIVONOR.ServerType.LoginServer);
 		GUI_Main.Instance.ActiveGUI(GlobalEnum.GUIType.Title, false);
 	}
 
