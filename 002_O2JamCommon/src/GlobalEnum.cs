@@ -415,6 +415,16 @@ public class GlobalEnum
         MANUAL_DECREASE
     }
 
+    /// <summary>
+    /// How the current song's play ended (NowPlayData.m_MusicResult): None before a result is set.
+    /// </summary>
+    public enum MusicResult
+    {
+        None,
+        Clear,
+        GameOver,
+    }
+
     //For Market Review
     public enum ReviewType
     {
