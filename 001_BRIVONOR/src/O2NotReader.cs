@@ -358,6 +358,10 @@ public class O2NotReader
 			OjnData.nNumTune	= (int)mode.Info.dwTotalTune;
 			OjnData.nKeyCount	= (int)mode.Info.dwNumKey;
 			OjnData.nDifficuty	= (int)mode.Info.dwDifficulty;
+			// NoteManager hands these to O2BPMCaurator, which divides by the beat count.
+			OjnData.nBeat		= (int)mode.Info.dwBeat;
+			OjnData.nNumBeat	= (int)mode.Info.dwNumBeat;
+			OjnData.nGrid		= (int)mode.Info.dwNumGrid;
 			
 			// Centres the playable keys inside the wider track range; e.g. 7 keys on 9 tracks
 			// gives tracks 1 to 7, and track 1 maps to lane 2.

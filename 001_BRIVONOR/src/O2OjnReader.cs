@@ -195,6 +195,7 @@ class O2OjnReader : UnityBehaviour
 					throw new InvalidDataException( "Sound data size exceeds file size." );
 				}
 				nOffset += h.dwSize;
+				nOffset += Marshal.SizeOf( typeof( WAVINFOHEADER ) );
 					
 				// The old layout has no stored ID, so the loop position is used; wave and ogg
 				// entries both restart at 0.
@@ -210,6 +211,7 @@ class O2OjnReader : UnityBehaviour
 					throw new InvalidDataException( "Sound data size exceeds file size." );
 				}
 				nOffset += h.dwSize;
+				nOffset += Marshal.SizeOf( typeof( OGGINFOHEADER ) );
 					
 				m_lstWavInfo.Add( new OJMMusicInfo( i, O2Util.EUCKRToUtf8( h.szFileName ) ) );
 			}
