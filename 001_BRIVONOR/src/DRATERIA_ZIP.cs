@@ -587,9 +587,9 @@ public class DRATERIA_ZIP
                     // the wrong length.
                     byte[] entryData = new byte[zEntry.Size];
                     Stream zipStream = zipFile.GetInputStream(zEntry);
-                    // A single Read may return fewer bytes than asked for, so the rest of the
-                    // buffer can stay zero.
-                    zipStream.Read(entryData, 0, entryData.Length);
+                    // A single Read may return fewer bytes than asked for, so the entry is read
+                    // until its buffer is full.
+                    zipStream.ReadExactly(entryData, 0, entryData.Length);
 
                     if (fileOut == true)
                     {

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
+using Xunit;
+
+public class ZipTests : EngineTest
+{
+	static byte[] MakeZip(string password, params (string name, byte[] data)[] entries)
+	{
+		var ms = new MemoryStream();
+		using (var zip = new ZipOutputStream(ms) { Password = password })
+		{
+			foreach (var (name, data) in entries)
+			{
+				zip.PutNextEntry(new ZipEntry(name));
+				zip.Write(data, 0, data.Length);
+			}
+		}
+		return ms.ToArray();
+	}
+
+	[Fact]
+	public void DecompressHandsOverEveryEntryWhole()
+	{
+		var large = Enumerable.Range(0, 3 << 20).Select(i => (byte)(i * 31 >> 7 ^ i >> 13)).ToArray();
+		var small = Encoding.UTF8.GetBytes("<chart/>");
+		var got = new Dictionary<string, byte[]>();
+		int count = 0; bool done = false;
+
+		var zip = new DRATERIA_ZIP(7, MakeZip("pass", ("music/song.bin", large), ("song.xml", small)));
+		zip.SetPassword("pass");
+		string outDir = Path.Combine(Path.GetTempPath(), "zip-" + System.Guid.NewGuid().ToString("N"));
+		zip.SetOutputPath(outDir, new[] { "*.xml" });
+		try
+		{
+			Assert.True(zip.Decompress((id, n) => count = n, (id, path, bytes, dir) => got[path] = bytes, id => done = true));
+
+			Assert.True(done);
+			Assert.Equal(2, count);
+			Assert.Equal(large, got["song.bin"]);
+			// an entry the output filter names is also written under the output folder
+			string written = Path.Combine(outDir, "song.xml");
+			Assert.Equal(small, got[written]);
+			Assert.Equal(small, File.ReadAllBytes(written));
+		}
+		finally { if (Directory.Exists(outDir)) Directory.Delete(outDir, true); }
+	}
+}
