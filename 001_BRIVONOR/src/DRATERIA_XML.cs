@@ -200,6 +200,11 @@ public class DRATERIA_XML
         CryptoStream crytpStream = null;
         try
         {
+            // The string form of an encrypted file is its bytes in Base64; they are decrypted
+            // with the same key as SerializeEncryptObject uses.
+            crytpStream = new CryptoStream(new MemoryStream(Convert.FromBase64String(text)), key.CreateDecryptor(), CryptoStreamMode.Read);
+            text = new StreamReader(crytpStream, Encoding.UTF8).ReadToEnd();
+
             //2010.11.11 BOM 문자열이 앞에 붙어 있어서 찜찜함 처리
             int retIdx = text.IndexOf("<?xml");
             if (retIdx > 0)
@@ -208,6 +213,7 @@ public class DRATERIA_XML
                 text = text.Substring(retIdx, text.Length - retIdx);
             }
 
+            stringReader = new StringReader(text);
             xmlTextReader = new XmlTextReader(stringReader);
             xmlTextReader.XmlResolver = null;
             XmlSerializer serializer = new XmlSerializer(_type);
@@ -231,6 +237,9 @@ public class DRATERIA_XML
             if (stringReader != null)
                 stringReader.Close();
             stringReader = null;
+            if (crytpStream != null)
+                crytpStream.Close();
+            crytpStream = null;
         }
 
         if (string.IsNullOrEmpty(_deserializeErrorString) == true)
