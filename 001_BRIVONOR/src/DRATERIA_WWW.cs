@@ -62,13 +62,14 @@ public class DRATERIA_WWW
                 mInprogressHandler(mID,mWWW.progress);
             }
 
-            if (mWWW.isDone)
-            {
-                break;
-            }
+            // A failed download is done too, so the error is checked first.
             if(string.IsNullOrEmpty(mWWW.error)==false)
             {
                 bErr = true;
+                break;
+            }
+            if (mWWW.isDone)
+            {
                 break;
             }
             
