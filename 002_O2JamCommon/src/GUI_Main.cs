@@ -128,7 +128,7 @@ public class GUI_Main : GUI_Base
 
     void OnApplicationShowEvent(PBN_System.EApplicationShowType showType)
     {
-        if (showType == PBN_System.EApplicationShowType.ON)
+        if (showType == PBN_System.EApplicationShowType.applicationDidBecomeActive)
         {
             Debug.LogError("GUI_Main - OnApplicationShowEvent"); 
             GlobalData.Instance.UpdateCameraOrientation(true);
@@ -369,7 +369,7 @@ public class GUI_Main : GUI_Base
         }
 
         /////// DUPLICATE /////////
-        if (error == (int)BRIVONOR.NormalErrorCode.DuplicateLogin || error == (int)BRIVONOR.DisconnectErrorCode.DuplicateLogout)
+        if (error == (int)BRIVONOR.DisconnectErrorCode.DuplicateLogin || error == (int)BRIVONOR.DisconnectErrorCode.DuplicateLogout)
         {
             ((UnityEngine.Component)m_homeNotice).gameObject.SetActiveRecursively(false);
             ActiveGUI(GlobalEnum.GUIType.Title, true);
@@ -435,7 +435,7 @@ public class GUI_Main : GUI_Base
                 Debug.Log("error - " + error.ToString());
                 // A version check error opens a second alert first, whose OK quits the app; the
                 // generic disconnect alert is still shown after it.
-                if (error == (int)BRIVONOR.NormalErrorCode.VersionCheckError)
+                if (error == (int)BRIVONOR.DisconnectErrorCode.VersionCheckError)
                 {
                     Debug.Log("BRIVONOR.DisconnectErrorCode.VersionCheckError");
                     Popup(PopupControl.Kind.Alert, Vector3.zero, OnVersionCheckedOk, alertError);
@@ -459,7 +459,7 @@ public class GUI_Main : GUI_Base
         GlobalData.Instance.UserName = string.Empty;
         GlobalData.Instance.Password = string.Empty;
 
-        Network.Instance.DisconnectTo(BRIVONOR.ServerType.NAUTILUS);
+        Network.Instance.DisconnectTo(BRIVONOR.ServerType.GameServer);
 
         Instance.ActiveGUI(GlobalEnum.GUIType.Title, false);
     }
@@ -550,7 +550,7 @@ public class GUI_Main : GUI_Base
             PBN_System_Helper.Instance.ScheduleLocalNotification(
                 m_remainTicketTime.TotalSeconds,
                 GlobalData.GetString(StringDataEnum.PUSH.TICKET_EXPIRE),
-                PBN_System.ENotificationType.ONCE);
+                PBN_System.ENotificationType.NotificationEndTime);
         }
 
         // Early warning two days before expiry: with 5 days left it fires after 3 days, in

@@ -226,7 +226,7 @@ public class GameResultContents : GUIBehaviour {
 	/// result animation ends.
 	/// </summary>
 	public void PreActive() {
-		PBN_LBSHelper.Instance.GameEnd();
+		SOLVETRA_LBSHelper.Instance.GameEnd();
 
 		m_bDemoPopup = false;
 
@@ -465,7 +465,7 @@ public class GameResultContents : GUIBehaviour {
 
 	void LBSBtnDown()
 	{
-		PBN_LBSHelper.Instance.ShowLeaderBoard (BRIVONOR.Singleton<NetworkData>.Instance.UserNickname);
+		SOLVETRA_LBSHelper.Instance.ShowLeaderBoard (BRIVONOR.Singleton<NetworkData>.Instance.UserNickname);
 	}
 	
 	void TwitterBtnDown() {
@@ -671,7 +671,7 @@ public class GameResultContents : GUIBehaviour {
 		}
 		else {
 			C2G_RequestRandomPlay packet = new C2G_RequestRandomPlay();
-			BRIVONOR.Singleton<Network>.Instance.GameServer.SendPacket(packet);
+			BRIVONOR.Singleton<Network>.Instance.get_GameServer.SendPacket(packet);
 		}
 
 		ShowAdFresca = false;

@@ -4,6 +4,7 @@ using BRIVONOR;
 using UnityEngine;
 using System.Net.Sockets;
 using System.ComponentModel;
+using O2JamCommon;
 
 
 public class Network : Singleton<Network>
@@ -105,21 +106,21 @@ public class Network : Singleton<Network>
 
 				if (m_LoginServer.CheckPingTimeout)
 				{
-					NetworkHandler.Instance.ServerDisconnected(ServerType.Login, -102, "Check your network state");
+					NetworkHandler.Instance.ServerDisconnected(ServerType.LoginServer, -102, "Check your network state");
 				}
 				else
 				{
-					NetworkHandler.Instance.ServerDisconnected(ServerType.Login, 113, GlobalData.GetString(StringDataEnum.Network.MAINTENANCE));
+					NetworkHandler.Instance.ServerDisconnected(ServerType.LoginServer, 113, GlobalData.GetString(StringDataEnum.Network.MAINTENANCE));
 				}
 			}
 			else
 			{
-				NetworkHandler.Instance.ServerConnected(ServerType.Login);
+				NetworkHandler.Instance.ServerConnected(ServerType.LoginServer);
 			}
 		}
 		else
 		{
-			NetworkHandler.Instance.ServerDisconnected(ServerType.Login, -103, "Please check \nyour network connection.");
+			NetworkHandler.Instance.ServerDisconnected(ServerType.LoginServer, -103, "Please check \nyour network connection.");
 		}
     }
 
@@ -127,7 +128,7 @@ public class Network : Singleton<Network>
     {
         if (error_code != 0)
         {
-            NetworkHandler.Instance.ServerDisconnected(ServerType.Login, error_code, error_string);
+            NetworkHandler.Instance.ServerDisconnected(ServerType.LoginServer, error_code, error_string);
         }
     }
 
@@ -135,14 +136,14 @@ public class Network : Singleton<Network>
     {
         if (bConnected)
         {
-            NetworkHandler.Instance.ServerConnected(ServerType.Game);
+            NetworkHandler.Instance.ServerConnected(ServerType.GameServer);
 
 			// G2C_GetRefreshedMyInfoAck 핸들러는 GameServer가 connected 된 상태에서만 등록할 수 있다.
 			// Login 중인 상태에서는 OnLoginServerConnected 혹은 OnLoginServerDisconnected 가 호출되려면 시간이 필요하므로 이곳에 등록한다.
 			NetworkHandler.Instance.Add_G2C_Handler<G2C_GetRefreshedMyInfoAck>(this.OnG2C_GetRefreshedMyInfoAck);
             #region One Store IAP Handler 등록/해제 설정
 
-            if (_O2JamU_Application.Instance.identifier == ApplicationIdentifier.ChinaMobileWithBravoLix)
+            if (_O2JamU_Application.Instance.identifier == ApplicationIdentifier.ChinaMobileWithMRoad)
             {
                 SOLVETRA_IAP.OnIAPPaymentChinaMobileReceiptEvent = new SOLVETRA_IAP.IAPPaymentChinaMobileReceipt(OnIAPPaymentChinaMobileEvent);
             }
@@ -157,7 +158,7 @@ public class Network : Singleton<Network>
         }
         else
         {
-            NetworkHandler.Instance.ServerDisconnected(ServerType.Game, -10, GlobalData.GetString(StringDataEnum.Network.DISCONNECTED));
+            NetworkHandler.Instance.ServerDisconnected(ServerType.GameServer, -10, GlobalData.GetString(StringDataEnum.Network.DISCONNECTED));
         }
     }
 
@@ -390,7 +391,7 @@ public class Network : Singleton<Network>
     {
         if (error_code != 0)
         {
-            NetworkHandler.Instance.ServerDisconnected(ServerType.Game, error_code, error_string);
+            NetworkHandler.Instance.ServerDisconnected(ServerType.GameServer, error_code, error_string);
         }
 
         NetworkHandler.Instance.Remove_G2C_Handler<G2C_GetRefreshedMyInfoAck>(this.OnG2C_GetRefreshedMyInfoAck);
@@ -462,13 +463,13 @@ public class Network : Singleton<Network>
     {
         if (m_GameServer.Connected == false)
         {
-            type = ServerType.Game;
+            type = ServerType.GameServer;
             return false;
         }
 
         if (m_LoginServer.Connected == true)
         {
-            type = ServerType.Login;
+            type = ServerType.LoginServer;
             return false;
         }
 
@@ -480,7 +481,7 @@ public class Network : Singleton<Network>
     private void InitNetwork()
     {
         // 게임버전 설정
-        SetGameVersion(SOLVETRA_System_Helper.Instance.GetGameVersion());
+        SetGameVersion(PBN_System_Helper.Instance.GetGameVersion());
 
         // 앱 마켓 별 접속 서버 설정
         SetConnectServer(_O2JamU_Application.Instance.GetAppIdentifier());
@@ -864,7 +865,7 @@ public class Network : Singleton<Network>
     {
         string host = string.Empty;
 
-        if (_identifier == ApplicationIdentifier.ChinaMobileWithBravoLix)
+        if (_identifier == ApplicationIdentifier.ChinaMobileWithMRoad)
         {
             host = SelectServer(eConnectServerList.ChinaMobileWithBravoLix);
         }
@@ -884,21 +885,21 @@ public class Network : Singleton<Network>
             }
             else if (m_LoginServer.Connected == true)
             {
-                ConnectTo(ServerType.Login);
+                ConnectTo(ServerType.LoginServer);
             }
         }
     }
 
     public void DisconnectTo(ServerType server)
     {
-        if (server == ServerType.Login)
+        if (server == ServerType.LoginServer)
         {
             if (m_LoginServer != null && m_LoginServer.Connected == true)
             {
                 m_LoginServer.Disconnect(0);
             }
         }
-        else if (server == ServerType.Game)
+        else if (server == ServerType.GameServer)
         {
             if (m_GameServer != null && m_GameServer.Connected == true)
             {
@@ -916,7 +917,7 @@ public class Network : Singleton<Network>
 			return false;
 		}
 
-        if (server == ServerType.Login)
+        if (server == ServerType.LoginServer)
 		{
 			Debug.Log("m_GameServer.Connected - " + m_GameServer.Connected + " m_LoginServer.Connected - : " + m_LoginServer.Connected);
 
@@ -934,7 +935,7 @@ public class Network : Singleton<Network>
 
 			return true;
 		}
-		else if (server == ServerType.Game)
+		else if (server == ServerType.GameServer)
 		{
 			if (m_GameServer.Connected == true)
             {
@@ -1077,8 +1078,8 @@ public class Network : Singleton<Network>
 		
 		packet.game_version = GAME_VERSION;
 		packet.login_platform = LoginPlattform.Mobile;
-		packet.usn = SOLVETRA_System_Helper.Instance.GetMacAddress();
-		packet.device_serial = SOLVETRA_System_Helper.Instance.GetMacAddress();
+		packet.usn = PBN_System_Helper.Instance.GetMacAddress();
+		packet.device_serial = PBN_System_Helper.Instance.GetMacAddress();
 
 		if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
 		{
@@ -1092,15 +1093,15 @@ public class Network : Singleton<Network>
 			
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				packet.device_type = SOLVETRA_System_Helper.Instance.GetModel();
+				packet.device_type = PBN_System_Helper.Instance.GetModel();
 			}
 			else if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				packet.device_type = iPhoneSettings.generation.ToString(); // any ios device "iPhone1,1" "iPad4,1" etc
 			}
 			
-			packet.os_version = SOLVETRA_System_Helper.Instance.GetOSVersion();
-			packet.push_token = SOLVETRA_System_Helper.Instance.GetPushServiceDeviceToken();
+			packet.os_version = PBN_System_Helper.Instance.GetOSVersion();
+			packet.push_token = PBN_System_Helper.Instance.GetPushServiceDeviceToken();
 			packet.isCarrierDataNetwork = (iPhoneSettings.internetReachability == iPhoneNetworkReachability.ReachableViaCarrierDataNetwork);
 		}
 		
