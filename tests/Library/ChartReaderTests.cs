@@ -86,7 +86,20 @@ public class ChartReaderTests : EngineTest
 	// --- .ojn / .ojm ---
 	static byte[] Name(string s, int size) { var b = new byte[size]; EucKr.GetBytes(s).CopyTo(b, 0); return b; }
 
-	string WriteOjn(string name)
+	// The "new" form: stored reversed and XOR-masked, the key near the end (the chart format's own
+	// encoding, the inverse of O2OjnReader's).
+	static byte[] Encode(byte[] plain)
+	{
+		byte[] key = { 0x5A, 0xA5, 0x3C, 6 };
+		int n = plain.Length + 7;
+		var t = new byte[n];
+		for (int i = 0; i < plain.Length; i++) t[i] = (byte)(plain[i] ^ (i % 6 == 0 ? key[0] : i % 6 == 3 ? key[1] : key[2]));
+		key.CopyTo(t, n - 7);
+		t[n - 3] = (byte)'w'; t[n - 2] = (byte)'e'; t[n - 1] = (byte)'n';
+		return t.Reverse().ToArray();
+	}
+
+	string WriteOjn(string name, bool encoded = false)
 	{
 		var h = new OJNHeader
 		{
@@ -97,13 +110,15 @@ public class ChartReaderTests : EngineTest
 		};
 		int size = O2Util.StructToByte(h).Length;
 		h.dwOffset = new[] { size, size + 16 + 12, size + 16 + 12 };
-		string path = Path.Combine(m_Dir, name + ".ojn");
-		using (var w = new BinaryWriter(File.Create(path)))
+		var ms = new MemoryStream();
+		using (var w = new BinaryWriter(ms))
 		{
 			w.Write(O2Util.StructToByte(h));
 			w.Write(0); w.Write((short)2); w.Write((short)2); w.Write(1); w.Write(2);	// cell: measure 0, channel 2, two grids
 			w.Write(1); w.Write((short)3); w.Write((short)1); w.Write(7);
 		}
+		string path = Path.Combine(m_Dir, name + ".ojn");
+		File.WriteAllBytes(path, encoded ? Encode(ms.ToArray()) : ms.ToArray());
 		return path;
 	}
 
@@ -135,9 +150,9 @@ public class ChartReaderTests : EngineTest
 	}
 
 	[Fact]
-	public void OjnWithM30OjmReadsSoundIdsAndNames()
+	public void EncodedOjnWithM30OjmReadsNotesSoundIdsAndNames()
 	{
-		string path = WriteOjn("m30");
+		string path = WriteOjn("m30", true);
 		using (var w = new BinaryWriter(File.Create(Path.ChangeExtension(path, ".ojm"))))
 		{
 			// header 28 bytes; entries: name 32, size, format, property, id, pcm size (52), then data
@@ -148,6 +163,8 @@ public class ChartReaderTests : EngineTest
 
 		var reader = new GameObject("ojn").AddComponent<O2OjnReader>();
 		reader.OjnFileOpen(path);
+		Assert.Equal(140f, reader.m_header.fBPM);
+		Assert.Equal(new[] { (2, 2, 1), (3, 1, 7) }, reader.m_noteInfo[0].Select(c => ((int)c.channel, (int)c.gridCount, c.date[0])));
 		Assert.Equal(new[] { (5, "a.ogg"), (1002, "b.ogg") }, reader.m_lstWavInfo.Select(s => (s.index, s.fileName)));
 	}
 }
