@@ -364,7 +364,8 @@ namespace UnityEngine
 				return !m_Paused;
 			}
 		}
-		public void Play() { m_Playing = true; m_Paused = false; m_Time = 0f; m_StartedAt = Time.time; }
+		// Plays from the set or paused time; a source already playing starts again from 0.
+		public void Play() { if (m_Playing && !m_Paused) m_Time = 0f; m_Playing = true; m_Paused = false; m_StartedAt = Time.time; }
 		public void Play(ulong delay) { Play(); }
 		public void PlayDelayed(float delay) { Play(); m_StartedAt = Time.time + delay; }
 		public void Stop() { m_Playing = false; m_Paused = false; m_Time = 0f; }

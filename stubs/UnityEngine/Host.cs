@@ -77,6 +77,7 @@ namespace UnityEngine
 		internal static void EnabledChanged(Behaviour b)
 		{
 			if (b is MonoBehaviour mb) EnableIfNeeded(mb);
+			if (b is AudioSource a && !a.enabled) a.Stop();
 		}
 
 		internal static void Activated(GameObject go)
@@ -89,6 +90,7 @@ namespace UnityEngine
 		{
 			foreach (var c in go.m_Components.ToArray())
 				if (c is MonoBehaviour mb) { EnableIfNeeded(mb); StopCoroutines(mb, r => true); }
+				else if (c is AudioSource a) a.Stop();
 		}
 
 		static void Call(MonoBehaviour mb, string message)
