@@ -236,7 +236,7 @@ public class EZCamera : UnityBehaviour
 
                 // Border sizes are multiplied by the camera scale only in the Resize modes; the
                 // other modes keep their pixel borders apart from the depth factor.
-                if(sprite.usePatch9!=Patch9.No){
+                if(sprite.usePatch9!=Patch9.None){
                     float f = 1.0f; 
                     if(sprite.usePatch9==Patch9.DefaultResize || sprite.usePatch9==Patch9.SeperateUVResize){
                         f = m_CameraScale; 

@@ -379,10 +379,10 @@ public class UISlideList : UnityBehaviour, IUIScrollBase, IUIObject {
 		// the left with a pitch of 100 adds 1.5 to the starting position.
 		Vector3 diff = startMousePosition - lastMousePosition;
 		if(orientation == ORIENTATION.HORIZONTAL) {
-			scrollPosition = diff.x / (viewableArea.x + itemSpacing) + moveStartScrollPosition;
+			scrollPosition = diff.x / (viewableAreaActual.x + itemSpacingActual) + moveStartScrollPosition;
 		}
 		else {
-			scrollPosition = diff.y / (viewableArea.y + itemSpacing) + moveStartScrollPosition;
+			scrollPosition = diff.y / (viewableAreaActual.y + itemSpacingActual) + moveStartScrollPosition;
 		}	
 
 		// Wrapping keeps the position in [0, count); otherwise travel beyond either end is halved

@@ -205,7 +205,7 @@ public class ResultAlbum : ContentsPanelBase {
 			instantiatedListItem.transform.localPosition = Vector3.zero;
 			
 			List<GameObject> pObjArray = new List<GameObject>() ;
-			EZCamera.GetAllGUIObject(instantiatedListItem, ref pObjArray) ;
+			EZCamera.GetAllGUIObject(instantiatedListItem, ref pObjArray, false) ;
 			EZCamera.Rescale(ref pObjArray) ;
 			
 			// On non-HD devices sprites switch to half-size textures; a sprite with no texture is
