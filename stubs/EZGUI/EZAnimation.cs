@@ -328,19 +328,20 @@ public class AnimateFadeAlpha : EZAnimation
 		SetAlpha(SubjectObject, m_from + (m_to - m_from) * f, true, m_includeInactive);
 	}
 
-	/// Sets the alpha of the sprites and texts on obj (and under it, when recursive).
+	/// Sets the alpha of the sprites and texts on obj (and under it, when recursive). The
+	/// project's own texts take it through their SetFadeAlpha(float).
 	internal static void SetAlpha(GameObject obj, float alpha, bool recursive, bool includeInactive)
 	{
-		var sprites = recursive ? obj.GetComponentsInChildren<SpriteRoot>(includeInactive) : obj.GetComponents<SpriteRoot>();
-		foreach (SpriteRoot s in sprites) { Color c = s.color; c.a = alpha; s.SetColor(c); }
-		var texts = recursive ? obj.GetComponentsInChildren<SpriteText>(includeInactive) : obj.GetComponents<SpriteText>();
-		foreach (SpriteText t in texts) { Color c = t.color; c.a = alpha; t.SetColor(c); }
-		var ftTexts = recursive ? obj.GetComponentsInChildren<FT_Text>(includeInactive) : obj.GetComponents<FT_Text>();
-		foreach (FT_Text t in ftTexts) t.SetFadeAlpha(alpha);
+		if (!includeInactive && !obj.activeSelf) return;
+		foreach (SpriteRoot s in obj.GetComponents<SpriteRoot>()) { Color c = s.color; c.a = alpha; s.SetColor(c); }
+		foreach (SpriteText t in obj.GetComponents<SpriteText>()) { Color c = t.color; c.a = alpha; t.SetColor(c); }
+		obj.SendMessage("SetFadeAlpha", alpha, SendMessageOptions.DontRequireReceiver);
+		if (!recursive) return;
+		foreach (Transform child in obj.transform) SetAlpha(child.gameObject, alpha, true, includeInactive);
 	}
 }
 
-/// Changes the colour of the sprite or text on an object from one colour to another.
+/// Changes the colour of the sprite or sprite text on an object from one colour to another.
 public class FadeSprite : EZAnimation
 {
 	Color m_begin, m_dest;
@@ -360,7 +361,6 @@ public class FadeSprite : EZAnimation
 		GameObject obj = SubjectObject;
 		foreach (SpriteRoot s in obj.GetComponents<SpriteRoot>()) s.SetColor(c);
 		foreach (SpriteText t in obj.GetComponents<SpriteText>()) t.SetColor(c);
-		foreach (FT_Text t in obj.GetComponents<FT_Text>()) t.SetColor(c);
 	}
 }
 
