@@ -65,10 +65,6 @@ public interface IUIListObject : IUIObject
 /// A control drawn by an animated sprite: one animation per state.
 public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 {
-	/// Text of the control's label.
-	public string text = "";
-	public float textOffsetZ;
-	public SpriteText spriteText;
 	/// Method sent to scriptWithMethodToInvoke when whenToInvoke comes, after delay seconds.
 	public MonoBehaviour scriptWithMethodToInvoke;
 	public string methodToInvoke = "";
@@ -95,16 +91,6 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 	{
 		get { return container; }
 		set { container = value; }
-	}
-
-	public virtual string Text
-	{
-		get { return text; }
-		set
-		{
-			text = value;
-			if (spriteText != null) spriteText.Text = value;
-		}
 	}
 
 	public virtual EZTransitionList[] Transitions
@@ -185,7 +171,6 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 		if ((flags & ControlCopyFlags.Appearance) == ControlCopyFlags.Appearance) base.Copy(s);
 		var src = s as AutoSpriteControlBase;
 		if (src == null) return;
-		if ((flags & ControlCopyFlags.Text) == ControlCopyFlags.Text) Text = src.text;
 		if ((flags & ControlCopyFlags.Invocation) == ControlCopyFlags.Invocation)
 		{
 			scriptWithMethodToInvoke = src.scriptWithMethodToInvoke;
@@ -221,14 +206,13 @@ public class ControlBase : UnityBehaviour
 	}
 }
 
-/// A push button: NORMAL, OVER, ACTIVE (pressed, also DOWN) and DISABLED, each shown by the
+/// A push button: NORMAL, ACTIVE (pressed, also DOWN) and DISABLED, each shown by the
 /// animation of the same index.
 public class UIButton : AutoSpriteControlBase
 {
 	public enum CONTROL_STATE
 	{
 		NORMAL,
-		OVER,
 		ACTIVE,
 		DOWN = ACTIVE,
 		DISABLED,
@@ -236,9 +220,7 @@ public class UIButton : AutoSpriteControlBase
 
 	/// Whether holding the button repeats its action (UIActionBtn).
 	public bool repeat;
-	public TextureAnim[] states = {
-		new TextureAnim("Normal"), new TextureAnim("Over"), new TextureAnim("Active"), new TextureAnim("Disabled"),
-	};
+	public TextureAnim[] states = { new TextureAnim("Normal"), new TextureAnim("Active"), new TextureAnim("Disabled") };
 
 	[SerializeField] protected CONTROL_STATE m_ctrlState = CONTROL_STATE.NORMAL;
 

@@ -11,9 +11,8 @@ public abstract class EZAnimation
 {
 	public enum ANIM_TYPE
 	{
-		AnimClip, FadeSprite, FadeMaterial, FadeText, Translate, PunchPosition, Crash, SmoothCrash,
-		Shake, Scale, PunchScale, Rotate, PunchRotation, ShakeRotation, SmoothPunch, FadeAudio,
-		TranslateScreen, RotateEuler,
+		/// Local scale from vec to vec2.
+		Scale,
 		/// Alpha of the subject's sprite or text (project addition).
 		Alpha, ALPHA = Alpha,
 		/// Colour of the subject's sprite or text (project addition).
@@ -118,16 +117,16 @@ public abstract class EZAnimation
 	// --- one running animation ---
 
 	protected object subject;
-	public float duration;
-	public float delay;
-	public Interpolator interpolator;
+	protected float duration;
+	protected float delay;
+	protected Interpolator interpolator;
 	protected CompletionDelegate startDelegate;
 	protected CompletionDelegate completedDelegate;
 	protected float elapsed;
 	protected bool started;
 	protected bool running;
 
-	public bool Running { get { return running; } }
+	internal bool Running { get { return running; } }
 
 	public object GetSubject() { return subject; }
 
@@ -195,7 +194,7 @@ public abstract class EZAnimation
 	}
 
 	/// Stops where it is; with end, jumps to the end value first. No delegate is called.
-	public void Stop(bool end)
+	internal void Stop(bool end)
 	{
 		if (!running) return;
 		if (end && !SubjectGone())

@@ -53,8 +53,6 @@ public class EZTransition
 		set { St.mainSubject = value; }
 	}
 
-	public bool IsRunning() { return m_running.Count > 0; }
-
 	public void AddSubSubject(GameObject go)
 	{
 		if (go != null && !m_subSubjects.Contains(go)) m_subSubjects.Add(go);
@@ -121,19 +119,11 @@ public class EZTransition
 		switch (type)
 		{
 			case EZAnimation.ANIM_TYPE.Alpha:
-			case EZAnimation.ANIM_TYPE.FadeSprite:
-			case EZAnimation.ANIM_TYPE.FadeText:
-			case EZAnimation.ANIM_TYPE.FadeMaterial:
 				return AnimateAction.Do(go, null, f => AnimateFadeAlpha.SetAlpha(go, p.floatVal + (p.floatVal2 - p.floatVal) * f, false, true), interp, p.duration, p.delay, end);
 			case EZAnimation.ANIM_TYPE.COLOR:
 				return FadeSprite.Do(go, p.mode, p.color, p.color2, interp, p.duration, p.delay, null, end);
 			case EZAnimation.ANIM_TYPE.Scale:
 				return AnimateScale.Do(go, p.mode, p.vec, p.vec2, interp, p.duration, p.delay, null, end);
-			case EZAnimation.ANIM_TYPE.Translate:
-				return AnimatePosition.Do(go, p.mode, p.vec, p.vec2, false, false, false, false, interp, p.duration, p.delay, null, end);
-			case EZAnimation.ANIM_TYPE.Rotate:
-			case EZAnimation.ANIM_TYPE.RotateEuler:
-				return AnimateRotation.Do(go, p.mode, p.vec, p.vec2, interp, p.duration, p.delay, null, end);
 			case EZAnimation.ANIM_TYPE.WhiteOut:
 				{
 					// Starts white and fades back (floatVal to floatVal2 of the way) to the colour the
@@ -161,6 +151,4 @@ public class EZTransitionList
 {
 	public EZTransition[] list = new EZTransition[0];
 
-	public EZTransitionList() { }
-	public EZTransitionList(EZTransition[] l) { list = l; }
 }

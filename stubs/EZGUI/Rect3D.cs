@@ -6,13 +6,6 @@ public struct Rect3D
 {
 	Vector3 m_tl, m_tr, m_bl;
 
-	public Vector3 topLeft { get { return m_tl; } }
-	public Vector3 topRight { get { return m_tr; } }
-	public Vector3 bottomLeft { get { return m_bl; } }
-	public Vector3 bottomRight { get { return m_tr + (m_bl - m_tl); } }
-
-	public Rect3D(Vector3 tl, Vector3 tr, Vector3 bl) { m_tl = tl; m_tr = tr; m_bl = bl; }
-
 	public void FromPoints(Vector3 tl, Vector3 tr, Vector3 bl) { m_tl = tl; m_tr = tr; m_bl = bl; }
 
 	// Moves the three corners by the matrix.
@@ -32,7 +25,7 @@ public struct Rect3D
 	// The x/y extent of the corners as a Rect (x = left, y = bottom).
 	public Rect GetRect()
 	{
-		Vector3 br = bottomRight;
+		Vector3 br = m_tr + (m_bl - m_tl);
 		float xMin = Mathf.Min(Mathf.Min(m_tl.x, m_tr.x), Mathf.Min(m_bl.x, br.x));
 		float xMax = Mathf.Max(Mathf.Max(m_tl.x, m_tr.x), Mathf.Max(m_bl.x, br.x));
 		float yMin = Mathf.Min(Mathf.Min(m_tl.y, m_tr.y), Mathf.Min(m_bl.y, br.y));

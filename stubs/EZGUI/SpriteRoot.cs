@@ -123,7 +123,6 @@ public abstract class SpriteRoot : UnityBehaviour
 		UPPER_LEFT, UPPER_CENTER, UPPER_RIGHT,
 		MIDDLE_LEFT, MIDDLE_CENTER, MIDDLE_RIGHT,
 		BOTTOM_LEFT, BOTTOM_CENTER, BOTTOM_RIGHT,
-		TEXTURE_OFFSET
 	}
 
 	public delegate void SpriteUpdateDelegate();
@@ -139,7 +138,6 @@ public abstract class SpriteRoot : UnityBehaviour
 	public bool persistent;
 	public bool managed;
 	public int drawLayer;
-	public bool hideAtStart;
 	public Camera renderCamera;
 	public SpriteManager manager;
 	/// Texture area in pixels (left, bottom) and size, used by Setup and CalcSize.
@@ -180,8 +178,7 @@ public abstract class SpriteRoot : UnityBehaviour
 	protected override void DoStart()
 	{
 		m_started = true;
-		if (hideAtStart) Hide(true);
-		else if (m_hidden) m_spriteMesh.Hide(true);
+		if (m_hidden) m_spriteMesh.Hide(true);
 	}
 
 	protected void InitMesh()
@@ -276,8 +273,8 @@ public abstract class SpriteRoot : UnityBehaviour
 	// Left, right, top and bottom of the sprite around its origin.
 	void Edges(out float l, out float r, out float t, out float b)
 	{
-		int col = anchor == ANCHOR_METHOD.TEXTURE_OFFSET ? 1 : (int)anchor % 3;
-		int row = anchor == ANCHOR_METHOD.TEXTURE_OFFSET ? 1 : (int)anchor / 3;
+		int col = (int)anchor % 3;
+		int row = (int)anchor / 3;
 		l = col == 0 ? 0f : col == 1 ? -width * 0.5f : -width;
 		t = row == 0 ? 0f : row == 1 ? height * 0.5f : height;
 		l += offset.x;

@@ -77,9 +77,6 @@ public abstract class SpriteBase : SpriteRoot
 {
 	public delegate void AnimCompleteDelegate(SpriteBase sprite);
 
-	public bool playAnimOnStart;
-	public int defaultAnim;
-
 	[SerializeField] protected int curAnimIndex = -1;
 	protected UVAnimation curAnim;
 	protected bool animating;
@@ -95,13 +92,6 @@ public abstract class SpriteBase : SpriteRoot
 	public void SetAnimCompleteDelegate(AnimCompleteDelegate del) { animCompleteDelegate = del; }
 
 	protected abstract UVAnimation[] Animations { get; }
-
-	protected override void DoStart()
-	{
-		base.DoStart();
-		if (playAnimOnStart && curAnimIndex < 0 && defaultAnim < Animations.Length)
-			PlayAnim(defaultAnim);
-	}
 
 	public void PlayAnim(UVAnimation anim)
 	{

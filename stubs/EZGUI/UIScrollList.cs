@@ -16,7 +16,6 @@ public class UIScrollList : UnityBehaviour, IUIObject, IUIScrollBase
 	public ORIENTATION orientation = ORIENTATION.VERTICAL;
 	public Vector2 viewableArea;
 	public float itemSpacing;
-	public GameObject[] sceneItems = new GameObject[0];
 	public bool detargetOnDisable;
 	public float dragThreshold = float.NaN;
 
@@ -55,11 +54,6 @@ public class UIScrollList : UnityBehaviour, IUIObject, IUIScrollBase
 	public bool DetargetOnDisable { get { return detargetOnDisable; } set { detargetOnDisable = value; } }
 	public IUIContainer Container { get { return container; } set { container = value; } }
 	public float DragThreshold { get { return float.IsNaN(dragThreshold) ? UIManager.instance.dragThreshold : dragThreshold; } }
-
-	protected override void DoStart()
-	{
-		foreach (GameObject go in sceneItems) AddItem(go);
-	}
 
 	public IUIListObject GetItem(int index) { return index >= 0 && index < items.Count ? items[index] : null; }
 
