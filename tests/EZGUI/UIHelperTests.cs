@@ -22,6 +22,8 @@ public class UIHelperTests : EngineTest
 		camera.orthographic = true;
 		camera.orthographicSize = Screen.height * 0.5f;
 
+		// The layout is scaled by the camera scale (here 2: 400 becomes 800-pixel pages).
+		EZCamera.m_CameraScale = 2f;
 		var list = new GameObject("pages").AddComponent<UISlideList>();
 		list.orientation = UISlideList.ORIENTATION.HORIZONTAL;
 		list.viewableArea = new Vector2(400f, 300f);
@@ -40,10 +42,11 @@ public class UIHelperTests : EngineTest
 		Assert.True(pages[0].active);
 		Assert.False(pages[1].active);
 
-		// A drag of 180 pixels to the left on 400-pixel pages, then a flick on release.
+		// A drag of 180 pixels to the left moves the page with the finger, then a flick on release.
 		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.PRESS, 600f, 600f));
 		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.DRAG, 600f, 450f));
 		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.DRAG, 600f, 420f));
+		Assert.Equal(-180f, pages[0].transform.localPosition.x, 3);
 		Assert.Empty(changes);
 		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.RELEASE, 600f, 380f));
 		Host.RunFor(0.5f);
@@ -53,6 +56,12 @@ public class UIHelperTests : EngineTest
 		Assert.True(pages[1].active);
 		Assert.False(pages[0].active);
 		Assert.Equal(0f, pages[1].transform.localPosition.x, 3);
+	}
+
+	public override void Dispose()
+	{
+		EZCamera.m_CameraScale = 1f;
+		base.Dispose();
 	}
 
 	[Fact]
