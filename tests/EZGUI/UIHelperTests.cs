@@ -68,7 +68,7 @@ public class UIHelperTests : EngineTest
 	public void NumericCountsUpToItsNewValueOverItsDelayAndThenCallsItsEndHandler()
 	{
 		var numeric = new GameObject("score").AddComponent<UINumeric>();
-		numeric.delayTime = 0.3f;
+		numeric.delayTime = 0.5f;
 		int ended = 0;
 		numeric.OnEndedCountValue = () => ended++;
 		Host.Step();
@@ -85,7 +85,7 @@ public class UIHelperTests : EngineTest
 		}
 
 		Assert.Equal(1, ended);
-		Assert.True(clock.Elapsed.TotalSeconds >= 0.25);
+		Assert.True(clock.Elapsed.TotalSeconds >= 0.45);
 		Assert.Equal("1000", numeric.Text);
 		Assert.Contains(shown, v => v > 0 && v < 1000);
 		for (int i = 1; i < shown.Count; i++) Assert.True(shown[i] >= shown[i - 1]);
