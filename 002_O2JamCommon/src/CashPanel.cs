@@ -40,7 +40,7 @@ public class CashPanel : UnityBehaviour
     /// Shows the panel with both purchase controls hidden; UpdatePurchaseType decides which one
     /// appears later.
     /// </summary>
-    public void Active(CashPanel.delegateUpdateMusicSelect _UpdateMusicSelectHandler)
+    public void Active(CashPanel.delegateUpdateMusicSelect _UpdateMusicSelectHandler = null)
     {
         gameObject.SetActiveRecursively(true);
         if (m_imgPurchase != null) m_imgPurchase.gameObject.SetActiveRecursively(false);

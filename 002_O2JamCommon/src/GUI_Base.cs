@@ -532,7 +532,7 @@ public class GUI_Base : UnityBehaviour
 	/// With _bUsedAlpha set to false the blocker is fully opaque (alpha 1). Otherwise it uses
 	/// BlockInputDefaultAlpha (0.5 by default).
 	/// </summary>
-	public void BlockInput(bool bShow, bool withIndicator, bool _bUsedAlpha = true)
+	public void BlockInput(bool bShow, bool withIndicator = false, bool _bUsedAlpha = true)
 	{
 		if (bShow == false)
 		{
@@ -891,13 +891,13 @@ public class GUI_Base : UnityBehaviour
 
 	#region : Popup
 	public PopupBackground Popup(PopupControl.Kind kind,
-		PopupControl.delegatePopupNotify notifyHandler)
+		PopupControl.delegatePopupNotify notifyHandler = null)
 	{
 		return Popup(kind, Vector3.zero, notifyHandler, null);
 	}
 
 	public PopupBackground Popup(PopupControl.Kind kind,
-		Vector3 position, PopupControl.delegatePopupNotify notifyHandler)
+		Vector3 position, PopupControl.delegatePopupNotify notifyHandler = null)
 	{
 		return Popup(kind, position, notifyHandler, null);
 	}
@@ -946,7 +946,7 @@ public class GUI_Base : UnityBehaviour
 	}
 
 
-	public PopupBackground Popup(AlertData.AlertType alertType, PopupControl.delegatePopupNotify notifyHandler)
+	public PopupBackground Popup(AlertData.AlertType alertType, PopupControl.delegatePopupNotify notifyHandler = null)
 	{
 		PopupBackground pb = m_PopupControl.Show(alertType, new Vector3(0, 0, transform.position.z - mNextPopupZ), OnPopupClose, notifyHandler);
 

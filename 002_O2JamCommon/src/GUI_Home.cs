@@ -291,7 +291,7 @@ public class GUI_Home : GUIBehaviour
 
 		info.msg = string.Format(GlobalData.GetString(StringDataEnum.UITEXT.LELVEL_UP_LADER), info.classType.ToString());
 		PopupBackground p;
-		if(reward.reward1_Type == (int)LevelUpReward.RewardType.NONE && reward.reward2_Type == (int)LevelUpReward.RewardType.NONE)
+		if(reward.reward1_Type == eLevelRewardType.NONE && reward.reward2_Type == eLevelRewardType.NONE)
 		{
 			p = GUI_Main.Instance.Popup( PopupControl.Kind.ClassUp_Reward_NoItem, Vector3.zero, OnClickRewardPopup );
 		}

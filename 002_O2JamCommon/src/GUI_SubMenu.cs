@@ -576,7 +576,7 @@ public class GUI_SubMenu : UnityBehaviour
             }
 
             if (GlobalData.Instance.g_eRequestMusiclistType == GlobalEnum.REQUEST_MUSICLIST_TYPE.BASIC 
-                && GlobalData.Instance.g_eRequestMusiclistBasicType == MUSIC_LIST_TYPE.NORMAL)                            // 전체 --> ALL
+                && GlobalData.Instance.g_eRequestMusiclistBasicType == MUSIC_LIST_TYPE.ALL)                            // 전체 --> ALL
             {
                 // GetButton can return null here if the selected or target menu is not in the
                 // current list.

@@ -1169,7 +1169,7 @@ public class GUI_Title : GUIBehaviour
 
         // The tutorial is a child of this screen at local zero; EZCamera rescaling and sorting
         // must follow the parenting so it lines up with the current camera scale.
-        var pObj = PrefabLoad(m_strTutorialPrefab);
+        var pObj = GUI_Base.PrefabLoad(m_strTutorialPrefab);
         var pGO = (GameObject)Instantiate(pObj);
 
         pGO.transform.parent = gameObject.transform;

@@ -425,6 +425,15 @@ public class GlobalEnum
         GameOver,
     }
 
+    /// <summary>
+    /// Currency a song is bought with (G2C purchase_type values): Coin = 1, Gem = 2.
+    /// </summary>
+    public enum PurchaseMusicType
+    {
+        Coin = 1,
+        Gem = 2,
+    }
+
     //For Market Review
     public enum ReviewType
     {

@@ -12,7 +12,7 @@ using BRIVONOR;
 
 public class NetworkHandler : Singleton<NetworkHandler>
 {
-	public delegate void PacketHandler<T>(T packet);
+	public delegate void delegateOnReceivedPacket<T>(T packet);
 	public delegate void ServerConnectedHandler(ServerType server);
 	public delegate void ServerDisconnectedHandler(ServerType server, int error, string err_msg);
 
@@ -56,16 +56,16 @@ public class NetworkHandler : Singleton<NetworkHandler>
 		foreach (Delegate handler in list.ToArray())
 		{
 			if (list.Contains(handler))
-				((PacketHandler<T>)handler)(packet);
+				((delegateOnReceivedPacket<T>)handler)(packet);
 		}
 	}
 
-	public void Add_G2C_Handler<T>(PacketHandler<T> handler)
+	public void Add_G2C_Handler<T>(delegateOnReceivedPacket<T> handler)
 	{
 		AddHandler(m_G2C_Handlers, typeof(T), handler);
 	}
 
-	public void Remove_G2C_Handler<T>(PacketHandler<T> handler)
+	public void Remove_G2C_Handler<T>(delegateOnReceivedPacket<T> handler)
 	{
 		RemoveHandler(m_G2C_Handlers, typeof(T), handler);
 	}
@@ -75,12 +75,12 @@ public class NetworkHandler : Singleton<NetworkHandler>
 		Trigger(m_G2C_Handlers, packet);
 	}
 
-	public void Add_L2C_Handler<T>(PacketHandler<T> handler)
+	public void Add_L2C_Handler<T>(delegateOnReceivedPacket<T> handler)
 	{
 		AddHandler(m_L2C_Handlers, typeof(T), handler);
 	}
 
-	public void Remove_L2C_Handler<T>(PacketHandler<T> handler)
+	public void Remove_L2C_Handler<T>(delegateOnReceivedPacket<T> handler)
 	{
 		RemoveHandler(m_L2C_Handlers, typeof(T), handler);
 	}

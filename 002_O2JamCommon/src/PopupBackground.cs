@@ -428,7 +428,7 @@ public class PopupBackground : UnityBehaviour {
     }
 
     // 팝업 방해금지(라이브씬 에서 캐릭터 노티스 배경 가리기 위해 m_Popup = m_PopupBg 임)
-    public void EnableBackgroundTranslate(bool _isTranslate)
+    public void EnableBackgroundTranslate(bool _isTranslate = true)
     {
         // Hides or shows the sprite of every background, not only the active one, so a later kind
         // switch keeps the same state.

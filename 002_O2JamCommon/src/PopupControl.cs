@@ -118,7 +118,7 @@ public class PopupControl : UnityBehaviour
 		return Show(Kind.Alert, basePosition, closeHandler, notifyHandler, alertData, null);
 	}
 
-	public PopupBackground Show(Kind kind, Vector3 basePosition, delegatePopupClose closeHandler, delegatePopupNotify notifyHandler)
+	public PopupBackground Show(Kind kind, Vector3 basePosition, delegatePopupClose closeHandler = null, delegatePopupNotify notifyHandler = null)
 	{
 		return Show(kind, basePosition, closeHandler, notifyHandler, (AlertData)null);
 	}

@@ -71,7 +71,7 @@ public class TouchTip : UnityBehaviour
 		m_fTipButtonHeight = m_btnTipLower.height;
 	}
 
-	public void Show( GameObject _objParent, string _strText, bool _bUp, delegateOnClicked _OnClickedHandler, bool _bUseExtendWidth = false )
+	public void Show( GameObject _objParent, string _strText, bool _bUp = false, delegateOnClicked _OnClickedHandler = null, bool _bUseExtendWidth = false )
 	{
 		Clear();
 		m_bShow = true;
