@@ -82,8 +82,8 @@ public class NetworkTests
 
         L2C_LoginAck loginAck = null;
         G2C_GetRefreshedMyInfoAck myInfo = null;
-        NetworkHandler.PacketHandler<L2C_LoginAck> onLogin = packet => loginAck = packet;
-        NetworkHandler.PacketHandler<G2C_GetRefreshedMyInfoAck> onMyInfo = packet => myInfo = packet;
+        NetworkHandler.delegateOnReceivedPacket<L2C_LoginAck> onLogin = packet => loginAck = packet;
+        NetworkHandler.delegateOnReceivedPacket<G2C_GetRefreshedMyInfoAck> onMyInfo = packet => myInfo = packet;
         NetworkHandler.Instance.Add_L2C_Handler(onLogin);
         NetworkHandler.Instance.Add_G2C_Handler(onMyInfo);
         NetworkHandler.Instance.OnServerConnectedHandler = server =>
