@@ -10,7 +10,7 @@ public class CollectionSingleAlbum : AlbumBase
     public FT_Text  m_TitleText;    // 앨범 이름
     public FT_Text  m_UsableText;   // 피스수
     
-    public void Init( int _nPage, AddMusicInfo _lstMusicInfo, delegateOnSelected selectedHandler )
+    public override void Init( int _nPage, AddMusicInfo _lstMusicInfo, delegateOnSelected selectedHandler )
     {       
         base.Init( _nPage, _lstMusicInfo, selectedHandler );
         

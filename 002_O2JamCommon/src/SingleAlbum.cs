@@ -10,7 +10,7 @@ public class SingleAlbum : AlbumBase
 	public SimpleSprite m_PointIcon;
 	public SimpleSprite m_GemIcon;
 
-	public void Init(int _nPage, AddMusicInfo _lstMusicInfo, delegateOnSelected selectedHandler)
+	public override void Init(int _nPage, AddMusicInfo _lstMusicInfo, delegateOnSelected selectedHandler)
 	{
 		base.Init(_nPage, _lstMusicInfo, selectedHandler);
 

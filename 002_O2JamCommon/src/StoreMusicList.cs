@@ -463,9 +463,18 @@ public class StoreMusicList : UnityBehaviour
 	}
 
 	
+	/// <summary>
+	/// The tile component on a pooled object. The store's tiles are SingleAlbum; a list whose pool
+	/// holds another tile prefab returns that tile here.
+	/// </summary>
+	protected virtual AlbumBase GetAlbum( GameObject obj )
+	{
+		return obj.GetComponent<SingleAlbum>();
+	}
+	
 	private void CloseObject( GameObject obj )
 	{
-		SingleAlbum controller = obj.GetComponent<SingleAlbum>();
+		AlbumBase controller = GetAlbum( obj );
 		if( controller != null ) controller.Close();
 	}
 	
@@ -620,7 +629,7 @@ public class StoreMusicList : UnityBehaviour
 				
 				itemObj.transform.localPosition = vpos;
 				
-				SingleAlbum music = itemObj.GetComponent<SingleAlbum>();
+				AlbumBase music = GetAlbum( itemObj );
 				music.Init( _nPage, info, new AlbumBase.delegateOnSelected( OnAlbumSelected ) );
 
 				yield return 0;
@@ -650,7 +659,7 @@ public class StoreMusicList : UnityBehaviour
 				
 				itemObj.transform.localPosition = vpos;
 				
-				SingleAlbum music = itemObj.GetComponent<SingleAlbum>();
+				AlbumBase music = GetAlbum( itemObj );
 				music.Init( _nPage, info, new AlbumBase.delegateOnSelected( OnAlbumSelected ) );
 	
 				yield return 0;
@@ -853,7 +862,7 @@ public class StoreMusicList : UnityBehaviour
 				
 				foreach( GameObject obj in container.AlbumObjList )
 				{
-					SingleAlbum uiController = obj.GetComponent<SingleAlbum>();
+					AlbumBase uiController = GetAlbum( obj );
 					if( uiController != null )
 					{
 						keyList.Add(uiController.GetKey());
@@ -872,7 +881,7 @@ public class StoreMusicList : UnityBehaviour
 				
 				foreach( GameObject obj in container.AlbumObjList )
 				{
-					SingleAlbum uiController = obj.GetComponent<SingleAlbum>();
+					AlbumBase uiController = GetAlbum( obj );
 					if( uiController != null )
 					{
 						uiController.BeginImageDownload();
@@ -893,7 +902,7 @@ public class StoreMusicList : UnityBehaviour
 			
 			foreach( GameObject obj in container.AlbumObjList )
 			{
-				SingleAlbum uiController = obj.GetComponent<SingleAlbum>();
+				AlbumBase uiController = GetAlbum( obj );
 				if( uiController != null )
 				{
 					uiController.SetAtlasMaterial( sharedMat, imageInfoList );
