@@ -45,6 +45,9 @@ public class PB_Application : UnityBehaviour
     {
         _Self = this;
         DontDestroyOnLoad(this);
+        Application.RegisterLogCallback(OnLogCallbackHandler);
+        if (UseSplash)
+            SplashInit();
         _isReady = true;
     }
 

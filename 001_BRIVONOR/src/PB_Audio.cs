@@ -951,7 +951,7 @@ public class PB_Audio : UnityBehaviour
 		// Keeps the original fade flag so the restarted timer applies the same fade-out rule.
 		object[] params1 = mMusicObjectList[idx].GetComponent<DRATERIA_TimedCallbackComponent>().Param;
 		
-		mMusicObjectList[idx].GetComponent<DRATERIA_TimedCallbackComponent>().Begin(mMusicObjectList[idx].audio.clip.length+fTime, _Self.OnPlayTimeoutHandler, params1);
+		mMusicObjectList[idx].GetComponent<DRATERIA_TimedCallbackComponent>().Begin(mMusicObjectList[idx].audio.clip.length-fTime, _Self.OnPlayTimeoutHandler, params1);
 	}
 	
 	public static void MusicResum()

@@ -72,11 +72,10 @@ public class PB_Initialize : UnityBehaviour
 			yield return StartCoroutine(PB_Application.DoRun());
 			
 			DRATERIA_LOG.LogDebug("== Application shutting down ==");
-			// UnInitialize clears isInit, so the Application.Quit just below is never reached
-			// after it.
+			// UnInitialize clears isInit; once it is cleared the application quits.
 			UnInitialize();
 			
-			if(isInit == true) 
+			if(isInit == false) 
 				Application.Quit();
 		}
 		else

@@ -258,7 +258,7 @@ public class GUI_Base : UnityBehaviour
 					|| GlobalData.Instance.g_ForcePlayHomeMusic == true)
 				{
 					PB_Audio.AllMusicStop(false);
-					PB_Audio.PlayMusic(m_mainBGM, true, PB_Audio.AudioFade.FadeInOut);
+					PB_Audio.PlayMusic(m_mainBGM, true, PB_Audio.AudioFade.Both);
 					GlobalData.Instance.g_ForcePlayHomeMusic = false;
 					// 해당 앨범으로 이동시 start 화면일때 백그라운드 무조건 정지상태가 되게
 					m_BackgroundScript.SetBackgroundActive(false);
@@ -274,7 +274,7 @@ public class GUI_Base : UnityBehaviour
 				if (GlobalData.Instance.g_LastGUI == GlobalEnum.GUIType.GamePlay)
 				{
 					PB_Audio.AllMusicStop(false);
-					PB_Audio.PlayMusic(m_mainBGM, true, PB_Audio.AudioFade.FadeInOut);
+					PB_Audio.PlayMusic(m_mainBGM, true, PB_Audio.AudioFade.Both);
 				}
 
 				// 홈의 하위 화면

@@ -7,7 +7,7 @@ public class GUI_Exit : GUIBehaviour
 
 	public override int GetGUIType()
 	{
-		return (int)GlobalEnum.GUIType.Exit;
+		return (int)GlobalEnum.GUIType.AndroidExit;
 	}
 
 	protected override void DoOnEnable()

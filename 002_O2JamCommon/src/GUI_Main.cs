@@ -519,7 +519,7 @@ public class GUI_Main : GUI_Base
     public void PlayMainBGM(bool _bImmediate)
     {
         PB_Audio.AllMusicStop( false );
-        PB_Audio.PlayMusic(m_mainBGM, _bImmediate, PB_Audio.AudioFade.FadeInOut);
+        PB_Audio.PlayMusic(m_mainBGM, _bImmediate, PB_Audio.AudioFade.Both);
     }
 
     public void UpdateTicketExpireTime()

@@ -436,7 +436,7 @@ public class GameResultContents : GUIBehaviour {
 		
 		GlobalData.Instance.g_NowPlayData.PlayClear();
 		
-		PB_Audio.AllMusicStop();
+		PB_Audio.AllMusicStop(false);
 		
 		ShowAdFresca = false;
 		pressedResultMenu = eResultMenuType.None;

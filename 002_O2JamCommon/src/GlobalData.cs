@@ -40,6 +40,7 @@ public class GlobalData
 	}
 	
 	private const int MAX_ACCUMULATE_PLAY_COUNT = 100;
+	public const int ONE_DAY_SECONDS = 24 * 60 * 60;
 	//------------------------------------
 	
 	
@@ -530,7 +531,7 @@ public class GlobalData
 		{
 			switch (value)
 			{
-			case GlobalEnum.OPTIMIZE.QUALITY:
+			case GlobalEnum.OPTIMIZE.HIGH_QUALITY:
 			{
 				mSavedData.mOptionData.EffectOn = true;
 				mSavedData.mOptionData.ImageOn = true;
@@ -576,7 +577,7 @@ public class GlobalData
 			bool isIt = true;
 			switch (mSavedData.mOptionData.Optimize)
 			{
-			case GlobalEnum.OPTIMIZE.QUALITY:
+			case GlobalEnum.OPTIMIZE.HIGH_QUALITY:
 			{
 				isIt &= mSavedData.mOptionData.EffectOn;
 				isIt &= mSavedData.mOptionData.ImageOn;
@@ -652,7 +653,7 @@ public class GlobalData
 			
 			return mSavedData.mChipData.Active;
 		}
-		set { mSavedData.mChipData.Active = value; }
+		set { mSavedData.mChipData.Active = value; SaveData(); }
 	}
 	
 	public GlobalEnum.CHIP ChipPassiveSelected
@@ -666,7 +667,7 @@ public class GlobalData
 			
 			return mSavedData.mChipData.Passive;
 		}
-		set { mSavedData.mChipData.Passive = value; }
+		set { mSavedData.mChipData.Passive = value; SaveData(); }
 	}
 
     public GlobalEnum.CHIP ChipPatternSelected
@@ -678,7 +679,7 @@ public class GlobalData
 
             return mSavedData.mChipData.Pattern;
         }
-        set { mSavedData.mChipData.Pattern = value; }
+        set { mSavedData.mChipData.Pattern = value; SaveData(); }
     }
 
     public void ChipSelectedForPacket( ref string _strSelected )
@@ -780,7 +781,7 @@ public class GlobalData
 		{
 			Debug.Log("ReviewType - : " + mSavedData.mSystemData.ShowReview + " PlayCount - : " + PlayCount + " MaxPlayCount - : " + MaxPlayCount);
 			//리뷰 할지. 아니면 계속뜨게 할지.
-			if (mSavedData.mSystemData.ShowReview == GlobalEnum.ReviewType.None && PlayCount >= MaxPlayCount)
+			if (mSavedData.mSystemData.ShowReview == GlobalEnum.ReviewType.Write && PlayCount >= MaxPlayCount)
 				return true;
 			
 			if (mSavedData.mSystemData.ShowReview == GlobalEnum.ReviewType.Later)
@@ -824,6 +825,7 @@ public class GlobalData
 				m_PrevPlayCountForFreeChip -= MAX_ACCUMULATE_PLAY_COUNT;
 			}
 		}
+		SaveData();
 	}
 
 	
@@ -863,7 +865,7 @@ public class GlobalData
 	
 	public GlobalEnum.HomeSub g_SelectedHome = GlobalEnum.HomeSub.Notice;
 	public bool g_SelectedStoreAtMusicSelect = false;
-	public GlobalEnum.ContentsSub g_ActiveContents = GlobalEnum.ContentsSub.Story;
+	public GlobalEnum.ContentsSub g_ActiveContents = GlobalEnum.ContentsSub.None;
 	public bool IsDemoPlay = true;
 	public bool g_SortDesc_Artist = true;
 	public bool g_SortDesc_Difficulty = true;
@@ -872,8 +874,8 @@ public class GlobalData
 	public bool g_ForcePlayHomeMusic = true;
 	public bool g_PrevMenuIsMyAlbum = false;
 	
-	public GlobalEnum.MainMenus MenuMainSelected = GlobalEnum.MainMenus.MUSICLIST;
-	public GlobalEnum.SubMenus MenuSubSelected = GlobalEnum.SubMenus.MUSICLIST_New;
+	public GlobalEnum.MainMenus MenuMainSelected = GlobalEnum.MainMenus.MUSICLIST_MusicList;
+	public GlobalEnum.SubMenus MenuSubSelected = GlobalEnum.SubMenus.MUSICLIST_All;
 	
 	public GlobalEnum.REQUEST_MUSICLIST_TYPE g_eRequestMusiclistType = GlobalEnum.REQUEST_MUSICLIST_TYPE.BASIC;
 	public MUSIC_LIST_TYPE g_eRequestMusiclistBasicType = MUSIC_LIST_TYPE.NEW;

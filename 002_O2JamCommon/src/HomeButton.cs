@@ -13,7 +13,7 @@ public class HomeButton : ButtonControl {
 	
 	public HomeButton.delegateHomeSelect OnHomeSelect { set { onHomeSelect = value; } }
 	
-	public GlobalEnum.HomeSub m_Menu = GlobalEnum.HomeSub.Free;
+	public GlobalEnum.HomeSub m_Menu = GlobalEnum.HomeSub.None;
 	
 	public PackedSprite m_TextSprite = null;
 	public PackedSprite m_IconSprite = null;
@@ -82,7 +82,7 @@ public class HomeButton : ButtonControl {
 	protected override void OnPostSelected(bool bSelect, bool notify)
 	{
 		
-		if( m_Menu == GlobalEnum.HomeSub.Free) return;
+		if( m_Menu == GlobalEnum.HomeSub.None) return;
 		
 		
 		UIStateToggleBtn btn = base.gameObject.GetComponent<UIStateToggleBtn>();

@@ -97,7 +97,7 @@ public class MenuContentsBase : UnityBehaviour
 		{
 			switch(mCurrentMainMenu)
 			{
-			case GlobalEnum.MainMenus.SingleMode:
+			case GlobalEnum.MainMenus.MUSICLIST_MusicList:
 				// The navigator shows whichever of the regular ticket time and the event ticket
 				// time is longer. If neither has time left, it shows the plain contents title.
 				if(GUI_Main.Instance.RemainTicketTime.TotalSeconds > 0 || GUI_Main.Instance.EventTicketTime.TotalSeconds > 0)

@@ -155,8 +155,13 @@ namespace UnityEngine
 			string text = message == null ? "Null" : message.ToString();
 			var w = type == LogType.Log ? Console.Out : Console.Error;
 			w.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
-			Application.s_LogCallback?.Invoke(text, e?.StackTrace ?? "", type);
+			// A log made inside the log callback is written but does not call it again.
+			if (s_InCallback) return;
+			s_InCallback = true;
+			try { Application.s_LogCallback?.Invoke(text, e?.StackTrace ?? "", type); }
+			finally { s_InCallback = false; }
 		}
+		[ThreadStatic] static bool s_InCallback;
 		public static void Log(object message) { Write(LogType.Log, message); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }

@@ -1,0 +1,38 @@
+using UnityEngine;
+using Xunit;
+
+public class AudioTests : EngineTest
+{
+	[Fact]
+	public void MusicFadesInOverTheFadeAndStopReleasesItsPlayer()
+	{
+		var audio = new GameObject("Audio").AddComponent<PB_Audio>();
+		audio.FadeInDuration = 1f;
+		audio.FadeOutDuration = 0.5f;
+		PB_Audio.SetMusicVolume(0.8f);
+		try
+		{
+			var clip = AudioClip.Create("theme", 44100 * 10, 2, 44100, false, false);
+			GameObject music = PB_Audio.PlayMusic(clip, true, PB_Audio.AudioFade.In);
+			AudioSource source = music.audio;
+			Assert.True(source.isPlaying);
+			Assert.Same(source, PB_Audio.GetMusic(0));
+
+			Host.RunFor(0.5f);
+			Assert.InRange(source.volume, 0.3f, 0.5f);
+			Host.RunFor(0.6f);
+			Assert.Equal(0.8f, source.volume, 3);
+
+			PB_Audio.StopAudio(music, false);
+			Host.RunFor(0.6f);
+			Assert.False(source.isPlaying);
+			Assert.True(music == null);
+			Assert.Null(PB_Audio.GetMusic(0));
+		}
+		finally
+		{
+			PB_Audio.SetMusicVolume(1f);
+			PB_Audio.AudioUnload();
+		}
+	}
+}
