@@ -695,7 +695,7 @@ public class FT_Manager : UnityBehaviour
         
         foreach (FT_Text text in m_Texts)
         {            
-            FT_Font font = GetFont(text.m_LanguageData.m_font);
+            FT_Font font = GetFont(text.m_RuntimeLanguageData.m_font);
 
             char c;
             string text_str = text.m_SettedText;

@@ -260,7 +260,7 @@ public class FT_Recycle : UnityBehaviour
         FT_Recycle RecycleDB = FT_Manager.m_dctRecycle[_eRecycleType];
 
         //copy recycletext's language speicfic data to target text.
-        BRIVONOR.ValueCopyFormatter.Instance.Copy<FT_Text.LanguageSpecificData>(RecycleDB.languageSpecificData, m_ftText.m_LanguageData);
+        BRIVONOR.ValueCopyFormatter.Instance.Copy<FT_Text.LanguageSpecificData>(RecycleDB.languageSpecificData, m_ftText.m_RuntimeLanguageData);
 
         // CalcVertices must run before the UV lookup, because m_SettedText, which may differ from
         // _strText, is the string whose characters are looked up.

@@ -34,7 +34,8 @@ public class FT_Text : UnityBehaviour
 			}
 		}
 
-		private TextAsset _font;
+		// Public so that the copies into the runtime data (ValueCopyFormatter, public fields only) keep the font.
+		public TextAsset _font;
 		public float m_maxWidth = 0f;
 		public bool m_useTruncate = false;
 		public string m_truncateText = "...";

@@ -404,11 +404,11 @@ public class GUI_Home : GUIBehaviour
 				
 				// Japanese builds open the update page with lang=kr. Chinese locales go to the
 				// China mobile helper instead of a web page.
-				if (BRIVONOR.FT_Manager.Language == LocalizeType.ja_JP)
+				if (FT_Manager.Language == LocalizeType.Japanese)
 				{
 					Application.OpenURL("http://game-updates.example/update/?lang=kr");					
 				}
-				else if (BRIVONOR.FT_Manager.Language == LocalizeType.zh_CN || BRIVONOR.FT_Manager.Language == LocalizeType.zh_TW)
+				else if (FT_Manager.Language == LocalizeType.Simplified_Chinese || FT_Manager.Language == LocalizeType.Traditional_Chinese)
 				{
 					SOLVETRA_ChinaMobil_Helper.Instance.moreGame();
 				}

@@ -164,8 +164,8 @@ public class GUI_OptimizePresetPopup : UnityBehaviour
 
 		// Korean and other languages use different icon animation pairs: 1/0 for Korean, 3/2
 		// otherwise.
-		int	activeColor = (FT_Manager.Language == BRIVONOR.LocalizeType.LC_K ? 1 : 3);
-		int	disableColor = (FT_Manager.Language == BRIVONOR.LocalizeType.LC_K ? 0 : 2);
+		int	activeColor = (FT_Manager.Language == BRIVONOR.LocalizeType.Korean ? 1 : 3);
+		int	disableColor = (FT_Manager.Language == BRIVONOR.LocalizeType.Korean ? 0 : 2);
 		
 		int	colorAnim = (bCheck == true ? activeColor : disableColor);
 

@@ -41,11 +41,11 @@ public class GUI_Tutorial_Chip : UnityBehaviour
     /// </summary>
     void LoadMaterial()
     {
-        if ((FT_Manager.Language == BRIVONOR.LocalizeType.ENGLISH) && (GlobalData.Instance.CurrentDisplay == ScreenOrientation.Landscape))
+        if ((FT_Manager.Language == BRIVONOR.LocalizeType.English) && (GlobalData.Instance.CurrentDisplay == ScreenOrientation.Landscape))
         {
             m_eMaterialType = GlobalEnum.SubMaterialType.Tutorial_Chip_L_En;
         }
-        else if ((FT_Manager.Language == BRIVONOR.LocalizeType.ENGLISH) && (GlobalData.Instance.CurrentDisplay == ScreenOrientation.Portrait))
+        else if ((FT_Manager.Language == BRIVONOR.LocalizeType.English) && (GlobalData.Instance.CurrentDisplay == ScreenOrientation.Portrait))
         {
             m_eMaterialType = GlobalEnum.SubMaterialType.Tutorial_Chip_P_En;
         }

@@ -24,7 +24,7 @@ public class GUI_Tutorial_Title : UnityBehaviour
     {
         base.DoOnEnable();
 
-        if (FT_Manager.Language == BRIVONOR.LocalizeType.ENGLISH)
+        if (FT_Manager.Language == BRIVONOR.LocalizeType.English)
         {
             m_nCurrentLanguage = nENGLISH;
         }
@@ -33,11 +33,11 @@ public class GUI_Tutorial_Title : UnityBehaviour
             m_nCurrentLanguage = nKOREAN;
         }
 
-        if ((FT_Manager.Language == BRIVONOR.LocalizeType.ENGLISH) && (GlobalData.Instance.CurrentDisplay == ScreenOrientation.Landscape))
+        if ((FT_Manager.Language == BRIVONOR.LocalizeType.English) && (GlobalData.Instance.CurrentDisplay == ScreenOrientation.Landscape))
         {
             m_eMaterialType = GlobalEnum.SubMaterialType.Tutorial_Title_L_En;
         }
-        else if ((FT_Manager.Language == BRIVONOR.LocalizeType.ENGLISH) && (GlobalData.Instance.CurrentDisplay == ScreenOrientation.Portrait))
+        else if ((FT_Manager.Language == BRIVONOR.LocalizeType.English) && (GlobalData.Instance.CurrentDisplay == ScreenOrientation.Portrait))
         {
             m_eMaterialType = GlobalEnum.SubMaterialType.Tutorial_Title_P_En;
         }

@@ -22,7 +22,7 @@ public class Main : UnityBehaviour
 	{
 		if ( GUILayout.Button("Show Recycle") == true )
 		{
-			m_ftRecycle.SetText( FT_Manager.RecycleType.MusicNumbering, m_strRecycle );
+			m_ftRecycle.SetText( FT_Manager.RecycleType.S200, m_strRecycle );
 		}
 		if ( GUILayout.Button("FT_Text vs FT_Recycle") == true )
 		{

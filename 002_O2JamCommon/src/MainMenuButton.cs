@@ -95,7 +95,7 @@ public class MainMenuButton : ButtonControl
 		m_TextSprite.gameObject.active = true;
 		m_Image.gameObject.active = true;
 		
-		bUseKorean = (FT_Manager.Language == BRIVONOR.LocalizeType.ko) == true;
+		bUseKorean = (FT_Manager.Language == BRIVONOR.LocalizeType.Korean) == true;
 		if(bUseKorean)
 		{
 			switch(m_Menu)

@@ -323,7 +323,7 @@ public class MaterialManager : O2Singleton<MaterialManager>
 	/// </summary>
 	void GetLocalizeMaterial(ref Material _material){
 		int index = -1;
-		if(FT_Manager.Language == BRIVONOR.LocalizeType.Korea)
+		if(FT_Manager.Language == BRIVONOR.LocalizeType.Korean)
 			index = 0;
 		else if(FT_Manager.Language == BRIVONOR.LocalizeType.English)
 			index = 1;

@@ -48,12 +48,12 @@ public class Music : UnityBehaviour
 
 		if(m_TitleRecycleText != null)
 		{
-			m_TitleRecycleText.SetText(FT_Manager.RecycleType.TITLE, musicInfo.title);
+			m_TitleRecycleText.SetText(FT_Manager.RecycleType.S20T240, musicInfo.title);
 		}
 		
 		if(m_LevelRecycleText != null)
 		{
-			m_LevelRecycleText.SetText(FT_Manager.RecycleType.DEFAULT, "Lv." + musicInfo.level.ToString());
+			m_LevelRecycleText.SetText(FT_Manager.RecycleType.S20T140, "Lv." + musicInfo.level.ToString());
 		}
 
 		

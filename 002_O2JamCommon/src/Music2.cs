@@ -54,10 +54,10 @@ public class Music2 : UnityBehaviour
 		{
 			Debug.Log("if (m_musicInfo == null)");
 			((AutoSpriteBase)m_bar).PlayAnim(0);
-			m_levelRecycle.SetText(FT_Manager.RecycleType.LEVEL, string.Empty);
-			m_levelIconRecycle.SetText(FT_Manager.RecycleType.LEVEL, string.Empty);
-			m_name.SetText(FT_Manager.RecycleType.NAME, string.Empty);
-			m_artist.SetText(FT_Manager.RecycleType.LEVEL, string.Empty);
+			m_levelRecycle.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
+			m_levelIconRecycle.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
+			m_name.SetText(FT_Manager.RecycleType.S28T240, string.Empty);
+			m_artist.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
 			
 			((SpriteBase)m_levelBG).Hide(true);
 			((SpriteBase)m_rankBG).Hide(true);
@@ -125,8 +125,8 @@ public class Music2 : UnityBehaviour
 			((AutoSpriteBase)m_bar).PlayAnim(1);
 			((AutoSpriteBase)m_icon).PlayAnim(1);
 			((SpriteBase)m_albumClick).Hide(false);
-			m_levelRecycle.SetText(FT_Manager.RecycleType.LEVEL, string.Empty);
-			m_levelIconRecycle.SetText(FT_Manager.RecycleType.LEVEL, string.Empty);
+			m_levelRecycle.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
+			m_levelIconRecycle.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
 			
 			((SpriteBase)m_levelBG).Hide(true);
 			((SpriteBase)m_rankBG).Hide(true);
@@ -143,12 +143,12 @@ public class Music2 : UnityBehaviour
 			((AutoSpriteBase)m_bar).PlayAnim(0);
 			((AutoSpriteBase)m_icon).PlayAnim(0);
 			((SpriteBase)m_albumClick).Hide(true);
-			m_levelIconRecycle.SetText(FT_Manager.RecycleType.LEVEL, "Lv.");
+			m_levelIconRecycle.SetText(FT_Manager.RecycleType.S18T140, "Lv.");
 			((SpriteBase)m_levelBG).Hide(false);
 			((SpriteBase)m_rankBG).Hide(false);
 			((SpriteBase)m_rank).Hide(false);
 			
-			m_levelRecycle.SetText(FT_Manager.RecycleType.LEVEL, m_musicInfo.level.ToString());
+			m_levelRecycle.SetText(FT_Manager.RecycleType.S18T140, m_musicInfo.level.ToString());
 			
 			((SpriteBase)m_free).Hide(!m_musicInfo.is_featured);
 			
@@ -197,8 +197,8 @@ public class Music2 : UnityBehaviour
 	        }
 		}
 		
-		m_name.SetText(FT_Manager.RecycleType.NAME, m_musicInfo.title);
-		m_artist.SetText(FT_Manager.RecycleType.LEVEL, m_musicInfo.album_artist_name);
+		m_name.SetText(FT_Manager.RecycleType.S28T240, m_musicInfo.title);
+		m_artist.SetText(FT_Manager.RecycleType.S18T140, m_musicInfo.album_artist_name);
 		
 		// Levels up to 10 use colour 0, 11 to 20 colour 1, and 21 and above colour 2; m_levelColor
 		// needs three entries.

@@ -127,11 +127,11 @@ public class MusicLoading : UnityBehaviour
             //download albumImage
             m_ImageLoader[0].IsManuallyImage(mMusicData.album_asset_idx, DownloadData.DATA_TYPE.PlayBackground);
 
-            if (FT_Manager.Language == BRIVONOR.LocalizeType.ZH_SC)
+            if (FT_Manager.Language == BRIVONOR.LocalizeType.Simplified_Chinese)
             {
                 m_BI[0].PlayAnim("zh_sc");
             }
-            else if (FT_Manager.Language == BRIVONOR.LocalizeType.ZH_TC)
+            else if (FT_Manager.Language == BRIVONOR.LocalizeType.Traditional_Chinese)
             {
                 m_BI[0].PlayAnim("zh_tc");
             }
@@ -161,11 +161,11 @@ public class MusicLoading : UnityBehaviour
             //download albumImage
             m_ImageLoader[1].IsManuallyImage(mMusicData.album_asset_idx, DownloadData.DATA_TYPE.Information);
             
-            if (FT_Manager.Language == BRIVONOR.LocalizeType.ZH_SC)
+            if (FT_Manager.Language == BRIVONOR.LocalizeType.Simplified_Chinese)
             {
                 m_BI[1].PlayAnim("zh_sc");
             }
-            else if (FT_Manager.Language == BRIVONOR.LocalizeType.ZH_TC)
+            else if (FT_Manager.Language == BRIVONOR.LocalizeType.Traditional_Chinese)
             {
                 m_BI[1].PlayAnim("zh_tc");
             }

@@ -598,7 +598,7 @@ public class PopupChip : PopupBase
     {
         string strTutorialPrefabPath;
 
-        if (FT_Manager.Language == BRIVONOR.LocalizeType.en)
+        if (FT_Manager.Language == BRIVONOR.LocalizeType.English)
             strTutorialPrefabPath = m_strTutorialChipEnPrefab;
         else
             strTutorialPrefabPath = m_strTutorialChipKrPrefab;

@@ -11,7 +11,7 @@ public class PopupDisplayMode : PopupBase
 	{
 		mTitle = GlobalData.GetString(StringDataEnum.POPUPTEXT.Title_ChangeDisplayMode);
 		// The default icon has an English frame and a Korean one used for every other language.
-		if (FT_Manager.Language == BRIVONOR.LocalizeType.en)
+		if (FT_Manager.Language == BRIVONOR.LocalizeType.English)
 		{
 			m_icnDefault.PlayAnim("EN");
 		}

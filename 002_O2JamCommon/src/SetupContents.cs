@@ -77,7 +77,7 @@ public class SetupContents : ContentsPanelBase
 		// Korean uses title frame 0 and every other language uses frame 1.
 		for(int i=0; i<m_ButtonTitleSprites.Length; i++)
 		{
-			if(FT_Manager.Language == BRIVONOR.LocalizeType.KR)
+			if(FT_Manager.Language == BRIVONOR.LocalizeType.Korean)
 			{
 				m_ButtonTitleSprites[i].PlayAnim(0);
 			}

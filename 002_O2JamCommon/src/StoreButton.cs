@@ -124,12 +124,12 @@ public class StoreButton : UnityBehaviour
             // Korean and Chinese prices use the culture currency format, so 3300 shows with the
             // won sign under ko-KR and 6 with the yuan sign under zh-CN; other languages use the
             // shared converter.
-            if (FT_Manager.Language == BRIVONOR.LocalizeType.KOR)
+            if (FT_Manager.Language == BRIVONOR.LocalizeType.Korean)
             {
                 CultureInfo info = System.Globalization.CultureInfo.CreateSpecificCulture("ko-KR");
                 m_PriceText.SetText(_fPrice.ToString("C", (IFormatProvider)info.NumberFormat));
             }
-            else if (FT_Manager.Language == BRIVONOR.LocalizeType.CH1 || FT_Manager.Language == BRIVONOR.LocalizeType.CH2)
+            else if (FT_Manager.Language == BRIVONOR.LocalizeType.Simplified_Chinese || FT_Manager.Language == BRIVONOR.LocalizeType.Traditional_Chinese)
             {
                 CultureInfo info = System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN");
                 m_PriceText.SetText(_fPrice.ToString("C", (IFormatProvider)info.NumberFormat));

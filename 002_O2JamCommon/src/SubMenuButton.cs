@@ -89,7 +89,7 @@ public class SubMenuButton : ButtonControl
 
         // 한국어 처리 -2013.07.15-
         // 튜토리얼을 제외한 해당 UI에서만 한국어 리소스를 사용한다
-        bUseKorean = FT_Manager.Language == BRIVONOR.LocalizeType.KOREAN;
+        bUseKorean = FT_Manager.Language == BRIVONOR.LocalizeType.Korean;
         // Korean label sprites are used only for the three OPTIMIZE menus; for every other menu
         // the flag is cleared even when the language is Korean.
         if( bUseKorean )

@@ -1,0 +1,193 @@
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using BRIVONOR;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The FreeType text stack on the engine stand-in: the scene's camera and FT_Manager with a DejaVu
+/// font as the language font (as the inspector sets it); texts are laid out when set and their
+/// glyphs drawn into the atlas in FT_Manager's LateUpdate.
+/// </summary>
+public class TextTests : EngineTest
+{
+	static readonly TextAsset s_DejaVu = Font("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf");
+	// DejaVu has no Hangul: a few glyphs of a Korean font (see BaekmukDotum-Hangul.txt).
+	static readonly TextAsset s_Hangul = Font(Path.Combine(Here(), "BaekmukDotum-Hangul.ttf"));
+
+	static string Here([CallerFilePath] string path = "") { return Path.GetDirectoryName(path); }
+
+	static TextAsset Font(string path)
+	{
+		return new TextAsset(File.ReadAllBytes(path)) { name = Path.GetFileNameWithoutExtension(path) };
+	}
+
+	public TextTests()
+	{
+		Screen.SetResolution(640, 960, false);
+		var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+		camera.AddComponent<Camera>().orthographic = true;
+		camera.AddComponent<EZCamera>();
+
+		var go = new GameObject("FT_Manager") { active = false };
+		var manager = go.AddComponent<FT_Manager>();
+		manager.m_DefaultLanguageData = new FT_Manager.LanguageSpecificData { font = s_DejaVu, language = LocalizeType.English };
+		manager.m_LanguageSpecificDatas = new FT_Manager.LanguageSpecificData[0];
+		manager.m_DefaultMaterial = new Material(Shader.Find("FreeType/FT Shader")) { mainTexture = new Texture2D(2, 2) };
+		manager.m_DefaultStaticMaterial = new Material(Shader.Find("FreeType/FT Shader")) { mainTexture = new Texture2D(2, 2) };
+		go.active = true;
+		// The glyph cache is static and outlives the previous test's manager and atlas texture.
+		FT_Manager.ClearTexts();
+		Host.Step();
+	}
+
+	static GameObject TextObject(string name)
+	{
+		var go = new GameObject(name) { active = false };
+		go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>().sharedMaterial = FT_Manager.Material;
+		return go;
+	}
+
+	static FT_Text MakeText(string text, float maxWidth = 0f, TextAsset font = null, int fontSize = 20)
+	{
+		var go = TextObject("text");
+		var ft = go.AddComponent<FT_Text>();
+		ft.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = fontSize, m_maxWidth = maxWidth };
+		if (font != null)
+			ft.m_LanguageData.m_font = font;
+		ft.m_InitialText = text;
+		go.active = true;
+		return ft;
+	}
+
+	static int GlyphPixels()
+	{
+		return FT_Manager.Texture.GetPixels().Count(c => c.a > 0f);
+	}
+
+	void NoErrors()
+	{
+		Assert.DoesNotContain(Logs, l => l.type == LogType.Error || l.type == LogType.Exception);
+	}
+
+	[Fact]
+	public void TextGetsOneQuadPerVisibleGlyphAndItsGlyphsInTheAtlas()
+	{
+		var hello = MakeText("Hello");
+		Host.Step();
+
+		Assert.Equal(5 * 4, hello.Mesh.vertexCount);
+		Assert.Equal(5 * 6, hello.Mesh.triangles.Length);
+		int pixels = GlyphPixels();
+		Assert.True(pixels > 100);
+
+		// The space has no quad; the new glyphs (",wrd") are added to the atlas.
+		var longer = MakeText("Hello, world");
+		Host.Step();
+		Assert.Equal(11 * 4, longer.Mesh.vertexCount);
+		Assert.True(longer.GetVerticesWidth() > hello.GetVerticesWidth() + 40f);
+		Assert.True(GlyphPixels() > pixels);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TextWiderThanMaxWidthWrapsToASecondLine()
+	{
+		var oneLine = MakeText("Hello Hello");
+		var wrapped = MakeText("Hello Hello", 70f);
+		Host.Step();
+
+		Assert.Equal(1, oneLine.LineCount);
+		Assert.Equal(2, wrapped.LineCount);
+		Assert.Equal(10 * 4, wrapped.Mesh.vertexCount);
+		Assert.True(wrapped.GetVerticesWidth() < 70f);
+		Assert.True(wrapped.GetVerticesHeight() > 15f);
+		NoErrors();
+	}
+
+	[Fact]
+	public void KoreanTextInItsOwnFontIsDrawnFromThatFontAlsoAfterTheCacheIsRebuilt()
+	{
+		var korean = MakeText("안녕하세요", 0f, s_Hangul);
+		Host.Step();
+
+		// The runtime copy of the language data keeps the text's font.
+		Assert.Same(s_Hangul, korean.m_RuntimeLanguageData.m_font);
+		Assert.Equal(5 * 4, korean.Mesh.vertexCount);
+		Assert.True(GlyphPixels() > 100);
+
+		// RefreshCache rebuilds the atlas from the glyphs the texts use, under their fonts.
+		FT_Manager.RefreshCache();
+		Assert.Equal(0, GlyphPixels());
+		Host.Step();
+		Assert.True(GlyphPixels() > 100);
+		Assert.Equal(5 * 4, korean.Mesh.vertexCount);
+		NoErrors();
+	}
+
+	[Fact]
+	public void StringTextShowsTheTableTextForItsId()
+	{
+		var go = TextObject("label");
+		var ft = go.AddComponent<FT_Text>();
+		ft.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
+		go.AddComponent<FT_String>().text_id = "UITEXT_CANCEL";
+		go.active = true;
+		Host.Step();
+
+		string text = Singleton<ClientStringData>.Instance.GetString("UITEXT_CANCEL");
+		Assert.False(string.IsNullOrEmpty(text));
+		Assert.NotEqual("UITEXT_CANCEL", text);
+		Assert.Equal(text, ft.m_SettedText);
+		Assert.Equal(text.Count(c => c != ' ') * 4, ft.Mesh.vertexCount);
+		NoErrors();
+	}
+
+	[Fact]
+	public void RecycledTextIsLaidOutWithItsRecycleTypesSettings()
+	{
+		// The recycle source the prefab "S18T140_Recycle" holds: an 18-pixel static text.
+		var source = TextObject("S18T140_Recycle");
+		var sourceText = source.AddComponent<FT_Text>();
+		sourceText.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 18 };
+		sourceText.m_InitialText = "";
+		sourceText.m_isRecycle = true;
+		source.AddComponent<FT_Static>();
+		var recycle = source.AddComponent<FT_Recycle>();
+		source.active = true;
+		source.active = false;
+		FT_Manager.m_dctRecycle[FT_Manager.RecycleType.S18T140] = recycle;
+
+		var go = TextObject("level");
+		var text = go.AddComponent<FT_Text>();
+		text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 30 };
+		text.m_InitialText = "";
+		go.AddComponent<FT_Static>();
+		var level = go.AddComponent<FT_Recycle>();
+		go.active = true;
+		var plain = MakeText("Lv.12", fontSize: 18);
+		Host.Step();
+
+		level.SetText(FT_Manager.RecycleType.S18T140, "Lv.12");
+		Host.Step();
+
+		Assert.Equal(5 * 4, text.Mesh.vertexCount);
+		Assert.Equal(5 * 4, text.Mesh.uv.Length);
+		Assert.Equal(plain.GetVerticesWidth(), text.GetVerticesWidth());
+		FT_Manager.m_dctRecycle.Clear();
+		NoErrors();
+	}
+
+	[Fact]
+	public void StringTableAnswersEnumValuesByTypeAndMemberName()
+	{
+		var table = Singleton<ClientStringData>.Instance;
+
+		Assert.True(table.Contains(StringDataEnum.UITEXT.OK));
+		Assert.Equal(table.GetString("UITEXT_OK"), table.GetString(StringDataEnum.UITEXT.OK));
+		Assert.Equal(table.GetString("MainMenus_MUSICLIST_MusicList_NAVITEXT"), table.GetString(StringDataEnum.MainMenus.MUSICLIST_MusicList_NAVITEXT));
+		Assert.False(table.Contains("UITEXT_NO_SUCH_KEY"));
+	}
+}
