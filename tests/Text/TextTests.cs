@@ -190,4 +190,28 @@ public class TextTests : EngineTest
 		Assert.Equal(table.GetString("MainMenus_MUSICLIST_MusicList_NAVITEXT"), table.GetString(StringDataEnum.MainMenus.MUSICLIST_MusicList_NAVITEXT));
 		Assert.False(table.Contains("UITEXT_NO_SUCH_KEY"));
 	}
+
+	[Fact]
+	public void LocalizeManagerSwapsAMaterialForTheTextLanguagesOwn()
+	{
+		var shader = Shader.Find("Unlit/Transparent");
+		var simplified = new Material(shader) { name = "Result_Title" };
+		var traditional = new Material(shader) { name = "Result_Title" };
+		var manager = new GameObject("LocalizeManager").AddComponent<LocalizeManager>();
+		manager.m_LocalizeMaterials = new[]
+		{
+			new LocalizeManager.MaterialPack { materials = new[] { simplified } },
+			new LocalizeManager.MaterialPack { materials = new[] { traditional } },
+		};
+
+		var material = new Material(shader) { name = "Result_Title" };
+		var back = new Material(shader) { name = "Result_Back" };
+		var other = back;
+		LocalizeManager.Ptr.GetLocalizeMaterial(ref material);
+		LocalizeManager.Ptr.GetLocalizeMaterial(ref other);
+
+		// The text language is Simplified Chinese (FT_Manager.Language).
+		Assert.Same(simplified, material);
+		Assert.Same(back, other);
+	}
 }
