@@ -15,15 +15,8 @@ namespace BRIVONOR
     {
         public const string RESOURCE_PATH = "_String/ClientString";
 
-        LocalizeType m_Language = LocalizeType.Unknown;
-
         public ClientStringData()
         {
-        }
-
-        public LocalizeType Language
-        {
-            get { return m_Language; }
         }
 
         Dictionary<string, string> Strings
@@ -41,7 +34,6 @@ namespace BRIVONOR
         public void Load(LocalizeType language)
         {
             strings = new Dictionary<string, string>();
-            m_Language = language;
 
             TextAsset table = Resources.Load(RESOURCE_PATH) as TextAsset;
             if (table == null)
