@@ -415,6 +415,25 @@ public class GlobalEnum
         MANUAL_DECREASE
     }
 
+    /// <summary>
+    /// How the current song's play ended (NowPlayData.m_MusicResult): None before a result is set.
+    /// </summary>
+    public enum MusicResult
+    {
+        None,
+        Clear,
+        GameOver,
+    }
+
+    /// <summary>
+    /// Currency a song is bought with (G2C purchase_type values): Coin = 1, Gem = 2.
+    /// </summary>
+    public enum PurchaseMusicType
+    {
+        Coin = 1,
+        Gem = 2,
+    }
+
     //For Market Review
     public enum ReviewType
     {
