@@ -31,6 +31,12 @@ public enum ENOTETYPE
     eTYPE_LONGNOTE = 1,
     eTYPE_LONGNOTESTART = 2,
     eTYPE_LONGNOTEEND = 3,
+    /// <summary>
+    /// On a sound lane the chart stores a long sound (background music) as a start and an end, as
+    /// the .not reader writes it: the start plays the clip and the end plays nothing.
+    /// </summary>
+    eTYPE_PLAY_BGM = 2,
+    eTYPE_PLAY_SOUND_END = 3,
 }
 
 internal enum NFVI_KEY

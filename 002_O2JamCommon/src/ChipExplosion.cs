@@ -183,22 +183,22 @@ public class ChipExplosion : ChipInGameInterface
                     break;
 
                 // 이미 판정이 난것들은 건너 뛴다.
-                if (pi.m_result != eCHECKRESULT.NONE)
+                if (pi.m_result != eCHECKRESULT.CHECK_NONE)
                     continue;
 
-                if (pi.m_eType == ENOTETYPE.END)
+                if (pi.m_eType == ENOTETYPE.eTYPE_LONGNOTEEND)
                 {
                     // currentIndex is the same array as FinalNoteIndex, so moving it past a judged
                     // note changes where later judging begins.
                     currentIndex[ch] = p + 1;
                 }
-                else if (pi.m_eType == ENOTETYPE.LONGHEAD)
+                else if (pi.m_eType == ENOTETYPE.eTYPE_NOTE)
                 {
                     pi.m_result = m_Property.explosionResult;
                     ++nTotalCombo;
                     currentIndex[ch] = p + 1;
                 }
-                else if (pi.m_eType == ENOTETYPE.ONESHOT)
+                else if (pi.m_eType == ENOTETYPE.eTYPE_LONGNOTESTART)
                 {
                     // 원샷 노트는 무조건 다지나간다.
                     ++nTotalCombo;
@@ -209,7 +209,7 @@ public class ChipExplosion : ChipInGameInterface
                         pi = noteInfo[ch][p];
                         pi.m_result = m_Property.explosionResult;
 
-                        if (pi.m_eType == ENOTETYPE.END)
+                        if (pi.m_eType == ENOTETYPE.eTYPE_LONGNOTEEND)
                         {
                             currentIndex[ch] = p + 1;
                             break;

@@ -274,14 +274,14 @@ public class ChipFlashBack : ChipInGameInterface
             for (int i = 0; i < m_noteManager.FinalNoteIndex.Length; ++i)
             {
                 // LongNote 관련 체크
-                if (_aNoteInfo[i].Length > m_targetGrid.noteIndex[i] && _aNoteInfo[i][m_targetGrid.noteIndex[i]].m_eType == ENOTETYPE.NOTE_HEAD)
+                if (_aNoteInfo[i].Length > m_targetGrid.noteIndex[i] && _aNoteInfo[i][m_targetGrid.noteIndex[i]].m_eType == ENOTETYPE.eTYPE_LONGNOTESTART)
                 {
                     // 세이브 그리드에서 판단 결과가 Excellent혹은 Good인 경우 채운다 점수를
                     if (_aNoteInfo[i][m_targetGrid.noteIndex[i]].m_result == m_targetGrid.noteJudgment[i])
                     {
                         // One long-note score for the snapshot's jam level is added per note
                         // before the tail. A head, two body notes and a tail add it three times.
-                        while (_aNoteInfo[i][m_targetGrid.noteIndex[i]].m_eType != ENOTETYPE.NOTE_TAIL)
+                        while (_aNoteInfo[i][m_targetGrid.noteIndex[i]].m_eType != ENOTETYPE.eTYPE_LONGNOTEEND)
                         {
                             if (m_targetGrid.noteJudgment[i] == eCHECKRESULT.CHECK_EXCELLENT)
                                 m_targetGrid.gameScore.Score += m_gamePlayManager.m_nLongExcellent[m_targetGrid.gameScore.m_nJam];
@@ -311,7 +311,7 @@ public class ChipFlashBack : ChipInGameInterface
                         m_targetGrid.gameScore.ComboCount = m_targetGrid.gameScore.ComboCount;
 
                         m_targetGrid.noteIndex[i]++;
-                        while (_aNoteInfo[i][m_targetGrid.noteIndex[i]].m_eType != ENOTETYPE.NOTE_TAIL)
+                        while (_aNoteInfo[i][m_targetGrid.noteIndex[i]].m_eType != ENOTETYPE.eTYPE_LONGNOTEEND)
                         {
                             m_targetGrid.noteIndex[i]++;
                         }
@@ -431,13 +431,13 @@ public class ChipFlashBack : ChipInGameInterface
 
                         while (_aNoteInfo[i].Length > _nNoteIndex)
                         {
-                            if (_aNoteInfo[i][_nNoteIndex].m_result == eCHECKRESULT.CHECK_NON)
+                            if (_aNoteInfo[i][_nNoteIndex].m_result == eCHECKRESULT.CHECK_NONE)
                                 break;
 
                             _nNoteIndex++;
                         }
 
-                        if (_nNoteIndex < _aNoteInfo[i].Length && _aNoteInfo[i][_nNoteIndex].m_eType == ENOTETYPE.NOTE_HEAD)
+                        if (_nNoteIndex > 0 && _nNoteIndex < _aNoteInfo[i].Length && _aNoteInfo[i][_nNoteIndex].m_eType == ENOTETYPE.eTYPE_LONGNOTESTART)
                         {
                             _saveGrid.noteJudgment[i] = _aNoteInfo[i][_nNoteIndex - 1].m_result;
                         }

@@ -1,7 +1,7 @@
 /*
- * Keeps a reduced copy of one equipped chip's property values and later checks a chip's properties
+ * Keeps a reduced copy of each chip's property values and later checks a chip's properties
  * against it. In stores each property shifted right by 8 bits under the chip's ID, replacing
- * whatever was stored before. Out then compares the same shift of each incoming property with the
+ * what was stored for that ID before. Out then compares the same shift of each incoming property with the
  * stored copy and zeroes any that differ. In must run before Out for the same ID, or Out leaves
  * the values untouched.
  */
@@ -36,10 +36,6 @@ public class ChipInGameToransu
     
     public void In( GlobalEnum.CHIP _eID, ChipInfo _infChip )
     {
-        // Clearing first means only the most recent chip is held, so Out for any other ID returns
-        // without changes.
-        m_dctChipInfo.Clear();
-
         ChipInfo infoTransport = new ChipInfo();
 
         foreach( int n in _infChip.nProperty )
@@ -47,7 +43,8 @@ public class ChipInGameToransu
             infoTransport.nProperty.Add( n >> 8);
         }
 
-        m_dctChipInfo.Add( _eID, infoTransport );
+        // One entry per chip: GlobalData calls this once for each chip of the list.
+        m_dctChipInfo[ _eID ] = infoTransport;
     }
 
     // 가져온 값인지 확인하고 설정

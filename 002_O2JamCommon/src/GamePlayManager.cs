@@ -519,7 +519,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 		if( m_bpm.Play && m_input.m_nMaxKeyNum > nChannel )
 		{
 			ketState = m_input.KeyState[nChannel];
-			if( ketState == eINPUTSTATE.ETS_BEGIN && m_noteManager.KeyPress[nChannel] == false )
+			if( ketState == eINPUTSTATE.STATE_DOWN && m_noteManager.KeyPress[nChannel] == false )
 			{
 				result = m_noteManager.KeyDownCheck(nChannel);
 				if( result != eCHECKRESULT.CHECK_NONE )
@@ -555,13 +555,13 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 
 
 			}
-			else if( ketState == eINPUTSTATE.ETS_STAY || m_bOnAdapterLongNote)
+			else if( ketState == eINPUTSTATE.STATE_PRESS || m_bOnAdapterLongNote)
 			{
 				result = m_noteManager.KeyPressCheck(nChannel);
 				if( result != eCHECKRESULT.CHECK_NONE )
 				{
 
-					if( m_input.KeyState[nChannel] != eINPUTSTATE.ETS_STAY && m_bOnAdapterLongNote  )
+					if( m_input.KeyState[nChannel] != eINPUTSTATE.STATE_PRESS && m_bOnAdapterLongNote  )
 					{
 						m_noteManager.mbOnAdapter = true;
 					}
@@ -588,7 +588,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 
 				}
 			}
-			else if( ketState == eINPUTSTATE.ETS_END && m_noteManager.KeyPress[nChannel] )
+			else if( ketState == eINPUTSTATE.STATE_UP && m_noteManager.KeyPress[nChannel] )
 			{
 				result = m_noteManager.KeyUpCheck(nChannel, out original);
 				if( result != eCHECKRESULT.CHECK_NONE )
@@ -918,7 +918,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 			playInfo = playInfoArray[i];
 			track = mode.trackInfo[playInfo.m_nChannel];
 			info = track.noteInfo[playInfo.m_nGridIndex];
-			if( info.nType == (int)GlobalEnum.NOTE_TYPE.NOTE_NORMAL )
+			if( info.nType == (int)ENOTETYPE.eTYPE_NOTE )
 			{
 				if( playInfo.m_result == eCHECKRESULT.CHECK_GOOD || playInfo.m_result == eCHECKRESULT.CHECK_EXCELLENT )
 				{
@@ -926,7 +926,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 				}
 			}
 
-			if( info.nType == (int)GlobalEnum.NOTE_TYPE.NOTE_LONG_END || info.nType == (int)GlobalEnum.NOTE_TYPE.NOTE_LONG_MID )
+			if( info.nType == (int)ENOTETYPE.eTYPE_LONGNOTEEND || info.nType == (int)ENOTETYPE.eTYPE_LONGNOTE )
 			{
 				continue;
 			}
@@ -936,17 +936,17 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 			{
 				break;
 			}
-			if( info.nTune+info.fGrid < fTemp && info.nType != (int)GlobalEnum.NOTE_TYPE.NOTE_LONG_START )
+			if( info.nTune+info.fGrid < fTemp && info.nType != (int)ENOTETYPE.eTYPE_LONGNOTESTART )
 			{
 				continue;
 			}
 			
 			
-			if( info.nType == (int)GlobalEnum.NOTE_TYPE.NOTE_NORMAL )
+			if( info.nType == (int)ENOTETYPE.eTYPE_NOTE )
 			{
 				// 일반 노트
 				drawInfo.nChannel = nKeyChannel;
-				drawInfo.nType = (int)GlobalEnum.NOTE_TYPE.NOTE_NORMAL;
+				drawInfo.nType = (int)ENOTETYPE.eTYPE_NOTE;
 				drawInfo.fGrid = info.nTune+info.fGrid-fTemp;
 				drawInfo.fGrid = drawInfo.fGrid/fTemp3;
 				
@@ -956,11 +956,11 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 				
 				m_renderer.DrawNote(drawInfo);
 			}
-			else if( info.nType == (int)GlobalEnum.NOTE_TYPE.NOTE_LONG_START )
+			else if( info.nType == (int)ENOTETYPE.eTYPE_LONGNOTESTART )
 			{
 				// 롱노트
 				drawInfo.nChannel = nKeyChannel;
-				drawInfo.nType = (int)GlobalEnum.NOTE_TYPE.NOTE_LONG_START;
+				drawInfo.nType = (int)ENOTETYPE.eTYPE_LONGNOTESTART;
 				
 				// A long note that has not been hit yet is drawn from its own start. Once it is
 				// held, its head is pinned to the current grid, no lower than 0.
@@ -988,8 +988,8 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 				// note always follows a START.
 				i++;
 				playInfo = playInfoArray[i];
-				while( track.noteInfo[playInfo.m_nGridIndex].nType != (int)GlobalEnum.NOTE_TYPE.NOTE_LONG_END 
-				      && track.noteInfo[playInfo.m_nGridIndex].nType == (int)GlobalEnum.NOTE_TYPE.NOTE_LONG_MID)
+				while( track.noteInfo[playInfo.m_nGridIndex].nType != (int)ENOTETYPE.eTYPE_LONGNOTEEND 
+				      && track.noteInfo[playInfo.m_nGridIndex].nType == (int)ENOTETYPE.eTYPE_LONGNOTE)
 				{
 					i++;
 					playInfo = playInfoArray[i];

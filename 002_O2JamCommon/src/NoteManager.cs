@@ -446,17 +446,22 @@ public class NoteManager : O2Singleton<NoteManager>
         }
     }
 
-    protected void DoOnDestroy()
+    protected override void DoOnDestroy()
     {
         base.DoOnDestroy();
 
-        m_noteData.m_audio = null;
-        m_noteData.m_mode = null;
+        // Runs now that it overrides; a play without chart data or sounds has neither to clear.
+        if (m_noteData != null)
+        {
+            m_noteData.m_audio = null;
+            m_noteData.m_mode = null;
+        }
         m_mode = null;
 
         m_bpm = null;
 
-        m_audio.Clear();
+        if (m_audio != null)
+            m_audio.Clear();
 
         Resources.UnloadUnusedAssets();
     }
@@ -533,9 +538,9 @@ public class NoteManager : O2Singleton<NoteManager>
             m_nStartNotePos = -1;
             InitKeyChannel(eMode);
             
-            m_bpm.Init();
             m_bpm.Beat = m_mode.nBeat;
             m_bpm.NumBeat = m_mode.nNumBeat;
+            m_bpm.Init();
             m_bpm.BPM = nBPM;
             m_bpm.Grid = m_mode.nGrid;
             m_bpm.Play = true;
@@ -596,7 +601,7 @@ public class NoteManager : O2Singleton<NoteManager>
 
 
                 O2Track trackInfo = m_mode.trackInfo[nChannel];
-                if (trackInfo.nType == (int)ENOTECHANNEL.KEY)
+                if (trackInfo.nType == (int)ENOTECHANNEL.eCHANNEL_NOTE)
                 {
                     if (m_nStartNotePos == -1)
                         m_nStartNotePos = nChannel;
@@ -645,9 +650,9 @@ public class NoteManager : O2Singleton<NoteManager>
 
 
                     int keyChannel = nChannel - m_nStartNotePos;
-                    if (trackInfo.nType == (int)ENOTECHANNEL.KEY)
+                    if (trackInfo.nType == (int)ENOTECHANNEL.eCHANNEL_NOTE)
                     {
-                        if (trackInfo.noteInfo[nStartNote[nChannel]].nType == (int)ENOTETYPE.eTYPE_ONENOTE)
+                        if (trackInfo.noteInfo[nStartNote[nChannel]].nType == (int)ENOTETYPE.eTYPE_NOTE)
                         {
                             m_nMaxNoteCount++;
                         }
@@ -993,7 +998,7 @@ public class NoteManager : O2Singleton<NoteManager>
                 }
             }
         }
-        else if (p.m_eType == ENOTETYPE.eTYPE_ONENOTE)
+        else if (p.m_eType == ENOTETYPE.eTYPE_NOTE)
         {
             // A hit single note advances the lane's first pending index past it and every earlier
             // note, removing their sprites so they are not judged again.
@@ -1167,7 +1172,7 @@ public class NoteManager : O2Singleton<NoteManager>
             if (eCHECKRESULT.CHECK_NONE == p.m_result)
             {
                 // 일반 노트라면
-                if (p.m_eType == ENOTETYPE.eTYPE_ONENOTE)
+                if (p.m_eType == ENOTETYPE.eTYPE_NOTE)
                 {
                     p.m_result = ResultAdapterMiss();
 
@@ -1221,7 +1226,7 @@ public class NoteManager : O2Singleton<NoteManager>
 
             ++nStartNote;
 
-            if (p.m_eType == ENOTETYPE.eTYPE_ONENOTE)
+            if (p.m_eType == ENOTETYPE.eTYPE_NOTE)
             {
                 m_noteRenderer.RemoveRenderInfo(nKeyChannel, nStartNote - 1);
                 m_finalNoteIdx[channel] = nStartNote;
@@ -1258,7 +1263,7 @@ public class NoteManager : O2Singleton<NoteManager>
             // 버튼은 BPM 마다 체크
             // BGM, Effect는 체크하긴 하나
             // 일정 부분에 도달했을 경우 처리하도록 한다.
-            if (m_mode.trackInfo[nChannel].nType != (int)ENOTECHANNEL.KEY)
+            if (m_mode.trackInfo[nChannel].nType != (int)ENOTECHANNEL.eCHANNEL_NOTE)
             {
                 if (m_bpm.Play == false)
                     continue ;
@@ -1277,7 +1282,7 @@ public class NoteManager : O2Singleton<NoteManager>
 
                     // Sound notes fire ModifiCheckGrid early so the clip's start latency is
                     // absorbed; other channels fire once their time has passed.
-                    if (trackInfo.nType == (int)ENOTECHANNEL.SOUND && fCurrentGrid > noteInfo.nTune + noteInfo.fGrid - m_modifiCheckGrid)
+                    if (trackInfo.nType == (int)ENOTECHANNEL.eCHANNEL_AUTO && fCurrentGrid > noteInfo.nTune + noteInfo.fGrid - m_modifiCheckGrid)
                     {
 
                     }
@@ -1290,13 +1295,13 @@ public class NoteManager : O2Singleton<NoteManager>
 
                     switch ((ENOTECHANNEL)trackInfo.nType)
                     {
-                        case ENOTECHANNEL.KEY:
+                        case ENOTECHANNEL.eCHANNEL_NOTE:
                             {
 
                             }
                             break;
                             ///< 효과음 재생 채널
-                        case ENOTECHANNEL.SOUND:
+                        case ENOTECHANNEL.eCHANNEL_AUTO:
                             {
                                 if (m_audio != null && noteInfo.nType != (int)ENOTETYPE.eTYPE_PLAY_SOUND_END)
                                 {
@@ -1336,7 +1341,7 @@ public class NoteManager : O2Singleton<NoteManager>
                             }
                             break;
                             ///< 속도 변경
-                        case ENOTECHANNEL.SPEED:
+                        case ENOTECHANNEL.eCHANNEL_SPEED:
                             {
                                 ChangeSpeed(noteInfo);
                                 // A speed change moves the grid clock, so the current grid is read
@@ -1345,7 +1350,7 @@ public class NoteManager : O2Singleton<NoteManager>
                             }
                             break;
                             ///< 템포 변경
-                        case ENOTECHANNEL.TEMPO:
+                        case ENOTECHANNEL.eCHANNEL_TEMPO:
                             {
                                 ChangeTempo(noteInfo);
                             }
@@ -1536,7 +1541,7 @@ public class NoteManager : O2Singleton<NoteManager>
     {
         m_bDemo = bDemoPlay;
 
-        if (eDifficulty == GlobalEnum.DIFFICULTY.NONE)
+        if (eDifficulty == GlobalEnum.DIFFICULTY._None_)
             return;
 
         // The difficulty enum is shifted down by one to match the chart's difficulty numbers.
@@ -1817,7 +1822,7 @@ public class NoteManager : O2Singleton<NoteManager>
                     ++nStartIdx;
                 }
             }
-            else if (p.m_eType == ENOTETYPE.eTYPE_ONENOTE)
+            else if (p.m_eType == ENOTETYPE.eTYPE_NOTE)
             {
                 p.m_result = eCHECKRESULT.CHECK_NONE;
                 m_finalNoteIdx[channel] = i;

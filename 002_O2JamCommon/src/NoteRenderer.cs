@@ -497,7 +497,7 @@ public class NoteRenderer : O2Singleton<NoteRenderer>
         int nLength3 = m_NoteLine.Length;
         for (int i = 0; i < nLength3; ++i)
         {
-            if (state[i] == eINPUTSTATE.NONE)
+            if (state[i] == eINPUTSTATE.STATE_NONE)
             {
                 m_NoteLine[i].Hide(true);
             }
