@@ -11,7 +11,7 @@ using System.Collections.Generic;
 [System.Serializable]
 public class ChipInfo
 {
-    public GlobalEnum.CHIP eID = GlobalEnum.CHIP.NONE;
+    public GlobalEnum.CHIP eID = GlobalEnum.CHIP.None;
     public int nGem;
     /// <summary>
     /// Read by index, e.g. ChipFlashBack takes entries 0 and 1, so the list must be at least that

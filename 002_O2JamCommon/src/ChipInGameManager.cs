@@ -60,8 +60,9 @@ public class ChipInGameManager
     {
         string _strPath;
 
-        if (_Info.eID == GlobalEnum.CHIP.NONE)
-            _strPath = string.Format("{0}_{1}", CHIP_NONE_LEAD, _Info.eID.ToString());
+        // The none chip's prefab keeps the name "chip_NONE" although the member is written None.
+        if (_Info.eID == GlobalEnum.CHIP.None)
+            _strPath = string.Format("{0}_{1}", CHIP_NONE_LEAD, _Info.eID.ToString().ToUpper());
         else
 			_strPath = string.Format("{0}_{1}", _Lead, _Info.eID.ToString());
 		

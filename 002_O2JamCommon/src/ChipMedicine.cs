@@ -73,7 +73,7 @@ public class ChipMedicine : ChipInGameInterface
                 m_nPrevNumber = m_nNumPassive;
                 m_imgNumber.PlayAnim(m_nNumPassive.ToString());
 
-                O2Singleton<NoteRenderer>.Ptr.SetChipIcon(null,m_Info.eID.ToString());
+                O2Singleton<NoteRenderer>.Ptr.SetChipIcon(null,m_Info.eID.ToString(), null);
                 O2Singleton<GamePlayManager>.Ptr.ResultStackDataClear();
                 O2Singleton<GamePlayManager>.Ptr.OnResultAdapter(true, m_eOriginResult, m_eTransResult, false, false);
                 return ;
@@ -112,7 +112,7 @@ public class ChipMedicine : ChipInGameInterface
                 O2Singleton<NoteRenderer>.Ptr.OnJudgementAdapter(false);
 
                 string path = string.Format( "{0}_{1}", m_Info.eID.ToString(), "Disable" );
-                O2Singleton<NoteRenderer>.Ptr.SetChipIcon(null, path);
+                O2Singleton<NoteRenderer>.Ptr.SetChipIcon(null, path, null);
 
                 m_bUpdate = false;
             }

@@ -139,7 +139,7 @@ public class ChipRelieveJuddge : ChipInGameInterface
             // Disable 아이콘으로 만들어준다
             string path = string.Format( "{0}_{1}", m_Info.eID.ToString(), "Disable" );
 
-            O2Singleton<NoteRenderer>.Ptr.SetChipIcon( path, null );
+            O2Singleton<NoteRenderer>.Ptr.SetChipIcon( path, null, null );
         }
         m_imgNumber.PlayAnim(m_nNumber.ToString());
         

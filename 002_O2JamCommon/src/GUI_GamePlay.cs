@@ -1058,7 +1058,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 			
 		    // Counts are narrowed to short and the level to byte; values above their range wrap
 		    // silently.
-		    packet.score = (int)playData.m_nScoreBoard;
+		    packet.score = playData.m_nScoreBoard;
 		    packet.total_note = (short)playData.total_note;
 		    packet.max_combo_count = (short)playData.max_combo_count;
 		    packet.excellent_count = (short)playData.excellent_count;

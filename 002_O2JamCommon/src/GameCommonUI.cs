@@ -236,7 +236,7 @@ public class GameCommonUI : UnityBehaviour
 	private void ChipIconPlayAnim(PackedSprite _icnChip, GlobalEnum.CHIP _eChip)
 	{
 		// NONE hides the icon; any other value plays the animation named after the enum value.
-		if (_eChip == GlobalEnum.CHIP.NONE)
+		if (_eChip == GlobalEnum.CHIP.None)
 		{
 			_icnChip.renderer.enabled = false;
 			return;

@@ -349,6 +349,8 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 
         m_noteManager.Play(nBPM, m_keyCount, m_gameDif, m_pattern, m_bDemo);
         m_bpm = m_noteManager.BPM;
+        // The native player's end of music clears the main sound; PlayEnd removes the handler.
+        PBN_O2JamU.OnMusicDidFinishPlaying = OnMusicDidFinishPlaying;
 
         m_chipInGameManager.Active();
 

@@ -342,7 +342,7 @@ public class GameResultContents : GUIBehaviour {
 	private void OnDetailClickedHandler(PlayMusicData playMusicData, int reward_gem, byte grade, long exp) {
 		PlaySound(m_SlideSoundName);
 		m_ResultSingle.PreActive(playMusicData);
-		m_ResultAlbum.ScreenInOut(false, true);
+		m_ResultAlbum.ScreenInOut(false, true, null);
 		playMusicData.mMusicInfo.grade = grade;
 		m_ResultSingle.Gem = reward_gem;
 		m_ResultSingle.Exp = (int)exp;
@@ -408,8 +408,8 @@ public class GameResultContents : GUIBehaviour {
 			{
 				PlaySound(m_SlideSoundName);
 				
-				m_ResultSingle.Deactive();
-				m_ResultAlbum.ScreenInOut(true, false);
+				m_ResultSingle.Deactive(false);
+				m_ResultAlbum.ScreenInOut(true, false, null);
 				
 				return;
 			}
@@ -436,7 +436,7 @@ public class GameResultContents : GUIBehaviour {
 		
 		GlobalData.Instance.g_NowPlayData.PlayClear();
 		
-		PB_Audio.AllMusicStop();
+		PB_Audio.AllMusicStop(false);
 		
 		ShowAdFresca = false;
 		pressedResultMenu = eResultMenuType.None;
@@ -535,7 +535,7 @@ public class GameResultContents : GUIBehaviour {
             GlobalData.Instance.ChipPassiveSelected = GlobalEnum.CHIP.None;
             GlobalData.Instance.ChipPatternSelected = GlobalEnum.CHIP.None;
 
-            O2Singleton<GUI_GamePlay>.Ptr.Inputblock(true);
+            O2Singleton<GUI_GamePlay>.Ptr.Inputblock(true, false);
             O2Singleton<GUI_GamePlay>.Ptr.ShowAlertPopup(new GUI_Alert.CloseDelegate(Close),
                                                          new GUI_Alert.CloseDelegate(PatterNoneOK),
                                                          GlobalData.GetString(StringDataEnum.AlertMsg.GEM_NOT_ENOUGH), string.Empty,
@@ -599,7 +599,7 @@ public class GameResultContents : GUIBehaviour {
 
 	void Close()
 	{
-		O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false);
+		O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false, false);
 	}
 
 	/// <summary>
@@ -608,7 +608,7 @@ public class GameResultContents : GUIBehaviour {
 	/// </summary>
 	void PatterNoneOK()
 	{
-		O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false);
+		O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false, false);
 		GlobalData.Instance.ChipActiveSelected = GlobalEnum.CHIP.None;
 		GlobalData.Instance.ChipPassiveSelected = GlobalEnum.CHIP.None;
 		GlobalData.Instance.ChipPatternSelected = GlobalEnum.CHIP.None;
@@ -617,7 +617,7 @@ public class GameResultContents : GUIBehaviour {
 
 	void DemoPlayOK()
 	{
-		O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false);
+		O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false, false);
 		GlobalData.Instance.IsDemoPlay = true;
 		RetryBtnDown();
 	}

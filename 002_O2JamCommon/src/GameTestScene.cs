@@ -41,7 +41,7 @@ public class GameTestScene : UnityBehaviour
 	    m_manager.Init();
         m_manager.SetChipData(actChip, pasChip, patChip);
 	    m_manager.InitGameData(m_strFilePath + m_strFileName, dic);
-        m_manager.Play(140);
+        m_manager.Play(140, true);
 
 	}
 }
