@@ -9,7 +9,7 @@ namespace ServerStandIn
 {
     public class Song
     {
-        public int idx, albumIdx, artistIdx, playCost, gemCost, cashCost;
+        public int idx, albumIdx, artistIdx, playCost, gemCost, cashCost, bpm;
         public string title, artist, asset, key;
         public byte level, purchaseType;
         public eMusicType type;
@@ -104,6 +104,7 @@ namespace ServerStandIn
                     song.asset = m.GetAttribute("asset"); song.key = m.GetAttribute("key");
                     song.level = (byte)Int(m, "level"); song.purchaseType = (byte)Int(m, "purchaseType");
                     song.type = (eMusicType)Int(m, "type");
+                    song.bpm = Int(m, "bpm");
                     song.isNew = m.GetAttribute("new") == "true"; song.isHot = m.GetAttribute("hot") == "true";
                     song.isHidden = m.GetAttribute("hidden") == "true";
                     album.songs.Add(song);
