@@ -642,7 +642,7 @@ namespace ServerStandIn
                     p.coinRechargeAt = DateTime.Now.AddSeconds(catalogue.rechargeTime);
                 p.coin -= coinCost;
                 p.gem -= gemCost;
-                ack.music_bpm = song.bpm;
+                ack.music_bpm = (short)song.bpm;
             }
             ack.coin = p.coin;
             ack.gem = p.gem;
