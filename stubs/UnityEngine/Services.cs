@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		public static Object Load(string path)
 		{
-			if (s_Prefabs.TryGetValue(path, out var prefab)) return prefab; // put there by the host (Extra_Play.cs)
+			if (Prefabs.TryGetValue(path, out var prefab) && prefab != null) return prefab;
 			var file = FindFile(path, out var ext);
 			if (file == null) return null;
 			string name = Path.GetFileName(path);
