@@ -78,7 +78,6 @@ public class SpriteMesh : ISpriteMesh
 	}
 
 	static readonly int[] QuadTriangles = { 0, 3, 1, 3, 2, 1 };
-	static readonly int[] Patch9Triangles = MakePatch9Triangles();
 
 	// Cells of the 4x4 grid (see SpriteRoot.GetVertices), each as two triangles.
 	static int[] MakePatch9Triangles()
@@ -101,6 +100,8 @@ public class SpriteMesh : ISpriteMesh
 		{ 5, 13, 14, 6 },
 		{ 1, 9, 10, 2 },
 	};
+	// After Patch9Grid, which it reads: static fields start in the order they are written.
+	static readonly int[] Patch9Triangles = MakePatch9Triangles();
 }
 
 /// Keeps sprites that share one mesh; here each sprite keeps its own mesh, so the manager only
