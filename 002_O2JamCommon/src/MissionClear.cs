@@ -16,7 +16,7 @@ public class MissionClear : GUIBehaviour
 
 	public override int GetGUIType()
 	{
-		return (int)PopupControl.Kind.MissionClear;
+		return (int)GlobalEnum.PopupType.eMissionClear;
 	}
 	
 	protected override void DoOnEnable()

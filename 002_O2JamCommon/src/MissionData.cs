@@ -482,9 +482,8 @@ public class MissionData
 
 
 		MissionResetTime		= packet.nextResetTime.AddSeconds(BRIVONOR.Singleton<NetworkData>.Instance.TimeDifference.TotalSeconds);
-		// Here the start is the unshifted reset time minus event_Runtime hours, while the reset
-		// time above is shifted by TimeDifference.
-		MissionStartTime		= packet.nextResetTime.AddHours(-packet.missionInfo.event_Runtime);
+		// The start is the reset time minus event_Runtime hours, shifted by TimeDifference as above.
+		MissionStartTime		= packet.nextResetTime.AddHours(-packet.missionInfo.event_Runtime).AddSeconds(BRIVONOR.Singleton<NetworkData>.Instance.TimeDifference.TotalSeconds);
 
 		EventRuntime			= packet.missionInfo.event_Runtime;
 	}

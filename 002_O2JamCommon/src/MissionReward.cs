@@ -42,7 +42,7 @@ public class MissionReward : GUIBehaviour
 
     public override int GetGUIType()
     {
-        return (int)GUI_TYPE.MISSION_RESULT;
+        return (int)GlobalEnum.GUIType.MissionReward;
     }
 
     protected override void DoOnEnable()
@@ -279,19 +279,18 @@ public class MissionReward : GUIBehaviour
 			packet.slot1_type = eMissionType.NONE;
 			packet.slot2_type = eMissionType.NONE;
 			packet.slot3_type = eMissionType.NONE;
-			// The branch tests the touched card's index, not each flipped card's, so every flipped
-			// card writes into the same slot field and the last one wins.
+			// Each flipped card's type goes into the slot field of its own index.
 			foreach (RewardCard _card in m_flipedCard)
 			{
-				if (card.CardIndex == 0)
+				if (_card.CardIndex == 0)
 				{
 					packet.slot1_type = _card.ItemType;
 				}
-				else if (card.CardIndex == 1)
+				else if (_card.CardIndex == 1)
 				{
 					packet.slot2_type = _card.ItemType;
 				}
-				else if (card.CardIndex == 2)
+				else if (_card.CardIndex == 2)
 				{
 					packet.slot3_type = _card.ItemType;
 				}
@@ -325,8 +324,9 @@ public class MissionReward : GUIBehaviour
 		card.OnCardTouched = null;
 
 		// Reward index equals the number of cards already flipped: the first flip shows drop 0,
-		// the second drop 1, and so on, whichever card is touched.
-		m_cardRewardImageLoader[card.CardIndex].SetImage(GlobalData.Mission.CardRewardImageKey[m_flipedCard.Count], DownloadData.DATA_TYPE.Mission_Item);
+		// the second drop 1, and so on, whichever card is touched. The image comes from the same
+		// drop, since DropInfo leaves out entries without an image.
+		m_cardRewardImageLoader[card.CardIndex].SetImage(GlobalData.Mission.DropInfo[m_flipedCard.Count].item_image, DownloadData.DATA_TYPE.Mission_Item);
 		m_cardRewardImageLoader[card.CardIndex].UpdateState();
 
         card.ItemType = GlobalData.Mission.DropInfo[(ushort)m_flipedCard.Count].itemType;
@@ -534,8 +534,8 @@ public class MissionReward : GUIBehaviour
         m_flipedCard.Add(card);
         m_cardList.Remove(card);
 
-        // EVENTS cards consume a free pick; any other state hides the remaining-pick display.
-        if (card.CurrentCardState == RewardCard.CardState.EVENTS)
+        // Silver cards consume a free pick; any other state hides the remaining-pick display.
+        if (card.CurrentCardState == RewardCard.CARD_STATE.silver)
         {
             GlobalData.Mission.RemainRewardCount--;
             m_remainCountIcon.Hide(false);

@@ -128,9 +128,9 @@ public class PopupSNS : PopupBase
 		
 
 		// Random.Range with int bounds excludes the maximum, so ran is 0, 1 or 2, picking
-		// HASH_TAG_00 or one of the two entries that follow it in the enum.
+		// DESCRIPTION_TYPE1 or one of the two entries that follow it in the enum.
 		int ran = Random.Range(0,3);
-		string hashTag =  string.Format(GlobalData.GetString((StringDataEnum.SNSText)((int)StringDataEnum.SNSText.HASH_TAG_00 + ran)));
+		string hashTag =  string.Format(GlobalData.GetString((StringDataEnum.SNSText)((int)StringDataEnum.SNSText.DESCRIPTION_TYPE1 + ran)));
 
 		base.OnContentClicked(index);
 	}

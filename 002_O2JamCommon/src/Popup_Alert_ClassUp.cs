@@ -88,6 +88,8 @@ public class Popup_Alert_ClassUp : PopupBase
 			return;
 		}
 		m_classUpInfo = (ClassUpInfo)_Params[0];
+		// The result screens' NoItem popup comes without a reward: an empty one shows no items.
+		if( m_classUpInfo.reward == null ) m_classUpInfo.reward = new LevelUpReward();
 
 		SetClass( m_classUpInfo.classType );
 
@@ -121,9 +123,9 @@ public class Popup_Alert_ClassUp : PopupBase
 		string strMessage = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CLASSUP ), BRIVONOR.Singleton<NetworkData>.Instance.UserNickname , m_classUpInfo.reward.name );
 		string strCaption = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CAPTION ) );
 		// Random.Range with int bounds excludes the upper bound, so this picks 0, 1 or 2, i.e.
-		// DESCRIPTION_1 and the two entries after it.
+		// DESCRIPTION_TYPE1 and the two entries after it.
 		int nRamdom = Random.Range( 0 , 3 );
-		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_1 + nRamdom ) ) );
+		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRamdom ) ) );
 
 		SOLVETRA_Facebook.OnFacebookResponseHandler = null;
 		SOLVETRA_Facebook_Helper.Instance.PublishFeed( strMessage, strCaption, strDescription );
@@ -134,7 +136,7 @@ public class Popup_Alert_ClassUp : PopupBase
 		string strMessage = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CLASSUP ), BRIVONOR.Singleton<NetworkData>.Instance.UserNickname , m_classUpInfo.reward.name );
 		string strCaption = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CAPTION ) );
 		int nRamdom = Random.Range( 0 , 3 );
-		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_1 + nRamdom ) ) );
+		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRamdom ) ) );
 
 		// Handlers are static and overwritten on each click, so the latest popup receives the
 		// Twitter results.
@@ -148,7 +150,7 @@ public class Popup_Alert_ClassUp : PopupBase
 		string strMessage = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CLASSUP ), BRIVONOR.Singleton<NetworkData>.Instance.UserNickname , m_classUpInfo.reward.name );
 		string strCaption = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CAPTION ) );
 		int nRamdom = Random.Range( 0 , 3 );
-		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_1 + nRamdom ) ) );
+		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRamdom ) ) );
 
 		SOLVETRA_Weibo.weiboAuthResultHandle = new SOLVETRA_Weibo.WeiboAuthResult( OnLoginResult );
 		SOLVETRA_Weibo.weiboPostResultHandle = new SOLVETRA_Weibo.WeiboPostResult( OnPostResult );
@@ -164,12 +166,12 @@ public class Popup_Alert_ClassUp : PopupBase
 			string strGetReward = string.Empty;
 			// With only reward2 set, the text starts with ", " because the separator is added
 			// whenever reward2 exists.
-			if( m_classUpInfo.reward.reward1_Type != eLevelRewardType.None )
+			if( m_classUpInfo.reward.reward1_Type != eLevelRewardType.NONE )
 			{
 				strGetReward += m_classUpInfo.reward.reward1_Type.ToString();
 			}
 			
-			if( m_classUpInfo.reward.reward2_Type != eLevelRewardType.None )
+			if( m_classUpInfo.reward.reward2_Type != eLevelRewardType.NONE )
 			{
 				strGetReward += ", " + m_classUpInfo.reward.reward2_Type.ToString();
 			}

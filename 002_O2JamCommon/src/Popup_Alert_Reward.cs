@@ -31,7 +31,7 @@ public class Popup_Alert_Reward : GUIBehaviour
 	}
 	public override int GetGUIType ()
 	{
-		return (int)GUIManager.GUI_POPUP;
+		return (int)PopupControl.Kind.Alert;
 	}
 
 	protected override void DoOnEnable()

@@ -13,7 +13,7 @@ public class Popup_BuyPoint : GUIBehaviour
 	public delegate void CloseDelegate();
 	public override int GetGUIType ()
 	{
-		return (int)GUIManager.GUI_POPUP;
+		return (int)PopupControl.Kind.PurchaseCoin;
 	}
 	protected override void DoStart()
 	{

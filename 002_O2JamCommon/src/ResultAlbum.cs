@@ -306,7 +306,7 @@ public class ResultAlbum : ContentsPanelBase {
 			info.user_level			  = (byte)BRIVONOR.Singleton<NetworkData>.Instance.UserLevel;
 			info.music_level          = playMusicData.mMusicInfo.level;
 				
-			info.elapsed_time         = (float)playMusicData.elapsedTime;
+			info.elapsed_time         = playMusicData.elapsedTime;
 			info.music_time           = playMusicData.musicTime;
 			info.raisedResume_Count   = playMusicData.raisedResume_Count;
 			packet.resultList.Add(info);
@@ -383,10 +383,10 @@ public class ResultAlbum : ContentsPanelBase {
 		string strText = string.Format(GlobalData.GetString((object)StringDataEnum.SNSText.MYALBUM_DEFAULT), mMusicList.Count, mGem, GlobalData.Instance.OptionKey, GlobalData.Instance.OptionDifficulty);
 		string caption = string.Format(GlobalData.GetString((object)StringDataEnum.SNSText.CAPTION));
 
-		// Picks one of three consecutive description strings starting at RANDMTEXT1; Range
+		// Picks one of three consecutive description strings starting at DESCRIPTION_TYPE1; Range
 		// excludes the upper bound 3.
 		int nRandIndex = UnityEngine.Random.Range(0, 3);
-		string description = string.Format(GlobalData.GetString((object)(StringDataEnum.SNSText.RANDMTEXT1 + nRandIndex)));
+		string description = string.Format(GlobalData.GetString((object)(StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRandIndex)));
 
 		switch(_sns)
 		{

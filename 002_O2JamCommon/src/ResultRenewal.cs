@@ -102,7 +102,7 @@ public class ResultRenewal : O2Singleton<ResultRenewal>
 		
 		if( m_reward == null && GUI.Button(new Rect(10f,120f,150f,50f), "Load MissionReward" ) )
 		{
-			m_reward = MissionReward.Popup(gameObject);
+			m_reward = MissionReward.Popup(gameObject, null);
 			GlobalData.Mission.RemainRewardCount = 1;
 		}
 		

@@ -97,7 +97,7 @@ public class ResultSingle : ContentsPanelBase
     #endregion
 
     /// <summary>
-    /// The purchase ack handler is registered only while the screen is enabled. Mission flags are
+    /// The purchase and mission-info ack handlers are registered only while the screen is enabled. Mission flags are
     /// reset so that a new result waits for its own mission ack.
     /// </summary>
     protected override void DoOnEnable()
@@ -105,6 +105,7 @@ public class ResultSingle : ContentsPanelBase
         base.DoOnEnable();
 
         BRIVONOR.Singleton<NetworkHandler>.Instance.Add_G2C_Handler<G2C_PurchaseMusicAck>(OnG2C_PurchaseMusicAck);
+        BRIVONOR.Singleton<NetworkHandler>.Instance.Add_G2C_Handler<G2C_RequestMyMissionInfoAck>(OnG2C_MyMissionInfoAck);
 
         //미션 보상 관련
         m_bMissionAck = false;
@@ -118,6 +119,7 @@ public class ResultSingle : ContentsPanelBase
         base.DoOnDisable();
 
         BRIVONOR.Singleton<NetworkHandler>.Instance.Remove_G2C_Handler<G2C_PurchaseMusicAck>(OnG2C_PurchaseMusicAck);
+        BRIVONOR.Singleton<NetworkHandler>.Instance.Remove_G2C_Handler<G2C_RequestMyMissionInfoAck>(OnG2C_MyMissionInfoAck);
     }
 
     #endregion Unity event method
@@ -827,9 +829,9 @@ public class ResultSingle : ContentsPanelBase
 
         string caption = string.Format(GlobalData.GetString(StringDataEnum.SNSText.CAPTION), new object[] { });
         // Random.Range with int arguments excludes the maximum, so this picks one of three
-        // descriptions, DESCRIPTION_01 plus 0, 1 or 2.
+        // descriptions, DESCRIPTION_TYPE1 plus 0, 1 or 2.
         int randomIndex = UnityEngine.Random.Range(0, 3);
-        string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_01 + randomIndex), new object[] { });
+        string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_TYPE1 + randomIndex), new object[] { });
 
         // Input stays blocked until OnTriggerFacebookResponse arrives. That handler clears itself
         // and unblocks input.
@@ -879,7 +881,7 @@ public class ResultSingle : ContentsPanelBase
 
         string caption = string.Format(GlobalData.GetString(StringDataEnum.SNSText.CAPTION), new object[] { });
         int randomIndex = UnityEngine.Random.Range(0, 3);
-        string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_01 + randomIndex), new object[] { });
+        string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_TYPE1 + randomIndex), new object[] { });
 
         switch (_sns)
         {
