@@ -129,7 +129,7 @@ namespace ServerStandIn
 
             new GameRequests(this).AddHandlers(m_GameManager);
             // Logged, not thrown: the mission requests come in with GameRequests.Missions.cs.
-            m_GameManager.CheckEmptyHandler(CheckEmptyHandlerType.Log);
+            m_GameManager.CheckEmptyHandler(CheckEmptyHandlerType.Exception);
             m_GameManager.CheckEmptyHandler();
         }
 

@@ -15,6 +15,7 @@ namespace UnityEngine
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum TextAlignment { Left, Center, Right }
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
@@ -71,6 +72,7 @@ namespace UnityEngine
 		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Vector2[] uv2 { get; set; } = new Vector2[0];
+		public Vector2[] uv1 { get { return uv2; } set { uv2 = value; } } // Unity 3's name for uv2
 		public Color[] colors { get; set; } = new Color[0];
 		public Color32[] colors32 { get; set; } = new Color32[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
@@ -264,6 +266,9 @@ namespace UnityEngine
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
 		public bool orthographic { get; set; }
 		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public TransparencySortMode transparencySortMode { get; set; }
+		// The projection is always worked out from the camera's settings: no custom matrix to drop.
+		public void ResetProjectionMatrix() { }
 		public Matrix4x4 projectionMatrix
 		{
 			get

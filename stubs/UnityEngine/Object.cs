@@ -281,6 +281,8 @@ namespace UnityEngine
 			set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
 		}
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		/// Unity 3: the active flag of the component's GameObject.
+		public bool active { get { return gameObject.active; } set { gameObject.active = value; } }
 		public bool CompareTag(string t) { return gameObject.tag == t; }
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }

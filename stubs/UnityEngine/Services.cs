@@ -29,6 +29,9 @@ namespace UnityEngine
 	{
 		/// Folder Resources.Load reads; by default Resources/ next to the program.
 		public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		/// Prefabs are not files here: the host puts an object under the Resources path a scene's
+		/// prefab had, and Load gives it back.
+		public static readonly Dictionary<string, Object> Prefabs = new Dictionary<string, Object>();
 		static readonly string[] TextExt = { ".txt", ".xml", ".bytes", ".json", ".csv", ".htm", ".html", ".ttf", ".otf", ".fnt" };
 		static readonly string[] ImageExt = { ".png", ".jpg", ".jpeg" };
 		static readonly string[] AudioExt = { ".wav", ".ogg", ".mp3" };
