@@ -2866,7 +2866,7 @@ public class MusicListContents : MenuContentsBase
 		BRIVONOR.Singleton<NetworkData>.Instance.CoinRechargeAt = packet.CoinRechargeAt;
 		BRIVONOR.Singleton<NetworkData>.Instance.CoinRechargeAtNumCoin = packet.my_coin;
 		mMusicInfoCached.Add(data);
-		Debug.Log(string.Empty + mMusicInfoCached[0].mList[0].title + " / / / " + m_MusicSelectBase.IsOpen());
+		Debug.Log(string.Empty + packet.list.Count + " / / / " + m_MusicSelectBase.IsOpen());
 		// m_bSendAlbumInfo records which request went out last: false means the song-select panel
 		// asked, true means the album list asked.
 		if(m_bSendAlbumInfo == false)
@@ -3008,11 +3008,32 @@ public class MusicListContents : MenuContentsBase
 			mAlbumByArtisPagenation.Add(data);
 			if(mCurrentSubMenu == GlobalEnum.SubMenus.SORT_Title || mCurrentSubMenu == GlobalEnum.SubMenus.SORT_Artist)
 			{
-				m_MusicList.AddMusicList(data.mPage, data.mList, GetSortIsASC(), GlobalEnum.SubMenus.None); 
+				if(GlobalData.Instance.OptionMusicList)
+				{
+					m_MusicList.AddMusicList(data.mPage, data.mList, GetSortIsASC(), GlobalEnum.SubMenus.None); 
+				}
+				else
+				{
+					if(!m_MusicList2.active)
+					{
+						m_MusicList.Deactive();
+						m_MusicList2.Active(false);
+					}
+					m_MusicList2.AddMusicList(data.mPage, data.mList, GetSortIsASC(), GlobalEnum.SubMenus.None); 
+				}
+			}
+			else if(GlobalData.Instance.OptionMusicList)
+			{
+				m_MusicList.AddMusicList(data.mPage, data.mList, true, GlobalEnum.SubMenus.None); 
 			}
 			else
 			{
-				m_MusicList.AddMusicList(data.mPage, data.mList, true, GlobalEnum.SubMenus.None); 
+				if(!m_MusicList2.active)
+				{
+					m_MusicList.Deactive();
+					m_MusicList2.Active(false);
+				}
+				m_MusicList2.AddMusicList(data.mPage, data.mList, true, GlobalEnum.SubMenus.None); 
 			}
 			m_MusicList.SetControlEnable(true);
 			m_MusicList2.SetControlEnable(true);
@@ -3025,7 +3046,18 @@ public class MusicListContents : MenuContentsBase
 			// only stop paging.
 			if(packet.current_page == 1)
 			{
-				m_MusicList.EmptyMusicList();
+				if(GlobalData.Instance.OptionMusicList)
+				{
+					m_MusicList.EmptyMusicList();
+				}
+				else
+				{
+					m_MusicList2.EmptyMusicList();
+				}
+			}
+			if(!GlobalData.Instance.OptionMusicList)
+			{
+				m_MusicList2.RequestEndPage = true;
 			}
 		}
 	}

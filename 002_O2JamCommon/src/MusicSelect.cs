@@ -48,6 +48,7 @@ public class MusicSelect : MusicSelectBase
 		m_NextBtn.SetValueChangedDelegate(OnNextClicked);
 		m_PlayBtn.SetValueChangedDelegate(OnPlayClicked);
 		m_StoreBtn.SetValueChangedDelegate(OnStoreClick);
+		mStoreClick = OnStoreClick;
 		
 
 		m_grade.gameObject.active = false;

@@ -106,6 +106,7 @@ public class MyAlbum : UnityBehaviour
 		BRIVONOR.Singleton<NetworkHandler>.Instance.Add_G2C_Handler< G2C_SetMyAlbumNewTitleAck >( OnG2C_SetMyAlbumNewTitleAck );
 		BRIVONOR.Singleton<NetworkHandler>.Instance.Add_G2C_Handler< G2C_AddNewMyAlbumAndAddMusicAck >( OnG2C_AddNewMyAlbumAndAddMusicAck );
 		BRIVONOR.Singleton<NetworkHandler>.Instance.Add_G2C_Handler< G2C_TwiceAddMyAlbumAck >( OnG2C_TwiceAddMyAlbumPlusAddMusicAck );
+		BRIVONOR.Singleton<NetworkHandler>.Instance.Add_G2C_Handler< G2C_SetMyAlbumMusicListAck >( OnG2C_SetMyAlbumMusicListAck );
 	}
 	
 	protected override void DoOnDisable() {
@@ -113,6 +114,7 @@ public class MyAlbum : UnityBehaviour
 		BRIVONOR.Singleton<NetworkHandler>.Instance.Remove_G2C_Handler< G2C_SetMyAlbumNewTitleAck >( OnG2C_SetMyAlbumNewTitleAck );
 		BRIVONOR.Singleton<NetworkHandler>.Instance.Remove_G2C_Handler< G2C_AddNewMyAlbumAndAddMusicAck >( OnG2C_AddNewMyAlbumAndAddMusicAck );
 		BRIVONOR.Singleton<NetworkHandler>.Instance.Remove_G2C_Handler< G2C_TwiceAddMyAlbumAck >( OnG2C_TwiceAddMyAlbumPlusAddMusicAck );
+		BRIVONOR.Singleton<NetworkHandler>.Instance.Remove_G2C_Handler< G2C_SetMyAlbumMusicListAck >( OnG2C_SetMyAlbumMusicListAck );
 	}
 	
 	//----------------------------------------------------------------------------
@@ -549,7 +551,7 @@ public class MyAlbum : UnityBehaviour
 		if( btnIndex == 1 ) {
 
 			// GEM체크 
-			if( BRIVONOR.Singleton<NetworkData>.Instance.GEM > BRIVONOR.Singleton<NetworkData>.Instance.Album_Cost[ this.mAlbumInfo.myalbum_idx * -1  - 1 ] ) { 
+			if( BRIVONOR.Singleton<NetworkData>.Instance.GEM >= BRIVONOR.Singleton<NetworkData>.Instance.Album_Cost[ this.mAlbumInfo.myalbum_idx * -1  - 1 ] ) { 
 
 				AlertData alert = new AlertData(	GlobalData.GetString( StringDataEnum.AlertMsg.NEWMYALBUM ),
 					                          	GlobalData.GetString( StringDataEnum.AlertMsg.NEWMYALBUM_NEW ),

@@ -49,9 +49,9 @@ public class SavedMusicList
 		mSelectedArtistIndex = selectedArtistIndex;
 		mPrevDataStack = new Stack<MusicListContents.PrevData>();
 
-		// Enumerating a stack yields top first, so pushing in that order reverses the copy; the
-		// current page is then pushed on top.
-		foreach (var item in prevData)
+		// Enumerating a stack yields top first, so the copy is pushed from the bottom up and keeps
+		// the order; the current page is then pushed on top.
+		foreach (var item in prevData.Reverse())
 		{
 			MusicListContents.PrevData newPrevData = new MusicListContents.PrevData();
 			newPrevData.mListType = item.mListType;
@@ -61,6 +61,8 @@ public class SavedMusicList
 			newPrevData.mMusicSelectData.mSavedAlbumIndex = item.mMusicSelectData.mSavedAlbumIndex;
 			newPrevData.mMusicSelectData.mSavedAnimPosition = item.mMusicSelectData.mSavedAnimPosition;
 			newPrevData.mMusicSelectData.mSavedCurrentInfoIndex = item.mMusicSelectData.mSavedCurrentInfoIndex;
+			newPrevData.mMusicSelectData.bIsAlbum = item.mMusicSelectData.bIsAlbum;
+			newPrevData.mMusicSelectData.nMusicIndex = item.mMusicSelectData.nMusicIndex;
 			// GetRange copies the list so later edits on the screen do not change the saved state.
 			newPrevData.mMusicSelectData.mSavedMusicList = item.mMusicSelectData.mSavedMusicList.GetRange(0, item.mMusicSelectData.mSavedMusicList.Count);
 

@@ -140,8 +140,7 @@ namespace ServerStandIn
             info.is_hot = s.isHot;
             int best = Best(p, s.idx, keyLevel);
             info.grade = Grade(best);
-            info.isLocked = s.purchaseType != 0 && !p.ownedSongs.Contains(s.idx);
-            info.isUnLocked = !info.isLocked;
+            // isLocked/isUnLocked stay false: no song of the catalogue has an unlock condition.
             return info;
         }
 
@@ -161,9 +160,9 @@ namespace ServerStandIn
             info.music_asset_idx = s.asset;
             info.album_asset_idx = album.asset;
             info.purchase_type = s.purchaseType;
-            info.purchase_cash_cost = s.gemCost;
+            info.purchase_cash_cost = s.playCost;
             info.origin_purchase_cost = s.cashCost;
-            info.play_gem_cost = s.playCost;
+            info.play_gem_cost = s.gemCost;
             info.created_at = album.release;
             info.music_key = s.key;
             int best = Best(p, s.idx, keyLevel);
@@ -175,8 +174,7 @@ namespace ServerStandIn
             info.is_new = s.isNew;
             info.is_hot = s.isHot;
             info.music_type = s.type;
-            info.isLockMusic = s.purchaseType != 0 && !p.ownedSongs.Contains(s.idx);
-            info.isUnlocked = !info.isLockMusic;
+            // isLockMusic/isUnlocked stay false: no song of the catalogue has an unlock condition.
             info.unlockCondition = string.Empty;
             return info;
         }
@@ -600,7 +598,7 @@ namespace ServerStandIn
             ack.music_asset_idx = song.asset;
             ack.title = song.title;
             ack.music_artist_name = song.artist;
-            ack.purchase_cash_cost = song.gemCost;
+            ack.purchase_cash_cost = song.playCost;
             ack.music_key = song.key;
             s.Send(ack);
         }

@@ -101,6 +101,8 @@ namespace ServerStandIn
 
     public class StandInServer
     {
+        /// <summary>The stand-in last started in this process (tests of several classes share it).</summary>
+        public static StandInServer Running;
         public Catalogue catalogue;
         public List<Player> players = new List<Player>();
 
@@ -140,6 +142,7 @@ namespace ServerStandIn
         {
             m_LoginListener.Start();
             m_GameListener.Start();
+            Running = this;
             Log.Write("[Server] login port {0}, game port {1}", LoginPort, GamePort);
         }
 
