@@ -111,7 +111,7 @@ namespace ServerStandIn
 
         static List<T> Page<T>(List<T> list, int page)
         {
-            int start = Math.Max(0, page) * PageSize;
+            int start = Math.Max(0, page - 1) * PageSize;
             return (start >= list.Count) ? new List<T>() : list.GetRange(start, Math.Min(PageSize, list.Count - start));
         }
 
