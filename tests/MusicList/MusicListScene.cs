@@ -457,10 +457,16 @@ public class MusicListScene
 		return Tiles<Music>(contents.m_MusicList).First(m => m.m_TitleRecycleText.GetComponent<FT_Text>().m_SettedText == title);
 	}
 
-	/// Taps a main menu button and lets the menus change.
+	/// Taps a main menu button; its tap effect (0.2 s) ends, then the menus change.
 	public void Select(GlobalEnum.MainMenus menu)
 	{
 		Tap(contents.mMainMenuInstance.GetButton(menu).GetComponent<UIStateToggleBtn>());
-		Run(10);
+		Run(30);
+	}
+
+	public void Select(GlobalEnum.SubMenus menu)
+	{
+		Tap(contents.mSubMenuInstance.GetComponentsInChildren<SubMenuButton>(true).First(b => b.m_Menu == menu).GetComponent<UIStateToggleBtn>());
+		Run(30);
 	}
 }

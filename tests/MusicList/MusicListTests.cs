@@ -41,4 +41,14 @@ public class MusicListTests : EngineTest
 				scene.server.catalogue.FindSong(101).title = Listed[0];
 		}
 	}
+
+	[Fact]
+	public void TitleSearchShowsTheMatchingSongs()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		scene.Select(GlobalEnum.MainMenus.MUSICLIST_Search);
+		scene.Select(GlobalEnum.SubMenus.SEARCH_Title);
+		Device.KeyboardText = "line";
+		Assert.True(MusicListScene.RunUntil(() => scene.Titles().SequenceEqual(new[] { "Blue Line" })));
+	}
 }
