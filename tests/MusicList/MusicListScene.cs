@@ -380,6 +380,7 @@ public class MusicListScene
 		// The coin panel sits beside the screen, shown while the song panel is open.
 		var cash = select.m_PointGemPanel = Add<CashPanel>("cash", s.parent.parent);
 		cash.m_Coin = Text("coin", cash.transform);
+		cash.m_Coin.gameObject.AddComponent<FT_SlideBoard>();
 		cash.m_Gem = Text("gem", cash.transform);
 		cash.m_btnPurchase = Button<UIButton>("purchase", cash.transform);
 		cash.m_imgPurchase = Add<PackedSprite>("purchased", cash.transform);

@@ -51,4 +51,31 @@ public class MusicListTests : EngineTest
 		Device.KeyboardText = "line";
 		Assert.True(MusicListScene.RunUntil(() => scene.Titles().SequenceEqual(new[] { "Blue Line" })));
 	}
+
+	[Fact]
+	public void SongWithTooFewCoinsIsMarkedDemo()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		Player player = scene.player;
+		lock (scene.server)
+		{
+			player.coin = 0;
+			player.coinRechargeAt = System.DateTime.Now.AddHours(1);
+		}
+		try
+		{
+			// Lanterns costs 2 coins a play; the song panel opens on it.
+			MusicListScene.Tap(scene.Tile("Lanterns").GetComponent<UIButton>());
+			MusicSelect select = scene.contents.m_MusicSelect;
+			Assert.True(MusicListScene.RunUntil(() => select.m_TitleText.m_SettedText == "Lanterns"));
+			Assert.Equal("2", select.m_PayCashText.m_SettedText);
+			Assert.False(select.m_DemoIcon.IsHidden());
+			Assert.True(GlobalData.Instance.IsDemoPlay);
+		}
+		finally
+		{
+			lock (scene.server)
+				player.coin = scene.server.catalogue.maxCoin;
+		}
+	}
 }
