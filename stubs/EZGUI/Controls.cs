@@ -534,8 +534,9 @@ public class UIListItemContainer : UnityBehaviour, IUIListObject, IUIContainer
 	{
 		if (go == null || children.Contains(go)) return;
 		children.Add(go);
+		// A child takes the container's control state, as it does when that state is set.
 		foreach (Component c in go.GetComponents<Component>())
-			if (c is IUIObject o && !ReferenceEquals(o, this)) o.RequestContainership(this);
+			if (c is IUIObject o && !ReferenceEquals(o, this)) { o.RequestContainership(this); o.controlIsEnabled = m_controlIsEnabled; }
 	}
 
 	public void RemoveChild(GameObject go)

@@ -149,6 +149,36 @@ namespace ServerStandIn
             return songs.ConvertAll(s => MusicInfo(p, s, keyLevel));
         }
 
+        /// <summary>
+        /// A browsing list's entries: an album with more than one of the songs stands as one album
+        /// entry (the list opens it for its songs), a song alone in its album as itself.
+        /// </summary>
+        List<_GetMusicInfo> ListEntries(Player p, List<Song> songs, byte keyLevel)
+        {
+            List<_GetMusicInfo> list = new List<_GetMusicInfo>();
+            foreach (Song s in songs)
+            {
+                List<Song> mates = songs.FindAll(x => x.albumIdx == s.albumIdx);
+                if (mates.Count == 1)
+                    list.Add(MusicInfo(p, s, keyLevel));
+                else if (mates[0] == s)
+                {
+                    Album album = catalogue.FindAlbum(s.albumIdx);
+                    _GetMusicInfo info = new _GetMusicInfo();
+                    info.album_idx = album.idx;
+                    info.music_idx = -1;
+                    info.is_album = true;
+                    info.title = album.title;
+                    info.album_artist_name = album.artist;
+                    info.album_asset_idx = album.asset;
+                    info.is_new = mates.Exists(x => x.isNew);
+                    info.is_hot = mates.Exists(x => x.isHot);
+                    list.Add(info);
+                }
+            }
+            return list;
+        }
+
         T FillAlbumInfo<T>(T info, Player p, Song s, byte keyLevel) where T : _GetMusicInfobyAlbumIDX
         {
             Album album = catalogue.FindAlbum(s.albumIdx);
@@ -414,10 +444,11 @@ namespace ServerStandIn
                 case MUSIC_LIST_TYPE.HOT: songs = songs.FindAll(x => x.isHot); break;
                 case MUSIC_LIST_TYPE.FREE: songs = songs.FindAll(x => x.purchaseType == 0); break;
             }
+            List<_GetMusicInfo> entries = ListEntries(s.player, songs, packet.key_level_type);
             G2C_RequestMusicListAck ack = new G2C_RequestMusicListAck();
-            ack.musicList = MusicInfos(s.player, Page(songs, packet.page), packet.key_level_type);
+            ack.musicList = Page(entries, packet.page);
             ack.current_page = packet.page;
-            ack.max_page = MaxPage(songs.Count);
+            ack.max_page = MaxPage(entries.Count);
             s.Send(ack);
         }
 
@@ -454,7 +485,9 @@ namespace ServerStandIn
         {
             List<Song> songs = Listed().FindAll(x => Matches(x, packet.keyword_music_list_type, packet.keyword));
             G2C_RequestMusicListbyKeywordAck ack = new G2C_RequestMusicListbyKeywordAck();
-            ack.musicList = MusicInfos(s.player, Page(songs, packet.page), packet.key_level_type);
+            ack.musicList = (packet.keyword_music_list_type == (byte)KEYWORD_MUSIC_LIST_TYPE.BY_ALBUM_TITLE)
+                ? Page(ListEntries(s.player, songs, packet.key_level_type), packet.page)
+                : MusicInfos(s.player, Page(songs, packet.page), packet.key_level_type);
             ack.current_page = packet.page;
             s.Send(ack);
         }

@@ -455,7 +455,39 @@ public class MusicListScene
 
 	public Music Tile(string title)
 	{
+		Assert.True(RunUntil(() => Titles().Contains(title)), "no tile " + title + " in " + string.Join(", ", Titles()));
 		return Tiles<Music>(contents.m_MusicList).First(m => m.m_TitleRecycleText.GetComponent<FT_Text>().m_SettedText == title);
+	}
+
+	/// Taps a song's tile and waits for the song panel to show it.
+	public MusicSelect OpenSong(string title)
+	{
+		Tap(Tile(title).GetComponent<UIButton>());
+		MusicSelect select = contents.m_MusicSelect;
+		Assert.True(RunUntil(() => select.IsOpen() && select.m_TitleText.m_SettedText == title), "no song panel");
+		Run(30);
+		return select;
+	}
+
+	/// Taps an album's tile and waits for its songs.
+	public void OpenAlbum(string title, int songs)
+	{
+		Tap(Tile(title).GetComponent<UIButton>());
+		Assert.True(RunUntil(() => !Titles().Contains(title) && Titles().Count == songs), "album not open");
+		Run(30);
+	}
+
+	public void CloseSong()
+	{
+		Tap(contents.m_MusicSelect.m_CloseBtn);
+		Run(60);
+	}
+
+	public MyAlbum Album(int index)
+	{
+		MyAlbum album = null;
+		Assert.True(RunUntil(() => (album = Albums().FirstOrDefault(a => a.AlbumIndex == index)) != null), "no album " + index);
+		return album;
 	}
 
 	/// Taps a main menu button; its tap effect (0.2 s) ends, then the menus change.

@@ -7,14 +7,8 @@ using Xunit;
 
 public class MusicListTests : EngineTest
 {
-	public override void Dispose()
-	{
-		System.IO.File.WriteAllLines("/tmp/ml.log", Logs.Select(l => l.type + ": " + l.text));
-		base.Dispose();
-	}
-
-	// The catalogue's listed songs (song 202 is hidden).
-	static readonly string[] Listed = { "Morning Run", "Blue Line", "Lanterns" };
+	// The catalogue's listed songs (song 202 is hidden): an album of two, a single.
+	static readonly string[] Listed = { "First Steps", "Lanterns" };
 
 	[Fact]
 	public void ListPageShowsTheCataloguesSongsAndComesFromTheCacheTheSecondTime()
@@ -23,9 +17,9 @@ public class MusicListTests : EngineTest
 		Assert.Equal(Listed, scene.Titles());
 
 		// Away to my albums and back: the list is built again from the cached page (the server's
-		// new title does not show).
+		// new title of the single does not show).
 		lock (scene.server)
-			scene.server.catalogue.FindSong(101).title = "Renamed";
+			scene.server.catalogue.FindSong(201).title = "Renamed";
 		try
 		{
 			scene.Select(GlobalEnum.MainMenus.MUSICLIST_MyAlbum);
@@ -38,7 +32,7 @@ public class MusicListTests : EngineTest
 		finally
 		{
 			lock (scene.server)
-				scene.server.catalogue.FindSong(101).title = Listed[0];
+				scene.server.catalogue.FindSong(201).title = Listed[1];
 		}
 	}
 
@@ -77,5 +71,75 @@ public class MusicListTests : EngineTest
 			lock (scene.server)
 				player.coin = scene.server.catalogue.maxCoin;
 		}
+	}
+
+	/// Adds the open song to my album (the add-to-album menu, then the album's tile).
+	static void AddToAlbum(MusicListScene scene, int albumIndex)
+	{
+		scene.Select(GlobalEnum.MainMenus.SELECTMUSIC_AddFavorite);
+		MusicListScene.Tap(scene.Album(albumIndex).GetComponent<UIButton>());
+		MusicListScene.Run(60);
+	}
+
+	[Fact]
+	public void SongAddedToMyAlbumIsReadBackAndRefusedTheSecondTime()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		ServerStandIn.MyAlbum album() { lock (scene.server) return scene.player.albums.FirstOrDefault(); }
+		lock (scene.server)
+		{
+			scene.player.albums.Clear();
+			scene.player.gem = 30;	// a new album costs gems
+		}
+
+		// Morning Run makes the first album; Blue Line goes into it.
+		scene.OpenAlbum("First Steps", 2);
+		scene.OpenSong("Morning Run");
+		AddToAlbum(scene, -1);
+		Assert.True(MusicListScene.RunUntil(() => album() != null && album().slots[0] == 101));
+		int index = album().idx;
+		Assert.True(MusicListScene.RunUntil(() => scene.contents.m_MusicSelect.IsOpen()), "not back at the song");
+		scene.CloseSong();
+		scene.OpenSong("Blue Line");
+		AddToAlbum(scene, index);
+		Assert.True(MusicListScene.RunUntil(() => album().slots[1] == 102));
+		Assert.True(MusicListScene.RunUntil(() => !GUI_Main.Instance.BlockInputObject.gameObject.active), "input still blocked");
+
+		// Blue Line a second time: the duplicate alert, and the album stays as it was.
+		Assert.True(MusicListScene.RunUntil(() => scene.contents.m_MusicSelect.IsOpen()), "not back at the song");
+		AddToAlbum(scene, index);
+		PopupAlert alert = null;
+		Assert.True(MusicListScene.RunUntil(() => (alert = Object.FindObjectOfType<PopupAlert>()) != null), "no alert");
+		Assert.Equal(string.Format(GlobalData.GetString(StringDataEnum.AlertMsg.MYALBUM_ADD_ALREADY), "Blue Line"), alert.m_Text1.m_SettedText);
+		Assert.Equal(new[] { 101, 102, 0 }, album().slots.Take(3));
+
+		// Read back: my albums, the album's tile, its songs.
+		MusicListScene.Tap(alert.m_Button1.GetComponent<UIButton>());
+		scene.Select(GlobalEnum.MainMenus.SELECTMUSIC_AddFavorite);
+		scene.CloseSong();
+		scene.Select(GlobalEnum.MainMenus.MUSICLIST_MyAlbum);
+		MusicListScene.Tap(scene.Album(index).GetComponent<UIButton>());
+		Assert.True(MusicListScene.RunUntil(() => scene.Titles().Count == 2));
+		Assert.Equal(new[] { "Morning Run", "Blue Line" }, scene.Titles());
+	}
+
+	[Fact]
+	public void RenamedAlbumReachesTheServerAndTheTile()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		lock (scene.server)
+		{
+			scene.player.albums.Clear();
+			scene.player.albums.Add(new ServerStandIn.MyAlbum { idx = 1, title = "Album", slots = new[] { 101, 0, 0, 0, 0, 0, 0, 0, 0, 0 } });
+		}
+
+		scene.Select(GlobalEnum.MainMenus.MUSICLIST_MyAlbum);
+		MyAlbum tile = scene.Album(1);
+		scene.Select(GlobalEnum.SubMenus.MYALBUM_Edit);
+		MusicListScene.Tap(tile.m_RenameBtn);
+		Device.KeyboardText = "Night Songs";
+
+		Assert.True(MusicListScene.RunUntil(() => { lock (scene.server) return scene.player.albums[0].title == "Night Songs"; }));
+		Assert.Equal("Night Songs", tile.m_AlbumNameText.m_SettedText);
 	}
 }
