@@ -460,6 +460,8 @@ public class GUI_Home : GUIBehaviour
 		GlobalData.Mission.needMissionUpdateAction = true;
 		Debug.LogWarning("GlobalData.Mission.needMissionUpdateAction = true;");
 		
+		// The ack handler removed itself after its first packet; it is added again for this reply.
+		NetworkHandler.Instance.Add_G2C_Handler<G2C_RequestMyMissionInfoAck>(OnG2C_MyMissionInfoAck);
 		C2G_RequestMyMissionInfo packet = new C2G_RequestMyMissionInfo();
 		Network.Instance.SendPacket(packet);
 	}

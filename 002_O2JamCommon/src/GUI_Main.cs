@@ -407,6 +407,23 @@ public class GUI_Main : GUI_Base
 
             case BRIVONOR.DisconnectErrorCode.NetworkDecodeFail:
             case BRIVONOR.DisconnectErrorCode.NetworkUnknownType:
+
+            // The login server's codes: GUI_Title reads them from param[1] and shows its own alert.
+            case BRIVONOR.DisconnectErrorCode.AlreadyExistsEmail:
+            case BRIVONOR.DisconnectErrorCode.AlreadyExistsNickname:
+            case BRIVONOR.DisconnectErrorCode.ExistYourUSN:
+            case BRIVONOR.DisconnectErrorCode.DuplicateID:
+            case BRIVONOR.DisconnectErrorCode.LengthError:
+            case BRIVONOR.DisconnectErrorCode.CharacterError:
+            case BRIVONOR.DisconnectErrorCode.NotCertifyEmailDiff:
+            case BRIVONOR.DisconnectErrorCode.NoExistAccount:
+            case BRIVONOR.DisconnectErrorCode.ExistCertifyPhoneNeedFormalID:
+            case BRIVONOR.DisconnectErrorCode.PasswordNotCertifyID:
+            case BRIVONOR.DisconnectErrorCode.PasswordNoExistEmail:
+            case BRIVONOR.DisconnectErrorCode.AlreadyExistDevice:
+            case BRIVONOR.DisconnectErrorCode.InvalidPassword:
+            case BRIVONOR.DisconnectErrorCode.GuideFormalLogin:
+            case BRIVONOR.DisconnectErrorCode.NormalPasswordConfirm:
                 Debug.Log("Pass OnServerDisconnected Message");
                 object[] arg = { server, error, err_msg };
                 DRATERIA_Event.TriggerEvent("EVENT_NET_SERVER_DISCONNECTED", arg);

@@ -376,13 +376,13 @@ public class GUI_Title : GUIBehaviour
             break;
 
         case DisconnectErrorCode.CharacterError:
-            GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_LENGTH, OnNicknameValid);
+            GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_CHARACTER, OnNicknameValid);
             break;
         case DisconnectErrorCode.LengthError:
-            GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_CHARACTER, OnNicknameValid);
+            GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_LENGTH, OnNicknameValid);
             break;
         case DisconnectErrorCode.DuplicateID:
-            GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_CHARACTER, OnNicknameValid);
+            GUI_Main.Instance.Popup(AlertData.AlertType.NICKNAME_VALID_DUPLICATE, OnNicknameValid);
             break;
 
         case DisconnectErrorCode.NotYetConfirmedAccount:

@@ -173,8 +173,7 @@ public class MyInfoContents : MenuContentsBase {
 		else if(mCurrentMainMenu == GlobalEnum.MainMenus.MYINFO_Inventory)
 		{
 			mSubMenuInstance.SelectSubMenuButton(true, GlobalEnum.SubMenus.INVENTORY_Music);
-			// This passes the inventory sub menu to the account panel, not the inventory panel.
-			m_Account.ScreenInOut(true, false, GlobalEnum.SubMenus.INVENTORY_Music);
+			m_Inventory.ScreenInOut(true, false, GlobalEnum.SubMenus.INVENTORY_Music);
 		}
 		
 		

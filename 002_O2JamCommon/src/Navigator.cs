@@ -252,12 +252,12 @@ public class Navigator : GUIBehaviour
         if (mLastOrientation == ScreenOrientation.Portrait)
         {
             AnimateScreenInOut.Do(gameObject, 0.0f, 1.0f, false, mPosition, Vector3.zero,
-                EZAnimation.GetInterpolator(EZAnimation.EASING_TYPE.Linear), 0.2f, 0.0f, null, OnShowAnimEnd);
+                EZAnimation.GetInterpolator(EZAnimation.EASING_TYPE.Linear), 0.2f, 0.0f, null, OnHideAnimEnd);
         }
         else
         {
             AnimateScreenInOut.Do(gameObject, -1.0f, 0.0f, false, mPosition, Vector3.zero,
-                EZAnimation.GetInterpolator(EZAnimation.EASING_TYPE.Linear), 0.2f, 0.0f, null, OnShowAnimEnd);
+                EZAnimation.GetInterpolator(EZAnimation.EASING_TYPE.Linear), 0.2f, 0.0f, null, OnHideAnimEnd);
         }
     }
 

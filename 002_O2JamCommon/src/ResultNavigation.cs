@@ -280,7 +280,7 @@ public class ResultNavigation : GUIBehaviour
 				0.2f,
 				0,
 				null,
-				new EZAnimation.CompletionDelegate( OnShowAnimEnd )
+				new EZAnimation.CompletionDelegate( OnHideAnimEnd )
 				);
 		}
 		else
@@ -295,7 +295,7 @@ public class ResultNavigation : GUIBehaviour
 				0.2f,
 				0,
 				null,
-				new EZAnimation.CompletionDelegate( OnShowAnimEnd )
+				new EZAnimation.CompletionDelegate( OnHideAnimEnd )
 				);
 		}
 	}

@@ -757,7 +757,7 @@ namespace ServerStandIn
             ack.free_ticket_at = p.freeTicketAt;
             ack.server_time = DateTime.Now;
             ack.account_state = p.accountFlag;
-            ack.email_address = p.email;
+            ack.email_address = p.email ?? string.Empty;	// a guest has none: sent empty, as the screens show it
             ack.player_nickname = p.nickname;
             ack.player_level = p.level;
             ack.player_maxLadderLevel = p.level;
@@ -923,10 +923,11 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_RequestAccountRegistAck ack = new G2C_RequestAccountRegistAck();
             ack.user_id = packet.user_id;
+            // The conversion codes MyAccountProfile shows: 50105 the ID is taken, 50104 the e-mail.
             if (server.players.Exists(x => x != p && x.loginId == packet.user_id))
-                ack.return_code = (int)DisconnectErrorCode.DuplicateID;
+                ack.return_code = 50105;
             else if (server.players.Exists(x => x != p && x.email == packet.user_email))
-                ack.return_code = (int)DisconnectErrorCode.AlreadyExistsEmail;
+                ack.return_code = 50104;
             else
             {
                 p.loginId = packet.user_id;

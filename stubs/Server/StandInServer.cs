@@ -344,7 +344,7 @@ namespace ServerStandIn
             ack.shop_game_moeny_item = catalogue.shopGameMoney;
             ack.album_cost = catalogue.albumCost;
             ack.account_flag = player.accountFlag;
-            ack.user_email = player.email;
+            ack.user_email = player.email ?? string.Empty;	// a guest has none: sent empty, as the screens show it
             ack.notifycation = catalogue.notices;
             ack.player_level = player.level;
             ack.player_exp = player.exp;

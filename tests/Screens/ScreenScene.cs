@@ -1,0 +1,482 @@
+// The main GUI scene as the project's scene and prefabs held it (they are not written): GUI_Main
+// with its input block, splash, navigator, background and popup control; the title and home
+// screens; the popups the title and account flows open (alert, display mode, sign-up, e-mail,
+// sign-up check); the start scene's application object and the keyboard's callback receiver. The
+// server stand-in runs in-process on the ports of ClientConfig.xml, as NetworkTests starts it.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using BRIVONOR;
+using ServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class ScreenScene
+{
+	public GUI_Main main;
+	public GUI_Title title;
+	public GUI_Home home;
+	public MyAccountProfile profile;
+	public UIButton noticeOK;
+
+	static StandInServer s_Server;
+	static ScreenScene s_Open;
+
+	static string RepoPath(string relative)
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			string path = Path.Combine(dir.FullName, relative);
+			if (File.Exists(path) || Directory.Exists(path))
+				return path;
+		}
+		throw new FileNotFoundException(relative);
+	}
+
+	/// <summary>
+	/// The server stand-in (another test class's, when it already listens on the ports) and a
+	/// Network with no connection.
+	/// </summary>
+	public static void Server()
+	{
+		UnityEngine.Resources.Root = RepoPath("Resources");
+		// The start scene's application object (it lives across scenes) with its scene list.
+		var margin = Add<SimpleSprite>("ScreenMargin", null);
+		UnityEngine.Resources.Prefabs["_Prefabs/ScreenMargin"] = margin.gameObject;
+		var app = Add<_O2JamU_Application>("_O2JamU_Application", null);
+		app.identifier = ApplicationIdentifier.Editor;
+		app.m_ScreenMarginPrefabName = "ScreenMargin";
+		app.m_SceneInfos = new[]
+		{
+			new SceneInfo { SceneType = GlobalEnum.LoadScene.Empty, SceneName = "Empty" },
+			new SceneInfo { SceneType = GlobalEnum.LoadScene.GUI, SceneName = "GUI" },
+		};
+		app.gameObject.active = true;
+		Add<AD>("AD", null).gameObject.active = true;
+		if (s_Server == null)
+		{
+			string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
+			try
+			{
+				s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
+					ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
+				s_Server.StartThread();
+			}
+			catch (System.Net.Sockets.SocketException)
+			{
+			}
+		}
+		Network.Instance.DisconnectTo(ServerType.GameServer);
+		Network.Instance.DisconnectTo(ServerType.LoginServer);
+		NetworkHandler.Instance.OnServerConnectedHandler = null;
+		NetworkHandler.Instance.OnServerDisconnectedHandler = null;
+	}
+
+	/// <summary>
+	/// Logs in straight through Network, as the title does once connected: a guest, or a member
+	/// signing up with an e-mail (the server makes the account; a known ID just logs in).
+	/// </summary>
+	public static void LogIn(string id = null, string password = null, string email = null)
+	{
+		GlobalData global = GlobalData.Instance;
+		global.TryFormal = false;
+		global.CurrentLoginType = id == null ? GlobalEnum.LoginType.GuestLogin : GlobalEnum.LoginType.SignUp;
+		global.UserName = id ?? string.Empty;
+		global.Password = password ?? string.Empty;
+		global.Email = email ?? string.Empty;
+		NetworkHandler.Instance.OnServerConnectedHandler = server => { if (server == ServerType.LoginServer) Network.Instance.Login(); };
+		NetworkHandler.Instance.ConnectToServer(ServerType.LoginServer);
+		DateTime end = DateTime.Now.AddSeconds(10);
+		while (!Network.Instance.get_GameServer.Connected && DateTime.Now < end)
+		{
+			Network.Instance.UpdateNetwork();
+			Thread.Sleep(5);
+		}
+		Assert.True(Network.Instance.get_GameServer.Connected, "not logged in");
+		NetworkHandler.Instance.OnServerConnectedHandler = null;
+	}
+
+	/// <summary>
+	/// The title takes its login and disconnect handlers back when it is left (PreDeactivation);
+	/// a test ends without leaving it, so this does that part before the engine is reset.
+	/// </summary>
+	public static void Close()
+	{
+		if (s_Open != null)
+			typeof(GUI_Title).GetMethod("PreDeactivation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(s_Open.title, null);
+		s_Open = null;
+	}
+
+	/// <summary>
+	/// One frame of the engine with the network pump the application runs every frame.
+	/// </summary>
+	public static void Frame()
+	{
+		Network.Instance.UpdateNetwork();
+		Host.Step();
+		Thread.Sleep(1);
+	}
+
+	public static bool RunUntil(Func<bool> condition, int maxFrames = 3000)
+	{
+		for (int i = 0; i < maxFrames && !condition(); ++i)
+			Frame();
+		return condition();
+	}
+
+	public static void Tap(AutoSpriteControlBase control)
+	{
+		control.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP });
+	}
+
+	/// <summary>
+	/// Taps a text field and types into the keyboard the device opens.
+	/// </summary>
+	public static void Type(TextFieldControl field, string text)
+	{
+		Tap(field.GetComponent<UIButton>());
+		Device.KeyboardText = text;
+		Assert.True(RunUntil(() => !PBN_KeyboardHelper.Instance.IsOpenKeyboard, 100), "keyboard stays open");
+		Frame();
+	}
+
+	/// <summary>
+	/// The open popup's content of the type, or null.
+	/// </summary>
+	public static T Shown<T>() where T : PopupBase
+	{
+		foreach (T popup in UnityEngine.Object.FindObjectsOfType(typeof(T)))
+			if (popup.gameObject.active)
+				return popup;
+		return null;
+	}
+
+	static GameObject Node(string name, Transform parent)
+	{
+		var go = new GameObject(name);
+		go.active = false;
+		if (parent != null)
+			go.transform.parent = parent;
+		return go;
+	}
+
+	static T Add<T>(string name, Transform parent) where T : Component
+	{
+		return Node(name, parent).AddComponent<T>();
+	}
+
+	static FT_Text Text(string name, Transform parent)
+	{
+		GameObject go = Node(name, parent);
+		go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>().sharedMaterial = FT_Manager.Material;
+		var text = go.AddComponent<FT_Text>();
+		text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
+		text.m_InitialText = text.m_SettedText = string.Empty;
+		return text;
+	}
+
+	static EZAnimate Effect(GameObject go)
+	{
+		var ani = go.AddComponent<EZAnimate>();
+		ani.transitions = new[] { new EZTransition("Play") };
+		return ani;
+	}
+
+	static UIStateToggleBtn Toggle(string name, Transform parent)
+	{
+		var toggle = Add<UIStateToggleBtn>(name, parent);
+		toggle.states = new[] { new TextureAnim("Unchecked"), new TextureAnim("Checked"), new TextureAnim("Disabled") };
+		return toggle;
+	}
+
+	static TextFieldControl Field(string name, Transform parent, TextfieldValidChecker.ValidType type, FT_Text target = null)
+	{
+		GameObject go = Node(name, parent);
+		go.AddComponent<UIButton>();
+		var field = go.AddComponent<TextFieldControl>();
+		field.m_Text = Text("text", go.transform);
+		field.checkerType = type;
+		field.checker = Add<TextfieldValidChecker>("checker", go.transform);
+		field.checker.Valid = Add<SimpleSprite>("valid", field.checker.transform);
+		field.checker.Invalid = Add<SimpleSprite>("invalid", field.checker.transform);
+		field.checker.target = target;
+		return field;
+	}
+
+	static UIButton[] Buttons(PopupBase popup, params string[] names)
+	{
+		popup.UIButtonObjects = new UIButton[names.Length];
+		for (int i = 0; i < names.Length; ++i)
+			popup.UIButtonObjects[i] = Add<UIButton>(names[i], popup.transform);
+		return popup.UIButtonObjects;
+	}
+
+	static void Prefab(string name, Component root)
+	{
+		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/" + name] = root.gameObject;
+	}
+
+	/// <summary>
+	/// The popup background (its common frame, the other frames and the input block) and the
+	/// popups' contents, under _Prefabs/_POPUP.
+	/// </summary>
+	static PopupControl.PopupContents[] PopupPrefabs()
+	{
+		var background = Add<PopupBackground>("PopupBackground", null);
+		Transform b = background.transform;
+		background.m_PopupBlock = Add<SimpleSprite>("block", b).gameObject;
+		var frame = Add<PopupBackgroundBase>("popup", b);
+		frame.gameObject.AddComponent<SimpleSprite>();
+		Effect(frame.gameObject);
+		frame.m_landTitleImg = frame.m_portTitleImg = Add<PackedSprite>("titleImage", frame.transform);
+		frame.m_landTitleBar = frame.m_portTitleBar = Node("titleBar", frame.transform);
+		frame.m_landCloseBtn = frame.m_portCloseBtn = Add<UIButton>("close", frame.transform);
+		background.m_Popup = frame.gameObject;
+		background.m_Popup_small = Add<SimpleSprite>("small", b).gameObject;
+		background.m_Popup_chip = Add<SimpleSprite>("chip", b).gameObject;
+		background.m_Popup_purchase_music = Add<SimpleSprite>("purchaseMusic", b).gameObject;
+		background.m_Popup_purchase_alert = Add<SimpleSprite>("purchaseAlert", b).gameObject;
+		Prefab("PopupBackground", background);
+
+		var alert = Add<PopupAlert>("Alert", null);
+		Transform a = alert.transform;
+		alert.m_Text1 = Text("text1", a);
+		alert.m_Text2 = Text("text2", a);
+		alert.m_TextField = Field("field", a, TextfieldValidChecker.ValidType.None);
+		alert.m_Button1 = Buttons(alert, "button1", "button2")[0].gameObject;
+		alert.m_Button2 = alert.UIButtonObjects[1].gameObject;
+		alert.m_ButtonText1 = Text("buttonText1", alert.m_Button1.transform);
+		alert.m_ButtonText2 = Text("buttonText2", alert.m_Button2.transform);
+		Prefab("Alert", alert);
+
+		var display = Add<PopupDisplayMode>("DisplayMode", null);
+		Buttons(display, "landscape", "portrait");
+		display.m_icnDefault = Add<PackedSprite>("default", display.transform);
+		Prefab("DisplayMode", display);
+
+		var signUp = Add<PopupSignUp>("SignUp", null);
+		Transform s = signUp.transform;
+		Buttons(signUp, "close", "ok");
+		signUp.m_textfield_ID = Field("id", s, TextfieldValidChecker.ValidType.ID);
+		signUp.m_textfield_Password = Field("password", s, TextfieldValidChecker.ValidType.Password);
+		signUp.m_textfield_PasswordConfirm = Field("confirm", s, TextfieldValidChecker.ValidType.ConfirmPassword, signUp.m_textfield_Password.m_Text);
+		signUp.m_text_ID = Text("idText", s);
+		signUp.m_text_Password = Text("passwordText", s);
+		signUp.m_text_PasswordConfirm = Text("confirmText", s);
+		Prefab("SignUp", signUp);
+
+		var email = Add<PopupEmailVerify>("EmailVerify", null);
+		Buttons(email, "close", "ok");
+		email.m_textfield_Email = Field("email", email.transform, TextfieldValidChecker.ValidType.Email);
+		email.m_text_Email = Text("emailText", email.transform);
+		Prefab("EmailVerify", email);
+
+		var check = Add<PopupSignUpCheck>("SignUpCheck", null);
+		Transform c = check.transform;
+		Buttons(check, "edit", "ok");
+		check.m_Title = Text("title", c);
+		check.m_Text1 = Text("text1", c);
+		check.m_Text2 = Text("text2", c);
+		check.m_tglToggle = Toggle("toggle", c);
+		check.m_imgToggle = Add<SimpleSprite>("tick", c);
+		check.m_txtToggle = Text("toggleText", c);
+		Prefab("SignUpCheck", check);
+
+		return new[]
+		{
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.Alert, ContentPrefabName = "Alert" },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.ChangeDisplayMode, ContentPrefabName = "DisplayMode" },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.SignUp, ContentPrefabName = "SignUp", useCloseButton = true },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.EmailVerify, ContentPrefabName = "EmailVerify", useCloseButton = true },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.SignUp_Check, ContentPrefabName = "SignUpCheck" },
+		};
+	}
+
+	static GUI_Title Title(Transform parent, ScreenScene scene)
+	{
+		var title = Add<GUI_Title>("Title", parent);
+		Transform t = title.transform;
+		title.m_Pannel = Node("panel", t);
+		title.Notice = Node("notice", t);
+		Effect(title.Notice);
+		title.m_NoticeOKButton = scene.noticeOK = Add<UIButton>("ok", title.Notice.transform);
+		title.m_NoticeCheckToggle = Toggle("check", title.Notice.transform);
+		title.NoticeContent1 = Node("content1", title.Notice.transform);
+		title.NoticeContent2 = Node("content2", title.Notice.transform);
+		title.LoadingIndicator = Add<PackedSprite>("loading", t);
+		return title;
+	}
+
+	static ImageLoader Image(string name, Transform parent)
+	{
+		GameObject go = Node(name, parent);
+		go.AddComponent<SimpleSprite>();
+		var image = go.AddComponent<ImageLoader>();
+		image.m_Loading = Add<PackedSprite>("loading", go.transform);
+		image.m_ProgressText = Text("progress", go.transform);
+		return image;
+	}
+
+	static ProgressControl Progress(string name, Transform parent)
+	{
+		var progress = Add<ProgressControl>(name, parent);
+		progress.m_Gauge = Add<PackedSprite>("gauge", progress.transform);
+		return progress;
+	}
+
+	static GUI_Home Home(Transform parent)
+	{
+		var home = Add<GUI_Home>("Home", parent);
+		var preview = Add<MissionPreview>("mission", home.transform);
+		Transform p = preview.transform;
+		preview.m_MissionProgress = Progress("missionProgress", p);
+		preview.m_TimeProgress = Progress("timeProgress", p);
+		preview.m_MissionComplete = Add<SimpleSprite>("complete", p);
+		preview.m_RewardImage = Image("reward", p);
+		preview.m_MissionRemainTime = Text("remain", p);
+		preview.m_MissionPercent = Text("percent", p);
+		preview.m_HaveNotMissionImg = Add<SimpleSprite>("noMission", p);
+		preview.m_HaveNotMissionText = Add<PackedSprite>("noMissionText", p);
+		home.m_MissionPreview = preview;
+
+		var refresh = Add<Popup_Alert_Mission>("refreshMission", home.transform);
+		Transform r = refresh.transform;
+		refresh.m_accept = Add<UIButton>("accept", r);
+		refresh.m_DescriptionText = Text("description", r);
+		refresh.m_AmountText = Text("amount", r);
+		refresh.m_MissionTimeLength = Text("time", r);
+		refresh.m_acceptText = Text("acceptText", r);
+		refresh.m_popupBG = Effect(Node("background", r));
+		refresh.m_MissionItemImageLoader = new ImageLoader[MissionData.SLOT_COUNT];
+		refresh.m_MissionItemCountText = new FT_Text[MissionData.SLOT_COUNT];
+		for (int i = 0; i < MissionData.SLOT_COUNT; ++i)
+		{
+			refresh.m_MissionItemImageLoader[i] = Image("item" + i, r);
+			refresh.m_MissionItemCountText[i] = Text("count" + i, r);
+		}
+		refresh.m_MissionReward = Image("missionReward", r);
+		refresh.m_objPopup = Node("popup", r);
+		home.m_RefreshMission = refresh;
+		return home;
+	}
+
+	static MyAccountProfile Profile(Transform parent)
+	{
+		var profile = Add<MyAccountProfile>("Profile", parent);
+		Transform p = profile.transform;
+		profile.m_txtGameVersion = Text("version", p);
+		profile.m_NicknameText = Text("nickname", p);
+		profile.m_EmailText = Text("email", p);
+		profile.m_Gameversion = Text("gameVersion", p);
+		profile.m_ClassIcon = Add<SimpleSprite>("classIcon", p);
+		profile.m_ClassNameFiled = Node("className", p);
+		profile.m_ClassText = Text("classText", p);
+		profile.m_formalUserDescription = Text("formalDescription", p);
+		profile.m_Logout = Add<UIButton>("logout", p);
+		profile.m_ChangeFormalUser = Add<UIButton>("changeFormal", p);
+		profile.m_textUserStateChange = Text("stateChange", p);
+		var cash = Add<CashPanel>("cash", p);
+		cash.m_Coin = Text("coin", cash.transform);
+		cash.m_Gem = Text("gem", cash.transform);
+		cash.m_CoinRechargeTimer = Add<CoinRechargeTimer>("timer", cash.transform);
+		cash.m_CoinRechargeTimer.mCoinPrgBack = Add<PackedSprite>("back", cash.m_CoinRechargeTimer.transform);
+		cash.m_CoinRechargeTimer.mCoinPrgGage = Add<PackedSprite>("gauge", cash.m_CoinRechargeTimer.transform);
+		cash.m_CoinRechargeTimer.mMaxCoinText = Text("max", cash.m_CoinRechargeTimer.transform);
+		profile.m_PointGemPanel = cash;
+		profile.m_objEmailField = Node("emailField", p);
+		profile.m_objEmailLabel = Node("emailLabel", p);
+		return profile;
+	}
+
+	static void Activate(Transform t, params Transform[] skip)
+	{
+		if (Array.IndexOf(skip, t) >= 0)
+			return;
+		t.gameObject.active = true;
+		foreach (Transform child in t)
+			Activate(child, skip);
+	}
+
+	/// <summary>
+	/// Builds the scene; its objects wake together as a loaded scene's do, and GUI_Main opens the
+	/// screen GlobalData names last (the title at the start).
+	/// </summary>
+	public static ScreenScene Open()
+	{
+		Screen.SetResolution(960, 640, true);
+		var scene = s_Open = new ScreenScene();
+
+		UnityEngine.Resources.Prefabs["_Prefabs/Particle"] = Add<MBParticleSystem>("Particle", null).gameObject;
+
+		var camera = Add<Camera>("Main Camera", null);
+		camera.gameObject.tag = "MainCamera";
+		camera.gameObject.AddComponent<EZCamera>();
+		camera.gameObject.active = true;
+		// The text manager with a DejaVu font as the language font, and the material manager.
+		var text = Add<FT_Manager>("FT_Manager", null);
+		var font = new TextAsset(File.ReadAllBytes("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf")) { name = "DejaVuSans" };
+		text.m_DefaultLanguageData = new FT_Manager.LanguageSpecificData { font = font, language = LocalizeType.English };
+		text.m_LanguageSpecificDatas = new FT_Manager.LanguageSpecificData[0];
+		text.m_DefaultMaterial = new Material(Shader.Find("FreeType/FT Shader")) { mainTexture = new Texture2D(2, 2) };
+		text.m_DefaultStaticMaterial = new Material(Shader.Find("FreeType/FT Shader")) { mainTexture = new Texture2D(2, 2) };
+		text.gameObject.active = true;
+		FT_Manager.ClearTexts();
+		Add<MaterialManager>("MaterialManager", null).gameObject.active = true;
+		var audio = Add<PB_Audio>("PB_Audio", null);
+		var keyboard = Add<PBN_Keyboard>("PBNKeyboardResult", null);
+
+		scene.main = Add<GUI_Main>("GUI_Main", null);
+		GUI_Main main = scene.main;
+		Transform m = main.transform;
+		main.BlockInputObject = Add<SimpleSprite>("BlockInput", m);
+		main.m_BlockInputIndicator = Add<PackedSprite>("indicator", m);
+		// The splash fades in and out (0.3 s each) while the next screen is made.
+		main.Splash = Node("Splash", m);
+		main.Splash.AddComponent<SimpleSprite>();
+		var splash = main.Splash.AddComponent<EZAnimate>();
+		splash.transitions = new[] { new EZTransition("GUISplashShow"), new EZTransition("GUISplashHide") };
+		foreach (EZTransition t in splash.transitions)
+			t.AddElement(EZAnimation.ANIM_TYPE.Alpha).duration = 0.3f;
+		main.m_MusicLoading = Add<MusicLoading>("MusicLoading", m);
+		var notice = main.m_homeNotice = Add<HomeNotice>("HomeNotice", m);
+		notice.m_ImageLoader = Image("image", notice.transform);
+		notice.m_btnInput = Add<UIButton>("input", notice.transform);
+		notice.m_btnLeft = Add<UIButton>("left", notice.transform);
+		notice.m_btnRight = Add<UIButton>("right", notice.transform);
+		notice.m_btnclose = Add<UIButton>("close", notice.transform);
+		notice.m_checkImg = Node("checkImage", notice.transform);
+		notice.m_check = Toggle("check", notice.transform);
+
+		var navigator = Node("Navigator", m);
+		navigator.AddComponent<SimpleSprite>();
+		navigator.AddComponent<EZAnimate>();
+		var navi = navigator.AddComponent<Navigator>();
+		navi.m_UseDefaultMaterialText = Text("text", navigator.transform);
+		navi.m_TextObject = Node("textPosition", navigator.transform);
+		main.NavigatorObject = navigator;
+
+		var background = Add<Background>("Background", m);
+		background.m_DecoBackground = new PackedSprite[0];
+		background.m_Background = Add<PackedSprite>("background", background.transform);
+		background.m_ChristmasBackground = Add<PackedSprite>("christmas", background.transform);
+		background.m_BackgroundAnimationObject = Node("animation", background.transform);
+		main.m_BackgroundScript = background;
+
+		main.m_PopupControl = Add<PopupControl>("Popups", m);
+		main.m_PopupControl.m_PopupBackgroundPrefabName = "PopupBackground";
+		main.m_PopupControl.m_PopupContents = PopupPrefabs();
+
+		scene.title = Title(m, scene);
+		scene.home = Home(m);
+		main.m_GUIObjects.Add(scene.title.gameObject);
+		main.m_GUIObjects.Add(scene.home.gameObject);
+		scene.profile = Profile(m);
+
+		foreach (Component c in new Component[] { audio, keyboard })
+			c.gameObject.active = true;
+		Activate(m, main.m_MusicLoading.transform, main.m_homeNotice.transform, scene.profile.transform);
+		return scene;
+	}
+}
