@@ -24,9 +24,10 @@ public class NetworkTests
     }
 
     /// <summary>
-    /// The server stand-in, the start scene's application object and a Network with no connection.
+    /// The server stand-in on ClientConfig's ports, started once for the whole run (the play tests
+    /// use the same one: the ports can be taken only once).
     /// </summary>
-    static StandInServer Setup()
+    public static StandInServer StartServer()
     {
         if (s_Server == null)
         {
@@ -35,9 +36,18 @@ public class NetworkTests
             s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
                 ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
             s_Server.StartThread();
-
-            new GameObject("Application").AddComponent<_O2JamU_Application>();
         }
+        return s_Server;
+    }
+
+    /// <summary>
+    /// The server stand-in, the start scene's application object and a Network with no connection.
+    /// </summary>
+    static StandInServer Setup()
+    {
+        StartServer();
+        if (UnityEngine.Object.FindObjectOfType(typeof(_O2JamU_Application)) == null)
+            new GameObject("Application").AddComponent<_O2JamU_Application>();
 
         Network.Instance.DisconnectTo(ServerType.GameServer);
         Network.Instance.DisconnectTo(ServerType.LoginServer);

@@ -1,7 +1,7 @@
 // The play scene as the project's scene and prefabs held it (they are not written): GUI_GamePlay
 // with its GamePlayManager, NoteManager and O2Input, the note renderer and common UI prefabs, the
 // chip prefabs, and a small JamXML chart. A test logs in to the server stand-in (started in-process
-// as NetworkTests does), builds the scene and runs frames; the song starts through GUI_GamePlay's
+// by NetworkTests.StartServer), builds the scene and runs frames; the song starts through GUI_GamePlay's
 // start-cost check.
 using System;
 using System.Collections.Generic;
@@ -91,13 +91,7 @@ public class PlayScene
 		app.identifier = ApplicationIdentifier.Editor;
 		app.m_ScreenMarginPrefabName = "ScreenMargin";
 		app.gameObject.active = true;
-		if (s_Server == null)
-		{
-			string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
-			s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
-				ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
-			s_Server.StartThread();
-		}
+		s_Server = NetworkTests.StartServer();
 		Network.Instance.DisconnectTo(ServerType.GameServer);
 		Network.Instance.DisconnectTo(ServerType.LoginServer);
 		GlobalData.Instance.TryFormal = false;
