@@ -156,7 +156,6 @@ public class CoinRechargeTimer : UnityBehaviour
             // MAX_TIME마다 1씩 획득한다
             int coin = (int)( mCurrentTime / MAX_TIME );
 
-            mIncreasedCoin = coin;
         
             mbUpdate = true;
             gameObject.SetActiveRecursively( true );

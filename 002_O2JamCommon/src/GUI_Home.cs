@@ -49,6 +49,8 @@ public class GUI_Home : GUIBehaviour
 	
 	public MissionPreview m_MissionPreview;
 	public Popup_Alert_Mission m_RefreshMission;
+	public PromotionBannerList m_PromotionBannerList;
+	public PromotionBanner m_PromotionBanner;
 	
 	public override int GetGUIType()
 	{
@@ -144,6 +146,8 @@ public class GUI_Home : GUIBehaviour
 		
 		C2G_RequestMyMissionInfo packet2 = new C2G_RequestMyMissionInfo();
 		Network.Instance.SendPacket(packet2);
+
+		Network.Instance.SendPacket(new C2G_RequestPromotion());
 		
 		if (NetworkData.Instance.account_flag == (int)AS.ACCOUNT_FLAG.ACCOUNT_FLAG_NEW)
 		{		
@@ -338,6 +342,7 @@ public class GUI_Home : GUIBehaviour
 		}
 
 		GlobalData.Mission.OnMissionDataChanged = null;
+		if (m_PromotionBannerList != null) m_PromotionBannerList.Close();
     	PB_Audio.PlaySound(m_buttonFlipSound);
         base.PreDeactivation();
     }
@@ -448,7 +453,22 @@ public class GUI_Home : GUIBehaviour
     void OnG2C_RequestPromotionAck(G2C_RequestPromotionAck packet)
     {
 		Debug.Log("********************** OnG2C_RequestPromotionAck");
+		// The home's banner list shows the promotions in turn; a tap on it opens the promotion
+		// banner at the one showing, from the list's place.
+		if (m_PromotionBannerList == null || m_PromotionBanner == null || packet.promotion_list == null || packet.promotion_list.Count == 0)
+			return;
+		m_PromotionBanner.Initialize(packet.promotion_list);
+		m_PromotionBannerList.AddBanner(packet.promotion_list);
+		m_PromotionBannerList.Init();
+		UIButton bannerButton = m_PromotionBannerList.GetComponent<UIButton>();
+		if (bannerButton != null)
+			bannerButton.SetValueChangedDelegate(OnPromotionBannerClicked);
     }
+
+	void OnPromotionBannerClicked(IUIObject obj)
+	{
+		m_PromotionBanner.Active(m_PromotionBannerList.CurrentIndex, m_PromotionBannerList.transform.localPosition);
+	}
 
 	/// <summary>
 	/// Marks the change so the ack handler shows the refresh popup, then asks for fresh mission

@@ -151,6 +151,8 @@ public class Network : Singleton<Network>
 
             #region Inapp Payment Event 등록/해제
 
+            SOLVETRA_IAP.OnIAPEvent = OnPostIAPEvent;
+
             bool isIAPCompleted = SOLVETRA_IAP_Helper.Instance.IAPCheckPayment();
             bool isIAPPurchased = SOLVETRA_IAP_Helper.Instance.IAPCheckPurchase();
 
@@ -1006,7 +1008,7 @@ public class Network : Singleton<Network>
 
 			Debug.Log("########### " + i + "- item : " + item);
 
-            if (item.type == ShopCashItemType.Coin)
+            if (item.type == ShopCashItemType.Coin || item.type == ShopCashItemType.Cash)
             {
                 NetworkData.Instance.shopCashPointList.Add(item);
             }

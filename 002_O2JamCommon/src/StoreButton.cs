@@ -60,6 +60,7 @@ public class StoreButton : UnityBehaviour
     // ########################################
     // Product Info
     float mPrice;
+    int mAmount;
     ProductType productType = ProductType.UNKNOWN;
     string productName = string.Empty;
     string productAmount = string.Empty;
@@ -110,6 +111,7 @@ public class StoreButton : UnityBehaviour
     {
         mProductId = _strProductID;
         mPrice = _fPrice;
+        mAmount = _nData;
         UpdateItemType(mProductId, _nData);
 
         if (productType != ProductType.UNKNOWN)
@@ -186,10 +188,6 @@ public class StoreButton : UnityBehaviour
 
     protected virtual void DoAction()
     {
-        // The handler is registered before the UNKNOWN check, so every tap adds it even when
-        // nothing is bought; the ack handler removes it once after one reply.
-        BRIVONOR.Singleton<NetworkHandler>.Instance.Add_G2C_Handler<G2C_RequestChinaMobileCpparamAck>(OnG2C_RequestChinaMobileCpparamAckHandler);
-
         if (productType == ProductType.UNKNOWN)
         {
             Debug.LogWarning("******** ProductType.UNKNOWN!");
@@ -217,13 +215,20 @@ public class StoreButton : UnityBehaviour
             || m_StoreType == StoreType.Item
             || m_StoreType == StoreType.Gem)
         {
+            if (PopupCashExchange())
+            {
+                return;
+            }
+
             if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
                 BlockInput(true);
             }
 
             // The payment does not start here; it starts in the ack handler once the server
-            // returns the billing parameter.
+            // returns the billing parameter. The handler is added only for a request that is
+            // sent, and removes itself after the one reply.
+            BRIVONOR.Singleton<NetworkHandler>.Instance.Add_G2C_Handler<G2C_RequestChinaMobileCpparamAck>(OnG2C_RequestChinaMobileCpparamAckHandler);
             BRIVONOR.Singleton<Network>.Instance.SendPacket(new C2G_RequestChinaMobileCpparam());
         }
         else
@@ -273,6 +278,31 @@ public class StoreButton : UnityBehaviour
             if (bShow) SOLVETRA_NativeViewHelper.Instance.ShowLoadingView();
             else SOLVETRA_NativeViewHelper.Instance.HideLoadingView();
         }
+    }
+
+    /// <summary>
+    /// While the player holds cash, the pack is offered for cash in the exchange popup of the
+    /// button's kind (coin, gem or ticket) with its amount, price and pack type; that popup checks
+    /// the wallet and sends the exchange itself. Without cash, or without the main GUI, the
+    /// phone's billing is used.
+    /// </summary>
+    bool PopupCashExchange()
+    {
+        if (BRIVONOR.Singleton<NetworkData>.Instance.Cash <= 0 || GUI_Main.Instance == null)
+            return false;
+
+        PopupControl.Kind kind;
+        object packType;
+        switch (m_StoreType)
+        {
+            case StoreType.Point: kind = PopupControl.Kind.PurchaseCoin; packType = (BuyCoinType)(productType - ProductType.POINT_CLIP); break;
+            case StoreType.Gem: kind = PopupControl.Kind.PurchaseGem; packType = (BuyGemType)((productType - ProductType.GEM_CLIP + 1) * 100); break;
+            // Ticket packs are numbered as the web shop numbers them: the 30-day pass first.
+            case StoreType.Item: kind = PopupControl.Kind.PurchaseItem; packType = (productType == ProductType.TICKET_30DAY_MUSICPASS) ? BuyItemType.firstItem : BuyItemType.secondItem; break;
+            default: return false;
+        }
+        GUI_Main.Instance.Popup(kind, Vector3.zero, OnPurchaseNotify, null, mAmount, (int)mPrice, packType);
+        return true;
     }
 
     void OnPurchaseNotify(int btnIndex, PopupControl.Kind kind)

@@ -136,7 +136,15 @@ public class StoreMusic : UnityBehaviour
 
 	private void RequestMusicListDatabase(int page)
 	{
-		if (mRequestEnable)
+		// Pages of a search stay keyword requests, answered through the same keyword ack.
+		if (mRequestEnable && m_ePurchaseType == GlobalEnum.StorePurchaseType.Search)
+		{
+			C2G_PurchaseListByKeyword c2G_PurchaseListByKeyword = new C2G_PurchaseListByKeyword();
+			c2G_PurchaseListByKeyword.keyword = m_SearchText;
+			c2G_PurchaseListByKeyword.page = page;
+			BRIVONOR.Singleton<Network>.Instance.SendPacket(c2G_PurchaseListByKeyword);
+		}
+		else if (mRequestEnable)
 		{
 			C2G_PurchaseList c2G_PurchaseList = new C2G_PurchaseList();
 			// The page is sent as a byte, so pages above 255 wrap.

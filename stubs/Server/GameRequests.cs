@@ -876,13 +876,18 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_PurchaseMusicAck ack = new G2C_PurchaseMusicAck();
             Song song = catalogue.FindSong(packet.music_idx);
+            // Purchase type 1 is paid in coins, 2 in gems, both at the song's gemCost.
+            bool byCoin = song != null && song.purchaseType == 1;
             if (song == null || p.ownedSongs.Contains(song.idx))
                 ack.return_code = Refused;
-            else if (p.gem < song.gemCost)
-                ack.return_code = ShortOfGem;
+            else if ((byCoin ? p.coin : p.gem) < song.gemCost)
+                ack.return_code = byCoin ? ShortOfCoin : ShortOfGem;
             else
             {
-                p.gem -= song.gemCost;
+                if (byCoin)
+                    p.coin -= song.gemCost;
+                else
+                    p.gem -= song.gemCost;
                 p.ownedSongs.Add(song.idx);
             }
             ack.now_coin = p.coin;
