@@ -851,6 +851,7 @@ namespace ServerStandIn
             s.Send(ack);
         }
 
+        // The store's and the inventory's pages count from 1 (their first container asks for page 1).
         void OnPurchaseList(ClientSession s, C2G_PurchaseList packet)
         {
             List<Song> songs = ForSale(s.player);
@@ -858,7 +859,7 @@ namespace ServerStandIn
                 songs = songs.FindAll(x => x.purchaseType == packet.purchase_type);
             G2C_PurchaseListAck ack = new G2C_PurchaseListAck();
             ack.page = packet.page;
-            ack.purchase_list = Page(songs, packet.page).ConvertAll(PurchaseItem);
+            ack.purchase_list = Page(songs, packet.page - 1).ConvertAll(PurchaseItem);
             s.Send(ack);
         }
 
@@ -867,7 +868,7 @@ namespace ServerStandIn
             List<Song> songs = ForSale(s.player).FindAll(x => Matches(x, (byte)KEYWORD_MUSIC_LIST_TYPE.BY_MUSIC_TITLE, packet.keyword) || Matches(x, (byte)KEYWORD_MUSIC_LIST_TYPE.BY_ARTIST, packet.keyword));
             G2C_PurchaseListByKeywordAck ack = new G2C_PurchaseListByKeywordAck();
             ack.page = packet.page;
-            ack.purchase_list = Page(songs, packet.page).ConvertAll(PurchaseItem);
+            ack.purchase_list = Page(songs, packet.page - 1).ConvertAll(PurchaseItem);
             s.Send(ack);
         }
 
@@ -901,7 +902,7 @@ namespace ServerStandIn
             List<Song> songs = catalogue.AllSongs().FindAll(x => p.ownedSongs.Contains(x.idx));
             G2C_PurchaseInventoryAck ack = new G2C_PurchaseInventoryAck();
             ack.page = packet.page;
-            ack.list = Page(songs, packet.page).ConvertAll(x =>
+            ack.list = Page(songs, packet.page - 1).ConvertAll(x =>
             {
                 L_MusicList_Purchase_Inventory item = new L_MusicList_Purchase_Inventory();
                 item.album_idx = x.albumIdx;
