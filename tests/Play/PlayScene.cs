@@ -143,7 +143,11 @@ public class PlayScene
 
 	static T Add<T>(string name, Transform parent) where T : Component
 	{
-		return Node(name, parent).AddComponent<T>();
+		GameObject go = Node(name, parent);
+		// A sprite is drawn with its material, which the editor had set.
+		if (typeof(SpriteRoot).IsAssignableFrom(typeof(T)))
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprite")) { name = name };
+		return go.AddComponent<T>();
 	}
 
 	static T[] Many<T>(string name, int count, Transform parent) where T : Component
@@ -159,7 +163,9 @@ public class PlayScene
 		GameObject go = Node(name, parent);
 		go.AddComponent<MeshFilter>();
 		go.AddComponent<MeshRenderer>();
-		return go.AddComponent<FT_Text>();
+		var text = go.AddComponent<FT_Text>();
+		text.m_LanguageData = new FT_Text.LanguageSpecificData();
+		return text;
 	}
 
 	static JamcomboProgress Gauge(string name, Transform parent)
@@ -338,6 +344,9 @@ public class PlayScene
 		global.OptionSFX = false;
 		global.OptionEffect = false;
 		global.IsDemoPlay = false;
+		// The home screen turns the life gauge on from the server's game settings once the player's
+		// level reaches it.
+		NetworkData.Instance.isUseLifeGauge = true;
 
 		NowPlayData playData = global.g_NowPlayData;
 		playData.Clear();
