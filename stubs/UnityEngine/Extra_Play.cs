@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
+	public enum TransparencySortMode { Default, Orthographic }
 
 	public partial class Camera
 	{

@@ -20,7 +20,6 @@ public class PlayScene
 	/// Judgement windows of the scene's NoteManager, in seconds.
 	public const float Excellent = 0.05f, Good = 0.1f, Miss = 0.2f;
 
-	public GUI_GamePlay gamePlay;
 	public GamePlayManager manager;
 	public NoteManager notes;
 	public O2Input input;
@@ -40,7 +39,7 @@ public class PlayScene
 	}
 
 	/// <summary>
-	/// A note (tune + grid) of the chart: a lane's single notes and one long note on LongLane.
+	/// A note of the chart at a time in tunes (tune + grid).
 	/// </summary>
 	public static O2NoteInfo Note(float time, ENOTETYPE type = ENOTETYPE.eTYPE_NOTE)
 	{
@@ -48,7 +47,8 @@ public class PlayScene
 	}
 
 	/// <summary>
-	/// The chart: tempo and speed lanes, four key lanes (Easy, 4 keys) and the sound list. Every
+	/// The chart: tempo and speed lanes, four key lanes (Easy, 4 keys) with the given single notes
+	/// and one long note on LongLane (a segment every quarter tune), and the sound list. Every
 	/// lane has a note, as the chart format always gives.
 	/// </summary>
 	public static string Chart(float[][] singles, float longStart, float longEnd, int bpm)
@@ -94,9 +94,17 @@ public class PlayScene
 		if (s_Server == null)
 		{
 			string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
-			s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
-				ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
-			s_Server.StartThread();
+			try
+			{
+				s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
+					ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
+				s_Server.StartThread();
+			}
+			catch (System.Net.Sockets.SocketException)
+			{
+				// Another test class's stand-in already listens on these ports; it serves the same
+				// catalogue.
+			}
 		}
 		Network.Instance.DisconnectTo(ServerType.GameServer);
 		Network.Instance.DisconnectTo(ServerType.LoginServer);
@@ -402,13 +410,13 @@ public class PlayScene
 		m.m_audioSource = new AudioSource[0];
 		all.Add(m.gameObject);
 
-		scene.gamePlay = Add<GUI_GamePlay>("GUI_GamePlay", null);
-		scene.gamePlay.m_gamePlayManager = m;
-		scene.gamePlay.m_BlockInput = Add<SimpleSprite>("BlockInput", scene.gamePlay.transform).gameObject;
-		scene.gamePlay.m_resultPrefab = "Result";
-		scene.gamePlay.m_alertPrefabName = "Alert";
-		all.Add(scene.gamePlay.gameObject);
-		all.Add(scene.gamePlay.m_BlockInput);
+		var gamePlay = Add<GUI_GamePlay>("GUI_GamePlay", null);
+		gamePlay.m_gamePlayManager = m;
+		gamePlay.m_BlockInput = Add<SimpleSprite>("BlockInput", gamePlay.transform).gameObject;
+		gamePlay.m_resultPrefab = "Result";
+		gamePlay.m_alertPrefabName = "Alert";
+		all.Add(gamePlay.gameObject);
+		all.Add(gamePlay.m_BlockInput);
 
 		foreach (GameObject go in all)
 			go.active = true;
