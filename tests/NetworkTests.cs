@@ -31,10 +31,7 @@ public class NetworkTests
         if (s_Server == null)
         {
             UnityEngine.Resources.Root = RepoPath("Resources");
-            string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
-            s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
-                ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
-            s_Server.StartThread();
+            s_Server = TestServer.Get();
 
             new GameObject("Application").AddComponent<_O2JamU_Application>();
         }

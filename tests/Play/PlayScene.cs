@@ -1,7 +1,7 @@
 // The play scene as the project's scene and prefabs held it (they are not written): GUI_GamePlay
 // with its GamePlayManager, NoteManager and O2Input, the note renderer and common UI prefabs, the
-// chip prefabs, and a small JamXML chart. A test logs in to the server stand-in (started in-process
-// as NetworkTests does), builds the scene and runs frames; the song starts through GUI_GamePlay's
+// chip prefabs, and a small JamXML chart. A test logs in to the server stand-in (TestServer,
+// in-process), builds the scene and runs frames; the song starts through GUI_GamePlay's
 // start-cost check.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ using System.IO;
 using System.Threading;
 using System.Xml.Serialization;
 using BRIVONOR;
-using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -24,19 +23,6 @@ public class PlayScene
 	public NoteManager notes;
 	public O2Input input;
 	public UIButton chipButton;
-
-	static StandInServer s_Server;
-
-	static string RepoPath(string relative)
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-		{
-			string path = Path.Combine(dir.FullName, relative);
-			if (File.Exists(path) || Directory.Exists(path))
-				return path;
-		}
-		throw new FileNotFoundException(relative);
-	}
 
 	/// <summary>
 	/// A note of the chart at a time in tunes (tune + grid).
@@ -83,7 +69,9 @@ public class PlayScene
 	/// </summary>
 	public static void LogIn()
 	{
-		UnityEngine.Resources.Root = RepoPath("Resources");
+		UnityEngine.Resources.Root = TestServer.RepoPath("Resources");
+		// The save file and PlayerPrefs go there; a test before may have removed the folder.
+		Directory.CreateDirectory(Application.persistentDataPath);
 		// The start scene's application object (it lives across scenes) with its margin prefab.
 		var margin = Add<SimpleSprite>("ScreenMargin", null);
 		UnityEngine.Resources.Prefabs["_Prefabs/ScreenMargin"] = margin.gameObject;
@@ -91,21 +79,7 @@ public class PlayScene
 		app.identifier = ApplicationIdentifier.Editor;
 		app.m_ScreenMarginPrefabName = "ScreenMargin";
 		app.gameObject.active = true;
-		if (s_Server == null)
-		{
-			string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
-			try
-			{
-				s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
-					ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
-				s_Server.StartThread();
-			}
-			catch (System.Net.Sockets.SocketException)
-			{
-				// Another test class's stand-in already listens on these ports; it serves the same
-				// catalogue.
-			}
-		}
+		TestServer.Get();
 		Network.Instance.DisconnectTo(ServerType.GameServer);
 		Network.Instance.DisconnectTo(ServerType.LoginServer);
 		GlobalData.Instance.TryFormal = false;
