@@ -108,6 +108,9 @@ public class EZText : UnityBehaviour
             m_FT_Text.m_LanguageData.m_lineSpacing = m_LanguageData.m_lineSpacing;
             m_FT_Text.m_LanguageData.m_maxWidth = Mathf.RoundToInt(m_LanguageData.m_maxWidth * EZCamera.CameraScale);
             m_FT_Text.m_LanguageData.m_fontStyle = m_LanguageData.m_fontStyle;
+            // FT_Text copied its runtime data in its Awake, inside AddComponent, before these settings.
+            m_FT_Text.m_RuntimeLanguageData = new FT_Text.LanguageSpecificData();
+            ValueCopyFormatter.Instance.Copy(m_FT_Text.m_LanguageData, m_FT_Text.m_RuntimeLanguageData);
 			m_FT_Text.m_color = color;
             m_FT_Text.m_InitialText = text; 
             m_Text = text; 

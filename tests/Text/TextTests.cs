@@ -146,6 +146,24 @@ public class TextTests : EngineTest
 	}
 
 	[Fact]
+	public void EZTextShowsTheTableTextForItsIdAtItsOwnSize()
+	{
+		var go = TextObject("ez label");
+		var ez = go.AddComponent<EZText>();
+		ez.m_LanguageSpecificDatas = new EZText.LanguageSpecificData[0];
+		ez.m_DefaultLanguageData = new EZText.LanguageSpecificData { m_fontSize = 30, m_fontStyle = FontStyle.Normal };
+		ez.text_id = "UITEXT_CANCEL";
+		go.active = true;
+		var plain = MakeText("取消", fontSize: 30);
+		Host.Step();
+
+		var ft = go.GetComponent<FT_Text>();
+		Assert.Equal("取消", ft.m_SettedText);
+		Assert.Equal(2 * 4, ft.Mesh.vertexCount);
+		Assert.Equal(plain.GetVerticesWidth(), ft.GetVerticesWidth());
+	}
+
+	[Fact]
 	public void RecycledTextIsLaidOutWithItsRecycleTypesSettings()
 	{
 		// The recycle source the prefab "S18T140_Recycle" holds: an 18-pixel static text.
