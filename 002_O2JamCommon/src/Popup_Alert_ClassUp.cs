@@ -123,7 +123,7 @@ public class Popup_Alert_ClassUp : PopupBase
 		// Random.Range with int bounds excludes the upper bound, so this picks 0, 1 or 2, i.e.
 		// DESCRIPTION_1 and the two entries after it.
 		int nRamdom = Random.Range( 0 , 3 );
-		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_1 + nRamdom ) ) );
+		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRamdom ) ) );
 
 		SOLVETRA_Facebook.OnFacebookResponseHandler = null;
 		SOLVETRA_Facebook_Helper.Instance.PublishFeed( strMessage, strCaption, strDescription );
@@ -134,7 +134,7 @@ public class Popup_Alert_ClassUp : PopupBase
 		string strMessage = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CLASSUP ), BRIVONOR.Singleton<NetworkData>.Instance.UserNickname , m_classUpInfo.reward.name );
 		string strCaption = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CAPTION ) );
 		int nRamdom = Random.Range( 0 , 3 );
-		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_1 + nRamdom ) ) );
+		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRamdom ) ) );
 
 		// Handlers are static and overwritten on each click, so the latest popup receives the
 		// Twitter results.
@@ -148,7 +148,7 @@ public class Popup_Alert_ClassUp : PopupBase
 		string strMessage = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CLASSUP ), BRIVONOR.Singleton<NetworkData>.Instance.UserNickname , m_classUpInfo.reward.name );
 		string strCaption = string.Format( GlobalData.GetString( StringDataEnum.SNSText.CAPTION ) );
 		int nRamdom = Random.Range( 0 , 3 );
-		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_1 + nRamdom ) ) );
+		string strDescription = string.Format( GlobalData.GetString( (StringDataEnum.SNSText)( (int)StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRamdom ) ) );
 
 		SOLVETRA_Weibo.weiboAuthResultHandle = new SOLVETRA_Weibo.WeiboAuthResult( OnLoginResult );
 		SOLVETRA_Weibo.weiboPostResultHandle = new SOLVETRA_Weibo.WeiboPostResult( OnPostResult );

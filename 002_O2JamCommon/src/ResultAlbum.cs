@@ -386,7 +386,7 @@ public class ResultAlbum : ContentsPanelBase {
 		// Picks one of three consecutive description strings starting at RANDMTEXT1; Range
 		// excludes the upper bound 3.
 		int nRandIndex = UnityEngine.Random.Range(0, 3);
-		string description = string.Format(GlobalData.GetString((object)(StringDataEnum.SNSText.RANDMTEXT1 + nRandIndex)));
+		string description = string.Format(GlobalData.GetString((object)(StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRandIndex)));
 
 		switch(_sns)
 		{

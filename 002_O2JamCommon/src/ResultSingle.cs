@@ -829,7 +829,7 @@ public class ResultSingle : ContentsPanelBase
         // Random.Range with int arguments excludes the maximum, so this picks one of three
         // descriptions, DESCRIPTION_01 plus 0, 1 or 2.
         int randomIndex = UnityEngine.Random.Range(0, 3);
-        string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_01 + randomIndex), new object[] { });
+        string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_TYPE1 + randomIndex), new object[] { });
 
         // Input stays blocked until OnTriggerFacebookResponse arrives. That handler clears itself
         // and unblocks input.
@@ -879,7 +879,7 @@ public class ResultSingle : ContentsPanelBase
 
         string caption = string.Format(GlobalData.GetString(StringDataEnum.SNSText.CAPTION), new object[] { });
         int randomIndex = UnityEngine.Random.Range(0, 3);
-        string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_01 + randomIndex), new object[] { });
+        string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_TYPE1 + randomIndex), new object[] { });
 
         switch (_sns)
         {
