@@ -63,6 +63,27 @@ namespace UnityEngine
 			foreach (var ch in go.transform.m_Children.ToArray()) Wake(ch.gameObject);
 		}
 
+		// The engine's serializer gives a new component's null serialized fields a value: "" for a
+		// string, an empty array or list, a new object of a [Serializable] class.
+		public static void InitSerializedFields(object o)
+		{
+			for (var t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
+			{
+				if (t.Namespace == "UnityEngine") break;
+				foreach (var f in t.GetFields(Fields))
+				{
+					if (!Serialized(f) || f.GetValue(o) != null) continue;
+					var ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(o, "");
+					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					else if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false)
+						&& !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null && f.FieldType != t)
+						f.SetValue(o, Activator.CreateInstance(ft));
+				}
+			}
+		}
+
 		static bool Serialized(FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(CompilerGeneratedAttribute))) return false;

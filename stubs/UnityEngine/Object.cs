@@ -133,7 +133,11 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			if (type == typeof(Transform)) return transform;
+			// Components the type requires come first, as the engine adds them.
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
+			Cloner.InitSerializedFields(c);
 			AttachComponent(c);
 			Host.ComponentAdded(c);
 			return c;
