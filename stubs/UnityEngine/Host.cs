@@ -257,6 +257,7 @@ namespace UnityEngine
 		/// Runs one frame.
 		public static void Step()
 		{
+			if (WWW.s_InFlight > 0) System.Threading.Thread.Sleep(1);
 			Time.Advance(FrameTime);
 			LoadPendingLevel();
 			foreach (var mb in Running().ToArray())

@@ -88,10 +88,15 @@ namespace UnityEngine
 		readonly Task<byte[]> m_Task;
 		public string url { get; }
 
+		/// Downloads still running; while there are any, each frame also lets real time pass.
+		internal static int s_InFlight;
+
 		public WWW(string url)
 		{
 			this.url = url;
+			System.Threading.Interlocked.Increment(ref s_InFlight);
 			m_Task = Task.Run(() => Fetch(url));
+			m_Task.ContinueWith(t => System.Threading.Interlocked.Decrement(ref s_InFlight));
 		}
 
 		static async Task<byte[]> Fetch(string url)

@@ -20,11 +20,14 @@ public class DownloadTests : EngineTest
 	readonly string persistent = Path.Combine(Path.GetTempPath(), "dl-tests-" + Guid.NewGuid().ToString("N"));
 	readonly List<string> served = new List<string>();
 
+	readonly string previous = Application.persistentDataPath;
+
 	public DownloadTests() { Application.persistentDataPath = persistent; }
 
 	public override void Dispose()
 	{
 		base.Dispose();
+		Application.persistentDataPath = previous;
 		Directory.Delete(persistent, true);
 		served.ForEach(File.Delete);
 	}
