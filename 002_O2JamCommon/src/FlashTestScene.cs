@@ -23,21 +23,21 @@ public class FlashTestScene : UnityBehaviour {
         else
             m_manager.m_Orientation = ScreenOrientation.LandscapeLeft;
 
-        // An index beyond the table leaves that chip null, so any slot can be left empty by a
-        // large index; a negative index still throws.
-        ChipInfo activeChip =  null;        
+        // An index beyond the table leaves that chip empty (no chip, as GameTestScene plays), so
+        // any slot can be left empty by a large index; a negative index still throws.
+        ChipInfo activeChip =  new ChipInfo();        
         if( O2Singleton<TestChipData>.Ptr.m_chipData.Length  > m_nActiveChipDataIdx )
         {
             activeChip = O2Singleton<TestChipData>.Ptr.m_chipData[m_nActiveChipDataIdx];
         }
 
-        ChipInfo passiveChip = null;
+        ChipInfo passiveChip = new ChipInfo();
         if (O2Singleton<TestChipData>.Ptr.m_chipData.Length > m_nPassiveChipDataIdx)
         {
             passiveChip = O2Singleton<TestChipData>.Ptr.m_chipData[m_nPassiveChipDataIdx];
         }
 
-        ChipInfo patternChip = null;
+        ChipInfo patternChip = new ChipInfo();
         if (O2Singleton<TestChipData>.Ptr.m_chipData.Length > m_nPatternChipDataIdx)
         {
             patternChip = O2Singleton<TestChipData>.Ptr.m_chipData[m_nPatternChipDataIdx];
