@@ -25,8 +25,11 @@ public class GuiTestSceneTests : EngineTest
 	static Component Add(Type type, string name, Transform parent)
 	{
 		GameObject go = Node(name, parent);
-		go.AddComponent<MeshFilter>();
-		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprite")) { name = name };
+		if (typeof(SpriteRoot).IsAssignableFrom(type) || type == typeof(FT_Text))
+		{
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprite")) { name = name };
+		}
 		Component c = go.AddComponent(type);
 		if (c is FT_Text text)
 			text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
@@ -162,6 +165,9 @@ public class GuiTestSceneTests : EngineTest
 	public void MainScriptSceneOpensTheChipPopupFromItsButton()
 	{
 		Camera();
+		// The player has seen the chip tutorial (a saved setting; a test before may have removed
+		// the save folder).
+		Directory.CreateDirectory(Application.persistentDataPath);
 		GlobalData.Instance.ShowChipTutorial = true;
 		GlobalData.Instance.ChipActiveSelected = GlobalEnum.CHIP.None;
 		GlobalData.Instance.ChipPassiveSelected = GlobalEnum.CHIP.None;
@@ -186,9 +192,9 @@ public class GuiTestSceneTests : EngineTest
 		PopupChip chip = UnityEngine.Object.FindObjectOfType<PopupChip>();
 		Assert.NotNull(chip);
 		Assert.Same(control.transform, chip.transform.parent.parent.parent);
-		// The player's gems and the cost of no chips.
-		Assert.Equal("35", chip.m_LP_txtMyMoney[0].m_SettedText);
-		Assert.Equal("0", chip.m_LP_txtCost[0].m_SettedText);
+		// The player's gems and the cost of no chips, in the layout of the display's orientation.
+		Assert.Contains("35", chip.m_LP_txtMyMoney.Select(t => t.m_SettedText));
+		Assert.Contains("0", chip.m_LP_txtCost.Select(t => t.m_SettedText));
 		Assert.DoesNotContain(Logs, l => l.type == LogType.Exception);
 	}
 }

@@ -78,7 +78,7 @@ public class PlayTestSceneTests : EngineTest
 
 			PlayMusicData result = GlobalData.Instance.g_NowPlayData.GetCurrentMusicData();
 			Assert.True(PlayScene.RunUntil(() => result.total_note != 0), "the song did not end");
-			// The long note counts once, judged at its press.
+			// The long note counts once: Excellent at its press, kept as it is held to its end.
 			Assert.Equal((6, 4, 1, 1), (result.total_note, result.excellent_count, result.good_count, result.miss_count));
 			Assert.False(result.is_gameover);
 			NoExceptions();
@@ -101,7 +101,7 @@ public class PlayTestSceneTests : EngineTest
 		Host.RunFrames(3);
 
 		NoExceptions();
-		// The active and passive slots hold the none chip; the pattern chip is the table's.
+		// No chip in the active and passive slots; the table's chip in the pattern slot.
 		Assert.Equal(GlobalEnum.CHIP.Mirror, scene.manager.m_pattern);
 	}
 }
