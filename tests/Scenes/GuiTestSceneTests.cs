@@ -67,7 +67,7 @@ public class GuiTestSceneTests : EngineTest
 		var source = Add<FT_Text>("S200_Recycle", null);
 		source.m_InitialText = "";
 		source.m_isRecycle = true;
-		source.gameObject.AddComponent<FT_Static>().text_id = "";
+		source.gameObject.AddComponent<FT_Static>();
 		source.gameObject.AddComponent<FT_Recycle>();
 		UnityEngine.Resources.Prefabs["_Prefabs/RecycleFont/S200_Recycle"] = source.gameObject;
 		// A prefab's clone wakes as it is made: the prefab is live only while the manager wakes.
@@ -90,8 +90,7 @@ public class GuiTestSceneTests : EngineTest
 		main.m_ftStatic.gameObject.AddComponent<FT_Static>().text_id = "UITEXT_CANCEL";
 		FT_Text recycle = Add<FT_Text>("recycle", main.transform);
 		recycle.m_InitialText = "";
-		// The inspector's strings are empty, not null.
-		recycle.gameObject.AddComponent<FT_Static>().text_id = "";
+		recycle.gameObject.AddComponent<FT_Static>();
 		main.m_ftRecycle = recycle.gameObject.AddComponent<FT_Recycle>();
 		main.m_strRecycle = "Recycle 123";
 		main.gameObject.SetActiveRecursively(true);
