@@ -5,7 +5,6 @@
 // the store buttons know); a guest logs in through Network, and the test sets the balances the
 // server holds, which reach the client through the project's refresh request.
 using System;
-using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using BRIVONOR;
@@ -27,24 +26,14 @@ public class StoreScene
 	public StoreMusic music;
 	public StoreButton coinButton;
 
-	static string RepoPath(string relative)
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-		{
-			string path = Path.Combine(dir.FullName, relative);
-			if (File.Exists(path) || Directory.Exists(path))
-				return path;
-		}
-		throw new FileNotFoundException(relative);
-	}
-
-	/// The server stand-in on the first free pair of ports below 32768 (the login reply carries the
-	/// game port as a short).
+	/// A server stand-in of the store's own (not TestServer's: its catalogue gets the coin song and
+	/// coin pack), on the first free pair of ports below 32768 (the login reply carries the game
+	/// port as a short).
 	static StandInServer Server()
 	{
 		if (s_Server != null)
 			return s_Server;
-		Catalogue catalogue = Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml"));
+		Catalogue catalogue = Catalogue.Load(TestServer.RepoPath("stubs/Server/Catalogue.xml"));
 		catalogue.albums[0].songs.Add(new Song { idx = CoinSong, albumIdx = 1, artistIdx = 1, title = "Coin Road", artist = "Stand-in Band", asset = "music_103", key = "k103", level = 3, playCost = 1, purchaseType = 1, gemCost = CoinSongPrice, type = (eMusicType)1, bpm = 120 });
 		catalogue.shopCashItems.Clear();
 		catalogue.shopCashItems.Add(new ShopCashItem { product_id = "cash.point_clip", type = ShopCashItemType.Coin, price = PackCash, data = PackCoins });
@@ -230,7 +219,7 @@ public class StoreScene
 	/// Builds the scene, wakes it as a loaded scene wakes, and logs a guest in.
 	public static StoreScene Open()
 	{
-		Resources.Root = RepoPath("Resources");
+		Resources.Root = TestServer.RepoPath("Resources");
 		Screen.SetResolution(960, 640, true);
 		var margin = Add<SimpleSprite>("ScreenMargin");
 		Resources.Prefabs["_Prefabs/ScreenMargin"] = margin.gameObject;
