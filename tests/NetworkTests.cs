@@ -24,30 +24,17 @@ public class NetworkTests
     }
 
     /// <summary>
-    /// The server stand-in on ClientConfig's ports, started once for the whole run (the play tests
-    /// use the same one: the ports can be taken only once).
-    /// </summary>
-    public static StandInServer StartServer()
-    {
-        if (s_Server == null)
-        {
-            UnityEngine.Resources.Root = RepoPath("Resources");
-            string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
-            s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
-                ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
-            s_Server.StartThread();
-        }
-        return s_Server;
-    }
-
-    /// <summary>
     /// The server stand-in, the start scene's application object and a Network with no connection.
     /// </summary>
     static StandInServer Setup()
     {
-        StartServer();
-        if (UnityEngine.Object.FindObjectOfType(typeof(_O2JamU_Application)) == null)
+        if (s_Server == null)
+        {
+            UnityEngine.Resources.Root = RepoPath("Resources");
+            s_Server = TestServer.Get();
+
             new GameObject("Application").AddComponent<_O2JamU_Application>();
+        }
 
         Network.Instance.DisconnectTo(ServerType.GameServer);
         Network.Instance.DisconnectTo(ServerType.LoginServer);
