@@ -311,6 +311,7 @@ namespace UnityEngine
 			s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
 			s_Awoken.Clear(); s_Started.Clear(); s_Enabled.Clear();
 			s_PendingLevel = null; s_PendingLoad = null; QuitRequested = false;
+			Application.SetLoadedLevel("");	// no scene loaded, as at the start
 			Input.Reset();
 			GUI.Reset();
 		}

@@ -2,13 +2,12 @@
 // with its input block, splash, navigator, background and popup control; the title and home
 // screens; the popups the title and account flows open (alert, display mode, sign-up, e-mail,
 // sign-up check); the start scene's application object and the keyboard's callback receiver. The
-// server stand-in runs in-process on the ports of ClientConfig.xml, as NetworkTests starts it.
+// server stand-in is the one the tests share (TestServer).
 using System;
 using System.IO;
 using System.Reflection;
 using System.Threading;
 using BRIVONOR;
-using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -20,27 +19,15 @@ public class ScreenScene
 	public MyAccountProfile profile;
 	public UIButton noticeOK;
 
-	static StandInServer s_Server;
 	static ScreenScene s_Open;
 
-	static string RepoPath(string relative)
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-		{
-			string path = Path.Combine(dir.FullName, relative);
-			if (File.Exists(path) || Directory.Exists(path))
-				return path;
-		}
-		throw new FileNotFoundException(relative);
-	}
-
 	/// <summary>
-	/// The server stand-in (another test class's, when it already listens on the ports) and a
-	/// Network with no connection.
+	/// The start scene's application object, the server stand-in the tests share and a Network
+	/// with no connection.
 	/// </summary>
 	public static void Server()
 	{
-		UnityEngine.Resources.Root = RepoPath("Resources");
+		UnityEngine.Resources.Root = TestServer.RepoPath("Resources");
 		// The start scene's application object (it lives across scenes) with its scene list.
 		var margin = Add<SimpleSprite>("ScreenMargin", null);
 		UnityEngine.Resources.Prefabs["_Prefabs/ScreenMargin"] = margin.gameObject;
@@ -54,19 +41,7 @@ public class ScreenScene
 		};
 		app.gameObject.active = true;
 		Add<AD>("AD", null).gameObject.active = true;
-		if (s_Server == null)
-		{
-			string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
-			try
-			{
-				s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
-					ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
-				s_Server.StartThread();
-			}
-			catch (System.Net.Sockets.SocketException)
-			{
-			}
-		}
+		TestServer.Get();
 		Network.Instance.DisconnectTo(ServerType.GameServer);
 		Network.Instance.DisconnectTo(ServerType.LoginServer);
 		NetworkHandler.Instance.OnServerConnectedHandler = null;
