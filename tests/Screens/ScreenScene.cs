@@ -17,7 +17,6 @@ public class ScreenScene
 	public GUI_Title title;
 	public GUI_Home home;
 	public MyAccountProfile profile;
-	public UIButton noticeOK;
 
 	static ScreenScene s_Open;
 
@@ -269,14 +268,14 @@ public class ScreenScene
 		};
 	}
 
-	static GUI_Title Title(Transform parent, ScreenScene scene)
+	static GUI_Title Title(Transform parent)
 	{
 		var title = Add<GUI_Title>("Title", parent);
 		Transform t = title.transform;
 		title.m_Pannel = Node("panel", t);
 		title.Notice = Node("notice", t);
 		Effect(title.Notice);
-		title.m_NoticeOKButton = scene.noticeOK = Add<UIButton>("ok", title.Notice.transform);
+		title.m_NoticeOKButton = Add<UIButton>("ok", title.Notice.transform);
 		title.m_NoticeCheckToggle = Toggle("check", title.Notice.transform);
 		title.NoticeContent1 = Node("content1", title.Notice.transform);
 		title.NoticeContent2 = Node("content2", title.Notice.transform);
@@ -383,6 +382,7 @@ public class ScreenScene
 		Screen.SetResolution(960, 640, true);
 		var scene = s_Open = new ScreenScene();
 
+		// The particle prefab the home and contents screens play.
 		UnityEngine.Resources.Prefabs["_Prefabs/Particle"] = Add<MBParticleSystem>("Particle", null).gameObject;
 
 		var camera = Add<Camera>("Main Camera", null);
@@ -443,7 +443,7 @@ public class ScreenScene
 		main.m_PopupControl.m_PopupBackgroundPrefabName = "PopupBackground";
 		main.m_PopupControl.m_PopupContents = PopupPrefabs();
 
-		scene.title = Title(m, scene);
+		scene.title = Title(m);
 		scene.home = Home(m);
 		main.m_GUIObjects.Add(scene.title.gameObject);
 		main.m_GUIObjects.Add(scene.home.gameObject);
