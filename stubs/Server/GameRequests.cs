@@ -104,9 +104,13 @@ namespace ServerStandIn
             return score;
         }
 
+        /// <summary>
+        /// On the client's scale: half the grade picks the rank (100 S, 92 B+, 84 C, below 80 E)
+        /// and 88 or more clears the song.
+        /// </summary>
         static byte Grade(int score)
         {
-            return (byte)(score >= 900000 ? 4 : score >= 700000 ? 3 : score >= 400000 ? 2 : score > 0 ? 1 : 0);
+            return (byte)(score >= 900000 ? 100 : score >= 700000 ? 92 : score >= 400000 ? 84 : score > 0 ? 70 : 0);
         }
 
         static List<T> Page<T>(List<T> list, int page)
