@@ -1,0 +1,234 @@
+// The result screens as the project's prefabs held them (they are not written): a component on its
+// own object whose empty inspector references get objects of their types, as the editor had them
+// wired, and the play scene's GUI_GamePlay, which opens the result prefab. The server stand-in and
+// the login are PlayScene's.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public static class ResultScene
+{
+	/// <summary>
+	/// Makes a T on its own (inactive) object and wires its inspector fields: strings are empty,
+	/// arrays and lists of parts get four, and the parts of the project's own panels are wired in
+	/// turn.
+	/// </summary>
+	public static T Build<T>(string name, Transform parent = null) where T : Component
+	{
+		var go = new GameObject(name);
+		go.active = false;
+		if (parent != null)
+			go.transform.parent = parent;
+		T c = (T)Attach(go, typeof(T));
+		Wire(c, 0);
+		return c;
+	}
+
+	/// <summary>
+	/// Puts another component on the object of c (as the prefab had it).
+	/// </summary>
+	public static T With<T>(Component c) where T : Component
+	{
+		return c.gameObject.GetComponent<T>() ?? (T)Attach(c.gameObject, typeof(T));
+	}
+
+	/// <summary>
+	/// The sprite's animations by name, as the editor set them up.
+	/// </summary>
+	public static void Anims(PackedSprite sprite, params string[] names)
+	{
+		sprite.textureAnimations = Array.ConvertAll(names, n => new TextureAnim(n));
+	}
+
+	/// <summary>
+	/// Registers the tree as the prefab under the Resources path.
+	/// </summary>
+	public static void Prefab(string path, Component root)
+	{
+		UnityEngine.Resources.Prefabs[path] = Host.MakePrefab(root.gameObject);
+	}
+
+	static Component Attach(GameObject go, Type type)
+	{
+		// The components the type requires come first, as the editor adds them.
+		foreach (RequireComponent need in type.GetCustomAttributes(typeof(RequireComponent), true))
+			if (go.GetComponent(need.m_Type0) == null)
+				Attach(go, need.m_Type0.IsAbstract ? typeof(SimpleSprite) : need.m_Type0);
+		// Sprites and texts draw with their renderer and material, which the editor had set.
+		if ((typeof(SpriteRoot).IsAssignableFrom(type) || type == typeof(FT_Text)) && go.GetComponent<MeshRenderer>() == null)
+		{
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprite")) { name = go.name };
+		}
+		Component c = go.AddComponent(type);
+		if (c is FT_Text text)
+			text.m_LanguageData = new FT_Text.LanguageSpecificData();
+		return c;
+	}
+
+	static bool IsPart(Type t)
+	{
+		return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(MonoBehaviour));
+	}
+
+	/// <summary>
+	/// The project's panels are wired through; the library's controls, sprites and texts are leaves.
+	/// </summary>
+	static bool IsPanel(Type t)
+	{
+		return t.Assembly == typeof(GUIBehaviour).Assembly && !typeof(SpriteRoot).IsAssignableFrom(t) && !typeof(ControlBase).IsAssignableFrom(t)
+			&& t != typeof(FT_Text) && t != typeof(UIScrollList) && t != typeof(SpriteText) && t != typeof(UIRollingText);
+	}
+
+	static object Part(Type t, string name, Transform parent, int depth)
+	{
+		var go = new GameObject(name);
+		go.active = false;
+		go.transform.parent = parent;
+		if (t == typeof(GameObject))
+			return go;
+		if (t == typeof(Transform))
+			return go.transform;
+		Component c = Attach(go, t);
+		if (depth < 3 && IsPanel(t))
+			Wire(c, depth + 1);
+		return c;
+	}
+
+	static void Wire(Component c, int depth)
+	{
+		for (Type t = c.GetType(); t != null && t.Assembly == typeof(GUIBehaviour).Assembly; t = t.BaseType)
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+					continue;
+				Type ft = f.FieldType;
+				object v = f.GetValue(c);
+				if (ft == typeof(string))
+				{
+					if (v == null)
+						f.SetValue(c, string.Empty);
+				}
+				else if (IsPart(ft))
+				{
+					if (v == null)
+						f.SetValue(c, Part(ft, f.Name, c.transform, depth));
+				}
+				else if (ft.IsArray && IsPart(ft.GetElementType()))
+				{
+					var a = (Array)v;
+					if (a == null || a.Length == 0)
+						a = Array.CreateInstance(ft.GetElementType(), 4);
+					for (int i = 0; i < a.Length; ++i)
+						if (a.GetValue(i) == null)
+							a.SetValue(Part(ft.GetElementType(), f.Name + i, c.transform, depth), i);
+					f.SetValue(c, a);
+				}
+				else if (ft.IsArray && v == null)
+				{
+					f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				}
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsPart(ft.GetGenericArguments()[0]))
+				{
+					var list = (IList)(v ?? Activator.CreateInstance(ft));
+					for (int i = list.Count; i < 4; ++i)
+						list.Add(Part(ft.GetGenericArguments()[0], f.Name + i, c.transform, depth));
+					f.SetValue(c, list);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The song just played (a catalogue song with the best score the song list gave) with its
+	/// counts, as GamePlayManager.PlayEnd leaves them in NowPlayData.
+	/// </summary>
+	public static PlayMusicData Played(int musicIdx, int bestScore, int score, int total, int excellent, int good, int miss)
+	{
+		GlobalData global = GlobalData.Instance;
+		global.OptionKey = GlobalEnum.KEYSELECT.Key_4;
+		global.OptionDifficulty = GlobalEnum.DIFFICULTY.Easy;
+		global.OptionEffect = false;
+		global.IsDemoPlay = false;
+		global.ChipActiveSelected = GlobalEnum.CHIP.None;
+		global.ChipPassiveSelected = GlobalEnum.CHIP.None;
+		global.ChipPatternSelected = GlobalEnum.CHIP.None;
+		NowPlayData playData = global.g_NowPlayData;
+		playData.Clear();
+		playData.SavePlayData(new List<_GetMusicInfobyAlbumIDX> { new _GetMusicInfobyAlbumIDX { music_idx = musicIdx, title = "song", level = 1, ranker_best_score = bestScore } }, 0, 1);
+		ScoreBoard board = new ScoreBoard();
+		MemoryDefender.calculator_for_score(ref board, score);
+		PlayMusicData data = playData.GetCurrentMusicData();
+		data.score = score;
+		data.total_note = total;
+		data.max_combo_count = excellent + good;
+		data.excellent_count = excellent;
+		data.good_count = good;
+		data.miss_count = miss;
+		data.is_played = true;
+		data.m_nScoreBoard = board;
+		return data;
+	}
+
+	/// <summary>
+	/// The single result's prefab: GameResultContents with ResultSingle showing the record and
+	/// score rows (their prefabs under NotePrefabs/ResultInfoItem).
+	/// </summary>
+	static void ResultPrefabs()
+	{
+		var record = Build<RecordResultInfoItem>("Record_ResultInfoItem");
+		With<UIListItem>(record);
+		Prefab("NotePrefabs/ResultInfoItem/Record_ResultInfoItem", record);
+
+		var score = Build<ScoreResultInfoItem>("Score_ResultInfoItem");
+		With<UIListItem>(score);
+		With<UIRollingText>(score.m_ScoreValueText);
+		With<AnimationHandler>(score.m_GradeText);
+		Anims(score.m_GradeText, "S", "A+", "A", "A-", "B+", "B", "B-", "C+", "C", "C-", "D", "E");
+		With<Animation>(score.m_GradeText);
+		foreach (Animation stamp in new[] { score.m_PerfectAni, score.m_ClearAni, score.m_FailedAni })
+			With<PerfectEventHandle>(stamp);
+		Prefab("NotePrefabs/ResultInfoItem/Score_ResultInfoItem", score);
+
+		var result = Build<GameResultContents>("Result");
+		With<SimpleSprite>(result.m_navigator);
+		result.m_ResultSingle.m_ScrollItemTypes = new[] { GlobalEnum.ResultInfoItem.Record, GlobalEnum.ResultInfoItem.Score };
+		Prefab("NotePrefabs/Result", result);
+	}
+
+	/// <summary>
+	/// The play scene at the end of a play (it was left: GUI_GamePlay opens on the result, the way
+	/// NowPlayData's is_album_play_stop asks for) and runs frames until the result panel is in.
+	/// </summary>
+	public static GameResultContents Open()
+	{
+		Screen.SetResolution(960, 640, true);
+		ResultPrefabs();
+		var all = new List<GameObject>();
+
+		var camera = new GameObject("Main Camera").AddComponent<Camera>();
+		camera.gameObject.tag = "MainCamera";
+		camera.orthographic = true;
+		all.Add(new GameObject("PB_Audio").AddComponent<PB_Audio>().gameObject);
+
+		var manager = new GameObject("GamePlayManager");
+		manager.active = false;
+		var gamePlay = Build<GUI_GamePlay>("GUI_GamePlay");
+		gamePlay.m_gamePlayManager = manager.AddComponent<GamePlayManager>();
+		gamePlay.m_resultPrefab = "Result";
+		all.Add(gamePlay.gameObject);
+
+		GlobalData.Instance.g_NowPlayData.is_album_play_stop = true;
+		foreach (GameObject go in all)
+			go.active = true;
+
+		GameResultContents result = null;
+		Assert.True(PlayScene.RunUntil(() => (result = UnityEngine.Object.FindObjectOfType<GameResultContents>()) != null
+			&& result.m_ResultSingle.IsOpen()), "no result");
+		return result;
+	}
+}
