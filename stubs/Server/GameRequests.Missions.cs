@@ -1,5 +1,6 @@
 // Stand-in for the game server's mission requests (RequestMyMissionInfo, RequestAdditionBuyCard):
-// four card slots per player; drawing a card costs a gem and counts it in its slot.
+// a weekly mission of four items; buying a gold card costs a coin and draws the first item none of
+// the open cards shows, counted in that item's slot.
 using System;
 using System.Collections.Generic;
 using BRIVONOR;
@@ -24,6 +25,7 @@ namespace ServerStandIn
             reward.need_count_item2 = 1;
             reward.need_count_item3 = 1;
             reward.need_count_item4 = 1;
+            reward.event_Runtime = 7 * 24;
             return reward;
         }
 
@@ -60,20 +62,23 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_RequestAdditionBuyCardAck ack = new G2C_RequestAdditionBuyCardAck();
             const int price = 1;
-            if (p.gem < price)
+            if (p.coin < price)
             {
-                ack.return_code = ShortOfGem;
+                ack.return_code = ShortOfCoin;
             }
             else
             {
-                // The open slot's card is drawn and counted.
-                p.gem -= price;
-                int slot = Math.Max(0, Math.Min(p.missionCounts.Length - 1, packet.open_slot));
+                p.coin -= price;
+                eMissionType[] open = { packet.slot1_type, packet.slot2_type, packet.slot3_type };
+                int slot = 0;
+                while (slot < p.missionCounts.Length - 1 && Array.IndexOf(open, (eMissionType)(slot + 1)) >= 0)
+                    ++slot;
                 if (p.missionCounts[slot] < 255)
                     p.missionCounts[slot]++;
                 ack.reward_info = new DropInfo();
                 ack.reward_info.itemType = (eMissionType)(slot + 1);
                 ack.reward_info.item_value = 1;
+                ack.reward_info.item_image = "item_" + (slot + 1);
             }
             ack.missionInfo = MissionReward();
             ack.nextResetTime = NextReset();
