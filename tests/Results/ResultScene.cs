@@ -13,17 +13,15 @@ public static class ResultScene
 {
 	/// <summary>
 	/// Makes a T on its own (inactive) object and wires its inspector fields: strings are empty,
-	/// arrays and lists of parts get four, and the parts of the project's own panels are wired in
-	/// turn.
+	/// empty arrays and lists of parts get four (or the count given by field name), and the parts
+	/// of the project's own panels are wired in turn.
 	/// </summary>
-	public static T Build<T>(string name, Transform parent = null) where T : Component
+	public static T Build<T>(string name, params (string field, int count)[] counts) where T : Component
 	{
 		var go = new GameObject(name);
 		go.active = false;
-		if (parent != null)
-			go.transform.parent = parent;
 		T c = (T)Attach(go, typeof(T));
-		Wire(c, 0);
+		Wire(c, 0, counts);
 		return c;
 	}
 
@@ -36,11 +34,17 @@ public static class ResultScene
 	}
 
 	/// <summary>
-	/// The sprite's animations by name, as the editor set them up.
+	/// The sprite's animations by name, as the editor set them up (and saved them built).
 	/// </summary>
 	public static void Anims(PackedSprite sprite, params string[] names)
 	{
 		sprite.textureAnimations = Array.ConvertAll(names, n => new TextureAnim(n));
+		sprite.animations = new UVAnimation[names.Length];
+		for (int i = 0; i < names.Length; ++i)
+		{
+			sprite.animations[i] = new UVAnimation();
+			sprite.animations[i].SetAnim(sprite.textureAnimations[i], i);
+		}
 	}
 
 	/// <summary>
@@ -98,7 +102,7 @@ public static class ResultScene
 		return c;
 	}
 
-	static void Wire(Component c, int depth)
+	static void Wire(Component c, int depth, params (string field, int count)[] counts)
 	{
 		for (Type t = c.GetType(); t != null && t.Assembly == typeof(GUIBehaviour).Assembly; t = t.BaseType)
 		{
@@ -108,6 +112,8 @@ public static class ResultScene
 					continue;
 				Type ft = f.FieldType;
 				object v = f.GetValue(c);
+				int k = Array.FindIndex(counts, e => e.field == f.Name);
+				int n = k < 0 ? 4 : counts[k].count;
 				if (ft == typeof(string))
 				{
 					if (v == null)
@@ -122,7 +128,7 @@ public static class ResultScene
 				{
 					var a = (Array)v;
 					if (a == null || a.Length == 0)
-						a = Array.CreateInstance(ft.GetElementType(), 4);
+						a = Array.CreateInstance(ft.GetElementType(), n);
 					for (int i = 0; i < a.Length; ++i)
 						if (a.GetValue(i) == null)
 							a.SetValue(Part(ft.GetElementType(), f.Name + i, c.transform, depth), i);
@@ -135,7 +141,7 @@ public static class ResultScene
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsPart(ft.GetGenericArguments()[0]))
 				{
 					var list = (IList)(v ?? Activator.CreateInstance(ft));
-					for (int i = list.Count; i < 4; ++i)
+					for (int i = list.Count; i < n; ++i)
 						list.Add(Part(ft.GetGenericArguments()[0], f.Name + i, c.transform, depth));
 					f.SetValue(c, list);
 				}
@@ -198,6 +204,44 @@ public static class ResultScene
 		With<SimpleSprite>(result.m_navigator);
 		result.m_ResultSingle.m_ScrollItemTypes = new[] { GlobalEnum.ResultInfoItem.Record, GlobalEnum.ResultInfoItem.Score };
 		Prefab("NotePrefabs/Result", result);
+	}
+
+	/// <summary>
+	/// Ends the scene: its objects go, and the play scene's disconnect handler with them.
+	/// </summary>
+	public static void Close()
+	{
+		NetworkHandler.Instance.OnServerDisconnectedHandler = null;
+		Host.Reset();
+	}
+
+	/// <summary>
+	/// The reward card game's prefab (three cards, four mission slots) and the reward alert that
+	/// GUI_GamePlay opens for it.
+	/// </summary>
+	public static void RewardPrefabs()
+	{
+		var reward = Build<MissionReward>("MissionReward", ("m_cardList", MissionData.REWARD_COUNT),
+			("m_cardRewardImageLoader", MissionData.REWARD_COUNT), ("m_ItemGetEffect", MissionData.REWARD_COUNT), ("m_flipedCard", 0));
+		for (int i = 0; i < reward.m_cardList.Count; ++i)
+		{
+			RewardCard card = reward.m_cardList[i];
+			card.CardIndex = i;
+			With<UIButton>(card);
+			Anims(card.m_cardFrontSide, "silver", "gold");
+			Anims(card.m_cardBackSide, "silver", "gold");
+		}
+		Anims(reward.m_remainCountIcon, "1", "2", "3");
+		Prefab("NotePrefabs/MissionReward", reward);
+		Prefab("NotePrefabs/Popup_Alert_Reward", Build<Popup_Alert_Reward>("Popup_Alert_Reward"));
+	}
+
+	/// <summary>
+	/// Taps a control, as a touch does.
+	/// </summary>
+	public static void Tap(UIButton button)
+	{
+		button.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP });
 	}
 
 	/// <summary>

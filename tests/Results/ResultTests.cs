@@ -7,6 +7,12 @@ using Xunit;
 
 public class ResultTests : EngineTest
 {
+	public override void Dispose()
+	{
+		ResultScene.Close();
+		base.Dispose();
+	}
+
 	static G2C_SetGameplayResultAck ShowResult(out GameResultContents result)
 	{
 		G2C_SetGameplayResultAck ack = null;
@@ -69,7 +75,7 @@ public class ResultTests : EngineTest
 		int best = ShowResult(out result).best_score;
 
 		// The next play of the song beats the best the song list now gives.
-		Host.Reset();
+		ResultScene.Close();
 		PlayScene.LogIn();
 		PlayMusicData played = ResultScene.Played(201, best, best + 10000, 500, 480, 20, 0);
 		G2C_SetGameplayResultAck ack = ShowResult(out result);
