@@ -97,8 +97,8 @@ public class ResultSingle : ContentsPanelBase
     #endregion
 
     /// <summary>
-    /// The purchase and mission-info ack handlers are registered only while the screen is enabled. Mission flags are
-    /// reset so that a new result waits for its own mission ack.
+    /// The purchase and mission-info ack handlers are registered only while the screen is
+    /// enabled. Mission flags are reset so that a new result waits for its own mission ack.
     /// </summary>
     protected override void DoOnEnable()
     {
