@@ -45,8 +45,8 @@ public class MissionTests : EngineTest
 
 		// The reset time is the server's, on this clock; the window is the event's hours before it.
 		TimeSpan left = ack.nextResetTime + NetworkData.Instance.TimeDifference - DateTime.Now;
-		Assert.Equal(left.TotalSeconds, mission.GetRemainTotalSeconds(), 0);
-		Assert.Equal(left.TotalHours / ack.missionInfo.event_Runtime, mission.GetMissionRemainTime(), 3);
+		Assert.Equal(left.TotalSeconds, mission.GetRemainTotalSeconds(), 1.0);
+		Assert.Equal(left.TotalHours / ack.missionInfo.event_Runtime, mission.GetMissionRemainTime(), 0.001);
 		string unit = GlobalData.GetString(left.TotalDays > 1 ? StringDataEnum.UITEXT.TIME_DAY : StringDataEnum.UITEXT.TIME_HOUR);
 		Assert.Equal((int)(left.TotalDays > 1 ? left.TotalDays : left.TotalHours) + unit, mission.GetMissionRemainTimeDesc());
 

@@ -259,10 +259,8 @@ public static class ResultScene
 		camera.orthographic = true;
 		all.Add(new GameObject("PB_Audio").AddComponent<PB_Audio>().gameObject);
 
-		var manager = new GameObject("GamePlayManager");
-		manager.active = false;
+		// Its GamePlayManager stays asleep: the play is over.
 		var gamePlay = Build<GUI_GamePlay>("GUI_GamePlay");
-		gamePlay.m_gamePlayManager = manager.AddComponent<GamePlayManager>();
 		gamePlay.m_resultPrefab = "Result";
 		all.Add(gamePlay.gameObject);
 
