@@ -855,6 +855,7 @@ namespace ServerStandIn
             s.Send(ack);
         }
 
+        // The store's and the inventory's pages count from 1 (their first container asks for page 1).
         void OnPurchaseList(ClientSession s, C2G_PurchaseList packet)
         {
             List<Song> songs = ForSale(s.player);
@@ -862,7 +863,7 @@ namespace ServerStandIn
                 songs = songs.FindAll(x => x.purchaseType == packet.purchase_type);
             G2C_PurchaseListAck ack = new G2C_PurchaseListAck();
             ack.page = packet.page;
-            ack.purchase_list = Page(songs, packet.page).ConvertAll(PurchaseItem);
+            ack.purchase_list = Page(songs, packet.page - 1).ConvertAll(PurchaseItem);
             s.Send(ack);
         }
 
@@ -871,7 +872,7 @@ namespace ServerStandIn
             List<Song> songs = ForSale(s.player).FindAll(x => Matches(x, (byte)KEYWORD_MUSIC_LIST_TYPE.BY_MUSIC_TITLE, packet.keyword) || Matches(x, (byte)KEYWORD_MUSIC_LIST_TYPE.BY_ARTIST, packet.keyword));
             G2C_PurchaseListByKeywordAck ack = new G2C_PurchaseListByKeywordAck();
             ack.page = packet.page;
-            ack.purchase_list = Page(songs, packet.page).ConvertAll(PurchaseItem);
+            ack.purchase_list = Page(songs, packet.page - 1).ConvertAll(PurchaseItem);
             s.Send(ack);
         }
 
@@ -880,13 +881,18 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_PurchaseMusicAck ack = new G2C_PurchaseMusicAck();
             Song song = catalogue.FindSong(packet.music_idx);
+            // Purchase type 1 is paid in coins, 2 in gems, both at the song's gemCost.
+            bool byCoin = song != null && song.purchaseType == 1;
             if (song == null || p.ownedSongs.Contains(song.idx))
                 ack.return_code = Refused;
-            else if (p.gem < song.gemCost)
-                ack.return_code = ShortOfGem;
+            else if ((byCoin ? p.coin : p.gem) < song.gemCost)
+                ack.return_code = byCoin ? ShortOfCoin : ShortOfGem;
             else
             {
-                p.gem -= song.gemCost;
+                if (byCoin)
+                    p.coin -= song.gemCost;
+                else
+                    p.gem -= song.gemCost;
                 p.ownedSongs.Add(song.idx);
             }
             ack.now_coin = p.coin;
@@ -900,7 +906,7 @@ namespace ServerStandIn
             List<Song> songs = catalogue.AllSongs().FindAll(x => p.ownedSongs.Contains(x.idx));
             G2C_PurchaseInventoryAck ack = new G2C_PurchaseInventoryAck();
             ack.page = packet.page;
-            ack.list = Page(songs, packet.page).ConvertAll(x =>
+            ack.list = Page(songs, packet.page - 1).ConvertAll(x =>
             {
                 L_MusicList_Purchase_Inventory item = new L_MusicList_Purchase_Inventory();
                 item.album_idx = x.albumIdx;

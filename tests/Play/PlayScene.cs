@@ -1,7 +1,7 @@
 // The play scene as the project's scene and prefabs held it (they are not written): GUI_GamePlay
 // with its GamePlayManager, NoteManager and O2Input, the note renderer and common UI prefabs, the
-// chip prefabs, and a small JamXML chart. A test logs in to the server stand-in (started in-process
-// as NetworkTests does), builds the scene and runs frames; the song starts through GUI_GamePlay's
+// chip prefabs, and a small JamXML chart. A test logs in to the server stand-in (TestServer,
+// in-process), builds the scene and runs frames; the song starts through GUI_GamePlay's
 // start-cost check.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ using System.IO;
 using System.Threading;
 using System.Xml.Serialization;
 using BRIVONOR;
-using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -20,27 +19,13 @@ public class PlayScene
 	/// Judgement windows of the scene's NoteManager, in seconds.
 	public const float Excellent = 0.05f, Good = 0.1f, Miss = 0.2f;
 
-	public GUI_GamePlay gamePlay;
 	public GamePlayManager manager;
 	public NoteManager notes;
 	public O2Input input;
 	public UIButton chipButton;
 
-	static StandInServer s_Server;
-
-	static string RepoPath(string relative)
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-		{
-			string path = Path.Combine(dir.FullName, relative);
-			if (File.Exists(path) || Directory.Exists(path))
-				return path;
-		}
-		throw new FileNotFoundException(relative);
-	}
-
 	/// <summary>
-	/// A note (tune + grid) of the chart: a lane's single notes and one long note on LongLane.
+	/// A note of the chart at a time in tunes (tune + grid).
 	/// </summary>
 	public static O2NoteInfo Note(float time, ENOTETYPE type = ENOTETYPE.eTYPE_NOTE)
 	{
@@ -48,7 +33,8 @@ public class PlayScene
 	}
 
 	/// <summary>
-	/// The chart: tempo and speed lanes, four key lanes (Easy, 4 keys) and the sound list. Every
+	/// The chart: tempo and speed lanes, four key lanes (Easy, 4 keys) with the given single notes
+	/// and one long note on LongLane (a segment every quarter tune), and the sound list. Every
 	/// lane has a note, as the chart format always gives.
 	/// </summary>
 	public static string Chart(float[][] singles, float longStart, float longEnd, int bpm)
@@ -83,7 +69,9 @@ public class PlayScene
 	/// </summary>
 	public static void LogIn()
 	{
-		UnityEngine.Resources.Root = RepoPath("Resources");
+		UnityEngine.Resources.Root = TestServer.RepoPath("Resources");
+		// The save file and PlayerPrefs go there; a test before may have removed the folder.
+		Directory.CreateDirectory(Application.persistentDataPath);
 		// The start scene's application object (it lives across scenes) with its margin prefab.
 		var margin = Add<SimpleSprite>("ScreenMargin", null);
 		UnityEngine.Resources.Prefabs["_Prefabs/ScreenMargin"] = margin.gameObject;
@@ -91,13 +79,7 @@ public class PlayScene
 		app.identifier = ApplicationIdentifier.Editor;
 		app.m_ScreenMarginPrefabName = "ScreenMargin";
 		app.gameObject.active = true;
-		if (s_Server == null)
-		{
-			string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
-			s_Server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
-				ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
-			s_Server.StartThread();
-		}
+		TestServer.Get();
 		Network.Instance.DisconnectTo(ServerType.GameServer);
 		Network.Instance.DisconnectTo(ServerType.LoginServer);
 		GlobalData.Instance.TryFormal = false;
@@ -143,7 +125,11 @@ public class PlayScene
 
 	static T Add<T>(string name, Transform parent) where T : Component
 	{
-		return Node(name, parent).AddComponent<T>();
+		GameObject go = Node(name, parent);
+		// A sprite is drawn with its material, which the editor had set.
+		if (typeof(SpriteRoot).IsAssignableFrom(typeof(T)))
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprite")) { name = name };
+		return go.AddComponent<T>();
 	}
 
 	static T[] Many<T>(string name, int count, Transform parent) where T : Component
@@ -159,7 +145,9 @@ public class PlayScene
 		GameObject go = Node(name, parent);
 		go.AddComponent<MeshFilter>();
 		go.AddComponent<MeshRenderer>();
-		return go.AddComponent<FT_Text>();
+		var text = go.AddComponent<FT_Text>();
+		text.m_LanguageData = new FT_Text.LanguageSpecificData();
+		return text;
 	}
 
 	static JamcomboProgress Gauge(string name, Transform parent)
@@ -338,6 +326,9 @@ public class PlayScene
 		global.OptionSFX = false;
 		global.OptionEffect = false;
 		global.IsDemoPlay = false;
+		// The home screen turns the life gauge on from the server's game settings once the player's
+		// level reaches it.
+		NetworkData.Instance.isUseLifeGauge = true;
 
 		NowPlayData playData = global.g_NowPlayData;
 		playData.Clear();
@@ -393,13 +384,13 @@ public class PlayScene
 		m.m_audioSource = new AudioSource[0];
 		all.Add(m.gameObject);
 
-		scene.gamePlay = Add<GUI_GamePlay>("GUI_GamePlay", null);
-		scene.gamePlay.m_gamePlayManager = m;
-		scene.gamePlay.m_BlockInput = Add<SimpleSprite>("BlockInput", scene.gamePlay.transform).gameObject;
-		scene.gamePlay.m_resultPrefab = "Result";
-		scene.gamePlay.m_alertPrefabName = "Alert";
-		all.Add(scene.gamePlay.gameObject);
-		all.Add(scene.gamePlay.m_BlockInput);
+		var gamePlay = Add<GUI_GamePlay>("GUI_GamePlay", null);
+		gamePlay.m_gamePlayManager = m;
+		gamePlay.m_BlockInput = Add<SimpleSprite>("BlockInput", gamePlay.transform).gameObject;
+		gamePlay.m_resultPrefab = "Result";
+		gamePlay.m_alertPrefabName = "Alert";
+		all.Add(gamePlay.gameObject);
+		all.Add(gamePlay.m_BlockInput);
 
 		foreach (GameObject go in all)
 			go.active = true;
