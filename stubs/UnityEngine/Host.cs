@@ -304,6 +304,18 @@ namespace UnityEngine
 			foreach (var mb in Running().ToArray()) Messages.Send(mb, message, value, value != null);
 		}
 
+		/// A prefab the host puts under a Resources path (Resources.Prefabs) is an asset, not a scene
+		/// object: this takes a tree the host built inactive out of the scene and makes its objects
+		/// active as saved; it never runs, only its copies do.
+		public static GameObject MakePrefab(GameObject root)
+		{
+			s_Objects.Remove(root);
+			root.m_Active = true;
+			foreach (Transform child in root.transform.m_Children.ToArray())
+				MakePrefab(child.gameObject);
+			return root;
+		}
+
 		/// Destroys every object and clears the loop's state (between tests).
 		public static void Reset()
 		{
