@@ -796,20 +796,23 @@ namespace ServerStandIn
             s.Send(ack);
         }
 
+        // Takes the pack's cash price when the player has it: the return code, 0 when paid.
+        int PayCash(Player p, string kind, int id, out CashPack pack)
+        {
+            pack = catalogue.FindPack(kind, id);
+            if (pack == null) return Refused;
+            if (p.cash < pack.cash) return ShortOfCash;
+            p.cash -= pack.cash;
+            return 0;
+        }
+
         void OnBuyCashToCoin(ClientSession s, C2G_BuyCashToCoin packet)
         {
             Player p = s.player;
             G2C_BuyCashToCoinAck ack = new G2C_BuyCashToCoinAck();
-            CashPack pack = catalogue.FindPack("Coin", (int)packet.coinType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
-            {
-                p.cash -= pack.cash;
-                p.coin += pack.amount;
-            }
+            CashPack pack;
+            ack.return_code = PayCash(p, "Coin", (int)packet.coinType, out pack);
+            if (ack.return_code == 0) p.coin += pack.amount;
             ack.cash = p.cash;
             ack.coin = p.coin;
             s.Send(ack);
@@ -819,16 +822,9 @@ namespace ServerStandIn
         {
             Player p = s.player;
             G2C_BuyCashToGemAck ack = new G2C_BuyCashToGemAck();
-            CashPack pack = catalogue.FindPack("Gem", (int)packet.gemType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
-            {
-                p.cash -= pack.cash;
-                p.gem += pack.amount;
-            }
+            CashPack pack;
+            ack.return_code = PayCash(p, "Gem", (int)packet.gemType, out pack);
+            if (ack.return_code == 0) p.gem += pack.amount;
             ack.cash = p.cash;
             ack.gem = p.gem;
             s.Send(ack);
@@ -838,15 +834,11 @@ namespace ServerStandIn
         {
             Player p = s.player;
             G2C_BuyCashToItemAck ack = new G2C_BuyCashToItemAck();
-            CashPack pack = catalogue.FindPack("Item", (int)packet.ticketType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
+            CashPack pack;
+            ack.return_code = PayCash(p, "Item", (int)packet.ticketType, out pack);
+            if (ack.return_code == 0)
             {
                 // The ticket (days) runs on from now or from its current end.
-                p.cash -= pack.cash;
                 DateTime from = (p.ticketExpiredAt > DateTime.Now) ? p.ticketExpiredAt : DateTime.Now;
                 p.ticketExpiredAt = from.AddDays(pack.amount);
             }
