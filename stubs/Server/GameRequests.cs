@@ -104,9 +104,13 @@ namespace ServerStandIn
             return score;
         }
 
+        /// <summary>
+        /// On the client's scale: half the grade picks the rank (100 S, 92 B+, 84 C, below 80 E)
+        /// and 88 or more clears the song.
+        /// </summary>
         static byte Grade(int score)
         {
-            return (byte)(score >= 900000 ? 4 : score >= 700000 ? 3 : score >= 400000 ? 2 : score > 0 ? 1 : 0);
+            return (byte)(score >= 900000 ? 100 : score >= 700000 ? 92 : score >= 400000 ? 84 : score > 0 ? 70 : 0);
         }
 
         static List<T> Page<T>(List<T> list, int page)
@@ -792,20 +796,23 @@ namespace ServerStandIn
             s.Send(ack);
         }
 
+        // Takes the pack's cash price when the player has it: the return code, 0 when paid.
+        int PayCash(Player p, string kind, int id, out CashPack pack)
+        {
+            pack = catalogue.FindPack(kind, id);
+            if (pack == null) return Refused;
+            if (p.cash < pack.cash) return ShortOfCash;
+            p.cash -= pack.cash;
+            return 0;
+        }
+
         void OnBuyCashToCoin(ClientSession s, C2G_BuyCashToCoin packet)
         {
             Player p = s.player;
             G2C_BuyCashToCoinAck ack = new G2C_BuyCashToCoinAck();
-            CashPack pack = catalogue.FindPack("Coin", (int)packet.coinType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
-            {
-                p.cash -= pack.cash;
-                p.coin += pack.amount;
-            }
+            CashPack pack;
+            ack.return_code = PayCash(p, "Coin", (int)packet.coinType, out pack);
+            if (ack.return_code == 0) p.coin += pack.amount;
             ack.cash = p.cash;
             ack.coin = p.coin;
             s.Send(ack);
@@ -815,16 +822,9 @@ namespace ServerStandIn
         {
             Player p = s.player;
             G2C_BuyCashToGemAck ack = new G2C_BuyCashToGemAck();
-            CashPack pack = catalogue.FindPack("Gem", (int)packet.gemType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
-            {
-                p.cash -= pack.cash;
-                p.gem += pack.amount;
-            }
+            CashPack pack;
+            ack.return_code = PayCash(p, "Gem", (int)packet.gemType, out pack);
+            if (ack.return_code == 0) p.gem += pack.amount;
             ack.cash = p.cash;
             ack.gem = p.gem;
             s.Send(ack);
@@ -834,15 +834,11 @@ namespace ServerStandIn
         {
             Player p = s.player;
             G2C_BuyCashToItemAck ack = new G2C_BuyCashToItemAck();
-            CashPack pack = catalogue.FindPack("Item", (int)packet.ticketType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
+            CashPack pack;
+            ack.return_code = PayCash(p, "Item", (int)packet.ticketType, out pack);
+            if (ack.return_code == 0)
             {
                 // The ticket (days) runs on from now or from its current end.
-                p.cash -= pack.cash;
                 DateTime from = (p.ticketExpiredAt > DateTime.Now) ? p.ticketExpiredAt : DateTime.Now;
                 p.ticketExpiredAt = from.AddDays(pack.amount);
             }
