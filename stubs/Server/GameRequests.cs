@@ -104,9 +104,13 @@ namespace ServerStandIn
             return score;
         }
 
+        /// <summary>
+        /// On the client's scale: half the grade picks the rank (100 S, 92 B+, 84 C, below 80 E)
+        /// and 88 or more clears the song.
+        /// </summary>
         static byte Grade(int score)
         {
-            return (byte)(score >= 900000 ? 4 : score >= 700000 ? 3 : score >= 400000 ? 2 : score > 0 ? 1 : 0);
+            return (byte)(score >= 900000 ? 100 : score >= 700000 ? 92 : score >= 400000 ? 84 : score > 0 ? 70 : 0);
         }
 
         static List<T> Page<T>(List<T> list, int page)
@@ -788,7 +792,7 @@ namespace ServerStandIn
             ack.free_ticket_at = p.freeTicketAt;
             ack.server_time = DateTime.Now;
             ack.account_state = p.accountFlag;
-            ack.email_address = p.email;
+            ack.email_address = p.email ?? string.Empty;	// a guest has none: sent empty, as the screens show it
             ack.player_nickname = p.nickname;
             ack.player_level = p.level;
             ack.player_maxLadderLevel = p.level;
@@ -823,20 +827,23 @@ namespace ServerStandIn
             s.Send(ack);
         }
 
+        // Takes the pack's cash price when the player has it: the return code, 0 when paid.
+        int PayCash(Player p, string kind, int id, out CashPack pack)
+        {
+            pack = catalogue.FindPack(kind, id);
+            if (pack == null) return Refused;
+            if (p.cash < pack.cash) return ShortOfCash;
+            p.cash -= pack.cash;
+            return 0;
+        }
+
         void OnBuyCashToCoin(ClientSession s, C2G_BuyCashToCoin packet)
         {
             Player p = s.player;
             G2C_BuyCashToCoinAck ack = new G2C_BuyCashToCoinAck();
-            CashPack pack = catalogue.FindPack("Coin", (int)packet.coinType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
-            {
-                p.cash -= pack.cash;
-                p.coin += pack.amount;
-            }
+            CashPack pack;
+            ack.return_code = PayCash(p, "Coin", (int)packet.coinType, out pack);
+            if (ack.return_code == 0) p.coin += pack.amount;
             ack.cash = p.cash;
             ack.coin = p.coin;
             s.Send(ack);
@@ -846,16 +853,9 @@ namespace ServerStandIn
         {
             Player p = s.player;
             G2C_BuyCashToGemAck ack = new G2C_BuyCashToGemAck();
-            CashPack pack = catalogue.FindPack("Gem", (int)packet.gemType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
-            {
-                p.cash -= pack.cash;
-                p.gem += pack.amount;
-            }
+            CashPack pack;
+            ack.return_code = PayCash(p, "Gem", (int)packet.gemType, out pack);
+            if (ack.return_code == 0) p.gem += pack.amount;
             ack.cash = p.cash;
             ack.gem = p.gem;
             s.Send(ack);
@@ -865,15 +865,11 @@ namespace ServerStandIn
         {
             Player p = s.player;
             G2C_BuyCashToItemAck ack = new G2C_BuyCashToItemAck();
-            CashPack pack = catalogue.FindPack("Item", (int)packet.ticketType);
-            if (pack == null)
-                ack.return_code = Refused;
-            else if (p.cash < pack.cash)
-                ack.return_code = ShortOfCash;
-            else
+            CashPack pack;
+            ack.return_code = PayCash(p, "Item", (int)packet.ticketType, out pack);
+            if (ack.return_code == 0)
             {
                 // The ticket (days) runs on from now or from its current end.
-                p.cash -= pack.cash;
                 DateTime from = (p.ticketExpiredAt > DateTime.Now) ? p.ticketExpiredAt : DateTime.Now;
                 p.ticketExpiredAt = from.AddDays(pack.amount);
             }
@@ -882,6 +878,7 @@ namespace ServerStandIn
             s.Send(ack);
         }
 
+        // The store's and the inventory's pages count from 1 (their first container asks for page 1).
         void OnPurchaseList(ClientSession s, C2G_PurchaseList packet)
         {
             List<Song> songs = ForSale(s.player);
@@ -889,7 +886,7 @@ namespace ServerStandIn
                 songs = songs.FindAll(x => x.purchaseType == packet.purchase_type);
             G2C_PurchaseListAck ack = new G2C_PurchaseListAck();
             ack.page = packet.page;
-            ack.purchase_list = Page(songs, packet.page).ConvertAll(PurchaseItem);
+            ack.purchase_list = Page(songs, packet.page - 1).ConvertAll(PurchaseItem);
             s.Send(ack);
         }
 
@@ -898,7 +895,7 @@ namespace ServerStandIn
             List<Song> songs = ForSale(s.player).FindAll(x => Matches(x, (byte)KEYWORD_MUSIC_LIST_TYPE.BY_MUSIC_TITLE, packet.keyword) || Matches(x, (byte)KEYWORD_MUSIC_LIST_TYPE.BY_ARTIST, packet.keyword));
             G2C_PurchaseListByKeywordAck ack = new G2C_PurchaseListByKeywordAck();
             ack.page = packet.page;
-            ack.purchase_list = Page(songs, packet.page).ConvertAll(PurchaseItem);
+            ack.purchase_list = Page(songs, packet.page - 1).ConvertAll(PurchaseItem);
             s.Send(ack);
         }
 
@@ -907,13 +904,18 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_PurchaseMusicAck ack = new G2C_PurchaseMusicAck();
             Song song = catalogue.FindSong(packet.music_idx);
+            // Purchase type 1 is paid in coins, 2 in gems, both at the song's gemCost.
+            bool byCoin = song != null && song.purchaseType == 1;
             if (song == null || p.ownedSongs.Contains(song.idx))
                 ack.return_code = Refused;
-            else if (p.gem < song.gemCost)
-                ack.return_code = ShortOfGem;
+            else if ((byCoin ? p.coin : p.gem) < song.gemCost)
+                ack.return_code = byCoin ? ShortOfCoin : ShortOfGem;
             else
             {
-                p.gem -= song.gemCost;
+                if (byCoin)
+                    p.coin -= song.gemCost;
+                else
+                    p.gem -= song.gemCost;
                 p.ownedSongs.Add(song.idx);
             }
             ack.now_coin = p.coin;
@@ -927,7 +929,7 @@ namespace ServerStandIn
             List<Song> songs = catalogue.AllSongs().FindAll(x => p.ownedSongs.Contains(x.idx));
             G2C_PurchaseInventoryAck ack = new G2C_PurchaseInventoryAck();
             ack.page = packet.page;
-            ack.list = Page(songs, packet.page).ConvertAll(x =>
+            ack.list = Page(songs, packet.page - 1).ConvertAll(x =>
             {
                 L_MusicList_Purchase_Inventory item = new L_MusicList_Purchase_Inventory();
                 item.album_idx = x.albumIdx;
@@ -954,10 +956,11 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_RequestAccountRegistAck ack = new G2C_RequestAccountRegistAck();
             ack.user_id = packet.user_id;
+            // The conversion codes MyAccountProfile shows: 50105 the ID is taken, 50104 the e-mail.
             if (server.players.Exists(x => x != p && x.loginId == packet.user_id))
-                ack.return_code = (int)DisconnectErrorCode.DuplicateID;
+                ack.return_code = 50105;
             else if (server.players.Exists(x => x != p && x.email == packet.user_email))
-                ack.return_code = (int)DisconnectErrorCode.AlreadyExistsEmail;
+                ack.return_code = 50104;
             else
             {
                 p.loginId = packet.user_id;
