@@ -101,8 +101,6 @@ namespace ServerStandIn
 
     public class StandInServer
     {
-        /// <summary>The stand-in last started in this process (tests of several classes share it).</summary>
-        public static StandInServer Running;
         public Catalogue catalogue;
         public List<Player> players = new List<Player>();
 
@@ -142,7 +140,6 @@ namespace ServerStandIn
         {
             m_LoginListener.Start();
             m_GameListener.Start();
-            Running = this;
             Log.Write("[Server] login port {0}, game port {1}", LoginPort, GamePort);
         }
 

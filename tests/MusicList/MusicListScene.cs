@@ -3,8 +3,8 @@
 // with the main and sub menus and their button prefabs; MusicListContents with its grid list
 // (MusicList), scroll list (MusicList2), song panel (MusicSelect) and search field; the tile
 // prefabs (song, my album) and the FreeType manager whose recycle texts draw the tiles' titles.
-// A test logs in to the server stand-in (the one another test class started, or its own) and opens
-// the screen as GUI_MainContents does; the list view is the grid (OptionMusicList).
+// A test logs in to the shared server stand-in (TestServer) and opens the screen as
+// GUI_MainContents does; the list view is the grid (OptionMusicList).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,17 +20,6 @@ public class MusicListScene
 	public MusicListContents contents;
 	public StandInServer server;
 	public Player player;
-
-	static string RepoPath(string relative)
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-		{
-			string path = Path.Combine(dir.FullName, relative);
-			if (File.Exists(path) || Directory.Exists(path))
-				return path;
-		}
-		throw new FileNotFoundException(relative);
-	}
 
 	static GameObject Node(string name, Transform parent = null)
 	{
@@ -123,7 +112,7 @@ public class MusicListScene
 	/// </summary>
 	void LogIn()
 	{
-		UnityEngine.Resources.Root = RepoPath("Resources");
+		UnityEngine.Resources.Root = TestServer.RepoPath("Resources");
 		var camera = Add<Camera>("Main Camera");
 		camera.gameObject.tag = "MainCamera";
 		camera.orthographic = true;
@@ -134,14 +123,7 @@ public class MusicListScene
 		app.identifier = ApplicationIdentifier.Editor;
 		app.m_ScreenMarginPrefabName = "ScreenMargin";
 		app.gameObject.active = true;
-		server = StandInServer.Running;
-		if (server == null)
-		{
-			string config = RepoPath("Resources/_NetworkConfig/ClientConfig.xml");
-			server = new StandInServer(Catalogue.Load(RepoPath("stubs/Server/Catalogue.xml")),
-				ServerStandIn.Program.ConfigPort(config, "LoginConnector"), ServerStandIn.Program.ConfigPort(config, "GameConnector"));
-			server.StartThread();
-		}
+		server = TestServer.Get();
 		Network.Instance.DisconnectTo(ServerType.GameServer);
 		Network.Instance.DisconnectTo(ServerType.LoginServer);
 		GlobalData.Instance.TryFormal = false;
