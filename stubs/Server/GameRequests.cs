@@ -508,15 +508,27 @@ namespace ServerStandIn
                 case SORT_MUSIC_LIST_TYPE.INVENTORY: songs = songs.FindAll(x => p.ownedSongs.Contains(x.idx)); order = (a, b) => string.Compare(a.title, b.title, StringComparison.OrdinalIgnoreCase); break;
                 default: order = (a, b) => string.Compare(a.title, b.title, StringComparison.OrdinalIgnoreCase); break;
             }
-            if (packet.initial != '\0')
-                songs = songs.FindAll(x => x.title.Length > 0 && char.ToUpperInvariant(x.title[0]) == char.ToUpperInvariant(packet.initial));
             songs.Sort(order);
             if (!packet.is_asc)
                 songs.Reverse();
+            // The first request names the initial to start at ('A' up, 'Z' down): the answer is the
+            // page where the titles (artists) from that letter on begin.
+            byte page = packet.page;
+            SORT_MUSIC_LIST_TYPE type = (SORT_MUSIC_LIST_TYPE)packet.sort_music_list_type;
+            if (packet.initial != '\0' && (type == SORT_MUSIC_LIST_TYPE.TITLE || type == SORT_MUSIC_LIST_TYPE.ARTIST))
+            {
+                char initial = char.ToUpperInvariant(packet.initial);
+                int at = songs.FindIndex(x =>
+                {
+                    char c = char.ToUpperInvariant((type == SORT_MUSIC_LIST_TYPE.ARTIST ? x.artist : x.title)[0]);
+                    return packet.is_asc ? c >= initial : c <= initial;
+                });
+                page = (byte)(Math.Max(0, at) / PageSize + 1);
+            }
 
             G2C_RequestMusicListbySortAck ack = new G2C_RequestMusicListbySortAck();
-            ack.musicList = MusicInfos(p, Page(songs, packet.page), packet.key_level_type);
-            ack.current_page = packet.page;
+            ack.musicList = MusicInfos(p, Page(songs, page), packet.key_level_type);
+            ack.current_page = page;
             ack.max_page = MaxPage(songs.Count);
             s.Send(ack);
         }
