@@ -11,8 +11,8 @@ using Xunit;
 
 /// <summary>
 /// Downloads through DownloadData from the local base its setting names (Downloads/ beside the
-/// program), with the cache folder in a fresh persistent data path; and the song list of
-/// NowPlayData.
+/// program), with the cache folder in a fresh persistent data path; the song list of NowPlayData;
+/// and the loading card (MusicLoading) fetching song 101 of the sample downloads.
 /// </summary>
 public class DownloadTests : EngineTest
 {
@@ -112,10 +112,13 @@ public class DownloadTests : EngineTest
 		foreach (var data in loaded)
 		{
 			Assert.Equal(xml.ToString(), data.GetNoteData());
-			// what NoteManager.LoadNoteData reads from it
-			var chart = (JamXML)DRATERIA_XML.DeserializeObjectFromString(string.Empty, data.GetNoteData(), typeof(JamXML));
-			Assert.Equal(chart.audioInfo.Select(a => a.strFileName), data.GetAudioClipData().Keys);
-			Assert.Equal(new[] { 2f, 0.5f }, data.GetAudioClipData().Values.Select(c => (float)Math.Round(c.length, 2)));
+			Assert.Equal(new[] { "bgm", "key01" }, data.GetAudioClipData().Keys);
+			// the play's NoteManager loads the chart and pairs its sounds with them by name
+			var notes = new GameObject("NoteManager").AddComponent<NoteManager>();
+			notes.LoadNoteData(data.GetNoteData(), data.GetAudioClipData());
+			Assert.Equal(7, notes.m_noteData.m_mode.Single().nKeyCount);
+			Assert.Equal(new[] { 1, 2 }, notes.m_noteData.m_audio.Select(a => a.nIdx));
+			Assert.Equal(new[] { 2f, 0.5f }, notes.m_noteData.m_audio.Select(a => (float)Math.Round(a.m_audio.length, 2)));
 		}
 	}
 
@@ -136,6 +139,66 @@ public class DownloadTests : EngineTest
 		Assert.Equal("C", play.GetCurrentMusicData().mMusicInfo.title);
 		Assert.Equal(new[] { 0, 1, 2 }, play.GetPlayedMusicIndexWithOrder());
 		Assert.Equal(7, play.album_idx);
+	}
+
+	[Fact]
+	public void TheLoadingCardDownloadsTheSongWithProgressLoadsItAndHandsOverToPlay()
+	{
+		var scene = MusicLoadingScene.Open();
+		// the option that gives play the album image as its background
+		GlobalData.Instance.OptionImage = true;
+		_GetMusicInfobyAlbumIDX song = MusicLoadingScene.Song();
+		// what GUI_Main.MusicLoadingActive does before it shows the card
+		NowPlayData play = GlobalData.Instance.g_NowPlayData;
+		play.AddPlayMusic(0);
+		play.SavePlayData(new List<_GetMusicInfobyAlbumIDX> { song }, 0, 1);
+		bool canceled = false;
+		scene.loading.Active(() => canceled = true, song, 1);
+
+		int layout = GlobalData.Instance.CurrentDisplay == ScreenOrientation.Portrait ? 0 : 1;
+		var download = (MusicLoadingScene.Gauge)scene.loading.m_DownloadGage[layout];
+		var load = (MusicLoadingScene.Gauge)scene.loading.m_MusicLoadGage[layout];
+		Pump(() => Application.loadedLevelName == "Play");
+
+		Assert.False(canceled);
+		Assert.DoesNotContain(Logs, l => l.type == LogType.Error || l.type == LogType.Exception);
+		// the download bar from 0: the image is half the parts, the song data the other half
+		Assert.Equal(0f, download.Shown[0]);
+		Assert.Contains(0.5f, download.Shown);
+		Assert.Contains(1f, download.Shown);
+		// the load bar from 0, a step a sound
+		Assert.Equal(new[] { 0f, 0.5f, 1f }, load.Shown.Skip(load.Shown.Count - 3));
+		Assert.Equal(GlobalEnum.GUIType.GamePlay, GlobalData.Instance.g_LastGUI);
+		Assert.True(DownloadData.Instance.Exists(song.music_asset_idx, DownloadData.DATA_TYPE.PackedData));
+
+		Assert.Equal(101, play.GetCurrentMusicData(false).mMusicInfo.music_idx);
+		using (var zip = ZipFile.OpenRead(Path.Combine(Served, "PackedData", "music_101.unity3d")))
+		using (var chart = new StreamReader(zip.GetEntry("k101.xml").Open()))
+			Assert.Equal(chart.ReadToEnd(), play.GetNoteData());
+		Assert.Equal(new[] { "bgm", "key" }, play.GetAudioClipData().Keys);
+		Assert.Equal((16, 24), (play.GetBackground().width, play.GetBackground().height));
+	}
+
+	[Theory]
+	[InlineData("music_999", "k101", StringDataEnum.AlertMsg.DownloadFailed)]
+	[InlineData("music_101", "k999", StringDataEnum.AlertMsg.MusicloadFailed)]
+	public void AnUnknownKeyShowsTheAlertWhoseButtonCancelsTheLoading(string asset, string musicKey, StringDataEnum.AlertMsg message)
+	{
+		var scene = MusicLoadingScene.Open();
+		_GetMusicInfobyAlbumIDX song = MusicLoadingScene.Song();
+		song.music_asset_idx = asset;
+		song.music_key = musicKey;
+		bool canceled = false;
+		scene.loading.Active(() => canceled = true, song, 1);
+
+		Pump(() => MusicLoadingScene.Alert() != null);
+		// the alert takes its buttons when it starts
+		Host.Step();
+		PopupAlert alert = MusicLoadingScene.Alert();
+		Assert.Equal(GlobalData.GetString(message), alert.m_Text1.m_SettedText);
+		alert.UIButtonObjects[0].OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, isTap = true });
+		Pump(() => canceled && !scene.loading.gameObject.active);
+		Assert.NotEqual(GlobalEnum.GUIType.GamePlay, GlobalData.Instance.g_LastGUI);
 	}
 
 	static byte[] Zip(params (string name, byte[] data)[] entries)

@@ -1,0 +1,185 @@
+// The main scene's song-loading card as the scene held it (it is not written): GUI_Main with its
+// popup control (the alert), navigator, input block and splash, and its MusicLoading with both
+// layouts' controls; the application object with its scene list and the main camera. The song
+// is the server stand-in's catalogue entry, whose data the sample downloads hold.
+using System.Collections.Generic;
+using ServerStandIn;
+using UnityEngine;
+
+public class MusicLoadingScene
+{
+	/// A download or load bar; the test reads each part it was set to show.
+	public class Gauge : SimpleSprite
+	{
+		public readonly List<float> Shown = new List<float>();
+
+		public override void UpdateUVs()
+		{
+			base.UpdateUVs();
+			if (Shown.Count == 0 || Shown[Shown.Count - 1] != m_truncateRight)
+				Shown.Add(m_truncateRight);
+		}
+	}
+
+	public MusicLoading loading;
+
+	static T Add<T>(string name, Component parent = null) where T : Component
+	{
+		var go = new GameObject(name);
+		go.active = false;
+		if (parent != null)
+			go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	static FT_Text Text(string name, Component parent)
+	{
+		FT_Text text = Add<MeshFilter>(name, parent).gameObject.AddComponent<FT_Text>();
+		text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
+		text.gameObject.AddComponent<MeshRenderer>();
+		return text;
+	}
+
+	/// The alert popup in the popup background's frame (their prefabs under _Prefabs/_POPUP).
+	static PopupControl Popups(GUI_Main main)
+	{
+		var background = Add<PopupBackground>("PopupBackground");
+		background.m_PopupBlock = new GameObject("block");
+		background.m_PopupBlock.transform.parent = background.transform;
+		// its five frames: the alert's (m_Popup) and those of other kinds, which it hides
+		var frames = new GameObject[5];
+		for (int i = 0; i < frames.Length; ++i)
+		{
+			var frame = Add<PopupBackgroundBase>("frame" + i, background);
+			frame.gameObject.AddComponent<SimpleSprite>();
+			frame.gameObject.AddComponent<EZAnimate>().transitions = new[] { new EZTransition("Open") };
+			frame.m_landTitleImg = frame.m_portTitleImg = Add<PackedSprite>("title", frame);
+			frame.m_landTitleBar = frame.m_portTitleBar = frame.m_landTitleImg.gameObject;
+			frame.m_landCloseBtn = frame.m_portCloseBtn = Add<UIButton>("close", frame);
+			frames[i] = frame.gameObject;
+		}
+		background.m_Popup = frames[0];
+		background.m_Popup_small = frames[1];
+		background.m_Popup_chip = frames[2];
+		background.m_Popup_purchase_music = frames[3];
+		background.m_Popup_purchase_alert = frames[4];
+		Resources.Prefabs["_Prefabs/_POPUP/PopupBackground"] = background.gameObject;
+
+		var alert = Add<PopupAlert>("Alert");
+		alert.m_Text1 = Text("text1", alert);
+		alert.m_Text2 = Text("text2", alert);
+		alert.m_TextField = Add<TextFieldControl>("field", alert);
+		alert.UIButtonObjects = new[] { Add<UIButton>("button1", alert), Add<UIButton>("button2", alert) };
+		alert.m_Button1 = alert.UIButtonObjects[0].gameObject;
+		alert.m_Button2 = alert.UIButtonObjects[1].gameObject;
+		alert.m_ButtonText1 = Text("buttonText1", alert);
+		alert.m_ButtonText2 = Text("buttonText2", alert);
+		Resources.Prefabs["_Prefabs/_POPUP/Alert"] = alert.gameObject;
+
+		var control = Add<PopupControl>("PopupControl", main);
+		control.m_PopupBackgroundPrefabName = "PopupBackground";
+		control.m_PopupContents = new[] { new PopupControl.PopupContents { Kind = PopupControl.Kind.Alert, ContentPrefabName = "Alert" } };
+		return control;
+	}
+
+	/// The card: index 0 the portrait layout, 1 the landscape one.
+	static MusicLoading Card(GUI_Main main)
+	{
+		var card = Add<MusicLoading>("MusicLoading", main);
+		card.m_PortraitObj = Add<Transform>("Portrait", card).gameObject;
+		card.m_LandscapeObj = Add<Transform>("Landscape", card).gameObject;
+		var layouts = new[] { card.m_PortraitObj.transform, card.m_LandscapeObj.transform };
+		for (int i = 0; i < 2; ++i)
+		{
+			Transform l = layouts[i];
+			card.m_BI[i] = Add<PackedSprite>("BI", l);
+			var image = Add<MeshRenderer>("Image", l);
+			image.sharedMaterial = new Material(Shader.Find("Sprite"));
+			card.m_ImageLoader[i] = image.gameObject.AddComponent<ImageLoader>();
+			card.m_ImageLoader[i].m_Loading = Add<PackedSprite>("Loading", card.m_ImageLoader[i]);
+			card.m_TitleText[i] = Text("Title", l);
+			card.m_ArtistText[i] = Text("Artist", l);
+			card.m_DownloadProgress[i] = Add<Transform>("DownloadProgress", l).gameObject;
+			card.m_DownloadGage[i] = Add<Gauge>("Gage", card.m_DownloadProgress[i].transform);
+			card.m_MusicloadProgress[i] = Add<Transform>("MusicloadProgress", l).gameObject;
+			card.m_MusicLoadGage[i] = Add<Gauge>("Gage", card.m_MusicloadProgress[i].transform);
+			card.m_DownloadCancelBtn[i] = Add<UIButton>("Cancel", l);
+			card.m_TipText[i] = Text("Tip", l);
+		}
+		card.m_DemoIcon_Portrait = Add<PackedSprite>("Demo", layouts[0]);
+		card.m_DemoIcon_LandScape = Add<PackedSprite>("Demo", layouts[1]);
+		return card;
+	}
+
+	/// Builds the scene and wakes it as a loaded scene wakes.
+	public static MusicLoadingScene Open()
+	{
+		Resources.Root = TestServer.RepoPath("Resources");
+		Screen.SetResolution(960, 640, true);
+		Resources.Prefabs["_Prefabs/ScreenMargin"] = Add<SimpleSprite>("ScreenMargin").gameObject;
+		var app = Add<_O2JamU_Application>("_O2JamU_Application");
+		app.identifier = ApplicationIdentifier.Editor;
+		app.m_ScreenMarginPrefabName = "ScreenMargin";
+		app.m_SceneInfos = new[]
+		{
+			new SceneInfo { SceneType = GlobalEnum.LoadScene.Empty, SceneName = "Empty" },
+			new SceneInfo { SceneType = GlobalEnum.LoadScene.GUI, SceneName = "GUI" },
+			new SceneInfo { SceneType = GlobalEnum.LoadScene.Play, SceneName = "Play" },
+		};
+		var camera = Add<Camera>("Main Camera");
+		camera.gameObject.tag = "MainCamera";
+		camera.orthographic = true;
+		camera.gameObject.AddComponent<EZCamera>();
+
+		// the scene's text manager (a DejaVu font) and material manager
+		var text = Add<FT_Manager>("FT_Manager");
+		text.m_DefaultLanguageData = new FT_Manager.LanguageSpecificData { font = new TextAsset(System.IO.File.ReadAllBytes("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf")), language = BRIVONOR.LocalizeType.English };
+		text.m_LanguageSpecificDatas = new FT_Manager.LanguageSpecificData[0];
+		text.m_DefaultMaterial = new Material(Shader.Find("FreeType/FT Shader")) { mainTexture = new Texture2D(2, 2) };
+		text.m_DefaultStaticMaterial = new Material(Shader.Find("FreeType/FT Shader")) { mainTexture = new Texture2D(2, 2) };
+		var materials = Add<MaterialManager>("MaterialManager");
+
+		var scene = new MusicLoadingScene();
+		var main = Add<GUI_Main>("GUI_Main");
+		main.m_MusicLoading = scene.loading = Card(main);
+		main.m_homeNotice = Add<HomeNotice>("HomeNotice", main);
+		main.BlockInputObject = Add<SimpleSprite>("BlockInput", main);
+		main.m_BlockInputIndicator = Add<PackedSprite>("Indicator", main);
+		main.Splash = Add<SimpleSprite>("Splash", main).gameObject;
+		var navigator = Add<Navigator>("Navigator", main);
+		navigator.m_UseDefaultMaterialText = Text("Text", navigator);
+		main.NavigatorObject = navigator.gameObject;
+		main.m_PopupControl = Popups(main);
+
+		GlobalData.Instance.g_LastGUI = GlobalEnum.GUIType.None;
+		text.gameObject.active = true;
+		// The glyph cache is static and outlives the texts of the tests before.
+		FT_Manager.ClearTexts();
+		foreach (Component root in new Component[] { app, camera, materials, main })
+			root.gameObject.SetActiveRecursively(true);
+		Host.RunFrames(2);
+		return scene;
+	}
+
+	/// Song 101 of the server stand-in's catalogue, as the song list gets it.
+	public static _GetMusicInfobyAlbumIDX Song()
+	{
+		Catalogue catalogue = Catalogue.Load(TestServer.RepoPath("stubs/Server/Catalogue.xml"));
+		Album album = catalogue.albums[0];
+		Song song = album.songs[0];
+		return new _GetMusicInfobyAlbumIDX
+		{
+			music_idx = song.idx, title = song.title, music_artist_name = song.artist, level = song.level,
+			music_asset_idx = song.asset, album_asset_idx = album.asset, music_key = song.key,
+		};
+	}
+
+	/// The content of the open alert (null when none is open).
+	public static PopupAlert Alert()
+	{
+		foreach (PopupAlert popup in Object.FindObjectsOfType(typeof(PopupAlert)))
+			if (popup.gameObject.active && popup.transform.parent != null)
+				return popup;
+		return null;
+	}
+}
