@@ -268,9 +268,13 @@ public static class ResultScene
 		foreach (GameObject go in all)
 			go.active = true;
 
+		// The server stand-in answers only once the result panel is open: a reply within the
+		// microseconds between the send and the rows' subscription is a race a remote server
+		// never runs.
 		GameResultContents result = null;
-		Assert.True(PlayScene.RunUntil(() => (result = UnityEngine.Object.FindObjectOfType<GameResultContents>()) != null
-			&& result.m_ResultSingle.IsOpen()), "no result");
+		lock (TestServer.Get())
+			Assert.True(PlayScene.RunUntil(() => (result = UnityEngine.Object.FindObjectOfType<GameResultContents>()) != null
+				&& result.m_ResultSingle.IsOpen()), "no result");
 		return result;
 	}
 }
