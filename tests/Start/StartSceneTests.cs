@@ -45,7 +45,8 @@ public class StartSceneTests : EngineTest
 			int atLoad = runs;
 			Host.RunFrames(30);
 			Assert.Equal(atLoad + 30, runs);
-			Assert.True(Host.RunUntil(() => PB_Application._SplashFinished, 2f));
+			// The splash's idle time is measured on a real-time stopwatch: frames here let time pass.
+			Assert.True(Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return PB_Application._SplashFinished; }, 2f));
 		}
 		finally
 		{
