@@ -83,16 +83,12 @@ public class MusicListScene
 	/// </summary>
 	public static void Frame()
 	{
-		Network.Instance.UpdateNetwork();
-		Host.Step();
-		Thread.Sleep(1);
+		PlayScene.Frame();
 	}
 
 	public static bool RunUntil(Func<bool> condition, int maxFrames = 1500)
 	{
-		for (int i = 0; i < maxFrames && !condition(); ++i)
-			Frame();
-		return condition();
+		return PlayScene.RunUntil(condition, maxFrames);
 	}
 
 	/// Frames for what is under way to settle (tiles are built one a frame).

@@ -85,6 +85,15 @@ public class PlayScene
 		GlobalData.Instance.TryFormal = false;
 		GlobalData.Instance.CurrentLoginType = GlobalEnum.LoginType.GuestLogin;
 		NetworkHandler.Instance.OnServerDisconnectedHandler = null;
+		ConnectAndLogIn();
+	}
+
+	/// <summary>
+	/// Connects to the login server, logs in as GlobalData says once connected, as the title
+	/// does, and waits for the game server connection.
+	/// </summary>
+	public static void ConnectAndLogIn()
+	{
 		NetworkHandler.Instance.OnServerConnectedHandler = server => { if (server == ServerType.LoginServer) Network.Instance.Login(); };
 		NetworkHandler.Instance.ConnectToServer(ServerType.LoginServer);
 		DateTime end = DateTime.Now.AddSeconds(10);

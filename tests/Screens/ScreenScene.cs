@@ -59,16 +59,7 @@ public class ScreenScene
 		global.UserName = id ?? string.Empty;
 		global.Password = password ?? string.Empty;
 		global.Email = email ?? string.Empty;
-		NetworkHandler.Instance.OnServerConnectedHandler = server => { if (server == ServerType.LoginServer) Network.Instance.Login(); };
-		NetworkHandler.Instance.ConnectToServer(ServerType.LoginServer);
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!Network.Instance.get_GameServer.Connected && DateTime.Now < end)
-		{
-			Network.Instance.UpdateNetwork();
-			Thread.Sleep(5);
-		}
-		Assert.True(Network.Instance.get_GameServer.Connected, "not logged in");
-		NetworkHandler.Instance.OnServerConnectedHandler = null;
+		PlayScene.ConnectAndLogIn();
 	}
 
 	/// <summary>
