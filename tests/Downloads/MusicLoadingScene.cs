@@ -25,55 +25,18 @@ public class MusicLoadingScene
 
 	static T Add<T>(string name, Component parent = null) where T : Component
 	{
-		var go = new GameObject(name);
-		go.active = false;
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
+		return StoreScene.Add<T>(name, parent);
 	}
 
 	static FT_Text Text(string name, Component parent)
 	{
-		FT_Text text = Add<MeshFilter>(name, parent).gameObject.AddComponent<FT_Text>();
-		text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
-		text.gameObject.AddComponent<MeshRenderer>();
-		return text;
+		return StoreScene.Text(name, parent);
 	}
 
 	/// The alert popup in the popup background's frame (their prefabs under _Prefabs/_POPUP).
 	static PopupControl Popups(GUI_Main main)
 	{
-		var background = Add<PopupBackground>("PopupBackground");
-		background.m_PopupBlock = new GameObject("block");
-		background.m_PopupBlock.transform.parent = background.transform;
-		// its five frames: the alert's (m_Popup) and those of other kinds, which it hides
-		var frames = new GameObject[5];
-		for (int i = 0; i < frames.Length; ++i)
-		{
-			var frame = Add<PopupBackgroundBase>("frame" + i, background);
-			frame.gameObject.AddComponent<SimpleSprite>();
-			frame.gameObject.AddComponent<EZAnimate>().transitions = new[] { new EZTransition("Open") };
-			frame.m_landTitleImg = frame.m_portTitleImg = Add<PackedSprite>("title", frame);
-			frame.m_landTitleBar = frame.m_portTitleBar = frame.m_landTitleImg.gameObject;
-			frame.m_landCloseBtn = frame.m_portCloseBtn = Add<UIButton>("close", frame);
-			frames[i] = frame.gameObject;
-		}
-		background.m_Popup = frames[0];
-		background.m_Popup_small = frames[1];
-		background.m_Popup_chip = frames[2];
-		background.m_Popup_purchase_music = frames[3];
-		background.m_Popup_purchase_alert = frames[4];
-		Resources.Prefabs["_Prefabs/_POPUP/PopupBackground"] = background.gameObject;
-
-		var alert = Add<PopupAlert>("Alert");
-		alert.m_Text1 = Text("text1", alert);
-		alert.m_Text2 = Text("text2", alert);
-		alert.m_TextField = Add<TextFieldControl>("field", alert);
-		alert.UIButtonObjects = new[] { Add<UIButton>("button1", alert), Add<UIButton>("button2", alert) };
-		alert.m_Button1 = alert.UIButtonObjects[0].gameObject;
-		alert.m_Button2 = alert.UIButtonObjects[1].gameObject;
-		alert.m_ButtonText1 = Text("buttonText1", alert);
-		alert.m_ButtonText2 = Text("buttonText2", alert);
+		PopupAlert alert = StoreScene.BackgroundAndAlert();
 		Resources.Prefabs["_Prefabs/_POPUP/Alert"] = alert.gameObject;
 
 		var control = Add<PopupControl>("PopupControl", main);

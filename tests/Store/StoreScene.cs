@@ -88,8 +88,8 @@ public class StoreScene
 		return new PopupControl.PopupContents { Kind = kind, ContentPrefabName = kind.ToString() };
 	}
 
-	/// The popup background with its five frames, and the contents of the popups the store opens.
-	static PopupControl Popups(GUI_Main main)
+	/// The popup background with its five frames (its prefab under _Prefabs/_POPUP) and the alert.
+	public static PopupAlert BackgroundAndAlert()
 	{
 		var background = Add<PopupBackground>("PopupBackground");
 		background.m_PopupBlock = new GameObject("block");
@@ -121,6 +121,13 @@ public class StoreScene
 		alert.m_Button2 = alert.UIButtonObjects[1].gameObject;
 		alert.m_ButtonText1 = Text("buttonText1", alert);
 		alert.m_ButtonText2 = Text("buttonText2", alert);
+		return alert;
+	}
+
+	/// The popup background, and the contents of the popups the store opens.
+	static PopupControl Popups(GUI_Main main)
+	{
+		PopupAlert alert = BackgroundAndAlert();
 
 		var song = Add<PopupPurchaseMusic>("PurchaseMusic");
 		song.UIButtonObjects = Buttons(2, song);
