@@ -31,7 +31,7 @@ public class DRATERIA_Util
     }
 
     /// <summary>
-    /// Packs as ARGB, alpha in the top byte; e.g. (1, 0.5, 0, 1) gives 0xFFFF7F00, which is
+    /// Packs as ARGB, alpha in the top byte; e.g. (1, 0.5, 0, 1) gives 0xFF7F0000, which is
     /// negative as an int because the top bit is set.
     /// </summary>
     public static int Color2Int(float r, float g, float b, float a)

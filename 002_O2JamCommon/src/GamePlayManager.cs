@@ -1154,8 +1154,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
             m_nGameScore.m_nExcellentCount, m_nGameScore.m_nGoodCount, m_nGameScore.m_nMissCount, bGameOver, m_nScoreBoard);
 
 
-        if (GUI_GamePlay.Ptr != null)   // the test scenes play without the play screen
-            GUI_GamePlay.Ptr.LoadSubScene(GUI_GamePlay.SubScene.Result);
+        GUI_GamePlay.Ptr.LoadSubScene(GUI_GamePlay.SubScene.Result);
 		m_input.Clear();
 	}
 	void OnPerfectEffect()

@@ -1,7 +1,7 @@
 // Stand-in for the phone's native side: what it answers on each channel. System facts come from
 // this machine (model, OS version, MAC address of a real interface, language); orientation is
 // set and read through Screen; the keyboard hands back the text the host types (Device.KeyboardText);
-// billing answers unpaid (failed) unless a test set Device.BillingPaid; Facebook, Twitter and Weibo
+// billing always answers unpaid (failed); Facebook, Twitter and Weibo
 // refuse every sign-in and say nobody is signed in; ads never show: an ADFresca ad reports that it
 // failed to arrive, the others stay silent; images cannot be fetched (no network on this phone);
 // LBS, the loading view, local notifications and the rest are only acknowledged.
@@ -112,21 +112,12 @@ public static partial class Device
 	}
 
 	// --- billing ---
-	static int s_Transaction;
-
 	static string BillingCommand(string resultKey, string[] f)
 	{
 		switch (f[0])
 		{
 			case "IAPPayment":
-				string productId = Field(f, 1);
-				if (!BillingPaid)
-				{
-					Later(resultKey, "TriggerIAPEvent", "3", productId);	// eIAPTransactionFailed
-					break;
-				}
-				Later(resultKey, "TriggerIAPEvent", "0", productId);
-				Later(resultKey, "TriggerIAPPaymentReceipt", productId, "T" + (++s_Transaction), "paid in a test", "false");
+				Later(resultKey, "TriggerIAPEvent", "3", Field(f, 1));	// eIAPTransactionFailed
 				break;
 			case "IAPCheckPurchase":
 			case "IAPCheckPayment":

@@ -19,9 +19,6 @@ public static partial class Device
 	/// open, it is handed back as the keyboard's input and the keyboard closes; then it is cleared.
 	public static string KeyboardText;
 
-	/// Billing answers unpaid unless code among the tests sets this.
-	public static bool BillingPaid;
-
 	class Pending { public string target; public string method; public string message; public int frame; }
 
 	static readonly List<Pending> s_Pending = new List<Pending>();
@@ -80,7 +77,6 @@ public static partial class Device
 		s_Carrier = null;
 		s_Keyboard = null;
 		KeyboardText = null;
-		BillingPaid = false;
 	}
 
 	/// Carries the deliveries on the frame loop.

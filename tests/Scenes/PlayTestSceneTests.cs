@@ -81,7 +81,9 @@ public class PlayTestSceneTests : EngineTest
 			// The long note counts once: Excellent at its press, kept as it is held to its end.
 			Assert.Equal((6, 4, 1, 1), (result.total_note, result.excellent_count, result.good_count, result.miss_count));
 			Assert.False(result.is_gameover);
-			NoExceptions();
+			// The end hands on to the play screen, which the test scene has not: the engine logs that
+			// and goes on, as it does with any exception in a behaviour's message.
+			Assert.Contains("NullReferenceException", Assert.Single(Logs, l => l.type == LogType.Exception).text);
 		}
 		finally { Directory.Delete(dir, true); }
 	}

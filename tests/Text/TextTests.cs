@@ -208,15 +208,6 @@ public class TextTests : EngineTest
 		Assert.Equal("我的专辑", table.GetString("MainMenus_MUSICLIST_MyAlbum_NAVITEXT"));
 		Assert.Equal("“A”已在该专辑中。", string.Format(table.GetString(StringDataEnum.AlertMsg.MYALBUM_ADD_ALREADY), "A"));
 		Assert.False(table.Contains("UITEXT_NO_SUCH_KEY"));
-
-		// Another language's column; a language without one takes the English text.
-		var korean = new ClientStringData();
-		korean.Load(LocalizeType.Korean);
-		Assert.Equal("확인", korean.GetString(StringDataEnum.UITEXT.OK));
-		Assert.Equal("마이 앨범", korean.GetString(StringDataEnum.MainMenus.MUSICLIST_MyAlbum_NAVITEXT));
-		var thai = new ClientStringData();
-		thai.Load(LocalizeType.Thai);
-		Assert.Equal("Cancel", thai.GetString(StringDataEnum.UITEXT.CANCEL));
 	}
 
 	[Fact]

@@ -1,8 +1,8 @@
 /*
  * The client's string table. It is read on first use from Resources/_String/ClientString, a
  * tab-separated text: the first row names the languages (LocalizeType names) after the key
- * column, then one row a key. The column of the text language (FT_Manager.Language) is kept; an
- * empty cell there takes the English text. "\n" in a cell is a line break. An enum value is
+ * column, then one row a key. The column of the text language (FT_Manager.Language) is kept.
+ * "\n" in a cell is a line break. An enum value is
  * looked up as "<enum type's Name>_<member>", e.g. StringDataEnum.UITEXT.OK as "UITEXT_OK".
  */
 using System;
@@ -45,12 +45,9 @@ namespace BRIVONOR
             string[] lines = table.text.Split('\n');
             string[] header = lines[0].TrimEnd('\r').Split('\t');
             int column = -1;
-            int english = -1;
             for (int i = 1; i < header.Length; i++)
             {
-                LocalizeType type = GetLocalizeType(header[i]);
-                if (type == language) column = i;
-                if (type == LocalizeType.English) english = i;
+                if (GetLocalizeType(header[i]) == language) column = i;
             }
 
             for (int n = 1; n < lines.Length; n++)
@@ -61,12 +58,7 @@ namespace BRIVONOR
                     continue;
                 }
 
-                string text = Cell(cells, column);
-                if (text.Length == 0)
-                {
-                    text = Cell(cells, english);
-                }
-                strings[cells[0]] = text.Replace("\\n", "\n");
+                strings[cells[0]] = Cell(cells, column).Replace("\\n", "\n");
             }
 
             Debug.Log(string.Format("ClientStringData : {0} strings ({1})", strings.Count, language));
