@@ -50,7 +50,10 @@ namespace ServerStandIn
         // best score by "music_idx:key_level_type"
         public Dictionary<string, int> bestScores = new Dictionary<string, int>();
         public byte[] missionCounts = new byte[4];
+        public int missionWords;	// words collected by cleared songs, five to a reward
         public int playCount;
+        // rewards of the levels reached since the last login, sent with the next login reply
+        public List<LevelUpReward> levelUpRewards = new List<LevelUpReward>();
     }
 
     public class Catalogue

@@ -284,6 +284,7 @@ namespace ServerStandIn
                 reward.reward1_value = "0";
                 rewards.Add(reward);
             }
+            p.levelUpRewards.AddRange(rewards);
         }
 
         /// <summary>
@@ -754,6 +755,7 @@ namespace ServerStandIn
             ack.next_level_exp = catalogue.NextLevelExp(p.level);
             ack.current_level_exp = catalogue.LevelStartExp(p.level);
             s.Send(ack);
+            SendMissionSpot(s, (!packet.isDemo && song != null && ack.grade >= 88) ? 1 : 0);
         }
 
         void OnSetMyAlbumGameplayResult(ClientSession s, C2G_SetMyAlbumGameplayResult packet)
@@ -785,6 +787,7 @@ namespace ServerStandIn
             ack.next_level_exp = catalogue.NextLevelExp(p.level);
             ack.current_level_exp = catalogue.LevelStartExp(p.level);
             s.Send(ack);
+            SendMissionSpot(s, ack.list.FindAll(x => x.grade >= 88).Count);
         }
 
         #endregion

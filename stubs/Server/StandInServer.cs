@@ -350,6 +350,10 @@ namespace ServerStandIn
             ack.player_exp = player.exp;
             ack.next_level_exp = catalogue.NextLevelExp(player.level);
             ack.current_level_exp = catalogue.LevelStartExp(player.level);
+            // The levels reached since the last login, once: home shows their class-up popups.
+            ack.beLadderLevelUp = player.levelUpRewards.Count > 0;
+            ack.levelUpRewardInfo = player.levelUpRewards;
+            player.levelUpRewards = new List<LevelUpReward>();
             session.Send(ack);
         }
 

@@ -2,7 +2,6 @@
 // result screen's handler) and reports progress and time left; the reward card game flips free
 // cards and buys a gold card with coins (C2G_RequestAdditionBuyCard).
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -64,30 +63,28 @@ public class MissionTests : EngineTest
 	}
 
 	/// <summary>
-	/// After a result whose mission spot gave two free picks (a guitar and a drum) and a gold card
-	/// price, the reward game opens on the result screen.
+	/// A cleared song that collects the fifth word: the mission spot the server stand-in sends
+	/// after the result gives two free picks, the items the player holds fewest of (a guitar and a
+	/// drum), and the reward game opens on the result screen.
 	/// </summary>
-	static MissionReward OpenRewardGame(int goldCardPrice)
+	static MissionReward OpenRewardGame(long coin)
 	{
 		PlayScene.LogIn();
-		ResultScene.Played(101, 0, 100000, 500, 100, 0, 400);
-		GameResultContents result = ResultScene.Open();
+		ResultScene.ServerPlayer(p =>
+		{
+			p.missionWords = 4;
+			p.missionCounts = new byte[] { 0, 1, 0, 1 };
+			p.coin = coin;
+			p.coinRechargeAt = DateTime.Now.AddHours(1);
+		});
+		ResultScene.Played(101, 0, 750000, 500, 450, 40, 10);
+		GameResultContents result;
+		G2C_PlayerMissionSpot spot = ResultScene.OpenUntil<G2C_PlayerMissionSpot>(out result);
+		Assert.Equal(5, spot.player_step);
+		Assert.Equal(1, spot.forward_count);
+		Assert.Equal(2, GlobalData.Mission.RemainRewardCount);
 		ResultScene.RewardPrefabs();
 		PlayerPrefs.SetInt("ItemCollectIsFirst", 0);
-
-		var spot = new G2C_PlayerMissionSpot();
-		spot.isReward = true;
-		spot.goldcard_price = goldCardPrice;
-		spot.goldcard_price_type = eMissionType.POINT;
-		spot.missionInfo = new Reward { need_count_item1 = 1, need_count_item2 = 1, need_count_item3 = 1, need_count_item4 = 1, event_Runtime = 24 };
-		spot.nextResetTime = DateTime.Now.AddHours(6);
-		spot.myMissionInfo = new List<MyMissionInfo>();
-		for (int i = 1; i <= 4; ++i)
-			spot.myMissionInfo.Add(new MyMissionInfo { itemType = (eMissionType)i, item_count = (i == 1 || i == 3) ? (byte)1 : (byte)0 });
-		spot.cardRewardInfo = new List<DropInfo> {
-			new DropInfo { itemType = eMissionType.GUITAR, item_value = 1, item_image = "item_1" },
-			new DropInfo { itemType = eMissionType.DRUM, item_value = 1, item_image = "item_3" } };
-		GlobalData.Mission.UpdateWithPacket(spot);
 
 		MissionReward game = MissionReward.Popup(result.m_ResultSingle.gameObject, complete => { });
 		PlayScene.RunUntil(() => false, 30);
@@ -113,7 +110,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void GoldCardWithEnoughCoinsBuysTheCardWithTheOpenCardsTypes()
 	{
-		MissionReward game = OpenRewardGame(1);
+		MissionReward game = OpenRewardGame(5);
 		RewardCard gold = FlipFreeCards(game);
 		long coin = NetworkData.Instance.Coin;
 		G2C_RequestAdditionBuyCardAck ack = null;
@@ -131,18 +128,20 @@ public class MissionTests : EngineTest
 		}
 
 		// The stand-in draws the first item none of the open cards shows: the request carried the
-		// guitar in slot 1 and the drum in slot 3, so the gold card holds the keyboard.
+		// guitar in slot 1 and the drum in slot 3, so the gold card holds the keyboard, the last
+		// item the mission needed.
 		Assert.Equal(eMissionType.KEYBOARD, gold.ItemType);
 		Assert.Equal(coin - 1, ack.point);
 		Assert.Equal(ack.point, NetworkData.Instance.Coin);
 		Assert.Equal(ack.gem, NetworkData.Instance.GEM);
 		Assert.Same(ack.myMissionInfo, GlobalData.Mission.MyMissionInfoList);
+		Assert.True(ack.is_Compelte);
 	}
 
 	[Fact]
 	public void GoldCardWithTooFewCoinsSendsNoRequestAndOffersPoints()
 	{
-		MissionReward game = OpenRewardGame(1000);
+		MissionReward game = OpenRewardGame(0);
 		RewardCard gold = FlipFreeCards(game);
 		long coin = NetworkData.Instance.Coin;
 		bool answered = false;

@@ -150,10 +150,10 @@ public static class ResultScene
 	}
 
 	/// <summary>
-	/// The song just played (a catalogue song with the best score the song list gave) with its
-	/// counts, as GamePlayManager.PlayEnd leaves them in NowPlayData.
+	/// The options of the play just ended (4 keys, Easy, no effects, no chips) and its play data,
+	/// emptied.
 	/// </summary>
-	public static PlayMusicData Played(int musicIdx, int bestScore, int score, int total, int excellent, int good, int miss)
+	static NowPlayData Options()
 	{
 		GlobalData global = GlobalData.Instance;
 		global.OptionKey = GlobalEnum.KEYSELECT.Key_4;
@@ -163,12 +163,17 @@ public static class ResultScene
 		global.ChipActiveSelected = GlobalEnum.CHIP.None;
 		global.ChipPassiveSelected = GlobalEnum.CHIP.None;
 		global.ChipPatternSelected = GlobalEnum.CHIP.None;
-		NowPlayData playData = global.g_NowPlayData;
-		playData.Clear();
-		playData.SavePlayData(new List<_GetMusicInfobyAlbumIDX> { new _GetMusicInfobyAlbumIDX { music_idx = musicIdx, title = "song", level = 1, ranker_best_score = bestScore } }, 0, 1);
+		global.g_NowPlayData.Clear();
+		return global.g_NowPlayData;
+	}
+
+	/// <summary>
+	/// A song's play with its counts, as GamePlayManager.PlayEnd leaves them in NowPlayData.
+	/// </summary>
+	static PlayMusicData Scored(PlayMusicData data, int score, int total, int excellent, int good, int miss)
+	{
 		ScoreBoard board = new ScoreBoard();
 		MemoryDefender.calculator_for_score(ref board, score);
-		PlayMusicData data = playData.GetCurrentMusicData();
 		data.score = score;
 		data.total_note = total;
 		data.max_combo_count = excellent + good;
@@ -181,8 +186,39 @@ public static class ResultScene
 	}
 
 	/// <summary>
-	/// The single result's prefab: GameResultContents with ResultSingle showing the record and
-	/// score rows (their prefabs under NotePrefabs/ResultInfoItem).
+	/// The song just played (a catalogue song with the best score the song list gave) with its
+	/// counts.
+	/// </summary>
+	public static PlayMusicData Played(int musicIdx, int bestScore, int score, int total, int excellent, int good, int miss)
+	{
+		NowPlayData playData = Options();
+		playData.SavePlayData(new List<_GetMusicInfobyAlbumIDX> { new _GetMusicInfobyAlbumIDX { music_idx = musicIdx, title = "song", level = 1, ranker_best_score = bestScore } }, 0, 1);
+		return Scored(playData.GetCurrentMusicData(), score, total, excellent, good, miss);
+	}
+
+	/// <summary>
+	/// A play of one of the player's albums: its songs played in order with the scores given (500
+	/// notes, ten of them missed).
+	/// </summary>
+	public static List<PlayMusicData> PlayedAlbum(string title, int[] musicIdx, int[] scores)
+	{
+		NowPlayData playData = Options();
+		playData.SavePlayData(new List<_GetMusicInfobyAlbumIDX>(Array.ConvertAll(musicIdx, m => new _GetMusicInfobyMyAlbumIDX { music_idx = m, album_idx = 1, title = "song " + m, level = 1 })), 0, 1);
+		playData.is_album_play = true;
+		playData.album_title = title;
+		for (int i = 0; i < musicIdx.Length; ++i)
+		{
+			playData.AddPlayMusic(i);
+			Scored(playData.GetPlayMusicData()[i], scores[i], 500, 450, 40, 10);
+		}
+		return playData.GetPlayMusicData();
+	}
+
+	static readonly string[] Grades = { "S", "A+", "A", "A-", "B+", "B", "B-", "C+", "C", "C-", "D", "E" };
+
+	/// <summary>
+	/// The result's prefab: GameResultContents with ResultSingle showing the record and score rows
+	/// (their prefabs under NotePrefabs/ResultInfoItem) and ResultAlbum a row a song.
 	/// </summary>
 	static void ResultPrefabs()
 	{
@@ -194,7 +230,7 @@ public static class ResultScene
 		With<UIListItem>(score);
 		With<UIRollingText>(score.m_ScoreValueText);
 		With<AnimationHandler>(score.m_GradeText);
-		Anims(score.m_GradeText, "S", "A+", "A", "A-", "B+", "B", "B-", "C+", "C", "C-", "D", "E");
+		Anims(score.m_GradeText, Grades);
 		With<Animation>(score.m_GradeText);
 		foreach (Animation stamp in new[] { score.m_PerfectAni, score.m_ClearAni, score.m_FailedAni })
 			With<PerfectEventHandle>(stamp);
@@ -203,7 +239,47 @@ public static class ResultScene
 		var result = Build<GameResultContents>("Result");
 		With<SimpleSprite>(result.m_navigator);
 		result.m_ResultSingle.m_ScrollItemTypes = new[] { GlobalEnum.ResultInfoItem.Record, GlobalEnum.ResultInfoItem.Score };
+		result.m_ResultAlbum.m_MusicListPrefabName = "ResultMusic";
 		Prefab("NotePrefabs/Result", result);
+		var music = Build<ResultMusic>("ResultMusic");
+		Anims(music.m_imgGrade, Grades);
+		Prefab("NotePrefabs/ResultMusic", music);
+
+		// The popups the result opens: the class-up and add-to-album popups.
+		Prefab("NotePrefabs/Popup_Alert_ClassUp", Build<Popup_Alert_ClassUp>("Popup_Alert_ClassUp"));
+		Prefab("NotePrefabs/AddAlbum", Build<PopupAddAlbum>("AddAlbum"));
+	}
+
+	/// <summary>
+	/// Opens the result and runs frames until the server stand-in's packet T has come (and one more
+	/// frame for its handlers).
+	/// </summary>
+	public static T OpenUntil<T>(out GameResultContents result) where T : class
+	{
+		T received = null;
+		NetworkHandler.delegateOnReceivedPacket<T> onPacket = packet => received = packet;
+		NetworkHandler.Instance.Add_G2C_Handler(onPacket);
+		try
+		{
+			result = Open();
+			Assert.True(PlayScene.RunUntil(() => received != null), "no " + typeof(T).Name);
+			PlayScene.Frame();
+		}
+		finally
+		{
+			NetworkHandler.Instance.Remove_G2C_Handler(onPacket);
+		}
+		return received;
+	}
+
+	/// <summary>
+	/// Changes what the server stand-in holds for the player logged in.
+	/// </summary>
+	public static void ServerPlayer(Action<ServerStandIn.Player> change)
+	{
+		ServerStandIn.StandInServer server = TestServer.Get();
+		lock (server)
+			change(server.players.Find(p => p.userIndex == NetworkData.Instance.UserIndex));
 	}
 
 	/// <summary>
@@ -262,6 +338,7 @@ public static class ResultScene
 		// Its GamePlayManager stays asleep: the play is over.
 		var gamePlay = Build<GUI_GamePlay>("GUI_GamePlay");
 		gamePlay.m_resultPrefab = "Result";
+		gamePlay.m_strAddAlbumPrefabName = "AddAlbum";
 		all.Add(gamePlay.gameObject);
 
 		GlobalData.Instance.g_NowPlayData.is_album_play_stop = true;
@@ -274,7 +351,7 @@ public static class ResultScene
 		GameResultContents result = null;
 		lock (TestServer.Get())
 			Assert.True(PlayScene.RunUntil(() => (result = UnityEngine.Object.FindObjectOfType<GameResultContents>()) != null
-				&& result.m_ResultSingle.IsOpen()), "no result");
+				&& (GlobalData.Instance.g_NowPlayData.is_album_play ? (ContentsPanelBase)result.m_ResultAlbum : result.m_ResultSingle).IsOpen()), "no result");
 		return result;
 	}
 }

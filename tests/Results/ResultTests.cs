@@ -1,7 +1,10 @@
-// The single result after a play: GUI_GamePlay opens the result prefab, GameResultContents sends
-// the play to the server stand-in (C2G_SetGameplayResult) and the ack reaches NetworkData, the
-// reward texts and the rows of ResultSingle.
+// The results after a play: GUI_GamePlay opens the result prefab, GameResultContents sends the
+// play to the server stand-in (C2G_SetGameplayResult, or C2G_SetMyAlbumGameplayResult after an
+// album play) and the ack reaches NetworkData, the reward texts and the result's rows; a level-up
+// brings the class-up popups, on the result and at home after the next login; the played song
+// goes into one of the player's albums.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -9,26 +12,14 @@ public class ResultTests : EngineTest
 {
 	public override void Dispose()
 	{
+		ScreenScene.Close();
 		ResultScene.Close();
 		base.Dispose();
 	}
 
 	static G2C_SetGameplayResultAck ShowResult(out GameResultContents result)
 	{
-		G2C_SetGameplayResultAck ack = null;
-		NetworkHandler.delegateOnReceivedPacket<G2C_SetGameplayResultAck> onAck = packet => ack = packet;
-		NetworkHandler.Instance.Add_G2C_Handler(onAck);
-		try
-		{
-			result = ResultScene.Open();
-			Assert.True(PlayScene.RunUntil(() => ack != null), "no result ack");
-			PlayScene.Frame();
-		}
-		finally
-		{
-			NetworkHandler.Instance.Remove_G2C_Handler(onAck);
-		}
-		return ack;
+		return ResultScene.OpenUntil<G2C_SetGameplayResultAck>(out result);
 	}
 
 	static T Row<T>(GameResultContents result) where T : ResultInfoItemBase
@@ -86,5 +77,132 @@ public class ResultTests : EngineTest
 		RecordResultInfoItem record = Row<RecordResultInfoItem>(result);
 		Assert.False(record.m_imgBestScroeNewText.IsHidden());
 		Assert.Equal((best + 10000).ToString(), record.m_txtBestScroeValue.m_SettedText);
+	}
+
+	[Fact]
+	public void AlbumResultSendsEverySongAndShowsTheirRowsAndTotals()
+	{
+		PlayScene.LogIn();
+		ResultScene.ServerPlayer(p => p.bestScores.Clear());
+		long gem = NetworkData.Instance.GEM;
+		List<PlayMusicData> played = ResultScene.PlayedAlbum("Mine", new[] { 101, 102 }, new[] { 750000, 300000 });
+		GameResultContents result;
+		G2C_SetMyAlbumGameplayResultAck ack = ResultScene.OpenUntil<G2C_SetMyAlbumGameplayResultAck>(out result);
+
+		// One row a song with its score, gem and grade; the totals and the balance.
+		ResultAlbum album = result.m_ResultAlbum;
+		Assert.Equal("Mine", album.m_AlbumNameText.m_SettedText);
+		ResultMusic[] rows = Array.ConvertAll(new[] { 101, 102 }, idx => Array.Find(UnityEngine.Object.FindObjectsOfType<ResultMusic>(), r => r.MusicIndex == idx));
+		for (int i = 0; i < rows.Length; ++i)
+		{
+			Assert.Equal(played[i].score.ToString("#,##0"), rows[i].m_ScoreText.m_SettedText);
+			Assert.Equal(ack.list[i].added_gem + " " + GlobalData.GetString(StringDataEnum.UITEXT.GEM), rows[i].m_GemText.m_SettedText);
+			Assert.Equal(i == 0 ? "B+" : "E", rows[i].m_imgGrade.GetCurAnim().name);
+		}
+		Assert.Equal(ack.added_gem.ToString("#,##0"), album.m_RewardValueText.m_SettedText);
+		Assert.Equal(ack.added_exp.ToString("#,##0"), album.m_RewardExpValueText.m_SettedText);
+		Assert.Equal(gem + ack.added_gem, NetworkData.Instance.GEM);
+		Assert.Equal(ack.now_exp, NetworkData.Instance.User_exp);
+		ResultScene.ServerPlayer(p => Assert.Equal(750000, p.bestScores["101:" + GlobalData.Instance.GetKeyLevelType()]));
+
+		// The mission spot after it: the cleared song's row shows the word it collected.
+		Assert.True(PlayScene.RunUntil(() => !rows[0].m_WordCollect.IsHidden()), "no word collected");
+		Assert.True(rows[1].m_WordCollect.IsHidden());
+	}
+
+	/// <summary>
+	/// A play that fails (no word for the mission) one point of experience short of the next
+	/// level.
+	/// </summary>
+	static G2C_SetGameplayResultAck LevelUpResult(out GameResultContents result)
+	{
+		PlayScene.LogIn();
+		ResultScene.ServerPlayer(p =>
+		{
+			p.level = 1;
+			p.exp = TestServer.Get().catalogue.NextLevelExp(1) - 1;
+		});
+		ResultScene.Played(101, 0, 300000, 500, 200, 100, 200);
+		G2C_SetGameplayResultAck ack = ShowResult(out result);
+		Assert.True(ack.beLevelUp);
+		return ack;
+	}
+
+	[Fact]
+	public void LevelUpResultShowsTheClassUpPopupOnceTheResultsAnimationEnds()
+	{
+		GameResultContents result;
+		G2C_SetGameplayResultAck ack = LevelUpResult(out result);
+
+		// With effects off the grade's animation ends the score row's animation (its event).
+		Row<ScoreResultInfoItem>(result).m_GradeText.SendMessage("AnimationEnd");
+		Popup_Alert_ClassUp popup = null;
+		Assert.True(PlayScene.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<Popup_Alert_ClassUp>()) != null), "no class-up popup");
+		Assert.Equal(2, NetworkData.Instance.UserLevel);
+		Assert.Equal(string.Format(GlobalData.GetString(StringDataEnum.UITEXT.LELVEL_UP_CONGRATULATION), ack.levelupRewardInfo[0].name), popup.m_classMsg.m_SettedText);
+	}
+
+	[Fact]
+	public void LevelUpResultBringsItsClassUpPopupsHomeAfterTheNextLogin()
+	{
+		GameResultContents result;
+		G2C_SetGameplayResultAck ack = LevelUpResult(out result);
+		ResultScene.Close();
+
+		// The next login, to home (no notice today).
+		ScreenScene.Server();
+		ScreenScene.LogIn();
+		GlobalData global = GlobalData.Instance;
+		global.g_LastGUI = GlobalEnum.GUIType.Home;
+		global.ShowNotice = global.ShowTutorial = global.bIsLogOut = global.ShowHomeNotice = false;
+		global.NoticeDate = DateTime.Today.Day;
+		ScreenScene scene = ScreenScene.Open();
+		ResultScene.Prefab("_Prefabs/_POPUP/ClassUp", ResultScene.Build<Popup_Alert_ClassUp>("ClassUp", ("UIButtonObjects", 1)));
+		ResultScene.Prefab("_Prefabs/_POPUP/LaderClassUp", ResultScene.Build<Popup_Alert_LaderClassUp>("LaderClassUp", ("UIButtonObjects", 1)));
+		PopupControl popups = scene.main.m_PopupControl;
+		popups.m_PopupContents = new List<PopupControl.PopupContents>(popups.m_PopupContents) {
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.ClassUp_Reward_NoItem, ContentPrefabName = "ClassUp" },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.ClassUp_Alert_Lader, ContentPrefabName = "LaderClassUp" } }.ToArray();
+
+		// The level's reward (none to collect), then the class reached.
+		Assert.True(ScreenScene.RunUntil(() => ScreenScene.Shown<Popup_Alert_ClassUp>() != null), "no class-up popup at home");
+		Popup_Alert_ClassUp reward = ScreenScene.Shown<Popup_Alert_ClassUp>();
+		string text = string.Format(GlobalData.GetString(StringDataEnum.UITEXT.LELVEL_UP_LADER), (GlobalEnum.CLASS_TYPE)2);
+		Assert.Equal(string.Format(text, ack.levelupRewardInfo[0].name), reward.m_classMsg.m_SettedText);
+		ScreenScene.Frame();
+		ScreenScene.Tap(reward.UIButtonObjects[0]);
+		Assert.True(ScreenScene.RunUntil(() => ScreenScene.Shown<Popup_Alert_LaderClassUp>() != null), "no class popup at home");
+		Assert.Equal(text, ScreenScene.Shown<Popup_Alert_LaderClassUp>().m_classMsg.m_SettedText);
+		Assert.Empty(NetworkData.Instance.levelUpRewardInfo);
+
+		// Sent once: the login after brings none.
+		Network.Instance.DisconnectTo(BRIVONOR.ServerType.GameServer);
+		ScreenScene.LogIn();
+		Assert.Empty(NetworkData.Instance.levelUpRewardInfo);
+		Assert.False(NetworkData.Instance.UserLadderLevelUp);
+	}
+
+	[Fact]
+	public void AddToAlbumPutsThePlayedSongIntoTheChosenAlbum()
+	{
+		PlayScene.LogIn();
+		var album = new ServerStandIn.MyAlbum { idx = 1, title = "Mine" };
+		ResultScene.ServerPlayer(p => { p.albums.Clear(); p.albums.Add(album); });
+		ResultScene.Played(201, 0, 750000, 500, 450, 40, 10);
+		GameResultContents result;
+		ShowResult(out result);
+
+		// The result's add-to-album button shows the player's albums.
+		result.SendMessage("AddAlbumBtnDown");
+		PopupAddAlbum popup = null;
+		Assert.True(PlayScene.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<PopupAddAlbum>()) != null), "no album popup");
+		PlayScene.Frame();
+		Assert.Equal("Mine", popup.m_txtName[0].m_SettedText);
+		Assert.Equal("0/10", popup.m_txtCount[0].m_SettedText);
+		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, popup.m_btnAlbum[1].controlState);
+
+		ResultScene.Tap(popup.m_btnAlbum[0]);
+		Assert.True(PlayScene.RunUntil(() => popup.m_txtCount[0].m_SettedText == "1/10"), "album count stays");
+		ResultScene.ServerPlayer(p => Assert.Equal(201, album.slots[0]));
 	}
 }
