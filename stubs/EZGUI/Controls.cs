@@ -39,20 +39,11 @@ public interface IKeyFocusable
 public interface IUIObject
 {
 	bool controlIsEnabled { get; set; }
-	bool DetargetOnDisable { get; set; }
 	IUIContainer Container { get; set; }
 	bool RequestContainership(IUIContainer cont);
-	bool GotFocus();
 	void OnInput(POINTER_INFO ptr);
-	void SetInputDelegate(EZInputDelegate del);
-	void AddInputDelegate(EZInputDelegate del);
-	void RemoveInputDelegate(EZInputDelegate del);
-	void SetValueChangedDelegate(EZValueChangedDelegate del);
-	void AddValueChangedDelegate(EZValueChangedDelegate del);
-	void RemoveValueChangedDelegate(EZValueChangedDelegate del);
 	GameObject gameObject { get; }
 	Transform transform { get; }
-	string name { get; set; }
 }
 
 /// An item a list can hold.
@@ -70,7 +61,6 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 	public string methodToInvoke = "";
 	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
 	public float delay;
-	public bool detargetOnDisable;
 	public EZTransitionList[] transitions = new EZTransitionList[0];
 
 	[SerializeField] protected bool m_controlIsEnabled = true;
@@ -84,8 +74,6 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 		get { return m_controlIsEnabled; }
 		set { m_controlIsEnabled = value; }
 	}
-
-	public bool DetargetOnDisable { get { return detargetOnDisable; } set { detargetOnDisable = value; } }
 
 	public virtual IUIContainer Container
 	{
@@ -110,13 +98,8 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 		return true;
 	}
 
-	public bool GotFocus() { return false; }
-
 	public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
-	public void AddInputDelegate(EZInputDelegate del) { inputDelegate += del; }
-	public void RemoveInputDelegate(EZInputDelegate del) { inputDelegate -= del; }
 	public void SetValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate = del; }
-	public void AddValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate += del; }
 	public void RemoveValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate -= del; }
 
 	public void OnInput(POINTER_INFO ptr) { OnInput(ref ptr); }
@@ -345,8 +328,6 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 		set { states = value; }
 	}
 
-	public int StateNum { get { return curStateIndex; } }
-
 	public string StateName { get { return curStateIndex < states.Length ? states[curStateIndex].name : ""; } }
 
 	protected override void DoStart()
@@ -408,7 +389,6 @@ public class UIListItem : UIButton, IUIListObject
 	public Rect3D ClippingRect { get { return clippingRect; } set { clippingRect = value; } }
 
 	public void SetList(IUIScrollBase l) { list = l; }
-	public IUIScrollBase GetScrollList() { return list; }
 
 	public override void OnInput(ref POINTER_INFO ptr)
 	{
@@ -445,16 +425,12 @@ public class UIListItem : UIButton, IUIListObject
 /// over any of them goes on to the list.
 public class UIListItemContainer : UnityBehaviour, IUIListObject, IUIContainer
 {
-	public object data;
-	public bool detargetOnDisable;
-
 	[SerializeField] protected bool m_controlIsEnabled = true;
 	protected IUIScrollBase list;
 	protected IUIContainer container;
 	protected Rect3D clippingRect;
 	protected int index;
 	protected EZInputDelegate inputDelegate;
-	protected EZValueChangedDelegate changeDelegate;
 	protected readonly List<GameObject> children = new List<GameObject>();
 	protected readonly List<GameObject> subjects = new List<GameObject>();
 	protected Vector3 topLeftEdge, bottomRightEdge;
@@ -472,9 +448,7 @@ public class UIListItemContainer : UnityBehaviour, IUIListObject, IUIContainer
 		}
 	}
 
-	public bool DetargetOnDisable { get { return detargetOnDisable; } set { detargetOnDisable = value; } }
 	public IUIContainer Container { get { return container; } set { container = value; } }
-	public object Data { get { return data; } set { data = value; } }
 	public int Index { get { return index; } set { index = value; } }
 	public Vector3 TopLeftEdge { get { return topLeftEdge; } }
 	public Vector3 BottomRightEdge { get { return bottomRightEdge; } }
@@ -486,22 +460,12 @@ public class UIListItemContainer : UnityBehaviour, IUIListObject, IUIContainer
 	}
 
 	public void SetList(IUIScrollBase l) { list = l; }
-	public IUIScrollBase GetScrollList() { return list; }
 
 	public bool RequestContainership(IUIContainer cont)
 	{
 		container = cont;
 		return true;
 	}
-
-	public bool GotFocus() { return false; }
-
-	public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
-	public void AddInputDelegate(EZInputDelegate del) { inputDelegate += del; }
-	public void RemoveInputDelegate(EZInputDelegate del) { inputDelegate -= del; }
-	public void SetValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate = del; }
-	public void AddValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate += del; }
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate -= del; }
 
 	public void OnInput(POINTER_INFO ptr)
 	{

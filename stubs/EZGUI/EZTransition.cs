@@ -149,6 +149,4 @@ public class EZTransition
 [Serializable]
 public class EZTransitionList
 {
-	public EZTransition[] list = new EZTransition[0];
-
 }

@@ -122,8 +122,7 @@ public abstract class SpriteRoot : UnityBehaviour
 	public enum ANCHOR_METHOD
 	{
 		UPPER_LEFT, UPPER_CENTER, UPPER_RIGHT,
-		MIDDLE_LEFT, MIDDLE_CENTER, MIDDLE_RIGHT,
-		BOTTOM_LEFT, BOTTOM_CENTER, BOTTOM_RIGHT,
+		MIDDLE_LEFT, MIDDLE_CENTER,
 	}
 
 	public delegate void SpriteUpdateDelegate();

@@ -45,8 +45,6 @@ public class SpriteText : UnityBehaviour
 		if (r != null) r.enabled = !tf;
 	}
 
-	public bool IsHidden() { return m_hidden; }
-
 	protected override void DoAwake()
 	{
 		MeshFilter filter = GetComponent<MeshFilter>() ?? gameObject.AddComponent<MeshFilter>();

@@ -15,7 +15,6 @@ public class CSpriteFrame
 	public Rect uvs = new Rect(0f, 0f, 1f, 1f);
 
 	public CSpriteFrame() { }
-	public CSpriteFrame(CSpriteFrame f) { uvs = f.uvs; }
 }
 
 /// One frame of a UVAnimation.
@@ -135,12 +134,6 @@ public abstract class SpriteBase : SpriteRoot
 	{
 		if (animating && curAnimIndex == index) return;
 		PlayAnim(index);
-	}
-
-	public void DoAnim(string name)
-	{
-		if (animating && curAnim != null && curAnim.name == name) return;
-		PlayAnim(name);
 	}
 
 	public void StopAnim()

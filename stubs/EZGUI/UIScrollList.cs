@@ -16,7 +16,6 @@ public class UIScrollList : UnityBehaviour, IUIObject, IUIScrollBase
 	public ORIENTATION orientation = ORIENTATION.VERTICAL;
 	public Vector2 viewableArea;
 	public float itemSpacing;
-	public bool detargetOnDisable;
 	public float dragThreshold = float.NaN;
 
 	[SerializeField] protected bool m_controlIsEnabled = true;
@@ -51,7 +50,6 @@ public class UIScrollList : UnityBehaviour, IUIObject, IUIScrollBase
 		}
 	}
 
-	public bool DetargetOnDisable { get { return detargetOnDisable; } set { detargetOnDisable = value; } }
 	public IUIContainer Container { get { return container; } set { container = value; } }
 	public float DragThreshold { get { return float.IsNaN(dragThreshold) ? UIManager.instance.dragThreshold : dragThreshold; } }
 
@@ -212,11 +210,4 @@ public class UIScrollList : UnityBehaviour, IUIObject, IUIScrollBase
 	}
 
 	public bool RequestContainership(IUIContainer cont) { return false; }
-	public bool GotFocus() { return false; }
-	public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
-	public void AddInputDelegate(EZInputDelegate del) { inputDelegate += del; }
-	public void RemoveInputDelegate(EZInputDelegate del) { inputDelegate -= del; }
-	public void SetValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate = del; }
-	public void AddValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate += del; }
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate -= del; }
 }

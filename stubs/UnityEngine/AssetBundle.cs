@@ -47,8 +47,6 @@ namespace UnityEngine
 			return request;
 		}
 
-		public Object Load(string name) { return Load(name, typeof(Object)); }
-
 		/// The asset of this name (with or without its file extension) if it is of the type asked.
 		public Object Load(string name, Type type)
 		{

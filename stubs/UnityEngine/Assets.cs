@@ -8,26 +8,19 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
+	public enum TextureFormat { ARGB32 = 5 }
+	public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum TransparencySortMode { Default = 0, Orthographic = 2 }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+	public enum FontStyle { Normal, Bold, Italic }
+	public enum ScaleMode { StretchToFill }
+	public enum TouchScreenKeyboardType { Default }
 
 	public partial class Renderer : Component
 	{
 		Material[] m_Materials = new Material[0];
 		public bool enabled { get; set; } = true;
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial
 		{
@@ -46,14 +39,8 @@ namespace UnityEngine
 			}
 			set { sharedMaterial = value; }
 		}
-		public Material[] materials
-		{
-			get { for (int i = 0; i < m_Materials.Length; i++) if (m_Materials[i] != null && m_Materials[i].m_Owner != this) m_Materials[i] = new Material(m_Materials[i]) { m_Owner = this }; return (Material[])m_Materials.Clone(); }
-			set { sharedMaterials = value; }
-		}
 	}
 	public partial class MeshRenderer : Renderer { }
-	public partial class SkinnedMeshRenderer : Renderer { }
 
 	public partial class MeshFilter : Component
 	{
@@ -87,7 +74,6 @@ namespace UnityEngine
 		public void SetTriangles(int[] tris, int submesh) { subMeshCount = Math.Max(subMeshCount, submesh + 1); m_Triangles[submesh] = (int[])tris.Clone(); }
 		public int[] GetTriangles(int submesh) { return (int[])m_Triangles[submesh].Clone(); }
 		public void Clear() { m_Vertices = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; colors32 = new Color32[0]; normals = new Vector3[0]; m_Triangles = new List<int[]> { new int[0] }; bounds = new Bounds(); }
-		public void Clear(bool keepVertexLayout) { Clear(); }
 		public void RecalculateBounds()
 		{
 			if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -95,8 +81,6 @@ namespace UnityEngine
 			foreach (var v in m_Vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
 			bounds = new Bounds((min + max) * 0.5f, max - min);
 		}
-		public void RecalculateNormals() { normals = new Vector3[m_Vertices.Length]; }
-		public void Optimize() { }
 		internal override Object CloneAsset()
 		{
 			var m = (Mesh)base.CloneAsset();
@@ -120,22 +104,14 @@ namespace UnityEngine
 			shader = source.shader; name = source.name; renderQueue = source.renderQueue;
 			m_Props = new Dictionary<string, object>(source.m_Props);
 		}
-		public Material(string contents) { shader = new Shader { name = contents }; }
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		public void SetColor(string n, Color c) { m_Props[n] = c; }
 		public Color GetColor(string n) { return m_Props.TryGetValue(n, out var v) ? (Color)v : Color.white; }
 		public void SetTexture(string n, Texture t) { m_Props[n] = t; }
 		public Texture GetTexture(string n) { return m_Props.TryGetValue(n, out var v) ? (Texture)v : null; }
-		public void SetFloat(string n, float f) { m_Props[n] = f; }
-		public float GetFloat(string n) { return m_Props.TryGetValue(n, out var v) ? (float)v : 0f; }
-		public bool HasProperty(string n) { return m_Props.ContainsKey(n); }
-		public void SetTextureOffset(string n, Vector2 o) { if (n == "_MainTex") mainTextureOffset = o; m_Props[n + "_ST_offset"] = o; }
-		public void SetTextureScale(string n, Vector2 s) { if (n == "_MainTex") mainTextureScale = s; m_Props[n + "_ST_scale"] = s; }
 		public void CopyPropertiesFromMaterial(Material m) { foreach (var kv in m.m_Props) m_Props[kv.Key] = kv.Value; }
 		internal override Object CloneAsset() { return new Material(this); }
 	}
@@ -144,9 +120,6 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 	}
 
 	// Keeps real pixels (RGBA floats); LoadImage reads a PNG/JPEG's size.
@@ -168,26 +141,12 @@ namespace UnityEngine
 		}
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
 		public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
-		public Color[] GetPixels(int x, int y, int w, int h)
-		{
-			var r = new Color[w * h];
-			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
-			return r;
-		}
-		public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
 		public void SetPixels(int x, int y, int w, int h, Color[] colors)
 		{
 			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]);
 		}
-		public Color32[] GetPixels32() { var r = new Color32[m_Pixels.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Pixels[i]; return r; }
-		public void SetPixels32(Color32[] colors) { for (int i = 0; i < Math.Min(colors.Length, m_Pixels.Length); i++) m_Pixels[i] = colors[i]; }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public bool Resize(int w, int h) { width = w; height = h; m_Pixels = new Color[w * h]; return true; }
-		public bool Resize(int w, int h, TextureFormat f, bool mipmap) { format = f; return Resize(w, h); }
-		public void Compress(bool highQuality) { }
-		public byte[] EncodeToPNG() { return new byte[0]; }
 		/// The image's bytes as read by LoadImage.
 		public byte[] ImageBytes { get; private set; }
 
@@ -231,11 +190,6 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class RenderTexture : Texture
-	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-	}
-
 	public partial class TextAsset : Object
 	{
 		readonly byte[] m_Bytes;
@@ -249,7 +203,6 @@ namespace UnityEngine
 
 	public partial class Font : Object
 	{
-		public Material material { get; set; }
 	}
 
 	public partial class Camera : Behaviour
@@ -263,7 +216,6 @@ namespace UnityEngine
 			}
 		}
 		public static Camera mainCamera { get { return main; } }
-		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
 		public bool orthographic { get; set; }
 		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
 		public TransparencySortMode transparencySortMode { get; set; }
@@ -281,12 +233,6 @@ namespace UnityEngine
 		}
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; }
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public float aspect { get { return Screen.height == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
 		public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
@@ -305,13 +251,6 @@ namespace UnityEngine
 			var local = new Vector3((p.x - pixelRect.x - pixelWidth * 0.5f) * UnitsPerPixel, (p.y - pixelRect.y - pixelHeight * 0.5f) * UnitsPerPixel, p.z);
 			return transform.TransformPoint(local);
 		}
-		public Vector3 WorldToViewportPoint(Vector3 p)
-		{
-			var s = WorldToScreenPoint(p);
-			return new Vector3((s.x - pixelRect.x) / Math.Max(1, pixelWidth), (s.y - pixelRect.y) / Math.Max(1, pixelHeight), s.z);
-		}
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * pixelWidth + pixelRect.x, p.y * pixelHeight + pixelRect.y, p.z)); }
-		public void Render() { }
 	}
 
 	// A sound clip: its name, length and sample count; no sound data.
@@ -320,8 +259,6 @@ namespace UnityEngine
 		public float length { get; set; }
 		public int frequency { get; set; } = 44100;
 		public int channels { get; set; } = 2;
-		public int samples { get { return (int)(length * frequency); } }
-		public bool isReadyToPlay { get { return true; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
 		{
 			return new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
@@ -340,11 +277,6 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public bool ignoreListenerVolume { get; set; }
-		public int priority { get; set; } = 128;
-		public float minDistance { get; set; } = 1f;
-		public float maxDistance { get; set; } = 500f;
-		public AudioRolloffMode rolloffMode { get; set; }
 		/// One-shot clips played on this source, for the host to inspect.
 		public List<AudioClip> OneShots { get; } = new List<AudioClip>();
 
@@ -359,7 +291,6 @@ namespace UnityEngine
 			}
 			set { m_Time = value; m_StartedAt = Time.time; }
 		}
-		public int timeSamples { get { return clip == null ? 0 : (int)(time * clip.frequency); } set { time = clip == null ? 0 : (float)value / clip.frequency; } }
 		public bool isPlaying
 		{
 			get
@@ -371,28 +302,20 @@ namespace UnityEngine
 		}
 		// Plays from the set or paused time; a source already playing starts again from 0.
 		public void Play() { if (m_Playing && !m_Paused) m_Time = 0f; m_Playing = true; m_Paused = false; m_StartedAt = Time.time; }
-		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); m_StartedAt = Time.time + delay; }
 		public void Stop() { m_Playing = false; m_Paused = false; m_Time = 0f; }
 		public void Pause() { if (m_Playing && !m_Paused) { m_Time = Elapsed; m_Paused = true; } }
-		public void UnPause() { if (m_Paused) { m_Paused = false; m_StartedAt = Time.time; } }
 		public void PlayOneShot(AudioClip c) { OneShots.Add(c); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { OneShots.Add(c); }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
 	}
-	public enum AudioSpeakerMode { Raw, Mono, Stereo, Quad, Surround, Mode5point1, Mode7point1, Prologic }
+	public enum AudioSpeakerMode { Raw, Mono, Stereo }
 	public static partial class AudioSettings
 	{
 		public static AudioSpeakerMode driverCaps { get { return AudioSpeakerMode.Stereo; } }
 		public static AudioSpeakerMode speakerMode { get; set; } = AudioSpeakerMode.Stereo;
-		public static int outputSampleRate { get; set; } = 44100;
 	}
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
 	public partial class AnimationClip : Object
 	{
 		public float length { get; set; } = 1f;
-		public WrapMode wrapMode { get; set; }
 	}
 
 	public partial class AnimationState
@@ -400,13 +323,9 @@ namespace UnityEngine
 		public string name { get; set; }
 		public AnimationClip clip { get; set; }
 		public float time { get; set; }
-		public float speed { get; set; } = 1f;
-		public float weight { get; set; } = 1f;
 		public bool enabled { get; set; }
 		public float length { get { return clip == null ? 0f : clip.length; } }
-		public float normalizedTime { get { return length == 0f ? 0f : time / length; } set { time = value * length; } }
 		public WrapMode wrapMode { get; set; }
-		public int layer { get; set; }
 	}
 
 	// Keeps the clips by name and which one plays; a clip ends after its length.
@@ -415,14 +334,9 @@ namespace UnityEngine
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		AnimationState m_Current; float m_StartedAt;
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
-		public int GetClipCount() { return m_States.Count; }
 		public IEnumerator GetEnumerator() { return m_States.GetEnumerator(); }
-		public void AddClip(AnimationClip c, string name) { m_States.RemoveAll(s => s.name == name); m_States.Add(new AnimationState { name = name, clip = c }); }
-		public void RemoveClip(string name) { m_States.RemoveAll(s => s.name == name); }
-		public AnimationClip GetClip(string name) { return this[name]?.clip; }
 		public bool Play() { return Play(clip != null ? clip.name : m_States.Count > 0 ? m_States[0].name : null); }
 		public bool Play(string name)
 		{
@@ -431,14 +345,7 @@ namespace UnityEngine
 			m_Current = s; s.enabled = true; s.time = 0f; m_StartedAt = Time.time;
 			return true;
 		}
-		public bool Play(string name, PlayMode mode) { return Play(name); }
-		public void CrossFade(string name) { Play(name); }
-		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public AnimationState PlayQueued(string name) { Play(name); return m_Current; }
 		public void Stop() { if (m_Current != null) m_Current.enabled = false; m_Current = null; }
-		public void Stop(string name) { if (m_Current != null && m_Current.name == name) Stop(); }
-		public void Sample() { }
-		public bool IsPlaying(string name) { return isPlaying && m_Current.name == name; }
 		public bool isPlaying
 		{
 			get
@@ -467,8 +374,5 @@ namespace UnityEngine
 	{
 		public Vector3 center, size;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
 	}
 }

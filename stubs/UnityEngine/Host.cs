@@ -205,10 +205,6 @@ namespace UnityEngine
 		{
 			s_Invokes.RemoveAll(e => e.target == (object)mb && (method == null || e.method == method));
 		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return s_Invokes.Exists(e => e.target == (object)mb && (method == null || e.method == method));
-		}
 		static void RunInvokes()
 		{
 			foreach (var e in s_Invokes.ToArray())
@@ -298,12 +294,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// Sends a message to every behaviour (OnApplicationPause, OnApplicationFocus...).
-		public static void SendToAll(string message, object value)
-		{
-			foreach (var mb in Running().ToArray()) Messages.Send(mb, message, value, value != null);
-		}
-
 		/// A prefab the host puts under a Resources path (Resources.Prefabs) is an asset, not a scene
 		/// object: this takes a tree the host built inactive out of the scene and makes its objects
 		/// active as saved; it never runs, only its copies do.
@@ -358,14 +348,11 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public partial class AsyncOperation : YieldInstruction
 	{
 		internal bool m_Done;
 		public bool isDone { get { return m_Done; } }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

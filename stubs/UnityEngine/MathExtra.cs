@@ -16,24 +16,5 @@ namespace UnityEngine
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
 			return n == 0f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			axis = axis.normalized;
-			float h = angle * Mathf.Deg2Rad * 0.5f, s = (float)Math.Sin(h);
-			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
-		}
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			if (forward.sqrMagnitude < 1e-10f) return identity;
-			forward = forward.normalized;
-			float yaw = (float)Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
-			float pitch = -(float)Math.Asin(Math.Clamp(forward.y, -1f, 1f)) * Mathf.Rad2Deg;
-			return Euler(pitch, yaw, 0f);
-		}
-	}
-
-	public static partial class Mathf
-	{
-		public const float Rad2Deg = 57.29578f;
 	}
 }

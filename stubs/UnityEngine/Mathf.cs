@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
@@ -34,13 +33,6 @@ namespace UnityEngine
 	public static partial class Random
 	{
 		static System.Random s_Rng = new System.Random();
-		static int s_Seed;
-
-		public static int seed
-		{
-			get { return s_Seed; }
-			set { s_Seed = value; s_Rng = new System.Random(value); }
-		}
 
 		// 0 to 1, both included.
 		public static float value { get { return s_Rng.Next(0, 16777217) / 16777216f; } }

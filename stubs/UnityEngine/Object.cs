@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { None = 0, HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
 	public partial class Object
@@ -42,14 +42,10 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null); }
 
 		public static void Destroy(Object obj) { Host.Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { Host.Destroy(obj, t); }
 		public static void DestroyObject(Object obj) { Host.Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Host.Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Host.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
@@ -116,7 +112,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public void SetActive(bool value) { active = value; }
 		public void SetActiveRecursively(bool state)
 		{
 			active = state;
@@ -143,7 +138,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className) { return AddComponent(Host.FindType(className)); }
 
 		public Component GetComponent(Type type)
 		{
@@ -156,7 +150,6 @@ namespace UnityEngine
 			return null;
 		}
 		public Component GetComponent(string type) { var t = Host.FindType(type); return t == null ? null : GetComponent(t); }
-		public Component[] GetComponents(Type type) { return Collect(type, false, true, false).ToArray(); }
 		public T[] GetComponents<T>() where T : class { return Cast<T>(Collect(typeof(T), false, true, false)); }
 		public Component GetComponentInChildren(Type type)
 		{
@@ -164,8 +157,6 @@ namespace UnityEngine
 			return l.Count > 0 ? l[0] : null;
 		}
 		public T GetComponentInChildren<T>() where T : class { return GetComponentInChildren(typeof(T)) as T; }
-		public Component[] GetComponentsInChildren(Type type) { return Collect(type, true, false, false).ToArray(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Collect(type, true, includeInactive, false).ToArray(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return Cast<T>(Collect(typeof(T), true, false, false)); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return Cast<T>(Collect(typeof(T), true, includeInactive, false)); }
 
@@ -200,7 +191,6 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -211,26 +201,10 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
 		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (var t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			if (!m_Active) return;
-			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (var ch in transform.m_Children.ToArray()) ch.gameObject.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		// Finds an active object by name, or by a path "a/b/c" from a root.
@@ -251,28 +225,13 @@ namespace UnityEngine
 			foreach (var go in Host.AllGameObjects()) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (var go in Host.AllGameObjects()) if (go.tag == tag && go.m_Active) return go;
-			return null;
-		}
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			var l = new List<GameObject>();
 			foreach (var go in Host.AllGameObjects()) if (go.tag == tag && go.m_Active) l.Add(go);
 			return l.ToArray();
 		}
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>().mesh = new Mesh();
-			go.AddComponent<MeshRenderer>();
-			return go;
-		}
 	}
-
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public partial class Component : Object
 	{
@@ -284,36 +243,21 @@ namespace UnityEngine
 			get { return m_GameObject != null ? m_GameObject.name : base.name; }
 			set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
 		}
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		/// Unity 3: the active flag of the component's GameObject.
 		public bool active { get { return gameObject.active; } set { gameObject.active = value; } }
-		public bool CompareTag(string t) { return gameObject.tag == t; }
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
-		public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type) { return gameObject.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() where T : class { return gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { gameObject.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, parameter, options); }
 
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public AudioSource audio { get { return gameObject.audio; } }
 		public Animation animation { get { return gameObject.animation; } }
-		public Camera camera { get { return gameObject.camera; } }
 		public Collider collider { get { return gameObject.collider; } }
 	}
 
@@ -334,9 +278,6 @@ namespace UnityEngine
 
 	public partial class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -346,18 +287,11 @@ namespace UnityEngine
 			var r = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
 			return r == null ? null : Host.StartCoroutine(this, r, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, c => c.m_MethodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, c => c.m_Routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { Host.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
-		public bool IsInvoking() { return Host.IsInvoking(this, null); }
 	}
 
 	// Finds and calls message methods (public or not, declared on the type or a base type).

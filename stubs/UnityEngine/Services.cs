@@ -76,9 +76,7 @@ namespace UnityEngine
 			var o = Load(path);
 			return o != null && type.IsInstanceOfType(o) ? o : null;
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true, progress = 1f }; }
-		public static void UnloadAsset(Object asset) { }
 	}
 
 	// Downloads on a worker thread; isDone/bytes/error are read on the frame loop.
@@ -122,12 +120,6 @@ namespace UnityEngine
 			}
 		}
 		public byte[] bytes { get { return isDone && error == null ? m_Task.Result : new byte[0]; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public Texture2D texture
-		{
-			get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
-		}
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public void Dispose() { }
 	}
 
@@ -136,17 +128,6 @@ namespace UnityEngine
 	public partial class GUIStyle
 	{
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap; }
-		public int fontSize { get; set; }
-		public TextAnchor alignment { get; set; }
-		public bool wordWrap { get; set; }
-		public FontStyle fontStyle { get; set; }
-	}
-
-	public partial class GUIContent
-	{
-		public string text { get; set; }
-		public GUIContent(string text) { this.text = text; }
 	}
 
 	public static partial class GUI
@@ -169,13 +150,8 @@ namespace UnityEngine
 		}
 
 		public static Color color { get; set; } = Color.white;
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static bool Button(Rect r, string text) { return Pressed(text); }
-		public static bool Button(Rect r, string text, GUIStyle style) { return Pressed(text); }
 		public static void Box(Rect r, string text) { Label(text); }
-		public static void Label(Rect r, string text) { Label(text); }
-		public static void Label(Rect r, string text, GUIStyle style) { Label(text); }
-		public static void DrawTexture(Rect r, Texture t) { }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode mode) { }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode mode, bool alphaBlend) { }
 	}
@@ -183,20 +159,12 @@ namespace UnityEngine
 	public static partial class GUILayout
 	{
 		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(text); }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(text); }
 		public static void BeginArea(Rect r) { }
 		public static void EndArea() { }
 		public static Vector2 BeginScrollView(Vector2 pos, params GUILayoutOption[] options) { return pos; }
 		public static void EndScrollView() { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
-		public static void Space(float pixels) { }
 	}
 
 	public static partial class GUIUtility
