@@ -11,6 +11,8 @@ namespace ServerStandIn
     {
         public int idx, albumIdx, artistIdx, playCost, gemCost, cashCost, bpm;
         public string title, artist, asset, key;
+        // Empty for a song that is not locked; else what unlocks it, as the lock panel shows it.
+        public string unlockCondition = "";
         public byte level, purchaseType;
         public eMusicType type;
         public bool isNew, isHot, isHidden;
@@ -107,6 +109,7 @@ namespace ServerStandIn
                     song.bpm = Int(m, "bpm");
                     song.isNew = m.GetAttribute("new") == "true"; song.isHot = m.GetAttribute("hot") == "true";
                     song.isHidden = m.GetAttribute("hidden") == "true";
+                    song.unlockCondition = m.GetAttribute("unlock");
                     album.songs.Add(song);
                 }
                 c.albums.Add(album);

@@ -144,7 +144,7 @@ namespace ServerStandIn
             info.is_hot = s.isHot;
             int best = Best(p, s.idx, keyLevel);
             info.grade = Grade(best);
-            // isLocked/isUnLocked stay false: no song of the catalogue has an unlock condition.
+            info.isLocked = s.unlockCondition != "";
             return info;
         }
 
@@ -208,8 +208,8 @@ namespace ServerStandIn
             info.is_new = s.isNew;
             info.is_hot = s.isHot;
             info.music_type = s.type;
-            // isLockMusic/isUnlocked stay false: no song of the catalogue has an unlock condition.
-            info.unlockCondition = string.Empty;
+            info.isLockMusic = s.unlockCondition != "";
+            info.unlockCondition = s.unlockCondition;
             return info;
         }
 
@@ -353,7 +353,9 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_TwiceAddMyAlbumAck ack = new G2C_TwiceAddMyAlbumAck();
             ack.pre_album_idx = packet.pre_album_idx;
-            int price = AlbumPrice(p, packet.pre_album_idx) + AlbumPrice(p, packet.pre_album_idx - 1);
+            // The first album comes free with the slot bought: the price is the one the album
+            // screen shows and checks for the slot.
+            int price = AlbumPrice(p, packet.pre_album_idx);
             if (p.gem < price)
             {
                 ack.return_code = ShortOfGem;
