@@ -46,7 +46,7 @@ public class MusicLoadingScene
 	}
 
 	/// The card: index 0 the portrait layout, 1 the landscape one.
-	static MusicLoading Card(GUI_Main main)
+	public static MusicLoading Card(GUI_Main main)
 	{
 		var card = Add<MusicLoading>("MusicLoading", main);
 		card.m_PortraitObj = Add<Transform>("Portrait", card).gameObject;

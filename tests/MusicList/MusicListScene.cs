@@ -1,14 +1,16 @@
 // The main contents screen's music list as its scene and prefabs held it (they are not written):
-// GUI_Main with the list pool, the popups, the input blocker and the navigator; ContentsControl
-// with the main and sub menus and their button prefabs; MusicListContents with its grid list
-// (MusicList), scroll list (MusicList2), song panel (MusicSelect) and search field; the tile
-// prefabs (song, my album) and the FreeType manager whose recycle texts draw the tiles' titles.
-// A test logs in to the shared server stand-in (TestServer) and opens the screen as
-// GUI_MainContents does; the list view is the grid (OptionMusicList).
+// GUI_Main with the list pool, the popups (alert, filters, key, difficulty, album play, album
+// slot), the loading card, the input blocker and the navigator; GUI_MainContents with its
+// ContentsControl, the main and sub menus and their button prefabs; MusicListContents with its
+// grid list (MusicList), scroll list (MusicList2), song panel (MusicSelect), song detail and
+// search field; the tile prefabs (song with its lock, my album) and the FreeType manager whose
+// recycle texts draw the tiles' titles. A test logs in to the shared server stand-in (TestServer)
+// and GUI_Main opens the contents screen; the list view is the grid (OptionMusicList).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using BRIVONOR;
 using ServerStandIn;
@@ -181,11 +183,18 @@ public class MusicListScene
 		main.NavigatorObject = navigator;
 		main.m_PopupControl = Add<PopupControl>("PopupControl", m);
 		main.m_PopupControl.m_PopupBackgroundPrefabName = "Background";
-		main.m_PopupControl.m_PopupContents = new[] { new PopupControl.PopupContents { Kind = PopupControl.Kind.Alert, ContentPrefabName = "Alert" } };
+		main.m_MusicLoading = MusicLoadingScene.Card(main);
 
 		var music = Button<Music>("Music");
 		music.m_ImageLoader = Image("image", music.transform);
 		music.m_TitleRecycleText = Text("title", music.transform, true).GetComponent<FT_Recycle>();
+		music.m_newImg = Add<PackedSprite>("new", music.transform);
+		music.m_hotImg = Add<PackedSprite>("hot", music.transform);
+		music.m_freeImg = Add<PackedSprite>("free", music.transform);
+		music.m_musicLock = Add<MusicLock>("lock", music.transform);
+		music.m_musicLock.m_lockIcon = Add<PackedSprite>("icon", music.m_musicLock.transform);
+		music.m_musicLock.m_lockBackground = Add<PackedSprite>("background", music.m_musicLock.transform);
+		music.m_musicLock.m_HideObjects = new GameObject[0];
 		UnityEngine.Resources.Prefabs["_Prefabs/MusicList/Music"] = music.gameObject;
 
 		var album = Button<MyAlbum>("MyAlbum");
@@ -205,7 +214,8 @@ public class MusicListScene
 		album.m_AddText = Add<PackedSprite>("addText", a);
 		UnityEngine.Resources.Prefabs["_Prefabs/MusicList/MyAlbum"] = album.gameObject;
 
-		PopupPrefabs();
+		main.m_PopupControl.m_PopupContents = PopupPrefabs();
+		DetailPrefabs();
 		main.gameObject.SetActiveRecursively(true);
 		main.enabled = false;
 		main.m_PopupControl.Load();
@@ -221,8 +231,59 @@ public class MusicListScene
 		return field;
 	}
 
-	/// The popup background (its kinds' backgrounds) and the alert contents.
-	static void PopupPrefabs()
+	/// A control of a type a prefab's field names (null for other types).
+	static Component Control(Type type, string name, Transform parent)
+	{
+		if (type == typeof(FT_Text))
+			return Text(name, parent);
+		if (type == typeof(UIButton) || type == typeof(PackedSprite) || type == typeof(SimpleSprite))
+			return Sprite(name, parent).AddComponent(type);
+		return null;
+	}
+
+	/// The controls a prefab's root names in its fields (texts, sprites, buttons; arrays at their length).
+	static T Controls<T>(T root) where T : Component
+	{
+		foreach (FieldInfo f in typeof(T).GetFields())
+		{
+			Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+			if (f.GetValue(root) is Array array)
+				for (int i = 0; i < array.Length; ++i)
+					array.SetValue(Control(type, f.Name + i, root.transform), i);
+			else if (!f.FieldType.IsArray && f.GetValue(root) == null && Control(type, f.Name, root.transform) is Component control)
+				f.SetValue(root, control);
+		}
+		return root;
+	}
+
+	/// A popup's contents with its buttons (the tap order of their indexes), under _Prefabs/_POPUP/kind.
+	static PopupControl.PopupContents PopupPrefab<T>(PopupControl.Kind kind, Func<T, UIButton[]> buttons) where T : PopupBase
+	{
+		T popup = Controls(Add<T>(kind.ToString()));
+		popup.UIButtonObjects = buttons(popup);
+		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/" + kind] = popup.gameObject;
+		return new PopupControl.PopupContents { Kind = kind, ContentPrefabName = kind.ToString() };
+	}
+
+	/// The song detail (its prefab under _Prefabs/MusicList) with the ranking item alone.
+	static void DetailPrefabs()
+	{
+		var detail = Add<MusicDetail>("MusicDetail");
+		detail.m_ScrollList = Add<UIScrollList>("list", detail.transform);
+		detail.m_objListItemPool = Node("pool", detail.transform);
+		detail.DETAIL_DEFAULT = detail.DETAIL_PURCHASE = new[] { GlobalEnum.DetailInfoItems.RankingScore };
+		UnityEngine.Resources.Prefabs["_Prefabs/MusicList/MusicDetail"] = detail.gameObject;
+		var ranking = Add<UIListItem>("RankingScore_DetailItem").gameObject.AddComponent<RankingScoreDetailItem>();
+		ranking.m_aClassCode = new SimpleSprite[10];
+		ranking.m_aCountry = new SimpleSprite[10];
+		ranking.m_aRankingNickname = new FT_Text[10];
+		ranking.m_aRankingScore = new FT_Text[10];
+		Controls(ranking);
+		UnityEngine.Resources.Prefabs["_Prefabs/MusicList/RankingScore_DetailItem"] = ranking.gameObject;
+	}
+
+	/// The popup background (its kinds' backgrounds), the alert and the music list's popups.
+	static PopupControl.PopupContents[] PopupPrefabs()
 	{
 		var background = Add<PopupBackground>("Background");
 		Transform b = background.transform;
@@ -255,14 +316,26 @@ public class MusicListScene
 		alert.m_ButtonText2 = Text("buttonText2", t);
 		alert.UIButtonObjects = new[] { alert.m_Button1.GetComponent<UIButton>(), alert.m_Button2.GetComponent<UIButton>() };
 		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/Alert"] = alert.gameObject;
+
+		return new[]
+		{
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.Alert, ContentPrefabName = "Alert" },
+			PopupPrefab<PopupFilter0>(PopupControl.Kind.Filter_0, p => p.m_Button),
+			PopupPrefab<PopupFilter1>(PopupControl.Kind.Filter_1, p => p.m_Button),
+			PopupPrefab<PopupFilter2>(PopupControl.Kind.Filter_2, p => p.m_Button),
+			PopupPrefab<PopupKeySelect>(PopupControl.Kind.KeySelect, p => p.m_Button),
+			PopupPrefab<PopupDifficultySelect>(PopupControl.Kind.DifficultySelect, p => p.m_Button),
+			PopupPrefab<PopupAlbumPlay>(PopupControl.Kind.AlbumPlay, p => new[] { p.seqButton, p.randomButton }),
+			PopupPrefab<PopupPurchaseMyAlbum>(PopupControl.Kind.PurchaseMyAlbum, p => new[] { Add<UIButton>("cancel", p.transform), Add<UIButton>("buy", p.transform) }),
+		};
 	}
 
 	/// <summary>
 	/// ContentsControl with the main and sub menus (their button prefabs) and back button.
 	/// </summary>
-	static ContentsControl Control()
+	static ContentsControl Control(Transform parent)
 	{
-		var control = Add<ContentsControl>("ContentsControl");
+		var control = Add<ContentsControl>("ContentsControl", parent);
 		Transform c = control.transform;
 		control.m_MainMenu = Add<GUI_MainMenu>("MainMenu", c);
 		control.m_SubMenu = Add<GUI_SubMenu>("SubMenu", c);
@@ -378,10 +451,11 @@ public class MusicListScene
 	}
 
 	/// <summary>
-	/// Builds the scene and opens the music list as GUI_MainContents does (the contents screen
-	/// inactive until its menus are in); runs until the first page's tiles are in.
+	/// Builds the scene and opens the music list as GUI_Main opens the contents screen (the
+	/// contents inactive until their menus are in); runs until the first page's tiles are in.
+	/// After a play the list state saved when it began stays for the screen to restore.
 	/// </summary>
-	public static MusicListScene Open()
+	public static MusicListScene Open(bool afterPlay = false)
 	{
 		Screen.SetResolution(960, 640, true);
 		var scene = new MusicListScene();
@@ -394,22 +468,28 @@ public class MusicListScene
 		global.MenuMainSelected = GlobalEnum.MainMenus.None;
 		global.MenuSubSelected = GlobalEnum.SubMenus.None;
 		global.m_promotionBanner = null;
-		global.g_SavedMusicListState.Clear();
+		global.IsShowFreeChip = false;
+		if (!afterPlay)
+			global.g_SavedMusicListState.Clear();
 		global.RefreshFilter();
 		global.g_ActiveContents = GlobalEnum.ContentsSub.MusicSelect;
+		global.g_SelectedHome = GlobalEnum.HomeSub.None;
+		global.g_LastGUI = GlobalEnum.GUIType.None;
 		PBN_KeyboardHelper.Instance.Close();
 
 		TextManager();
 		MainGui();
-		ContentsControl control = Control();
+		var screen = Add<GUI_MainContents>("MainContents");
+		ContentsControl control = screen.m_ContentsControl = Control(screen.transform);
 		scene.contents = Contents(control.transform);
 		control.m_MenuContents.Add(scene.contents);
 		control.gameObject.active = true;
 		control.m_MainMenu.gameObject.active = control.m_SubMenu.gameObject.active = true;
 
-		control.DoInit();
-		control.InitContents(GlobalEnum.ContentsSub.MusicSelect);
-		control.ContentsActive();
+		// The screen as FindGUI makes it from its prefab (DoInit), then opened by GUI_Main.
+		GUI_Main.Instance.m_GUIObjects.Add(screen.gameObject);
+		screen.DoInit();
+		GUI_Main.Instance.ActiveGUI(GlobalEnum.GUIType.MainContents, false);
 		Assert.True(RunUntil(() => scene.Titles().Count > 0), "no list");
 		Run(30);
 		return scene;
@@ -466,6 +546,42 @@ public class MusicListScene
 		MyAlbum album = null;
 		Assert.True(RunUntil(() => (album = Albums().FirstOrDefault(a => a.AlbumIndex == index)) != null), "no album " + index);
 		return album;
+	}
+
+	/// The open popup of a kind once it takes taps.
+	public static T Popup<T>() where T : PopupBase
+	{
+		T popup = null;
+		Assert.True(RunUntil(() => (popup = StoreScene.Popup<T>()) != null), "no " + typeof(T).Name);
+		Run(5);
+		return popup;
+	}
+
+	/// Taps the album title bar's back button.
+	public void AlbumBack()
+	{
+		Tap(contents.m_MusicList.m_objTitle.GetComponent<AlbumTitleBar>().m_backBtn);
+	}
+
+	/// Sets the player's gems on the server and brings them to the client with the refresh request
+	/// the lobby sends.
+	public void Gems(long gem)
+	{
+		lock (server)
+			player.gem = gem;
+		Network.Instance.SendPacket(new C2G_RequestPlayerSimplyInfo());
+		Assert.True(RunUntil(() => NetworkData.Instance.GEM == gem), "gems not refreshed");
+	}
+
+	/// Gives the player these albums on the server (index from 1, ten slots each).
+	public void MyAlbums(params int[][] songs)
+	{
+		lock (server)
+		{
+			player.albums.Clear();
+			for (int i = 0; i < songs.Length; ++i)
+				player.albums.Add(new ServerStandIn.MyAlbum { idx = i + 1, title = "Album " + (i + 1), slots = songs[i].Concat(new int[10 - songs[i].Length]).ToArray() });
+		}
 	}
 
 	/// Taps a main menu button; its tap effect (0.2 s) ends, then the menus change.

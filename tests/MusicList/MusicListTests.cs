@@ -1,5 +1,7 @@
 // The music list screen against the server stand-in's catalogue: list pages and their cache, the
-// keyword search, the song panel's demo mark, my albums (add, read back, duplicate, rename).
+// keyword search, the filter popups, an album's songs, the key and difficulty popups, the song
+// detail, the state restored after play, the song panel's demo mark, my albums (add, read back,
+// duplicate, rename).
 using System.Linq;
 using ServerStandIn;
 using UnityEngine;
@@ -141,5 +143,117 @@ public class MusicListTests : EngineTest
 
 		Assert.True(MusicListScene.RunUntil(() => { lock (scene.server) return scene.player.albums[0].title == "Night Songs"; }));
 		Assert.Equal("Night Songs", tile.m_AlbumNameText.m_SettedText);
+	}
+
+	/// Taps a filter's button in its popup (opened by its sub menu) and waits for the list it gives.
+	static void Filter<T>(MusicListScene scene, GlobalEnum.SubMenus menu, int button, params string[] titles) where T : PopupBase
+	{
+		scene.Select(menu);
+		MusicListScene.Tap(MusicListScene.Popup<T>().UIButtonObjects[button]);
+		Assert.True(MusicListScene.RunUntil(() => scene.Titles().SequenceEqual(titles)), menu + ": " + string.Join(", ", scene.Titles()));
+	}
+
+	[Fact]
+	public void FilterPopupsListTheirSongsAndTheHiddenLockedSongShowsItsLock()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		scene.Select(GlobalEnum.MainMenus.MUSICLIST_MusicList);
+		Filter<PopupFilter0>(scene, GlobalEnum.SubMenus.FILTER0, 0, "Morning Run");	// new
+		Filter<PopupFilter1>(scene, GlobalEnum.SubMenus.FILTER1, 0, "Blue Line");	// original
+		Filter<PopupFilter2>(scene, GlobalEnum.SubMenus.FILTER2, 2, "Last Train");	// hidden
+		MusicLock lockMark = scene.Tile("Last Train").m_musicLock;
+		Assert.True(lockMark.isLock);
+		Assert.False(lockMark.m_lockIcon.IsHidden());
+	}
+
+	[Fact]
+	public void AlbumShowsItsSongsAndItsTitleBarGoesBack()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		scene.OpenAlbum("First Steps", 2);
+		Assert.Equal(new[] { "Morning Run", "Blue Line" }, scene.Titles());
+		scene.AlbumBack();
+		Assert.True(MusicListScene.RunUntil(() => scene.Titles().SequenceEqual(Listed)), string.Join(", ", scene.Titles()));
+	}
+
+	/// Sets the player's best scores on the server (by "song:key level type") for the test's length.
+	static void BestScores(MusicListScene scene, params (string key, int score)[] scores)
+	{
+		lock (scene.server)
+		{
+			scene.player.bestScores.Clear();
+			foreach (var (key, score) in scores)
+				scene.player.bestScores[key] = score;
+		}
+	}
+
+	[Fact]
+	public void KeyAndDifficultyPopupsChangeTheBestScoreShown()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		BestScores(scene, ("101:4", 500000), ("101:7", 800000));	// 4 keys easy, 5 keys easy
+		try
+		{
+			scene.OpenAlbum("First Steps", 2);
+			MusicSelect select = scene.OpenSong("Morning Run");
+			Assert.Equal("500000", select.m_BestScoreText.m_SettedText);
+
+			scene.Select(GlobalEnum.SubMenus.KeySelect);
+			MusicListScene.Tap(MusicListScene.Popup<PopupKeySelect>().m_Button[2]);	// 5 keys
+			Assert.True(MusicListScene.RunUntil(() => select.m_BestScoreText.m_SettedText == "800000"), select.m_BestScoreText.m_SettedText);
+
+			scene.Select(GlobalEnum.SubMenus.DifficultySelect);
+			MusicListScene.Tap(MusicListScene.Popup<PopupDifficultySelect>().m_Button[2]);	// hard
+			Assert.True(MusicListScene.RunUntil(() => select.m_BestScoreText.m_SettedText == "-"), select.m_BestScoreText.m_SettedText);
+		}
+		finally
+		{
+			BestScores(scene);
+			GlobalData.Instance.OptionKey = GlobalEnum.KEYSELECT.Key_4;
+			GlobalData.Instance.OptionDifficulty = GlobalEnum.DIFFICULTY.Easy;
+		}
+	}
+
+	[Fact]
+	public void SongDetailShowsItsRanking()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		BestScores(scene, ("101:4", 500000));
+		try
+		{
+			scene.OpenAlbum("First Steps", 2);
+			scene.OpenSong("Morning Run");
+			scene.Select(GlobalEnum.MainMenus.SELECTMUSIC_DetailInfo);
+			RankingScoreDetailItem ranking = null;
+			Assert.True(MusicListScene.RunUntil(() => (ranking = scene.contents.GetComponentInChildren<RankingScoreDetailItem>()) != null
+				&& ranking.m_aRankingScore[0].m_SettedText == "500,000"), "no ranking");
+			Assert.Equal(scene.player.nickname, ranking.m_aRankingNickname[0].m_SettedText);
+			Assert.Equal("", ranking.m_aRankingScore[1].m_SettedText);
+		}
+		finally
+		{
+			BestScores(scene);
+		}
+	}
+
+	[Fact]
+	public void ListStateSavedAsPlayBeginsIsRestoredOnceAfterIt()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		scene.OpenAlbum("First Steps", 2);
+		MusicListScene.Tap(scene.OpenSong("Blue Line").m_PlayBtn);
+
+		// The play scene replaces this one; the list comes back in the album, at the song played.
+		Host.Reset();
+		scene = MusicListScene.Open(afterPlay: true);
+		MusicSelect select = scene.contents.m_MusicSelect;
+		Assert.True(MusicListScene.RunUntil(() => select.IsOpen() && select.m_TitleText.m_SettedText == "Blue Line"), "song not restored");
+		Assert.Equal(new[] { "Morning Run", "Blue Line" }, scene.Titles());
+
+		// Once: the next time the list opens as it always does.
+		Host.Reset();
+		scene = MusicListScene.Open(afterPlay: true);
+		Assert.Equal(Listed, scene.Titles());
+		Assert.False(scene.contents.m_MusicSelect.IsOpen());
 	}
 }
