@@ -108,13 +108,24 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { return m_Task.IsCompleted; } }
+		// As in the engine, the state seen on the frame loop changes only between frames: the
+		// download's completion is read once a frame.
+		int m_SeenFrame = -1;
+		bool m_Done;
+		public bool isDone
+		{
+			get
+			{
+				if (m_SeenFrame != Time.frameCount) { m_SeenFrame = Time.frameCount; m_Done = m_Task.IsCompleted; }
+				return m_Done;
+			}
+		}
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error
 		{
 			get
 			{
-				if (!m_Task.IsCompleted || !m_Task.IsFaulted) return null;
+				if (!isDone || !m_Task.IsFaulted) return null;
 				var e = m_Task.Exception.GetBaseException();
 				return e.Message;
 			}
