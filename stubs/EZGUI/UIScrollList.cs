@@ -1,7 +1,8 @@
 // Stands in for the UI sprite library (EZ GUI): UIScrollList, a list that keeps its items in
 // order, lays them out one after another (itemSpacing apart along its orientation) and scrolls
 // through them: ScrollPosition runs from 0 (first item at the start) to 1 (last item at the end).
-// A drag over an item scrolls the list; a tap selects the item.
+// A drag over an item scrolls the list; a tap selects the item, then tells the value-changed
+// delegate and scriptWithMethodToInvoke.methodToInvoke (by SendMessage).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +19,9 @@ public class UIScrollList : UnityBehaviour, IUIObject, IUIScrollBase
 	public float itemSpacing;
 	public bool detargetOnDisable;
 	public float dragThreshold = float.NaN;
+	/// Method sent to scriptWithMethodToInvoke when an item is tapped.
+	public MonoBehaviour scriptWithMethodToInvoke;
+	public string methodToInvoke = "";
 
 	[SerializeField] protected bool m_controlIsEnabled = true;
 	protected readonly List<IUIListObject> items = new List<IUIListObject>();
@@ -196,6 +200,8 @@ public class UIScrollList : UnityBehaviour, IUIObject, IUIScrollBase
 	public void DidClick(IUIObject item)
 	{
 		changeDelegate?.Invoke(this);
+		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
+			scriptWithMethodToInvoke.SendMessage(methodToInvoke, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public void OnInput(POINTER_INFO ptr)
