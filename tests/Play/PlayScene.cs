@@ -1,14 +1,17 @@
 // The play scene as the project's scene and prefabs held it (they are not written): GUI_GamePlay
 // with its GamePlayManager, NoteManager and O2Input, the note renderer and common UI prefabs, the
-// chip prefabs, and a small JamXML chart. A test logs in to the server stand-in (TestServer,
+// chip prefabs, the pause popup, and a small JamXML chart. A test logs in to the server stand-in (TestServer,
 // in-process), builds the scene and runs frames; the song starts through GUI_GamePlay's
 // start-cost check.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Xml.Serialization;
 using BRIVONOR;
+using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -35,13 +38,17 @@ public class PlayScene
 	/// <summary>
 	/// The chart: tempo and speed lanes, four key lanes (Easy, 4 keys) with the given single notes
 	/// and one long note on LongLane (a segment every quarter tune), and the sound list. Every
-	/// lane has a note, as the chart format always gives.
+	/// lane has a note, as the chart format always gives; with music, a sound lane starts the song's
+	/// sound at its beginning.
 	/// </summary>
-	public static string Chart(float[][] singles, float longStart, float longEnd, int bpm)
+	public static string Chart(float[][] singles, float longStart, float longEnd, int bpm, bool music = false)
 	{
 		var tracks = new List<O2Track>();
 		tracks.Add(new O2Track { nType = (int)ENOTECHANNEL.eCHANNEL_TEMPO, noteInfo = new[] { new O2NoteInfo { fData = bpm } } });
 		tracks.Add(new O2Track { nType = (int)ENOTECHANNEL.eCHANNEL_SPEED, noteInfo = new[] { new O2NoteInfo { fData = 1f } } });
+		// The song's music: its sound starts at the beginning.
+		if (music)
+			tracks.Add(new O2Track { nType = (int)ENOTECHANNEL.eCHANNEL_AUTO, noteInfo = new[] { Note(0f, ENOTETYPE.eTYPE_PLAY_BGM), Note(7f, ENOTETYPE.eTYPE_PLAY_SOUND_END) } });
 		for (int lane = 0; lane < Keys; ++lane)
 		{
 			var lst = new List<O2NoteInfo>();
@@ -65,27 +72,43 @@ public class PlayScene
 	}
 
 	/// <summary>
-	/// The server stand-in and a guest logged in on the game server (the title's way).
+	/// The server stand-in and a guest logged in on the game server (the title's way), with a new
+	/// player's coins and gems (or the gems given).
 	/// </summary>
-	public static void LogIn()
+	public static void LogIn(long gems = -1)
 	{
 		UnityEngine.Resources.Root = TestServer.RepoPath("Resources");
 		// The save file and PlayerPrefs go there; a test before may have removed the folder.
 		Directory.CreateDirectory(Application.persistentDataPath);
-		// The start scene's application object (it lives across scenes) with its margin prefab.
+		// The start scene's application object (it lives across scenes) with its margin prefab and
+		// its scene list.
 		var margin = Add<SimpleSprite>("ScreenMargin", null);
 		UnityEngine.Resources.Prefabs["_Prefabs/ScreenMargin"] = margin.gameObject;
 		var app = Add<_O2JamU_Application>("_O2JamU_Application", null);
 		app.identifier = ApplicationIdentifier.Editor;
 		app.m_ScreenMarginPrefabName = "ScreenMargin";
+		app.m_SceneInfos = new[]
+		{
+			new SceneInfo { SceneType = GlobalEnum.LoadScene.Empty, SceneName = "Empty" },
+			new SceneInfo { SceneType = GlobalEnum.LoadScene.GUI, SceneName = "GUI" },
+			new SceneInfo { SceneType = GlobalEnum.LoadScene.Play, SceneName = "Play" },
+		};
 		app.gameObject.active = true;
-		TestServer.Get();
+		StandInServer server = TestServer.Get();
 		Network.Instance.DisconnectTo(ServerType.GameServer);
 		Network.Instance.DisconnectTo(ServerType.LoginServer);
 		GlobalData.Instance.TryFormal = false;
 		GlobalData.Instance.CurrentLoginType = GlobalEnum.LoginType.GuestLogin;
 		NetworkHandler.Instance.OnServerDisconnectedHandler = null;
 		ConnectAndLogIn();
+		// A play costs a coin and its chips gems: the guest the tests share starts each with the
+		// same purse on both sides.
+		lock (server)
+		{
+			Player p = server.players.Find(x => x.userIndex == NetworkData.Instance.UserIndex);
+			NetworkData.Instance.Coin = p.coin = server.catalogue.maxCoin;
+			NetworkData.Instance.GEM = p.gem = gems < 0 ? server.catalogue.newGem : gems;
+		}
 	}
 
 	/// <summary>
@@ -186,6 +209,7 @@ public class PlayScene
 		var renderer = Add<NoteRenderer>("NoteRenderer_4", null);
 		Transform root = renderer.transform;
 		renderer.m_IsLandscape = true;
+		renderer.m_fStartScale = 0.5f;
 		renderer.m_strCommonUIPrefab = "CommonUI";
 		renderer.m_strPerfectPrefab = "Perfect";
 		renderer.m_strGameOverPrefab = "GameOver";
@@ -254,10 +278,11 @@ public class PlayScene
 		ui.m_missGage = Add<Animation>("missGage", u);
 		ui.m_missGage.gameObject.AddComponent<MeshRenderer>();
 		ui.m_pauseBtn = Add<UIButton>("pause", u);
+		ui.m_pauseBtn.methodToInvoke = "PauseButtonDown";
 		ui.m_missComboNum = Add<PackedSprite>("missNum", u);
 		ui.m_missCombo = Add<Animation>("missCombo", u);
-		ui.m_objChipSocket = new GameObject[5];
-		for (int i = 0; i < 5; ++i)
+		ui.m_objChipSocket = new GameObject[6];
+		for (int i = 0; i < 6; ++i)
 			ui.m_objChipSocket[i] = Node("socket" + i, u);
 		ui.m_icnChipAcitve = Add<PackedSprite>("iconActive", u);
 		ui.m_icnChipPassive = Add<PackedSprite>("iconPassive", u);
@@ -268,34 +293,56 @@ public class PlayScene
 	}
 
 	/// <summary>
-	/// The chips' prefabs: the none chip, MissCare with its flash, timer and count, LifeRecovery
-	/// with its count, and Mirror.
+	/// The chip prefabs' names of their parts' prefabs and sound, by field.
+	/// </summary>
+	static readonly Dictionary<string, string> ChipParts = new Dictionary<string, string>
+	{
+		{ "CHIP_RESOURCE_FLASH", "Flash" }, { "CHIP_RESOURCE_TIMER", "Timer" }, { "CHIP_RESOURCE_TIMER_FLASH", "TimerFlash" },
+		{ "CHIP_RESOURCE_NUMBER", "Number" }, { "m_strActiveNumberPrefab", "Number" }, { "CHIP_RESOURCE_CHECK_L", "Check" },
+		{ "CHIP_RESOURCE_COOLDOWN", "CoolDown" }, { "m_strCoolDownPrefab", "CoolDown" }, { "CHIP_RESOURCE_EFFECT_L", "ExplosionEffect" },
+		{ "m_strLandscapePrefab", "FlashBackEffect" }, { "CHIP_RESOURCE_SOUND", "chip" },
+	};
+
+	static void Prefab(Component part)
+	{
+		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/" + part.name] = part.gameObject;
+	}
+
+	/// <summary>
+	/// The chips' prefabs (the none chip; each chip class under its slot's name, with the names of
+	/// the parts it shows) and their parts: the flashes, MissCare's and RelieveJuddge's timer, the
+	/// count, RelieveJuddge's check mark, Explosion's and FlashBack's effects and cool-down.
 	/// </summary>
 	static void ChipPrefabs()
 	{
-		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/chip_NONE"] = Add<ChipNone>("chip_NONE", null).gameObject;
+		Prefab(Add<ChipNone>("chip_NONE", null));
+		var chips = new[]
+		{
+			("active_MissCare", typeof(ChipMissCare)), ("active_LifeRecovery", typeof(ChipLifeRecovery)), ("active_Explosion", typeof(ChipExplosion)),
+			("active_FlashBack", typeof(ChipFlashBack)), ("active_RelieveJuddge", typeof(ChipRelieveJuddge)), ("passive_Medicine", typeof(ChipMedicine)),
+			("passive_JamTime", typeof(ChipJamTime)), ("passive_LiteShield", typeof(ChipLiteShield)), ("passive_OneTouch", typeof(ChipOneTouch)),
+			("pattern_Mirror", typeof(ChipMirror)), ("pattern_Random", typeof(ChipRandom)), ("pattern_SuperRandom", typeof(ChipSuperRandom)),
+			("pattern_BigPattern", typeof(ChipBigPattern)),
+		};
+		foreach ((string name, Type type) in chips)
+		{
+			Component chip = Node(name).AddComponent(type);
+			foreach (FieldInfo f in type.GetFields())
+				if (ChipParts.ContainsKey(f.Name))
+					f.SetValue(chip, ChipParts[f.Name]);
+			Prefab(chip);
+		}
 
-		var missCare = Add<ChipMissCare>("active_MissCare", null);
-		missCare.CHIP_RESOURCE_FLASH = "Flash";
-		missCare.CHIP_RESOURCE_TIMER = "Timer";
-		missCare.CHIP_RESOURCE_TIMER_FLASH = "TimerFlash";
-		missCare.CHIP_RESOURCE_NUMBER = "Number";
-		missCare.CHIP_RESOURCE_SOUND = "chip";
-		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/active_MissCare"] = missCare.gameObject;
-
-		var recovery = Add<ChipLifeRecovery>("active_LifeRecovery", null);
-		recovery.CHIP_RESOURCE_SOUND = "chip";
-		recovery.m_strActiveNumberPrefab = "Number";
-		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/active_LifeRecovery"] = recovery.gameObject;
-
-		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/pattern_Mirror"] = Add<ChipMirror>("pattern_Mirror", null).gameObject;
-
-		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/Flash"] = Effect("Flash", null).gameObject;
-		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/TimerFlash"] = Effect("TimerFlash", null).gameObject;
+		Prefab(Effect("Flash", null));
+		Prefab(Effect("TimerFlash", null));
 		var timer = Add<ChipInGameTimer>("Timer", null);
 		timer.m_imgGauge = Add<SimpleSprite>("gauge", timer.transform);
-		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/Timer"] = timer.gameObject;
-		UnityEngine.Resources.Prefabs["_Prefabs/_CHIP/Number"] = Add<PackedSprite>("Number", null).gameObject;
+		Prefab(timer);
+		Prefab(Add<PackedSprite>("Number", null));
+		Prefab(Add<PackedSprite>("Check", null));
+		Prefab(ResultScene.Build<Effect_Explosion>("ExplosionEffect"));
+		Prefab(ResultScene.Build<Effect_FlashBack>("FlashBackEffect"));
+		Prefab(ResultScene.Build<ChipInGameCoolDown>("CoolDown"));
 	}
 
 	/// <summary>
@@ -321,11 +368,22 @@ public class PlayScene
 	}
 
 	/// <summary>
-	/// Chooses the song (its catalogue entry and the loaded chart with one sound) and builds the
-	/// play scene; its objects wake together as a loaded scene's do, and GUI_GamePlay starts the
-	/// song.
+	/// The pause popup GamePlayManager opens (its m_pausePrefab under NotePrefabs) with its speed
+	/// setting and sync panels; the Next button's first child is its label.
 	/// </summary>
-	public static PlayScene Open(int musicIdx, string chart)
+	static void PausePrefab()
+	{
+		var pause = ResultScene.Build<GUI_PausePopup>("Pause");
+		Node("label", pause.NextBtn.transform);
+		ResultScene.Prefab("NotePrefabs/Pause", pause);
+	}
+
+	/// <summary>
+	/// Chooses the song (its catalogue entry and the loaded chart with one sound; the songs after
+	/// it in an album play) and builds the play scene; its objects wake together as a loaded
+	/// scene's do, and GUI_GamePlay starts the song.
+	/// </summary>
+	public static PlayScene Open(int musicIdx, string chart, params int[] nextInAlbum)
 	{
 		Screen.SetResolution(960, 640, true);
 		GlobalData global = GlobalData.Instance;
@@ -335,18 +393,24 @@ public class PlayScene
 		global.OptionSFX = false;
 		global.OptionEffect = false;
 		global.IsDemoPlay = false;
+		global.ModifyJudgmentTime = GlobalData.defaultSync;
 		// The home screen turns the life gauge on from the server's game settings once the player's
 		// level reaches it.
 		NetworkData.Instance.isUseLifeGauge = true;
 
 		NowPlayData playData = global.g_NowPlayData;
 		playData.Clear();
-		playData.SavePlayData(new List<_GetMusicInfobyAlbumIDX> { new _GetMusicInfobyAlbumIDX { music_idx = musicIdx, title = "song", level = 1 } }, 0, 1);
+		var songs = new List<_GetMusicInfobyAlbumIDX>();
+		foreach (int idx in new[] { musicIdx }.Concat(nextInAlbum))
+			songs.Add(new _GetMusicInfobyAlbumIDX { music_idx = idx, title = "song", level = 1 });
+		playData.SavePlayData(songs, 0, 1);
+		playData.is_album_play = nextInAlbum.Length > 0;
 		playData.PlayClone(new NowPlayData(chart, new Dictionary<string, AudioClip> { { "bgm.ogg", new AudioClip { name = "bgm", length = 10f } } }));
 
 		RendererPrefabs();
 		ChipPrefabs();
 		AlertPrefab();
+		PausePrefab();
 
 		var scene = new PlayScene();
 		var all = new List<GameObject>();
@@ -453,5 +517,15 @@ public class PlayScene
 	public void TapChip()
 	{
 		chipButton.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP });
+	}
+
+	/// <summary>
+	/// Taps the pause button and returns the pause popup once it has started.
+	/// </summary>
+	public GUI_PausePopup Pause()
+	{
+		ResultScene.Tap(UnityEngine.Object.FindObjectOfType<GameCommonUI>().m_pauseBtn);
+		Frame();
+		return UnityEngine.Object.FindObjectOfType<GUI_PausePopup>();
 	}
 }

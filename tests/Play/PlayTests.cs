@@ -1,7 +1,8 @@
 // Playing a song: GUI_GamePlay's start-cost check against the server stand-in starts
 // GamePlayManager.Play with the catalogue's BPM (a refusal code stops it); NoteManager judges the
 // key states set on O2Input; GamePlayManager scores; the end of the song hands the counts to
-// NowPlayData.
+// NowPlayData. The pause popup holds the clock, moves the judgement time (sync) and resumes, goes
+// on to an album's next song or exits to the result.
 using UnityEngine;
 using Xunit;
 
@@ -14,13 +15,13 @@ public class PlayTests : EngineTest
 
 	static readonly float[][] Singles = { new[] { 1f, 1.5f, 4.5f }, new[] { 2f }, new[] { 2.5f }, new float[0] };
 
-	static PlayScene Start(int musicIdx)
+	static PlayScene Start(int musicIdx, params int[] nextInAlbum)
 	{
 		PlayScene.LogIn();
 		GlobalData.Instance.ChipActiveSelected = GlobalEnum.CHIP.None;
 		GlobalData.Instance.ChipPassiveSelected = GlobalEnum.CHIP.None;
 		GlobalData.Instance.ChipPatternSelected = GlobalEnum.CHIP.None;
-		return PlayScene.Open(musicIdx, PlayScene.Chart(Singles, 3f, 4f, Bpm));
+		return PlayScene.Open(musicIdx, PlayScene.Chart(Singles, 3f, 4f, Bpm), nextInAlbum);
 	}
 
 	[Fact]
@@ -108,5 +109,67 @@ public class PlayTests : EngineTest
 		Assert.Equal(1, result.good_count);
 		Assert.Equal(2, result.miss_count);
 		Assert.False(result.is_gameover);
+	}
+
+	[Fact]
+	public void PauseHoldsTheClockSyncMovesTheJudgementTimeAndResumeGoesOnAfterTheCountDown()
+	{
+		PlayScene scene = Start(FreeSong);
+		scene.RunToStart();
+		scene.RunTo(0.5f);
+		GUI_PausePopup pause = scene.Pause();
+		float grid = scene.notes.BPM.CurrentGrid;
+		PlayScene.RunUntil(() => false, 30);
+		Assert.Equal(grid, scene.notes.BPM.CurrentGrid);
+		// A single song has no next one.
+		Assert.False(pause.NextBtn.controlIsEnabled);
+
+		// Sync: three presses of Up move the judgement time 3 ms later; Done keeps it.
+		ResultScene.Tap(pause.SyncBtn);
+		PlayScene.Frame();
+		SyncController sync = pause.syncController_L;
+		for (int i = 0; i < 3; ++i)
+			sync.m_UpBtn.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS });
+		Assert.Equal("3 ms", sync.m_text.m_SettedText);
+		ResultScene.Tap(sync.m_DoneBtn);
+		Assert.Equal(GlobalData.defaultSync + 0.003f, GlobalData.Instance.ModifyJudgmentTime, 5);
+		Assert.Equal(GlobalData.Instance.ModifyJudgmentTime * scene.notes.BPM.BPM, scene.notes.ModifiCheckGrid, 5);
+
+		// Resume counts down three seconds before the clock goes on.
+		ResultScene.Tap(pause.ResumeBtn);
+		PlayScene.RunUntil(() => false, 150);
+		Assert.Equal(grid, scene.notes.BPM.CurrentGrid);
+		Assert.True(PlayScene.RunUntil(() => scene.notes.BPM.CurrentGrid > grid, 60), "not resumed");
+		Assert.Null(Object.FindObjectOfType<GUI_PausePopup>());
+	}
+
+	[Fact]
+	public void PauseNextInAnAlbumEndsTheSongAndLoadsTheMenusForTheNextSong()
+	{
+		PlayScene scene = Start(FreeSong, UnownedSong);
+		scene.RunToStart();
+		GUI_PausePopup pause = scene.Pause();
+		Assert.True(pause.NextBtn.controlIsEnabled);
+
+		ResultScene.Tap(pause.NextBtn);
+		NowPlayData playData = GlobalData.Instance.g_NowPlayData;
+		Assert.True(playData.GetCurrentMusicData().is_gameover);
+		Assert.True(PlayScene.RunUntil(() => Application.loadedLevelName == "GUI"), "the menus were not loaded");
+		Assert.False(playData.is_album_play_stop);
+		Assert.True(playData.HasNextMusic());
+	}
+
+	[Fact]
+	public void PauseExitEndsTheSongOnTheResult()
+	{
+		PlayScene scene = Start(FreeSong);
+		ResultScene.ResultPrefabs();
+		scene.RunToStart();
+		GUI_PausePopup pause = scene.Pause();
+
+		ResultScene.Tap(pause.ExitBtn);
+		Assert.True(GlobalData.Instance.g_NowPlayData.GetCurrentMusicData().is_gameover);
+		Assert.True(PlayScene.RunUntil(() => Object.FindObjectOfType<GameResultContents>() != null), "no result");
+		Assert.False(scene.notes.BPM.Play);
 	}
 }

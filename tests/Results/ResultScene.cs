@@ -184,7 +184,7 @@ public static class ResultScene
 	/// The single result's prefab: GameResultContents with ResultSingle showing the record and
 	/// score rows (their prefabs under NotePrefabs/ResultInfoItem).
 	/// </summary>
-	static void ResultPrefabs()
+	public static void ResultPrefabs()
 	{
 		var record = Build<RecordResultInfoItem>("Record_ResultInfoItem");
 		With<UIListItem>(record);

@@ -41,7 +41,7 @@ public class GuiTestSceneTests : EngineTest
 		return (T)Add(typeof(T), name, parent);
 	}
 
-	static void Camera()
+	internal static void Camera()
 	{
 		var camera = Node("Main Camera");
 		camera.tag = "MainCamera";
@@ -114,7 +114,7 @@ public class GuiTestSceneTests : EngineTest
 	/// The popup background prefab: the common, small, chip and purchase backgrounds, each with its
 	/// EZAnimate; the chip background's title and close button for each orientation.
 	/// </summary>
-	static GameObject BackgroundPrefab()
+	internal static GameObject BackgroundPrefab()
 	{
 		var background = Add<PopupBackground>("PopupBackground", null);
 		Transform t = background.transform;
@@ -143,7 +143,7 @@ public class GuiTestSceneTests : EngineTest
 	/// The chip popup prefab: each of its landscape/portrait control arrays holds one control for
 	/// each layout; no default chips, so its lists stay empty.
 	/// </summary>
-	static GameObject ChipPrefab()
+	internal static GameObject ChipPrefab()
 	{
 		var chip = Add<PopupChip>("PopupChip", null);
 		chip.m_objLandscape = Node("landscape", chip.transform);
