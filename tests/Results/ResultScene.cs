@@ -220,7 +220,7 @@ public static class ResultScene
 	/// The result's prefab: GameResultContents with ResultSingle showing the record and score rows
 	/// (their prefabs under NotePrefabs/ResultInfoItem) and ResultAlbum a row a song.
 	/// </summary>
-	static void ResultPrefabs()
+	public static void ResultPrefabs()
 	{
 		var record = Build<RecordResultInfoItem>("Record_ResultInfoItem");
 		With<UIListItem>(record);
