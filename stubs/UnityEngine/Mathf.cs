@@ -34,6 +34,8 @@ namespace UnityEngine
 	{
 		static System.Random s_Rng = new System.Random();
 
+		public static int seed { set { s_Rng = new System.Random(value); } }
+
 		// 0 to 1, both included.
 		public static float value { get { return s_Rng.Next(0, 16777217) / 16777216f; } }
 
