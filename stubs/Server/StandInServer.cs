@@ -373,7 +373,8 @@ namespace ServerStandIn
             Player player = players.Find(p => p.loginId != null && p.loginId == packet.user_id);
             if (player == null)
             {
-                session.Disconnect((int)DisconnectErrorCode.PasswordNoExistID, "no such ID");
+                // The title maps NoExistAccount for an ID that does not exist (PasswordNoExistID it does not map).
+                session.Disconnect((int)DisconnectErrorCode.NoExistAccount, "no such ID");
                 return;
             }
             if (player.email != packet.user_email)

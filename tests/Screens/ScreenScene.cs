@@ -1,7 +1,7 @@
 // The main GUI scene as the project's scene and prefabs held it (they are not written): GUI_Main
 // with its input block, splash, navigator, background and popup control; the title and home
-// screens; the popups the title and account flows open (alert, display mode, sign-up, e-mail,
-// sign-up check); the start scene's application object and the keyboard's callback receiver. The
+// screens' prefabs; the popups the title and account flows open (alert, display mode, sign-up,
+// e-mail, sign-up check, login choice, login, ID and password search); the start scene's application object and the keyboard's callback receiver. The
 // server stand-in is the one the tests share (TestServer).
 using System;
 using System.IO;
@@ -14,9 +14,33 @@ using Xunit;
 public class ScreenScene
 {
 	public GUI_Main main;
-	public GUI_Title title;
-	public GUI_Home home;
 	public MyAccountProfile profile;
+
+	GUI_Title m_FirstTitle;
+
+	/// <summary>
+	/// The live screen of the type (a screen left is destroyed, and made again from its prefab
+	/// when it comes back), or null.
+	/// </summary>
+	public T Made<T>() where T : GUIBehaviour
+	{
+		for (int i = main.m_GUIObjects.Count - 1; i >= 0; --i)
+			if (main.m_GUIObjects[i] != null && main.m_GUIObjects[i].GetComponent<T>() != null)
+				return main.m_GUIObjects[i].GetComponent<T>();
+		return null;
+	}
+
+	public GUI_Title title { get { return Made<GUI_Title>(); } }
+	public GUI_Home home { get { return Made<GUI_Home>(); } }
+
+	/// <summary>
+	/// True while the screen of the type is shown.
+	/// </summary>
+	public bool Showing<T>() where T : GUIBehaviour
+	{
+		T screen = Made<T>();
+		return screen != null && screen.gameObject.active;
+	}
 
 	static ScreenScene s_Open;
 
@@ -63,13 +87,31 @@ public class ScreenScene
 	}
 
 	/// <summary>
+	/// A member made by an e-mail sign-up; the title's saved login is then that ID with the
+	/// password given.
+	/// </summary>
+	public static void Member(string id, string password, string savedPassword)
+	{
+		LogIn(id, password, id + "@mail.test");
+		Server();
+		GlobalData global = GlobalData.Instance;
+		global.TryFormal = true;
+		global.CurrentLoginType = GlobalEnum.LoginType.FormalLogin;
+		global.UserName = id;
+		global.Password = savedPassword;
+	}
+
+	/// <summary>
 	/// The title takes its login and disconnect handlers back when it is left (PreDeactivation);
-	/// a test ends without leaving it, so this does that part before the engine is reset.
+	/// a test ends without leaving it (or with the scene reloaded), so this does that part before
+	/// the engine is reset.
 	/// </summary>
 	public static void Close()
 	{
 		if (s_Open != null)
-			typeof(GUI_Title).GetMethod("PreDeactivation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(s_Open.title, null);
+			foreach (GUI_Title title in new[] { s_Open.m_FirstTitle, s_Open.title })
+				if (!ReferenceEquals(title, null))
+					typeof(GUI_Title).GetMethod("PreDeactivation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(title, null);
 		s_Open = null;
 	}
 
@@ -104,6 +146,25 @@ public class ScreenScene
 		Device.KeyboardText = text;
 		Assert.True(RunUntil(() => !PBN_KeyboardHelper.Instance.IsOpenKeyboard, 100), "keyboard stays open");
 		Frame();
+	}
+
+	/// <summary>
+	/// Taps a control and lets the frame end (a closed popup is gone after it).
+	/// </summary>
+	public static void Press(AutoSpriteControlBase control)
+	{
+		Tap(control);
+		Frame();
+	}
+
+	/// <summary>
+	/// Runs until a popup of the type is open and started, and gives its content.
+	/// </summary>
+	public static T Wait<T>() where T : PopupBase
+	{
+		Assert.True(RunUntil(() => Shown<T>() != null), "no " + typeof(T).Name);
+		Frame();	// its Start wires its buttons
+		return Shown<T>();
 	}
 
 	/// <summary>
@@ -249,8 +310,46 @@ public class ScreenScene
 		check.m_txtToggle = Text("toggleText", c);
 		Prefab("SignUpCheck", check);
 
+		var select = Add<PopupSelectLoginMethod>("SelectLoginMethod", null);
+		Buttons(select, "guest", "login", "policy");
+		Prefab("SelectLoginMethod", select);
+
+		var login = Add<PopupLogin>("Login", null);
+		Buttons(login, "ok", "find", "signUp", "back");
+		login.m_IDTextField = Field("id", login.transform, TextfieldValidChecker.ValidType.ID);
+		login.m_PasswordTextField = Field("password", login.transform, TextfieldValidChecker.ValidType.Password);
+		login.m_IDText = Text("idText", login.transform);
+		login.m_Password = Text("passwordText", login.transform);
+		Prefab("Login", login);
+
+		var find = Add<PopupFindUserImpormation>("FindUserImpormation", null);
+		Buttons(find, "findId", "findPassword", "back");
+		Prefab("FindUserImpormation", find);
+
+		var findId = Add<PopupFindID>("FindID", null);
+		Buttons(findId, "ok", "back");
+		findId.m_textfield_Email = Field("email", findId.transform, TextfieldValidChecker.ValidType.Email);
+		findId.m_text_Email = Text("emailText", findId.transform);
+		Prefab("FindID", findId);
+
+		var findPassword = Add<PopupFindPassword>("FindPassword", null);
+		Transform f = findPassword.transform;
+		Buttons(findPassword, "back", "ok");
+		findPassword.m_textfield_ID = Field("id", f, TextfieldValidChecker.ValidType.ID);
+		findPassword.m_textfield_Email = Field("email", f, TextfieldValidChecker.ValidType.Email);
+		findPassword.m_textfield_Password = Field("password", f, TextfieldValidChecker.ValidType.Password);
+		findPassword.m_text_ID = Text("idText", f);
+		findPassword.m_text_Email = Text("emailText", f);
+		findPassword.m_text_Password = Text("passwordText", f);
+		Prefab("FindPassword", findPassword);
+
 		return new[]
 		{
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.SelectLoginMethod, ContentPrefabName = "SelectLoginMethod" },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.Login, ContentPrefabName = "Login" },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.FindUserImpormation, ContentPrefabName = "FindUserImpormation" },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.FindID, ContentPrefabName = "FindID" },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.FindPassword, ContentPrefabName = "FindPassword" },
 			new PopupControl.PopupContents { Kind = PopupControl.Kind.Alert, ContentPrefabName = "Alert" },
 			new PopupControl.PopupContents { Kind = PopupControl.Kind.ChangeDisplayMode, ContentPrefabName = "DisplayMode" },
 			new PopupControl.PopupContents { Kind = PopupControl.Kind.SignUp, ContentPrefabName = "SignUp", useCloseButton = true },
@@ -434,10 +533,13 @@ public class ScreenScene
 		main.m_PopupControl.m_PopupBackgroundPrefabName = "PopupBackground";
 		main.m_PopupControl.m_PopupContents = PopupPrefabs();
 
-		scene.title = Title(m);
-		scene.home = Home(m);
-		main.m_GUIObjects.Add(scene.title.gameObject);
-		main.m_GUIObjects.Add(scene.home.gameObject);
+		// The screens the scene holds, and their prefabs, from which GUI_Main makes a screen again
+		// when it comes back (a screen left is destroyed).
+		scene.m_FirstTitle = Title(m);
+		main.m_GUIObjects.Add(scene.m_FirstTitle.gameObject);
+		main.m_GUIObjects.Add(Home(m).gameObject);
+		UnityEngine.Resources.Prefabs["_Prefabs/MainMenu/Title"] = Title(null).gameObject;
+		UnityEngine.Resources.Prefabs["_Prefabs/MainMenu/Home"] = Home(null).gameObject;
 		scene.profile = Profile(m);
 
 		foreach (Component c in new Component[] { audio, keyboard })

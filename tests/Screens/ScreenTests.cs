@@ -8,7 +8,7 @@ using Xunit;
 /// The title's login, the home screen's entry, the account's guest sign-up and the display mode
 /// popup, through the server stand-in and the device stand-in.
 /// </summary>
-public class ScreenTests : EngineTest
+public partial class ScreenTests : EngineTest
 {
 	readonly string mSavedPath = Application.persistentDataPath;
 
@@ -49,7 +49,7 @@ public class ScreenTests : EngineTest
 		try
 		{
 			ScreenScene scene = ScreenScene.Open();
-			Assert.True(ScreenScene.RunUntil(() => GlobalData.Instance.g_LastGUI == GlobalEnum.GUIType.Home && scene.home.gameObject.active), "home not reached");
+			Assert.True(ScreenScene.RunUntil(() => GlobalData.Instance.g_LastGUI == GlobalEnum.GUIType.Home && scene.Showing<GUI_Home>()), "home not reached");
 
 			Assert.NotNull(ack);
 			Assert.Equal(ack.userIndex, NetworkData.Instance.UserIndex);
@@ -70,15 +70,7 @@ public class ScreenTests : EngineTest
 	[Fact]
 	public void WrongPasswordComesBackAsTheTitlesMismatchAlert()
 	{
-		// A member made by an e-mail sign-up, then the title's saved formal login with another password.
-		ScreenScene.LogIn("member1", "right1", "member1@localhost");
-		ScreenScene.Server();
-		GlobalData global = GlobalData.Instance;
-		global.TryFormal = true;
-		global.CurrentLoginType = GlobalEnum.LoginType.FormalLogin;
-		global.UserName = "member1";
-		global.Password = "wrong1";
-
+		ScreenScene.Member("member1", "right1", "wrong1");
 		ScreenScene.Open();
 		Assert.True(ScreenScene.RunUntil(() => ScreenScene.Shown<PopupAlert>() != null), "no alert");
 		PopupAlert alert = ScreenScene.Shown<PopupAlert>();
@@ -87,7 +79,7 @@ public class ScreenTests : EngineTest
 
 		// Its button clears the password for the login form.
 		ScreenScene.Tap(alert.UIButtonObjects[0]);
-		Assert.Equal(string.Empty, global.Password);
+		Assert.Equal(string.Empty, GlobalData.Instance.Password);
 	}
 
 	[Fact]
@@ -103,7 +95,7 @@ public class ScreenTests : EngineTest
 		ScreenScene scene = ScreenScene.Open();
 		Assert.True(ScreenScene.RunUntil(() => GlobalData.Mission.MyMissionInfoList.Count > 0 && NetworkData.Instance.ownCountry.Length > 0), "no answers");
 
-		Assert.True(scene.home.gameObject.active);
+		Assert.True(scene.Showing<GUI_Home>());
 		Assert.Equal("KR", NetworkData.Instance.ownCountry);
 		Assert.Equal(5, NetworkData.Instance.alert_cycle_time);
 		Assert.Equal(1, GlobalData.Instance.ReviewReward);
@@ -125,7 +117,7 @@ public class ScreenTests : EngineTest
 		try
 		{
 			ScreenScene scene = ScreenScene.Open();
-			ScreenScene.RunUntil(() => scene.home.gameObject.active && GlobalData.Instance.g_LastGUI == GlobalEnum.GUIType.Home);
+			ScreenScene.RunUntil(() => scene.Showing<GUI_Home>() && GlobalData.Instance.g_LastGUI == GlobalEnum.GUIType.Home);
 
 			// The account panel opens as MyAccountContents opens it; its button starts the sign-up.
 			MyAccountProfile profile = scene.profile;
