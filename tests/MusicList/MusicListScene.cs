@@ -260,7 +260,7 @@ public class MusicListScene
 	/// <summary>
 	/// ContentsControl with the main and sub menus (their button prefabs) and back button.
 	/// </summary>
-	static ContentsControl Control()
+	public static ContentsControl Control()
 	{
 		var control = Add<ContentsControl>("ContentsControl");
 		Transform c = control.transform;

@@ -140,24 +140,33 @@ public class GuiTestSceneTests : EngineTest
 	}
 
 	/// <summary>
+	/// Each landscape/portrait control array (m_LP_...) of a popup holds one control for each
+	/// layout, under the layout's object.
+	/// </summary>
+	internal static void LandscapeAndPortrait(Component popup, GameObject landscape, GameObject portrait)
+	{
+		foreach (FieldInfo f in popup.GetType().GetFields().Where(f => f.Name.StartsWith("m_LP_")))
+		{
+			Type type = f.FieldType.GetElementType();
+			Array controls = Array.CreateInstance(type, 2);
+			controls.SetValue(Add(type, f.Name, landscape.transform), 0);
+			controls.SetValue(Add(type, f.Name, portrait.transform), 1);
+			f.SetValue(popup, controls);
+		}
+	}
+
+	/// <summary>
 	/// The chip popup prefab: each of its landscape/portrait control arrays holds one control for
 	/// each layout; no default chips, so its lists stay empty.
 	/// </summary>
-	static GameObject ChipPrefab()
+	internal static PopupChip ChipPrefab()
 	{
 		var chip = Add<PopupChip>("PopupChip", null);
 		chip.m_objLandscape = Node("landscape", chip.transform);
 		chip.m_objPortrait = Node("portrait", chip.transform);
 		chip.m_objPool = Node("pool", chip.transform);
-		foreach (FieldInfo f in typeof(PopupChip).GetFields().Where(f => f.Name.StartsWith("m_LP_")))
-		{
-			Type type = f.FieldType.GetElementType();
-			Array controls = Array.CreateInstance(type, 2);
-			controls.SetValue(Add(type, f.Name, chip.m_objLandscape.transform), 0);
-			controls.SetValue(Add(type, f.Name, chip.m_objPortrait.transform), 1);
-			f.SetValue(chip, controls);
-		}
-		return chip.gameObject;
+		LandscapeAndPortrait(chip, chip.m_objLandscape, chip.m_objPortrait);
+		return chip;
 	}
 
 	[Fact]
@@ -173,7 +182,7 @@ public class GuiTestSceneTests : EngineTest
 		GlobalData.Instance.ChipPatternSelected = GlobalEnum.CHIP.None;
 		Singleton<NetworkData>.Instance.GEM = 35;
 		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/PopupBackground"] = BackgroundPrefab();
-		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/PopupChip"] = ChipPrefab();
+		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/PopupChip"] = ChipPrefab().gameObject;
 
 		var control = Node("PopupControl").AddComponent<PopupControl>();
 		control.m_PopupBackgroundPrefabName = "PopupBackground";

@@ -1,8 +1,11 @@
 // The main GUI scene as the project's scene and prefabs held it (they are not written): GUI_Main
-// with its input block, splash, navigator, background and popup control; the title and home
-// screens' prefabs; the popups the title and account flows open (alert, display mode, sign-up,
-// e-mail, sign-up check, login choice, login, ID and password search); the start scene's application object and the keyboard's callback receiver. The
-// server stand-in is the one the tests share (TestServer).
+// with its input block, splash, navigator, background, popup control and inventory tile pool; the
+// prefabs of the title, home and contents screens (the contents control with My Info and the
+// options); the popups the title and account flows open (alert, display mode, sign-up, e-mail,
+// sign-up check, login choice, login, ID and password search), the speed and chip popups, the
+// title's and chip popup's tutorials and the back key's exit popup; the start scene's application
+// object and the keyboard's and system's callback receivers. The server stand-in is the one the
+// tests share (TestServer).
 using System;
 using System.IO;
 using System.Reflection;
@@ -87,6 +90,18 @@ public class ScreenScene
 	}
 
 	/// <summary>
+	/// Logs in (as LogIn does) and opens the scene on home, as a return to home does.
+	/// </summary>
+	public static ScreenScene OpenHome(string id = null, string password = null, string email = null)
+	{
+		LogIn(id, password, email);
+		GlobalData.Instance.g_LastGUI = GlobalEnum.GUIType.Home;
+		ScreenScene scene = Open();
+		Assert.True(RunUntil(() => scene.Showing<GUI_Home>()), "no home");
+		return scene;
+	}
+
+	/// <summary>
 	/// A member made by an e-mail sign-up; the title's saved login is then that ID with the
 	/// password given.
 	/// </summary>
@@ -125,6 +140,15 @@ public class ScreenScene
 		Thread.Sleep(1);
 	}
 
+	/// <summary>
+	/// Frames for what is under way to end (a slide takes 0.3 s, 18 frames).
+	/// </summary>
+	public static void Run(int frames)
+	{
+		for (int i = 0; i < frames; ++i)
+			Frame();
+	}
+
 	public static bool RunUntil(Func<bool> condition, int maxFrames = 3000)
 	{
 		for (int i = 0; i < maxFrames && !condition(); ++i)
@@ -135,6 +159,22 @@ public class ScreenScene
 	public static void Tap(AutoSpriteControlBase control)
 	{
 		control.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP });
+	}
+
+	/// <summary>
+	/// Taps a menu button of the contents screen (main or sub menu) and lets its tap effect and
+	/// the slides it starts end.
+	/// </summary>
+	public static void Menu(GlobalEnum.MainMenus menu)
+	{
+		Tap(UnityEngine.Object.FindObjectOfType<GUI_MainMenu>().GetButton(menu).GetComponent<UIStateToggleBtn>());
+		Run(40);
+	}
+
+	public static void Menu(GlobalEnum.SubMenus menu)
+	{
+		Tap(Array.Find(UnityEngine.Object.FindObjectsOfType<SubMenuButton>(), b => b.m_Menu == menu).GetComponent<UIStateToggleBtn>());
+		Run(40);
 	}
 
 	/// <summary>
@@ -253,15 +293,19 @@ public class ScreenScene
 		var background = Add<PopupBackground>("PopupBackground", null);
 		Transform b = background.transform;
 		background.m_PopupBlock = Add<SimpleSprite>("block", b).gameObject;
-		var frame = Add<PopupBackgroundBase>("popup", b);
-		frame.gameObject.AddComponent<SimpleSprite>();
-		Effect(frame.gameObject);
-		frame.m_landTitleImg = frame.m_portTitleImg = Add<PackedSprite>("titleImage", frame.transform);
-		frame.m_landTitleBar = frame.m_portTitleBar = Node("titleBar", frame.transform);
-		frame.m_landCloseBtn = frame.m_portCloseBtn = Add<UIButton>("close", frame.transform);
-		background.m_Popup = frame.gameObject;
-		background.m_Popup_small = Add<SimpleSprite>("small", b).gameObject;
-		background.m_Popup_chip = Add<SimpleSprite>("chip", b).gameObject;
+		GameObject Frame(string name)
+		{
+			var frame = Add<PopupBackgroundBase>(name, b);
+			frame.gameObject.AddComponent<SimpleSprite>();
+			Effect(frame.gameObject);
+			frame.m_landTitleImg = frame.m_portTitleImg = Add<PackedSprite>("titleImage", frame.transform);
+			frame.m_landTitleBar = frame.m_portTitleBar = Node("titleBar", frame.transform);
+			frame.m_landCloseBtn = frame.m_portCloseBtn = Add<UIButton>("close", frame.transform);
+			return frame.gameObject;
+		}
+		background.m_Popup = Frame("popup");
+		background.m_Popup_small = Frame("small");
+		background.m_Popup_chip = Frame("chip");
 		background.m_Popup_purchase_music = Add<SimpleSprite>("purchaseMusic", b).gameObject;
 		background.m_Popup_purchase_alert = Add<SimpleSprite>("purchaseAlert", b).gameObject;
 		Prefab("PopupBackground", background);
@@ -343,8 +387,24 @@ public class ScreenScene
 		findPassword.m_text_Password = Text("passwordText", f);
 		Prefab("FindPassword", findPassword);
 
+		var speed = Add<PopupSpeedSetting>("SpeedSetting", null);
+		Controls(speed);
+		Prefab("SpeedSetting", speed);
+
+		// The chip popup and the chip tutorial it makes over itself while the tutorial is not done.
+		PopupChip chip = GuiTestSceneTests.ChipPrefab();
+		chip.m_strTutorialChipEnPrefab = chip.m_strTutorialChipKrPrefab = "Tutorial_Chip";
+		Prefab("PopupChip", chip);
+		var chipTutorial = Add<GUI_Tutorial_Chip>("Tutorial_Chip", null);
+		chipTutorial.m_objLand = Node("landscape", chipTutorial.transform);
+		chipTutorial.m_objPort = Node("portrait", chipTutorial.transform);
+		GuiTestSceneTests.LandscapeAndPortrait(chipTutorial, chipTutorial.m_objLand, chipTutorial.m_objPort);
+		UnityEngine.Resources.Prefabs["_Prefabs/Tutorial_Chip"] = Host.MakePrefab(chipTutorial.gameObject);
+
 		return new[]
 		{
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.SpeedSetting, ContentPrefabName = "SpeedSetting" },
+			new PopupControl.PopupContents { Kind = PopupControl.Kind.Chip, ContentPrefabName = "PopupChip", useCloseButton = true },
 			new PopupControl.PopupContents { Kind = PopupControl.Kind.SelectLoginMethod, ContentPrefabName = "SelectLoginMethod" },
 			new PopupControl.PopupContents { Kind = PopupControl.Kind.Login, ContentPrefabName = "Login" },
 			new PopupControl.PopupContents { Kind = PopupControl.Kind.FindUserImpormation, ContentPrefabName = "FindUserImpormation" },
@@ -370,7 +430,127 @@ public class ScreenScene
 		title.NoticeContent1 = Node("content1", title.Notice.transform);
 		title.NoticeContent2 = Node("content2", title.Notice.transform);
 		title.LoadingIndicator = Add<PackedSprite>("loading", t);
+		title.m_strTutorialPrefab = "Tutorial_Title";
 		return title;
+	}
+
+	/// <summary>
+	/// The tutorial the title shows on a first start: a picture and a button for each orientation,
+	/// in English (0) and Korean (1).
+	/// </summary>
+	static GUI_Tutorial_Title TitleTutorial()
+	{
+		var tutorial = Add<GUI_Tutorial_Title>("Tutorial_Title", null);
+		tutorial.m_Object = new GameObject[2];
+		tutorial.m_btnLandscape = new UIButton[2];
+		tutorial.m_btnPortrait = new UIButton[2];
+		for (int i = 0; i < 2; ++i)
+		{
+			tutorial.m_Object[i] = Node("language" + i, tutorial.transform);
+			tutorial.m_btnLandscape[i] = Add<UIButton>("landscape", tutorial.m_Object[i].transform);
+			tutorial.m_btnPortrait[i] = Add<UIButton>("portrait", tutorial.m_Object[i].transform);
+		}
+		return tutorial;
+	}
+
+	/// <summary>
+	/// Gives each public control field of a panel that the scene left empty a control of its own
+	/// (an array stays empty); the radio buttons whose names begin with one of the prefixes given
+	/// sit together, a group for each prefix.
+	/// </summary>
+	static void Controls(Component panel, params string[] radioGroups)
+	{
+		Type[] kinds = { typeof(UIButton), typeof(UIRadioBtn), typeof(UIStateToggleBtn), typeof(PackedSprite), typeof(SimpleSprite) };
+		foreach (FieldInfo f in panel.GetType().GetFields())
+		{
+			Type type = f.FieldType;
+			if (f.GetValue(panel) != null)
+				continue;
+			if (type.IsArray)
+				f.SetValue(panel, Array.CreateInstance(type.GetElementType(), 0));
+			else if (type == typeof(GameObject))
+				f.SetValue(panel, Node(f.Name, panel.transform));
+			else if (type == typeof(FT_Text))
+				f.SetValue(panel, Text(f.Name, panel.transform));
+			else if (Array.IndexOf(kinds, type) >= 0)
+			{
+				int group = Array.FindIndex(radioGroups, g => f.Name.StartsWith(g)) + 1;
+				Transform parent = group == 0 ? panel.transform : panel.transform.Find(radioGroups[group - 1]) ?? Node(radioGroups[group - 1], panel.transform).transform;
+				Component control = Node(f.Name, parent).AddComponent(type);
+				if (control is UIRadioBtn radio)
+					radio.radioGroup = group;
+				f.SetValue(panel, control);
+			}
+		}
+	}
+
+	/// <summary>
+	/// A contents screen's panel of the kind (its slide played by its EZAnimate).
+	/// </summary>
+	static T MenuContents<T>(GlobalEnum.ContentsSub kind, Transform parent) where T : MenuContentsBase
+	{
+		GameObject go = Node(kind + "Contents", parent);
+		go.AddComponent<EZAnimate>();
+		var contents = go.AddComponent<T>();
+		contents.m_Contents = kind;
+		return contents;
+	}
+
+	/// <summary>
+	/// My Info as the contents screen holds it: the account (profile, grade, SNS tabs), the
+	/// inventory (its song list and ticket page) and the weekly recipe.
+	/// </summary>
+	static MyInfoContents MyInfo(Transform parent)
+	{
+		var info = MenuContents<MyInfoContents>(GlobalEnum.ContentsSub.MyInfo, parent);
+		GameObject go = info.gameObject;
+		var account = info.m_Account = Add<MyAccountContents>("Account", go.transform);
+		account.m_MyAccountProfile = Profile(account.transform);
+		Controls(account.m_MyAccountState = Add<MyAccountState>("State", account.transform));
+		Controls(account.m_MyAccountSNS = Add<MyAccountSNS>("SNS", account.transform));
+		Controls(account);
+		var inventory = info.m_Inventory = Add<MyInventory>("Inventory", go.transform);
+		GameObject list = Node("musicList", inventory.transform);
+		list.AddComponent<UISlideList>().viewableArea = new Vector2(400f, 400f);
+		Controls(inventory.m_MusicListForPurchase = list.AddComponent<InventoryMusicList>());
+		Controls(inventory);
+		info.m_WeeklyRecipe = Add<WeeklyRecipe>("WeeklyRecipe", go.transform);
+		return info;
+	}
+
+	/// <summary>
+	/// The options as the contents screen holds them: the setup, optimize (preset, play and UI
+	/// pages) and about pages.
+	/// </summary>
+	static OptionContents Option(Transform parent)
+	{
+		var option = MenuContents<OptionContents>(GlobalEnum.ContentsSub.Option, parent);
+		GameObject go = option.gameObject;
+		Controls(option.m_SetupContents = Add<SetupContents>("Setup", go.transform), "m_btnDisplay", "m_btnMotion");
+		OptimizeContents optimize = option.m_OptimizeContents = Add<OptimizeContents>("Optimize", go.transform);
+		Controls(optimize.m_OptimizeUI = Add<OptimizeUI>("UI", optimize.transform), "m_btnAnimation", "m_btnMusiclist");
+		Controls(optimize, "m_btnEffect", "m_btnImage", "m_btnVibration", "m_btnSFX");
+		Controls(option.m_AboutContents = Add<AboutContents>("About", go.transform));
+		return option;
+	}
+
+	/// <summary>
+	/// The contents screen: the contents control (its menus shown with the screen) with My Info and
+	/// the options.
+	/// </summary>
+	static GUI_MainContents MainContents()
+	{
+		var screen = Add<GUI_MainContents>("MainContents", null);
+		ContentsControl control = screen.m_ContentsControl = MusicListScene.Control();
+		control.transform.parent = screen.transform;
+		control.m_MenuContents.Add(MyInfo(control.transform));
+		control.m_MenuContents.Add(Option(control.transform));
+		screen.m_GUIObjects = new[]
+		{
+			new GUIBehaviour.GUIObjectData { GameObj = control.m_MainMenu.gameObject },
+			new GUIBehaviour.GUIObjectData { GameObj = control.m_SubMenu.gameObject },
+		};
+		return screen;
 	}
 
 	static ImageLoader Image(string name, Transform parent)
@@ -454,6 +634,34 @@ public class ScreenScene
 		return profile;
 	}
 
+	/// <summary>
+	/// The exit popup the back key opens: its panel (input block, quit and stay buttons, which
+	/// name their handlers) comes on as the popup is shown.
+	/// </summary>
+	static GUI_Exit Exit()
+	{
+		var exit = Add<GUI_Exit>("GUI_Exit", null);
+		GameObject panel = Node("panel", exit.transform);
+		exit.blockInput = Node("block", panel.transform);
+		foreach (string handler in new[] { "OnClickedOk", "OnClickedCancel" })
+		{
+			var button = Add<UIButton>(handler, panel.transform);
+			button.scriptWithMethodToInvoke = exit;
+			button.methodToInvoke = handler;
+		}
+		exit.m_GUIObjects = new[] { new GUIBehaviour.GUIObjectData { GameObj = panel } };
+		return exit;
+	}
+
+	/// <summary>
+	/// The phone's back key, as the phone reports it (a message to the system plug-in's object).
+	/// </summary>
+	public static void BackKey()
+	{
+		GameObject.Find("PBNSystemResult").SendMessage("TriggerDeviceKeyPressed", "KEYCODE_BACK");
+		Frame();
+	}
+
 	static void Activate(Transform t, params Transform[] skip)
 	{
 		if (Array.IndexOf(skip, t) >= 0)
@@ -491,6 +699,8 @@ public class ScreenScene
 		Add<MaterialManager>("MaterialManager", null).gameObject.active = true;
 		var audio = Add<PB_Audio>("PB_Audio", null);
 		var keyboard = Add<PBN_Keyboard>("PBNKeyboardResult", null);
+		var system = Add<PBN_System>("PBNSystemResult", null);
+		UnityEngine.Resources.Prefabs["_Prefabs/_Android/GUI_Exit"] = Exit().gameObject;
 
 		scene.main = Add<GUI_Main>("GUI_Main", null);
 		GUI_Main main = scene.main;
@@ -529,6 +739,16 @@ public class ScreenScene
 		background.m_BackgroundAnimationObject = Node("animation", background.transform);
 		main.m_BackgroundScript = background;
 
+		// The pool of the inventory's song tiles and its tile prefab.
+		var tile = Add<UIButton>("InventoryTile", null);
+		var owned = tile.gameObject.AddComponent<CollectionSingleAlbum>();
+		owned.m_ImageLoader = Image("image", tile.transform);
+		owned.m_TitleText = Text("title", tile.transform);
+		owned.m_UsableText = Text("count", tile.transform);
+		UnityEngine.Resources.Prefabs["_Prefabs/InventoryTile"] = tile.gameObject;
+		main.m_InventoryMusicListPool = Add<InventoryMusicListPool>("InventoryPool", m);
+		main.m_InventoryMusicListPool.m_MusicPrefabName = "InventoryTile";
+
 		main.m_PopupControl = Add<PopupControl>("Popups", m);
 		main.m_PopupControl.m_PopupBackgroundPrefabName = "PopupBackground";
 		main.m_PopupControl.m_PopupContents = PopupPrefabs();
@@ -540,11 +760,16 @@ public class ScreenScene
 		main.m_GUIObjects.Add(Home(m).gameObject);
 		UnityEngine.Resources.Prefabs["_Prefabs/MainMenu/Title"] = Title(null).gameObject;
 		UnityEngine.Resources.Prefabs["_Prefabs/MainMenu/Home"] = Home(null).gameObject;
+		UnityEngine.Resources.Prefabs["_Prefabs/MainMenu/MainContents"] = Host.MakePrefab(MainContents().gameObject);
+		UnityEngine.Resources.Prefabs["_Prefabs/Tutorial_Title"] = Host.MakePrefab(TitleTutorial().gameObject);
+		Controls(Add<TouchTip>("TouchTip", m));
 		scene.profile = Profile(m);
 
-		foreach (Component c in new Component[] { audio, keyboard })
+		foreach (Component c in new Component[] { audio, keyboard, system })
 			c.gameObject.active = true;
-		Activate(m, main.m_MusicLoading.transform, main.m_homeNotice.transform, scene.profile.transform);
+		// The screens come on when GUI_Main shows them.
+		Activate(m, main.m_MusicLoading.transform, main.m_homeNotice.transform, scene.profile.transform,
+			main.m_GUIObjects[0].transform, main.m_GUIObjects[1].transform);
 		return scene;
 	}
 }

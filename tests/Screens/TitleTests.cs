@@ -101,10 +101,7 @@ public partial class ScreenTests
 	[Fact]
 	public void LogOutGoesBackToTheLoginChoiceWhoseGuestButtonLogsInAgain()
 	{
-		ScreenScene.LogIn();
-		GlobalData.Instance.g_LastGUI = GlobalEnum.GUIType.Home;
-		ScreenScene scene = ScreenScene.Open();
-		Assert.True(ScreenScene.RunUntil(() => scene.Showing<GUI_Home>()), "no home");
+		ScreenScene scene = ScreenScene.OpenHome();
 
 		ScreenScene.Press(Profile(scene).m_Logout);
 		PopupSelectLoginMethod choice = ScreenScene.Wait<PopupSelectLoginMethod>();

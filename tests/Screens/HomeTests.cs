@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using BRIVONOR;
+using ServerStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The home screen: the login notices and the back key's exit popup.
+/// </summary>
+public partial class ScreenTests
+{
+	[Fact]
+	public void EachLoginNoticeShowsOnceOverTheNextLoginsAndAnEndedOneNever()
+	{
+		StandInServer server = TestServer.Get();
+		List<LoginNotifycation> notices = server.catalogue.notices;
+		var kept = new List<LoginNotifycation>(notices);
+		lock (server)
+		{
+			notices.Add(new LoginNotifycation { idx = 7, view_string = "Server check at 4:00", end_notify = DateTime.Now.AddDays(1) });
+			notices.Add(new LoginNotifycation { idx = 8, view_string = "Old event", end_notify = DateTime.Now.AddDays(-1) });
+		}
+		try
+		{
+			// The guest exists already (a new account's first home shows its first-login reward).
+			ScreenScene.LogIn();
+			ScreenScene.Server();
+			ScreenScene scene = ScreenScene.Open();
+			var shown = new List<string>();
+			for (int login = 0; login < 3; ++login)
+			{
+				Assert.True(ScreenScene.RunUntil(() => scene.Showing<GUI_Home>() && Network.Instance.get_GameServer.Connected), "no home");
+				ScreenScene.Frame();
+				PopupAlert alert = ScreenScene.Shown<PopupAlert>();
+				if (alert != null)
+				{
+					shown.Add(alert.m_Text1.m_SettedText);
+					ScreenScene.Press(alert.UIButtonObjects[0]);
+				}
+				// Logged in again as after a disconnect: its alert's OK leads to the title.
+				Network.Instance.DisconnectTo(ServerType.GameServer);
+				scene.main.OnServerDisconnectOK(0, PopupControl.Kind.Alert);
+			}
+			Assert.Equal(new[] { "Welcome", "Server check at 4:00" }, shown);
+		}
+		finally
+		{
+			lock (server)
+			{
+				notices.Clear();
+				notices.AddRange(kept);
+			}
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyAsksToQuitWhereStayKeepsTheGameAndQuitEndsIt()
+	{
+		ScreenScene scene = ScreenScene.OpenHome();
+
+		ScreenScene.BackKey();
+		GUI_Exit exit = UnityEngine.Object.FindObjectOfType<GUI_Exit>();
+		UIButton[] buttons = exit.GetComponentsInChildren<UIButton>();
+		ScreenScene.Press(buttons[1]);
+		Assert.False(exit.gameObject.active);
+		Assert.False(Host.QuitRequested);
+		Assert.True(scene.Showing<GUI_Home>());
+
+		ScreenScene.BackKey();
+		Assert.True(exit.gameObject.active);
+		ScreenScene.Press(exit.GetComponentsInChildren<UIButton>()[0]);
+		Assert.True(Host.QuitRequested);
+	}
+}
