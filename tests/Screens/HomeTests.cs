@@ -61,15 +61,15 @@ public partial class ScreenTests
 
 		ScreenScene.BackKey();
 		GUI_Exit exit = UnityEngine.Object.FindObjectOfType<GUI_Exit>();
-		UIButton[] buttons = exit.GetComponentsInChildren<UIButton>();
-		ScreenScene.Press(buttons[1]);
+		UIButton[] quitAndStay = exit.GetComponentsInChildren<UIButton>();
+		ScreenScene.Press(quitAndStay[1]);
 		Assert.False(exit.gameObject.active);
 		Assert.False(Host.QuitRequested);
 		Assert.True(scene.Showing<GUI_Home>());
 
 		ScreenScene.BackKey();
 		Assert.True(exit.gameObject.active);
-		ScreenScene.Press(exit.GetComponentsInChildren<UIButton>()[0]);
+		ScreenScene.Press(quitAndStay[0]);
 		Assert.True(Host.QuitRequested);
 	}
 }

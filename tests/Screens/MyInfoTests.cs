@@ -1,6 +1,5 @@
 using System;
 using ServerStandIn;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -23,12 +22,9 @@ public partial class ScreenTests
 			player.ticketExpiredAt = DateTime.Now.AddDays(2).AddHours(3).AddMinutes(10).AddSeconds(30);
 		}
 
-		scene.home.SendMessage("OnHomeButtonSelect", GlobalEnum.HomeSub.MyInfo);
-		MyInfoContents info = null;
-		Assert.True(ScreenScene.RunUntil(() => (info = UnityEngine.Object.FindObjectOfType<MyInfoContents>()) != null
-			&& info.m_Account.m_MyAccountProfile.m_NicknameText.m_SettedText == "Night Owl"), "no profile");
-		ScreenScene.Run(40);
+		MyInfoContents info = scene.FromHome<MyInfoContents>(GlobalEnum.HomeSub.MyInfo);
 		MyAccountProfile profile = info.m_Account.m_MyAccountProfile;
+		Assert.True(ScreenScene.RunUntil(() => profile.m_NicknameText.m_SettedText == "Night Owl"), "not refreshed");
 		Assert.Equal("Level 3", profile.m_ClassText.m_SettedText);
 		Assert.Equal("myinfo1@mail.test", profile.m_EmailText.m_SettedText);
 

@@ -1,5 +1,3 @@
-using System;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -16,10 +14,7 @@ public partial class ScreenTests
 		global.OptionOptimize = GlobalEnum.OPTIMIZE.HIGH_QUALITY;
 		ScreenScene scene = ScreenScene.OpenHome();
 
-		scene.home.SendMessage("OnHomeButtonSelect", GlobalEnum.HomeSub.Option);
-		OptionContents option = null;
-		Assert.True(ScreenScene.RunUntil(() => (option = UnityEngine.Object.FindObjectOfType<OptionContents>()) != null), "no options");
-		ScreenScene.Run(40);
+		OptionContents option = scene.FromHome<OptionContents>(GlobalEnum.HomeSub.Option);
 		ScreenScene.Press(option.m_SetupContents.m_btnMotionHigh);
 
 		// The balance preset, then a switch of the play page by hand (the preset is then custom).

@@ -102,6 +102,18 @@ public class ScreenScene
 	}
 
 	/// <summary>
+	/// Chooses a home menu (the call home's buttons make) and gives the contents panel it opens,
+	/// once the panel has slid in.
+	/// </summary>
+	public T FromHome<T>(GlobalEnum.HomeSub menu) where T : MenuContentsBase
+	{
+		home.SendMessage("OnHomeButtonSelect", menu);
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null), "no " + typeof(T).Name);
+		Run(40);
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>
 	/// A member made by an e-mail sign-up; the title's saved login is then that ID with the
 	/// password given.
 	/// </summary>
