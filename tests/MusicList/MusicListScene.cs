@@ -333,7 +333,7 @@ public class MusicListScene
 	/// <summary>
 	/// ContentsControl with the main and sub menus (their button prefabs) and back button.
 	/// </summary>
-	static ContentsControl Control(Transform parent)
+	public static ContentsControl Control(Transform parent)
 	{
 		var control = Add<ContentsControl>("ContentsControl", parent);
 		Transform c = control.transform;

@@ -218,7 +218,7 @@ public class ChipTests : EngineTest
 		GuiTestSceneTests.Camera();
 		new GameObject("MaterialManager").AddComponent<MaterialManager>();
 		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/PopupBackground"] = GuiTestSceneTests.BackgroundPrefab();
-		PopupChip chip = GuiTestSceneTests.ChipPrefab().GetComponent<PopupChip>();
+		PopupChip chip = GuiTestSceneTests.ChipPrefab();
 		chip.m_aDefaultActiveID = new[] { GlobalEnum.CHIP.MissCare, GlobalEnum.CHIP.LifeRecovery };
 		chip.m_aDefaultPassiveID = new[] { GlobalEnum.CHIP.Medicine, GlobalEnum.CHIP.JamTime };
 		chip.m_aDefaultPatternID = new[] { GlobalEnum.CHIP.Mirror };
