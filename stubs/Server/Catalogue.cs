@@ -9,7 +9,7 @@ namespace ServerStandIn
 {
     public class Song
     {
-        public int idx, albumIdx, artistIdx, playCost, gemCost, cashCost, bpm;
+        public int idx, albumIdx, artistIdx, playCost, gemCost, bpm;
         public string title, artist, asset, key;
         public byte level, purchaseType;
         public eMusicType type;
@@ -24,9 +24,13 @@ namespace ServerStandIn
         public List<Song> songs = new List<Song>();
     }
 
+    /// <summary>
+    /// A shop pack as its exchange for cash takes it: the pack number the store sends, the cash
+    /// price and what it gives (coins, gems, or a pass's days).
+    /// </summary>
     public class CashPack
     {
-        public string kind;
+        public ShopCashItemType kind;
         public int id, cash, amount;
     }
 
@@ -58,6 +62,7 @@ namespace ServerStandIn
         public string GameVersion = "";
         public string VerifyString = "";
         public string GameHost = "127.0.0.1";
+        public bool webPurchase;
         public long newCash, newGem, newCoin;
         public byte maxCoin, newLevel = 1;
         public int rechargeTime;
@@ -80,6 +85,7 @@ namespace ServerStandIn
             c.VerifyString = root.GetAttribute("VerifyString");
             if (root.GetAttribute("GameHost") != "")
                 c.GameHost = root.GetAttribute("GameHost");
+            c.webPurchase = root.GetAttribute("WebPurchase") == "true";
 
             XmlElement np = (XmlElement)root.SelectSingleNode("NewPlayer");
             c.newCash = Int(np, "cash"); c.newGem = Int(np, "gem"); c.newCoin = Int(np, "coin");
@@ -99,7 +105,7 @@ namespace ServerStandIn
                 {
                     Song song = new Song();
                     song.idx = Int(m, "idx"); song.albumIdx = album.idx; song.artistIdx = Int(m, "artistIdx");
-                    song.playCost = Int(m, "playCost"); song.gemCost = Int(m, "gemCost"); song.cashCost = Int(m, "cashCost");
+                    song.playCost = Int(m, "playCost"); song.gemCost = Int(m, "gemCost");
                     song.title = m.GetAttribute("title"); song.artist = m.GetAttribute("artist");
                     song.asset = m.GetAttribute("asset"); song.key = m.GetAttribute("key");
                     song.level = (byte)Int(m, "level"); song.purchaseType = (byte)Int(m, "purchaseType");
@@ -120,6 +126,10 @@ namespace ServerStandIn
                 item.price = float.Parse(e.GetAttribute("price"), CultureInfo.InvariantCulture);
                 item.data = Int(e, "data");
                 c.shopCashItems.Add(item);
+                CashPack pack = new CashPack();
+                pack.kind = item.type; pack.id = Int(e, "pack"); pack.cash = (int)item.price;
+                pack.amount = (item.type == ShopCashItemType.Ticket) ? Int(e, "days") : item.data;
+                c.cashPacks.Add(pack);
             }
             foreach (XmlElement e in root.SelectNodes("ShopGameMoney"))
             {
@@ -133,12 +143,6 @@ namespace ServerStandIn
                 foreach (string s in e.GetAttribute("property").Split(','))
                     item.property.Add(int.Parse(s.Trim()));
                 c.shopGameMoney.Add(item);
-            }
-            foreach (XmlElement e in root.SelectNodes("CashPack"))
-            {
-                CashPack pack = new CashPack();
-                pack.kind = e.GetAttribute("kind"); pack.id = Int(e, "id"); pack.cash = Int(e, "cash"); pack.amount = Int(e, "amount");
-                c.cashPacks.Add(pack);
             }
             foreach (XmlElement e in root.SelectNodes("Promotion"))
             {
@@ -186,7 +190,7 @@ namespace ServerStandIn
             return list;
         }
 
-        public CashPack FindPack(string kind, int id)
+        public CashPack FindPack(ShopCashItemType kind, int id)
         {
             return cashPacks.Find(p => p.kind == kind && p.id == id);
         }

@@ -78,18 +78,19 @@ namespace ServerStandIn
         #region helpers
 
         /// <summary>
-        /// Coins come back one per recharge time, up to the catalogue's max.
+        /// Coins come back one per recharge time, up to the catalogue's max. coinRechargeAt is the
+        /// last recharge, as the client's CoinRechargeTimer counts from it; while full it follows now.
         /// </summary>
         void Recharge(Player p)
         {
             DateTime now = DateTime.Now;
-            while (p.coin < catalogue.maxCoin && now >= p.coinRechargeAt)
+            while (p.coin < catalogue.maxCoin && now >= p.coinRechargeAt.AddSeconds(catalogue.rechargeTime))
             {
                 p.coin++;
                 p.coinRechargeAt = p.coinRechargeAt.AddSeconds(catalogue.rechargeTime);
             }
-            if (p.coin >= catalogue.maxCoin && p.coinRechargeAt < now)
-                p.coinRechargeAt = now.AddSeconds(catalogue.rechargeTime);
+            if (p.coin >= catalogue.maxCoin)
+                p.coinRechargeAt = now;
         }
 
         static string BestKey(long musicIdx, byte keyLevel)
@@ -195,7 +196,7 @@ namespace ServerStandIn
             info.album_asset_idx = album.asset;
             info.purchase_type = s.purchaseType;
             info.purchase_cash_cost = s.playCost;
-            info.origin_purchase_cost = s.cashCost;
+            info.origin_purchase_cost = s.gemCost;
             info.play_gem_cost = s.gemCost;
             info.created_at = album.release;
             info.music_key = s.key;
@@ -221,7 +222,7 @@ namespace ServerStandIn
             item.title = s.title;
             item.purchase_type = s.purchaseType;
             item.purchase_gem_cost = s.gemCost;
-            item.purchase_origin_cost = s.cashCost;
+            item.purchase_origin_cost = s.gemCost;
             item.album_asset_idx = catalogue.FindAlbum(s.albumIdx).asset;
             item.is_new = s.isNew;
             item.is_hot = s.isHot;
@@ -526,8 +527,13 @@ namespace ServerStandIn
                 page = (byte)(Math.Max(0, at) / PageSize + 1);
             }
 
+            // A descending title or artist page goes out in ascending order: the list places such a
+            // page last-to-first itself (the difficulty sort is always placed as it comes).
+            List<Song> onPage = Page(songs, page);
+            if (!packet.is_asc && (type == SORT_MUSIC_LIST_TYPE.TITLE || type == SORT_MUSIC_LIST_TYPE.ARTIST))
+                onPage.Reverse();
             G2C_RequestMusicListbySortAck ack = new G2C_RequestMusicListbySortAck();
-            ack.musicList = MusicInfos(p, Page(songs, page), packet.key_level_type);
+            ack.musicList = MusicInfos(p, onPage, packet.key_level_type);
             ack.current_page = page;
             ack.max_page = MaxPage(songs.Count);
             s.Send(ack);
@@ -596,7 +602,7 @@ namespace ServerStandIn
                 ack.grade = Grade(ack.best_score);
                 ack.purchase_type = song.purchaseType;
                 ack.purchase_gem_cost = song.gemCost;
-                ack.purchase_origin_cost = song.cashCost;
+                ack.purchase_origin_cost = song.gemCost;
                 if (ack.best_score > 0)
                 {
                     _GetRankInfo rank = new _GetRankInfo();
@@ -631,7 +637,7 @@ namespace ServerStandIn
                 ack.top_ranker_level = p.level;
                 ack.purchase_type = song.purchaseType;
                 ack.purchase_gem_cost = song.gemCost;
-                ack.origin_purchase_cost = song.cashCost;
+                ack.origin_purchase_cost = song.gemCost;
             }
             s.Send(ack);
         }
@@ -685,8 +691,6 @@ namespace ServerStandIn
                 ack.return_code = ShortOfGem;
             else
             {
-                if (p.coin >= catalogue.maxCoin && coinCost > 0)
-                    p.coinRechargeAt = DateTime.Now.AddSeconds(catalogue.rechargeTime);
                 p.coin -= coinCost;
                 p.gem -= gemCost;
                 ack.music_bpm = (short)song.bpm;
@@ -723,7 +727,7 @@ namespace ServerStandIn
             {
                 ack.purchase_type = song.purchaseType;
                 ack.purchase_gem_cost = song.gemCost;
-                ack.purchase_origin_cost = song.cashCost;
+                ack.purchase_origin_cost = song.gemCost;
             }
 
             if (!packet.isDemo && song != null)
@@ -834,13 +838,14 @@ namespace ServerStandIn
             G2C_GameConfigSettings ack = new G2C_GameConfigSettings();
             ack.isUseLifeGauge = true;
             ack.ownCountry = "KR";
+            ack.isWebPurchase = catalogue.webPurchase;
             ack.review_interval = 5;
             ack.review_reward = 1;
             s.Send(ack);
         }
 
         // Takes the pack's cash price when the player has it: the return code, 0 when paid.
-        int PayCash(Player p, string kind, int id, out CashPack pack)
+        int PayCash(Player p, ShopCashItemType kind, int id, out CashPack pack)
         {
             pack = catalogue.FindPack(kind, id);
             if (pack == null) return Refused;
@@ -854,7 +859,7 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_BuyCashToCoinAck ack = new G2C_BuyCashToCoinAck();
             CashPack pack;
-            ack.return_code = PayCash(p, "Coin", (int)packet.coinType, out pack);
+            ack.return_code = PayCash(p, ShopCashItemType.Coin, (int)packet.coinType, out pack);
             if (ack.return_code == 0) p.coin += pack.amount;
             ack.cash = p.cash;
             ack.coin = p.coin;
@@ -866,7 +871,7 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_BuyCashToGemAck ack = new G2C_BuyCashToGemAck();
             CashPack pack;
-            ack.return_code = PayCash(p, "Gem", (int)packet.gemType, out pack);
+            ack.return_code = PayCash(p, ShopCashItemType.Gem, (int)packet.gemType, out pack);
             if (ack.return_code == 0) p.gem += pack.amount;
             ack.cash = p.cash;
             ack.gem = p.gem;
@@ -878,7 +883,7 @@ namespace ServerStandIn
             Player p = s.player;
             G2C_BuyCashToItemAck ack = new G2C_BuyCashToItemAck();
             CashPack pack;
-            ack.return_code = PayCash(p, "Item", (int)packet.ticketType, out pack);
+            ack.return_code = PayCash(p, ShopCashItemType.Ticket, (int)packet.ticketType, out pack);
             if (ack.return_code == 0)
             {
                 // The ticket (days) runs on from now or from its current end.
@@ -898,7 +903,7 @@ namespace ServerStandIn
                 songs = songs.FindAll(x => x.purchaseType == packet.purchase_type);
             G2C_PurchaseListAck ack = new G2C_PurchaseListAck();
             ack.page = packet.page;
-            ack.purchase_list = Page(songs, packet.page - 1).ConvertAll(PurchaseItem);
+            ack.purchase_list = Page(songs, packet.page).ConvertAll(PurchaseItem);
             s.Send(ack);
         }
 
@@ -907,7 +912,7 @@ namespace ServerStandIn
             List<Song> songs = ForSale(s.player).FindAll(x => Matches(x, (byte)KEYWORD_MUSIC_LIST_TYPE.BY_MUSIC_TITLE, packet.keyword) || Matches(x, (byte)KEYWORD_MUSIC_LIST_TYPE.BY_ARTIST, packet.keyword));
             G2C_PurchaseListByKeywordAck ack = new G2C_PurchaseListByKeywordAck();
             ack.page = packet.page;
-            ack.purchase_list = Page(songs, packet.page - 1).ConvertAll(PurchaseItem);
+            ack.purchase_list = Page(songs, packet.page).ConvertAll(PurchaseItem);
             s.Send(ack);
         }
 
@@ -941,7 +946,7 @@ namespace ServerStandIn
             List<Song> songs = catalogue.AllSongs().FindAll(x => p.ownedSongs.Contains(x.idx));
             G2C_PurchaseInventoryAck ack = new G2C_PurchaseInventoryAck();
             ack.page = packet.page;
-            ack.list = Page(songs, packet.page - 1).ConvertAll(x =>
+            ack.list = Page(songs, packet.page).ConvertAll(x =>
             {
                 L_MusicList_Purchase_Inventory item = new L_MusicList_Purchase_Inventory();
                 item.album_idx = x.albumIdx;

@@ -264,7 +264,7 @@ namespace ServerStandIn
             player.exp = catalogue.LevelStartExp(player.level);
             player.ticketExpiredAt = DateTime.Now;
             player.freeTicketAt = DateTime.Now;
-            player.coinRechargeAt = DateTime.Now.AddSeconds(catalogue.rechargeTime);
+            player.coinRechargeAt = DateTime.Now;
             player.nickname = "Player" + player.userIndex;
             players.Add(player);
             return player;

@@ -81,4 +81,31 @@ public class PlugInTests : EngineTest
 		Assert.Equal(new[] { (SOLVETRA_Facebook.eFacebookResponse.Login, SOLVETRA_Facebook.eFacebookError.LoginFailed) }, responses);
 		Assert.False(SOLVETRA_Facebook_Helper.Instance.IsAuthorized());
 	}
+
+	[Fact]
+	public void FrescaAdNeverShowsAndItsCloseHandlerRunsOnce()
+	{
+		new GameObject("PBNADResult").AddComponent<PBN_AD>();
+		new GameObject("AD").AddComponent<AD>();
+		NetworkData data = NetworkData.Instance;
+		bool fresca = data.ADFresca, popcorn = data.ADPopcorn;
+		(data.ADFresca, data.ADPopcorn) = (true, false);
+		try
+		{
+			// The home's settings start the ads; the result's retry shows one and goes on when it closes.
+			AD.GetInstance().Init();
+			Host.RunFrames(3);
+			int closed = 0;
+			AD.OnCloseAdFresca = () => closed++;
+			PBN_AD_Helper.Instance.ShowAD(PBN_AD_Helper.eType.FrescaOnePopCPortrait);
+			Host.RunFrames(3);
+
+			Assert.Equal(1, closed);
+			Assert.Null(AD.OnCloseAdFresca);
+		}
+		finally
+		{
+			(data.ADFresca, data.ADPopcorn) = (fresca, popcorn);
+		}
+	}
 }

@@ -206,6 +206,7 @@ public class MusicListScene
 		UnityEngine.Resources.Prefabs["_Prefabs/MusicList/MyAlbum"] = album.gameObject;
 
 		PopupPrefabs();
+		DetailPrefabs();
 		main.gameObject.SetActiveRecursively(true);
 		main.enabled = false;
 		main.m_PopupControl.Load();
@@ -255,6 +256,15 @@ public class MusicListScene
 		alert.m_ButtonText2 = Text("buttonText2", t);
 		alert.UIButtonObjects = new[] { alert.m_Button1.GetComponent<UIButton>(), alert.m_Button2.GetComponent<UIButton>() };
 		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/Alert"] = alert.gameObject;
+	}
+
+	/// The song detail (its prefab under MusicList): a song for sale shows its purchase item.
+	static void DetailPrefabs()
+	{
+		var detail = ResultScene.Build<MusicDetail>("MusicDetail");
+		detail.DETAIL_PURCHASE = new[] { GlobalEnum.DetailInfoItems.Purchase };
+		ResultScene.Prefab("_Prefabs/MusicList/MusicDetail", detail);
+		ResultScene.Prefab("_Prefabs/MusicList/Purchase_DetailItem", ResultScene.Build<PurchaseDetailItem>("Purchase_DetailItem"));
 	}
 
 	/// <summary>
@@ -379,9 +389,10 @@ public class MusicListScene
 
 	/// <summary>
 	/// Builds the scene and opens the music list as GUI_MainContents does (the contents screen
-	/// inactive until its menus are in); runs until the first page's tiles are in.
+	/// inactive until its menus are in), on the promotion the home's banner hands on if one is
+	/// given; runs until the first page's tiles are in.
 	/// </summary>
-	public static MusicListScene Open()
+	public static MusicListScene Open(Func<L_Promotions> banner = null)
 	{
 		Screen.SetResolution(960, 640, true);
 		var scene = new MusicListScene();
@@ -393,7 +404,7 @@ public class MusicListScene
 		global.OptionDifficulty = GlobalEnum.DIFFICULTY.Easy;
 		global.MenuMainSelected = GlobalEnum.MainMenus.None;
 		global.MenuSubSelected = GlobalEnum.SubMenus.None;
-		global.m_promotionBanner = null;
+		global.m_promotionBanner = banner?.Invoke();
 		global.g_SavedMusicListState.Clear();
 		global.RefreshFilter();
 		global.g_ActiveContents = GlobalEnum.ContentsSub.MusicSelect;

@@ -1,5 +1,6 @@
 // The music list screen against the server stand-in's catalogue: list pages and their cache, the
-// keyword search, the song panel's demo mark, my albums (add, read back, duplicate, rename).
+// keyword search, the title sort both ways, a promotion's album, the song panel's demo mark, the
+// song detail's price, my albums (add, read back, duplicate, rename).
 using System.Linq;
 using ServerStandIn;
 using UnityEngine;
@@ -47,6 +48,59 @@ public class MusicListTests : EngineTest
 	}
 
 	[Fact]
+	public void TitleSortListsAToZAndTappedAgainZToA()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		GlobalData.Instance.g_SortDesc_Title = false;
+		try
+		{
+			scene.Select(GlobalEnum.MainMenus.MUSICLIST_Sort);
+			scene.Select(GlobalEnum.SubMenus.SORT_Title);
+			string[] titles = { "Blue Line", "Lanterns", "Morning Run" };
+			Assert.True(MusicListScene.RunUntil(() => scene.Titles().SequenceEqual(titles)), string.Join(", ", scene.Titles()));
+			scene.Select(GlobalEnum.SubMenus.SORT_Title);
+			Assert.True(MusicListScene.RunUntil(() => scene.Titles().SequenceEqual(titles.Reverse())), string.Join(", ", scene.Titles()));
+		}
+		finally
+		{
+			GlobalData.Instance.g_SortDesc_Title = false;
+		}
+	}
+
+	[Fact]
+	public void PromotionBannerOpensItsAlbumInTheList()
+	{
+		// The home's banner hands on the server's promotion it shows (the album First Steps).
+		MusicListScene scene = MusicListScene.Open(() =>
+		{
+			L_Promotions promotion = null;
+			NetworkHandler.delegateOnReceivedPacket<G2C_RequestPromotionAck> onAck = packet => promotion = packet.promotion_list[0];
+			NetworkHandler.Instance.Add_G2C_Handler(onAck);
+			Network.Instance.SendPacket(new C2G_RequestPromotion());
+			Assert.True(MusicListScene.RunUntil(() => promotion != null), "no promotion");
+			NetworkHandler.Instance.Remove_G2C_Handler(onAck);
+			return promotion;
+		});
+
+		Assert.True(MusicListScene.RunUntil(() => scene.Titles().Count == 2), string.Join(", ", scene.Titles()));
+		Assert.Equal(new[] { "Morning Run", "Blue Line" }, scene.Titles());
+	}
+
+	[Fact]
+	public void SongDetailShowsThePriceThePurchaseCharges()
+	{
+		MusicListScene scene = MusicListScene.Open();
+		scene.OpenAlbum("First Steps", 2);
+		scene.OpenSong("Blue Line");
+		scene.Select(GlobalEnum.MainMenus.SELECTMUSIC_DetailInfo);
+
+		PurchaseDetailItem item = null;
+		Assert.True(MusicListScene.RunUntil(() => (item = Object.FindObjectOfType<PurchaseDetailItem>()) != null && item.m_txtPurchaseCost.m_SettedText != ""), "no price");
+		lock (scene.server)
+			Assert.Equal(scene.server.catalogue.FindSong(102).gemCost.ToString(), item.m_txtPurchaseCost.m_SettedText);
+	}
+
+	[Fact]
 	public void SongWithTooFewCoinsIsMarkedDemo()
 	{
 		MusicListScene scene = MusicListScene.Open();
@@ -54,7 +108,7 @@ public class MusicListTests : EngineTest
 		lock (scene.server)
 		{
 			player.coin = 0;
-			player.coinRechargeAt = System.DateTime.Now.AddHours(1);
+			player.coinRechargeAt = System.DateTime.Now;	// the last recharge: the next is a period away
 		}
 		try
 		{

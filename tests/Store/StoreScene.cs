@@ -1,9 +1,9 @@
 // The store as its scene and prefabs held it (they are not written): GUI_Main with its popup
 // control and the popups the store opens, the store contents with its music panel (slide list,
-// tile pool and song tile prefab) and a coin button, and the billing callback receiver. The server
-// stand-in runs in-process on ports of its own (a coin song added to its catalogue and a coin pack
-// the store buttons know); a guest logs in through Network, and the test sets the balances the
-// server holds, which reach the client through the project's refresh request.
+// tile pool and song tile prefab) and a coin, a gem and a ticket button, and the billing callback
+// receiver; the inventory of MyInfo on demand. The server stand-in runs in-process on ports of its
+// own (a coin song added to its catalogue); a guest logs in through Network, and the test sets the
+// balances the server holds, which reach the client through the project's refresh request.
 using System;
 using System.Net.Sockets;
 using System.Threading;
@@ -16,7 +16,7 @@ public class StoreScene
 {
 	/// The coin song the test adds to the catalogue, and its price in coins.
 	public const int CoinSong = 103, CoinSongPrice = 3;
-	/// The coin pack the store's coin button sells: 10 coins for 5 cash (the catalogue's first coin pack).
+	/// The catalogue's first coin pack (the store's coin button): 10 coins for 5 cash.
 	public const int PackCoins = 10, PackCash = 5;
 
 	static StandInServer s_Server;
@@ -24,19 +24,16 @@ public class StoreScene
 	public GUI_Main main;
 	public StoreContents store;
 	public StoreMusic music;
-	public StoreButton coinButton;
+	public StoreButton coinButton, gemButton, ticketButton;
 
-	/// A server stand-in of the store's own (not TestServer's: its catalogue gets the coin song and
-	/// coin pack), on the first free pair of ports below 32768 (the login reply carries the game
-	/// port as a short).
+	/// A server stand-in of the store's own (not TestServer's: its catalogue gets the coin song), on
+	/// the first free pair of ports below 32768 (the login reply carries the game port as a short).
 	static StandInServer Server()
 	{
 		if (s_Server != null)
 			return s_Server;
 		Catalogue catalogue = Catalogue.Load(TestServer.RepoPath("stubs/Server/Catalogue.xml"));
 		catalogue.albums[0].songs.Add(new Song { idx = CoinSong, albumIdx = 1, artistIdx = 1, title = "Coin Road", artist = "Stand-in Band", asset = "music_103", key = "k103", level = 3, playCost = 1, purchaseType = 1, gemCost = CoinSongPrice, type = (eMusicType)1, bpm = 120 });
-		catalogue.shopCashItems.Clear();
-		catalogue.shopCashItems.Add(new ShopCashItem { product_id = "cash.point_clip", type = ShopCashItemType.Coin, price = PackCash, data = PackCoins });
 		for (int port = 28000 + Environment.ProcessId % 1000 * 2; ; port += 2)
 		{
 			var server = new StandInServer(catalogue, port, port + 1);
@@ -166,28 +163,67 @@ public class StoreScene
 		{
 			Contents(PopupControl.Kind.Alert, alert), Contents(PopupControl.Kind.PurchaseMusic, song),
 			Contents(PopupControl.Kind.PurchaseAlert, purchaseAlert), Contents(PopupControl.Kind.PurchaseCoin, coins),
+			Contents(PopupControl.Kind.PurchaseGem, ResultScene.Build<PopupPurchaseGem>("PurchaseGem")),
+			Contents(PopupControl.Kind.PurchaseItem, ResultScene.Build<PopupPurchaseItem>("PurchaseItem")),
+			Contents(PopupControl.Kind.PurchaseSelect, ResultScene.Build<PopupPurchaseSelect>("PurchaseSelect")),
 		};
 		return control;
 	}
 
-	/// The song tile the store's pool makes (its prefab under _Prefabs).
-	static StoreMusicListPool Pool(GUI_Main main)
+	/// A pool and the song tile it makes (its prefab under _Prefabs), with the tile's album part.
+	static T Pool<T>(GUI_Main main, string tileName, Action<UIButton> album) where T : StoreMusicListPool
 	{
-		var tile = Add<UIButton>("StoreMusicTile");
+		var tile = Add<UIButton>(tileName);
 		tile.gameObject.AddComponent<EZAnimate>();
 		tile.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Sprite"));
 		tile.gameObject.AddComponent<EZButtonEffect>();
+		album(tile);
+		Resources.Prefabs["_Prefabs/" + tileName] = tile.gameObject;
+
+		var pool = Add<T>(typeof(T).Name, main);
+		pool.m_MusicPrefabName = tileName;
+		return pool;
+	}
+
+	static void StoreTile(UIButton tile)
+	{
 		var album = tile.gameObject.AddComponent<SingleAlbum>();
 		album.m_ImageLoader = Loader(tile);
 		album.m_TitleText = Text("title", tile);
 		album.m_CostText = Text("cost", tile);
 		album.m_PointIcon = Add<SimpleSprite>("point", tile);
 		album.m_GemIcon = Add<SimpleSprite>("gem", tile);
-		Resources.Prefabs["_Prefabs/StoreMusicTile"] = tile.gameObject;
+	}
 
-		var pool = Add<StoreMusicListPool>("StoreMusicListPool", main);
-		pool.m_MusicPrefabName = "StoreMusicTile";
-		return pool;
+	static void InventoryTile(UIButton tile)
+	{
+		var album = tile.gameObject.AddComponent<CollectionSingleAlbum>();
+		album.m_ImageLoader = Loader(tile);
+		album.m_TitleText = Text("title", tile);
+		album.m_UsableText = Text("count", tile);
+	}
+
+	/// A slide list of song tiles (the store's, the inventory's).
+	static T SlideList<T>(Component parent) where T : StoreMusicList
+	{
+		var list = Add<UISlideList>("MusicList", parent);
+		list.viewableArea = new Vector2(400f, 400f);
+		var musicList = list.gameObject.AddComponent<T>();
+		musicList.m_Loading = Add<PackedSprite>("loading", list);
+		musicList.m_InfoMusicListText = Text("info", list);
+		musicList.m_SlideArrowLeft = Add<PackedSprite>("left", list);
+		musicList.m_SlideArrowRight = Add<PackedSprite>("right", list);
+		return musicList;
+	}
+
+	static StoreButton Pack(string name, StoreButton.StoreType type, Component parent)
+	{
+		var button = Add<UIButton>(name, parent).gameObject.AddComponent<StoreButton>();
+		button.m_StoreType = type;
+		button.m_PriceText = Text("price", button);
+		button.m_NameText = Text("name", button);
+		button.m_Icon = Add<PackedSprite>("icon", button);
+		return button;
 	}
 
 	static StoreContents Store()
@@ -196,31 +232,34 @@ public class StoreScene
 		store.gameObject.AddComponent<EZAnimate>();
 
 		store.m_Music = Add<StoreMusic>("Music", store);
-		var list = Add<UISlideList>("MusicList", store.m_Music);
-		list.viewableArea = new Vector2(400f, 400f);
-		var musicList = list.gameObject.AddComponent<StoreMusicList>();
-		musicList.m_Loading = Add<PackedSprite>("loading", list);
-		musicList.m_InfoMusicListText = Text("info", list);
-		musicList.m_SlideArrowLeft = Add<PackedSprite>("left", list);
-		musicList.m_SlideArrowRight = Add<PackedSprite>("right", list);
-		store.m_Music.m_MusicListForPurchase = musicList;
+		store.m_Music.m_MusicListForPurchase = SlideList<StoreMusicList>(store.m_Music);
 
 		store.m_Coin = Add<StoreCoin>("Coin", store);
 		var points = Add<Transform>("points", store.m_Coin);
+		var gems = Add<Transform>("gems", store.m_Coin);
 		store.m_Coin.m_pointRootObject = points.gameObject;
-		store.m_Coin.m_gemRootObject = Add<Transform>("gems", store.m_Coin).gameObject;
-		var button = Add<UIButton>("coinButton", points).gameObject.AddComponent<StoreButton>();
-		button.m_StoreType = StoreButton.StoreType.Point;
-		button.m_PriceText = Text("price", button);
-		button.m_NameText = Text("name", button);
-		button.m_Icon = Add<PackedSprite>("icon", button);
-		store.m_Coin.m_CoinBtn = new[] { button };
-		store.m_Coin.m_GemBtn = new StoreButton[0];
+		store.m_Coin.m_gemRootObject = gems.gameObject;
+		store.m_Coin.m_CoinBtn = new[] { Pack("coinButton", StoreButton.StoreType.Point, points) };
+		store.m_Coin.m_GemBtn = new[] { Pack("gemButton", StoreButton.StoreType.Gem, gems) };
 
 		store.m_Item = Add<StoreItem>("Item", store);
-		store.m_Item.ticketRootObject = new GameObject("tickets");
-		store.m_Item.ticketItemButtons = new StoreButton[0];
+		var tickets = Add<Transform>("tickets", store.m_Item);
+		store.m_Item.ticketRootObject = tickets.gameObject;
+		store.m_Item.ticketItemButtons = new[] { Pack("ticketButton", StoreButton.StoreType.Item, tickets) };
 		return store;
+	}
+
+	/// MyInfo's inventory (MyInfoContents hands it its pages) with its song list, woken.
+	public static MyInventory Inventory()
+	{
+		var info = Add<MyInfoContents>("MyInfoContents");
+		var inventory = info.m_Inventory = Add<MyInventory>("Inventory", info);
+		inventory.musicGameObject = Add<Transform>("music", inventory).gameObject;
+		inventory.ticketGameObject = Add<Transform>("tickets", inventory).gameObject;
+		inventory.m_NoMusicText = Text("noMusic", inventory);
+		inventory.m_MusicListForPurchase = SlideList<InventoryMusicList>(inventory.musicGameObject.transform);
+		info.gameObject.SetActiveRecursively(true);
+		return inventory;
 	}
 
 	/// Builds the scene, wakes it as a loaded scene wakes, and logs a guest in.
@@ -239,6 +278,8 @@ public class StoreScene
 		camera.gameObject.AddComponent<EZCamera>();
 		// The billing plug-in's callback receiver, named by its result key.
 		var billing = Add<SOLVETRA_IAP>("PBNIAPResult");
+		// The ad manager, which the home's settings start.
+		var ad = Add<AD>("AD");
 
 		var scene = new StoreScene();
 		scene.main = Add<GUI_Main>("GUI_Main");
@@ -250,13 +291,16 @@ public class StoreScene
 		main.Splash = new GameObject("Splash");
 		main.NavigatorObject = new GameObject("Navigator");
 		main.m_PopupControl = Popups(main);
-		main.m_StoreMusicListPool = Pool(main);
+		main.m_StoreMusicListPool = Pool<StoreMusicListPool>(main, "StoreMusicTile", StoreTile);
+		main.m_InventoryMusicListPool = Pool<InventoryMusicListPool>(main, "InventoryTile", InventoryTile);
 		scene.store = Store();
 		scene.music = scene.store.m_Music;
 		scene.coinButton = scene.store.m_Coin.m_CoinBtn[0];
+		scene.gemButton = scene.store.m_Coin.m_GemBtn[0];
+		scene.ticketButton = scene.store.m_Item.ticketItemButtons[0];
 
 		GlobalData.Instance.g_LastGUI = GlobalEnum.GUIType.None;
-		foreach (Component root in new Component[] { app, camera, billing, main, scene.store })
+		foreach (Component root in new Component[] { app, camera, billing, ad, main, scene.store })
 			root.gameObject.SetActiveRecursively(true);
 		RunFrames(2);
 		LogIn();
@@ -287,11 +331,19 @@ public class StoreScene
 			p.coin = coin;
 			p.gem = gem;
 			p.cash = cash;
-			p.coinRechargeAt = DateTime.Now.AddHours(1);
+			p.coinRechargeAt = DateTime.Now;	// the last recharge: the next is a period away
+			p.ticketExpiredAt = DateTime.Now.AddDays(-1);	// no ticket
 			p.ownedSongs.Clear();
 		}
 		Network.Instance.SendPacket(new C2G_RequestPlayerSimplyInfo());
 		Assert.True(RunUntil(() => NetworkData.Instance.Coin == coin && NetworkData.Instance.GEM == gem && NetworkData.Instance.Cash == cash), "balances not refreshed");
+	}
+
+	/// Changes what the server holds: its catalogue, the player.
+	public static void OnServer(Action<Catalogue, Player> change)
+	{
+		lock (s_Server)
+			change(s_Server.catalogue, s_Server.players.Find(x => x.userIndex == NetworkData.Instance.UserIndex));
 	}
 
 	/// Changes the server's coins alone, as play or a recharge elsewhere would.
