@@ -265,14 +265,17 @@ public class MusicListScene
 		return new PopupControl.PopupContents { Kind = kind, ContentPrefabName = kind.ToString() };
 	}
 
-	/// The song detail (its prefab under _Prefabs/MusicList) with the ranking item alone.
+	/// The song detail (its prefab under _Prefabs/MusicList) with the ranking item; a song for sale
+	/// shows its purchase item first.
 	static void DetailPrefabs()
 	{
 		var detail = Add<MusicDetail>("MusicDetail");
 		detail.m_ScrollList = Add<UIScrollList>("list", detail.transform);
 		detail.m_objListItemPool = Node("pool", detail.transform);
-		detail.DETAIL_DEFAULT = detail.DETAIL_PURCHASE = new[] { GlobalEnum.DetailInfoItems.RankingScore };
+		detail.DETAIL_DEFAULT = new[] { GlobalEnum.DetailInfoItems.RankingScore };
+		detail.DETAIL_PURCHASE = new[] { GlobalEnum.DetailInfoItems.Purchase, GlobalEnum.DetailInfoItems.RankingScore };
 		UnityEngine.Resources.Prefabs["_Prefabs/MusicList/MusicDetail"] = detail.gameObject;
+		ResultScene.Prefab("_Prefabs/MusicList/Purchase_DetailItem", ResultScene.Build<PurchaseDetailItem>("Purchase_DetailItem"));
 		var ranking = Add<UIListItem>("RankingScore_DetailItem").gameObject.AddComponent<RankingScoreDetailItem>();
 		ranking.m_aClassCode = new SimpleSprite[10];
 		ranking.m_aCountry = new SimpleSprite[10];
@@ -452,10 +455,11 @@ public class MusicListScene
 
 	/// <summary>
 	/// Builds the scene and opens the music list as GUI_Main opens the contents screen (the
-	/// contents inactive until their menus are in); runs until the first page's tiles are in.
-	/// After a play the list state saved when it began stays for the screen to restore.
+	/// contents inactive until their menus are in), on the promotion the home's banner hands on if
+	/// one is given; runs until the first page's tiles are in. After a play the list state saved
+	/// when it began stays for the screen to restore.
 	/// </summary>
-	public static MusicListScene Open(bool afterPlay = false)
+	public static MusicListScene Open(bool afterPlay = false, Func<L_Promotions> banner = null)
 	{
 		Screen.SetResolution(960, 640, true);
 		var scene = new MusicListScene();
@@ -467,7 +471,7 @@ public class MusicListScene
 		global.OptionDifficulty = GlobalEnum.DIFFICULTY.Easy;
 		global.MenuMainSelected = GlobalEnum.MainMenus.None;
 		global.MenuSubSelected = GlobalEnum.SubMenus.None;
-		global.m_promotionBanner = null;
+		global.m_promotionBanner = banner?.Invoke();
 		global.IsShowFreeChip = false;
 		if (!afterPlay)
 			global.g_SavedMusicListState.Clear();
