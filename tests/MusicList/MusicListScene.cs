@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using BRIVONOR;
 using ServerStandIn;
@@ -231,35 +230,10 @@ public class MusicListScene
 		return field;
 	}
 
-	/// A control of a type a prefab's field names (null for other types).
-	static Component Control(Type type, string name, Transform parent)
-	{
-		if (type == typeof(FT_Text))
-			return Text(name, parent);
-		if (type == typeof(UIButton) || type == typeof(PackedSprite) || type == typeof(SimpleSprite))
-			return Sprite(name, parent).AddComponent(type);
-		return null;
-	}
-
-	/// The controls a prefab's root names in its fields (texts, sprites, buttons; arrays at their length).
-	static T Controls<T>(T root) where T : Component
-	{
-		foreach (FieldInfo f in typeof(T).GetFields())
-		{
-			Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-			if (f.GetValue(root) is Array array)
-				for (int i = 0; i < array.Length; ++i)
-					array.SetValue(Control(type, f.Name + i, root.transform), i);
-			else if (!f.FieldType.IsArray && f.GetValue(root) == null && Control(type, f.Name, root.transform) is Component control)
-				f.SetValue(root, control);
-		}
-		return root;
-	}
-
 	/// A popup's contents with its buttons (the tap order of their indexes), under _Prefabs/_POPUP/kind.
 	static PopupControl.PopupContents PopupPrefab<T>(PopupControl.Kind kind, Func<T, UIButton[]> buttons) where T : PopupBase
 	{
-		T popup = Controls(Add<T>(kind.ToString()));
+		T popup = ResultScene.Build<T>(kind.ToString());
 		popup.UIButtonObjects = buttons(popup);
 		UnityEngine.Resources.Prefabs["_Prefabs/_POPUP/" + kind] = popup.gameObject;
 		return new PopupControl.PopupContents { Kind = kind, ContentPrefabName = kind.ToString() };
@@ -276,12 +250,9 @@ public class MusicListScene
 		detail.DETAIL_PURCHASE = new[] { GlobalEnum.DetailInfoItems.Purchase, GlobalEnum.DetailInfoItems.RankingScore };
 		UnityEngine.Resources.Prefabs["_Prefabs/MusicList/MusicDetail"] = detail.gameObject;
 		ResultScene.Prefab("_Prefabs/MusicList/Purchase_DetailItem", ResultScene.Build<PurchaseDetailItem>("Purchase_DetailItem"));
-		var ranking = Add<UIListItem>("RankingScore_DetailItem").gameObject.AddComponent<RankingScoreDetailItem>();
-		ranking.m_aClassCode = new SimpleSprite[10];
-		ranking.m_aCountry = new SimpleSprite[10];
-		ranking.m_aRankingNickname = new FT_Text[10];
-		ranking.m_aRankingScore = new FT_Text[10];
-		Controls(ranking);
+		var ranking = ResultScene.Build<RankingScoreDetailItem>("RankingScore_DetailItem",
+			("m_aClassCode", 10), ("m_aCountry", 10), ("m_aRankingNickname", 10), ("m_aRankingScore", 10));
+		ResultScene.With<UIListItem>(ranking);
 		UnityEngine.Resources.Prefabs["_Prefabs/MusicList/RankingScore_DetailItem"] = ranking.gameObject;
 	}
 

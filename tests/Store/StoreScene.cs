@@ -325,16 +325,15 @@ public class StoreScene
 	/// request the lobby sends.
 	public static void Balances(long coin, long gem, long cash)
 	{
-		lock (s_Server)
+		OnServer((c, p) =>
 		{
-			Player p = s_Server.players.Find(x => x.userIndex == NetworkData.Instance.UserIndex);
 			p.coin = coin;
 			p.gem = gem;
 			p.cash = cash;
 			p.coinRechargeAt = DateTime.Now;	// the last recharge: the next is a period away
 			p.ticketExpiredAt = DateTime.Now.AddDays(-1);	// no ticket
 			p.ownedSongs.Clear();
-		}
+		});
 		Network.Instance.SendPacket(new C2G_RequestPlayerSimplyInfo());
 		Assert.True(RunUntil(() => NetworkData.Instance.Coin == coin && NetworkData.Instance.GEM == gem && NetworkData.Instance.Cash == cash), "balances not refreshed");
 	}
@@ -344,13 +343,6 @@ public class StoreScene
 	{
 		lock (s_Server)
 			change(s_Server.catalogue, s_Server.players.Find(x => x.userIndex == NetworkData.Instance.UserIndex));
-	}
-
-	/// Changes the server's coins alone, as play or a recharge elsewhere would.
-	public static void ServerCoin(long coin)
-	{
-		lock (s_Server)
-			s_Server.players.Find(x => x.userIndex == NetworkData.Instance.UserIndex).coin = coin;
 	}
 
 	public static bool Owns(int musicIdx)

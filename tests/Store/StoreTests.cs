@@ -119,7 +119,7 @@ public class StoreTests : EngineTest
 		StoreScene scene = StoreScene.Open();
 		StoreScene.Balances(5, 0, 0);
 		// The server's coins went down meanwhile: the client still counts 5, the server refuses 90002.
-		StoreScene.ServerCoin(1);
+		StoreScene.OnServer((c, p) => p.coin = 1);
 
 		BuyCoinSong(scene);
 		RefusalAlert();
