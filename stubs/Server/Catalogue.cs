@@ -55,6 +55,8 @@ namespace ServerStandIn
         public List<MyAlbum> albums = new List<MyAlbum>();
         // best score by "music_idx:key_level_type"
         public Dictionary<string, int> bestScores = new Dictionary<string, int>();
+        // the grade of that best play
+        public Dictionary<string, byte> bestGrades = new Dictionary<string, byte>();
         public byte[] missionCounts = new byte[4];
         public int missionWords;	// words collected by cleared songs, five to a reward
         public int playCount;

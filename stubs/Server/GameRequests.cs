@@ -105,13 +105,21 @@ namespace ServerStandIn
             return score;
         }
 
-        /// <summary>
-        /// On the client's scale: half the grade picks the rank (100 S, 92 B+, 84 C, below 80 E)
-        /// and 88 or more clears the song.
-        /// </summary>
-        static byte Grade(int score)
+        static byte BestGrade(Player p, long musicIdx, byte keyLevel)
         {
-            return (byte)(score >= 900000 ? 100 : score >= 700000 ? 92 : score >= 400000 ? 84 : score > 0 ? 70 : 0);
+            byte grade;
+            p.bestGrades.TryGetValue(BestKey(musicIdx, keyLevel), out grade);
+            return grade;
+        }
+
+        /// <summary>
+        /// The play's share of its chart's notes, a Good counting half an Excellent, on the client's
+        /// scale: half the grade picks the rank (100 S, 92 B+, 84 C, below 80 E) and 88 or more
+        /// clears the song.
+        /// </summary>
+        static byte Grade(short totalNote, short excellent, short good)
+        {
+            return (byte)(totalNote > 0 ? (100 * excellent + 50 * good) / totalNote : 0);
         }
 
         static List<T> Page<T>(List<T> list, int page)
@@ -143,8 +151,7 @@ namespace ServerStandIn
             info.level = s.level;
             info.is_new = s.isNew;
             info.is_hot = s.isHot;
-            int best = Best(p, s.idx, keyLevel);
-            info.grade = Grade(best);
+            info.grade = BestGrade(p, s.idx, keyLevel);
             info.isLocked = s.unlockCondition != "";
             return info;
         }
@@ -203,7 +210,7 @@ namespace ServerStandIn
             int best = Best(p, s.idx, keyLevel);
             info.ranker_best_score = best;
             info.best_ranker_score = best;
-            info.grade = Grade(best);
+            info.grade = BestGrade(p, s.idx, keyLevel);
             info.best_ranker_grade = info.grade;
             info.best_ranker_nickname = p.nickname;
             info.is_new = s.isNew;
@@ -291,7 +298,7 @@ namespace ServerStandIn
         /// <summary>
         /// Keeps the best score of a play and returns whether it is a new record.
         /// </summary>
-        bool KeepScore(Player p, int musicIdx, byte keyLevel, int score)
+        bool KeepScore(Player p, int musicIdx, byte keyLevel, int score, byte grade)
         {
             string key = BestKey(musicIdx, keyLevel);
             int best;
@@ -299,6 +306,7 @@ namespace ServerStandIn
             if (score <= best)
                 return false;
             p.bestScores[key] = score;
+            p.bestGrades[key] = grade;
             return true;
         }
 
@@ -602,7 +610,7 @@ namespace ServerStandIn
             if (song != null)
             {
                 ack.best_score = Best(p, song.idx, packet.key_level_type);
-                ack.grade = Grade(ack.best_score);
+                ack.grade = BestGrade(p, song.idx, packet.key_level_type);
                 ack.purchase_type = song.purchaseType;
                 ack.purchase_gem_cost = song.gemCost;
                 ack.purchase_origin_cost = song.gemCost;
@@ -733,10 +741,11 @@ namespace ServerStandIn
                 ack.purchase_origin_cost = song.gemCost;
             }
 
+            ack.grade = Grade(packet.total_note, packet.excellent_count, packet.good_count);
             if (!packet.isDemo && song != null)
             {
                 p.playCount++;
-                ack.is_new_record = KeepScore(p, packet.music_idx, packet.key_level_type, score);
+                ack.is_new_record = KeepScore(p, packet.music_idx, packet.key_level_type, score, ack.grade);
                 ack.reward_gem = (score > 0) ? 1 : 0;
                 ack.reward_exp = score / 10000 + 10;
                 p.gem += ack.reward_gem;
@@ -748,7 +757,6 @@ namespace ServerStandIn
             }
 
             ack.best_score = Best(p, packet.music_idx, packet.key_level_type);
-            ack.grade = Grade(score);
             ack.top_ranker_nickname = p.nickname;
             ack.top_ranker_level = p.level;
             ack.top_ranker_best_score = ack.best_score;
@@ -774,10 +782,10 @@ namespace ServerStandIn
                 if (result.isDemo || catalogue.FindSong(result.music_idx) == null)
                     continue;
                 int score = MemoryDefender.deCription_score(result.score);
-                KeepScore(p, result.music_idx, packet.key_level_type, score);
                 P_SongAddedGemList added = new P_SongAddedGemList();
                 added.music_idx = result.music_idx;
-                added.grade = Grade(score);
+                added.grade = Grade(result.total_note, result.excellent_count, result.good_count);
+                KeepScore(p, result.music_idx, packet.key_level_type, score, added.grade);
                 added.added_gem = (score > 0) ? 1 : 0;
                 added.added_exp = score / 10000 + 10;
                 ack.list.Add(added);

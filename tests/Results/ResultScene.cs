@@ -197,10 +197,10 @@ public static class ResultScene
 	}
 
 	/// <summary>
-	/// A play of one of the player's albums: its songs played in order with the scores given (500
-	/// notes, ten of them missed).
+	/// A play of one of the player's albums: its songs played in order with the scores and counts
+	/// given (of 500 notes).
 	/// </summary>
-	public static List<PlayMusicData> PlayedAlbum(string title, int[] musicIdx, int[] scores)
+	public static List<PlayMusicData> PlayedAlbum(string title, int[] musicIdx, (int score, int excellent, int good, int miss)[] plays)
 	{
 		NowPlayData playData = Options();
 		playData.SavePlayData(new List<_GetMusicInfobyAlbumIDX>(Array.ConvertAll(musicIdx, m => new _GetMusicInfobyMyAlbumIDX { music_idx = m, album_idx = 1, title = "song " + m, level = 1 })), 0, 1);
@@ -209,7 +209,7 @@ public static class ResultScene
 		for (int i = 0; i < musicIdx.Length; ++i)
 		{
 			playData.AddPlayMusic(i);
-			Scored(playData.GetPlayMusicData()[i], scores[i], 500, 450, 40, 10);
+			Scored(playData.GetPlayMusicData()[i], plays[i].score, 500, plays[i].excellent, plays[i].good, plays[i].miss);
 		}
 		return playData.GetPlayMusicData();
 	}

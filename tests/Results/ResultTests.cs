@@ -32,13 +32,14 @@ public class ResultTests : EngineTest
 	{
 		PlayScene.LogIn();
 		long gem = NetworkData.Instance.GEM;
-		// 750000 clears (the stand-in grades it 92, B+); ten misses keep it from Perfect.
+		// 450 Excellent and 40 Good of 500 clear (the stand-in grades it 94, A-); ten misses keep it
+		// from Perfect.
 		ResultScene.Played(101, 0, 750000, 500, 450, 40, 10);
 
 		GameResultContents result;
 		G2C_SetGameplayResultAck ack = ShowResult(out result);
 
-		Assert.Equal(92, ack.grade);
+		Assert.Equal(94, ack.grade);
 		Assert.Equal(gem + ack.reward_gem, NetworkData.Instance.GEM);
 		Assert.Equal(ack.now_exp, NetworkData.Instance.User_exp);
 		Assert.Equal(ack.now_level, NetworkData.Instance.UserLevel);
@@ -51,7 +52,7 @@ public class ResultTests : EngineTest
 		Assert.Equal("750000", score.m_ScoreValueText.m_SettedText);
 		Assert.Equal("450", score.m_ExcelentValueText.m_SettedText);
 		Assert.False(score.m_GradeText.IsHidden());
-		Assert.Equal("B+", score.m_GradeText.GetCurAnim().name);
+		Assert.Equal("A-", score.m_GradeText.GetCurAnim().name);
 		Assert.False(score.m_ClearImg.IsHidden());
 		Assert.True(score.m_PerfectImg.IsHidden());
 		Assert.True(score.m_FailedImg.IsHidden());
@@ -85,7 +86,7 @@ public class ResultTests : EngineTest
 		PlayScene.LogIn();
 		ResultScene.ServerPlayer(p => p.bestScores.Clear());
 		long gem = NetworkData.Instance.GEM;
-		List<PlayMusicData> played = ResultScene.PlayedAlbum("Mine", new[] { 101, 102 }, new[] { 750000, 300000 });
+		List<PlayMusicData> played = ResultScene.PlayedAlbum("Mine", new[] { 101, 102 }, new[] { (750000, 450, 40, 10), (300000, 200, 100, 200) });
 		GameResultContents result;
 		G2C_SetMyAlbumGameplayResultAck ack = ResultScene.OpenUntil<G2C_SetMyAlbumGameplayResultAck>(out result);
 
@@ -97,7 +98,7 @@ public class ResultTests : EngineTest
 		{
 			Assert.Equal(played[i].score.ToString("#,##0"), rows[i].m_ScoreText.m_SettedText);
 			Assert.Equal(ack.list[i].added_gem + " " + GlobalData.GetString(StringDataEnum.UITEXT.GEM), rows[i].m_GemText.m_SettedText);
-			Assert.Equal(i == 0 ? "B+" : "E", rows[i].m_imgGrade.GetCurAnim().name);
+			Assert.Equal(i == 0 ? "A-" : "E", rows[i].m_imgGrade.GetCurAnim().name);
 		}
 		Assert.Equal(ack.added_gem.ToString("#,##0"), album.m_RewardValueText.m_SettedText);
 		Assert.Equal(ack.added_exp.ToString("#,##0"), album.m_RewardExpValueText.m_SettedText);
@@ -108,6 +109,97 @@ public class ResultTests : EngineTest
 		// The mission spot after it: the cleared song's row shows the word it collected.
 		Assert.True(PlayScene.RunUntil(() => !rows[0].m_WordCollect.IsHidden()), "no word collected");
 		Assert.True(rows[1].m_WordCollect.IsHidden());
+	}
+
+	/// <summary>
+	/// The play screen's own short chart (three notes and a long one, song 101) played to its end,
+	/// every note hit at its time or only the first; GUI_GamePlay opens the result, the server
+	/// stand-in's ack and mission spot come back and the score row shows them.
+	/// </summary>
+	static ScoreResultInfoItem PlayOwnChart(bool hitAll, out G2C_SetGameplayResultAck ack, out G2C_PlayerMissionSpot spot)
+	{
+		PlayScene.LogIn();
+		GlobalData.Instance.ChipActiveSelected = GlobalEnum.CHIP.None;
+		GlobalData.Instance.ChipPassiveSelected = GlobalEnum.CHIP.None;
+		GlobalData.Instance.ChipPatternSelected = GlobalEnum.CHIP.None;
+		ResultScene.ResultPrefabs();
+		PlayScene scene = PlayScene.Open(101, PlayScene.Chart(new[] { new[] { 1f }, new[] { 1.25f }, new[] { 1.5f }, new float[0] }, 2f, 2.5f, 132));
+		scene.RunToStart();
+		scene.RunTo(1f);
+		scene.Tap(0);
+		if (hitAll)
+		{
+			scene.RunTo(1.25f);
+			scene.Tap(1);
+			scene.RunTo(1.5f);
+			scene.Tap(2);
+			scene.RunTo(2f);
+			scene.Tap(PlayScene.LongLane, true);
+			scene.RunTo(2.5f);
+			scene.Release(PlayScene.LongLane);
+		}
+		G2C_SetGameplayResultAck gotAck = null;
+		G2C_PlayerMissionSpot gotSpot = null;
+		NetworkHandler.delegateOnReceivedPacket<G2C_SetGameplayResultAck> onAck = packet => gotAck = packet;
+		NetworkHandler.delegateOnReceivedPacket<G2C_PlayerMissionSpot> onSpot = packet => gotSpot = packet;
+		NetworkHandler.Instance.Add_G2C_Handler(onAck);
+		NetworkHandler.Instance.Add_G2C_Handler(onSpot);
+		try
+		{
+			// As in ResultScene.Open, the server stand-in answers once the result panel is open.
+			lock (TestServer.Get())
+				Assert.True(PlayScene.RunUntil(() => UnityEngine.Object.FindObjectOfType<GameResultContents>()?.m_ResultSingle.IsOpen() == true), "no result");
+			Assert.True(PlayScene.RunUntil(() => gotAck != null && gotSpot != null), "no result ack and mission spot");
+			PlayScene.Frame();
+		}
+		finally
+		{
+			NetworkHandler.Instance.Remove_G2C_Handler(onAck);
+			NetworkHandler.Instance.Remove_G2C_Handler(onSpot);
+		}
+		ack = gotAck;
+		spot = gotSpot;
+		return Row<ScoreResultInfoItem>(null);
+	}
+
+	[Fact]
+	public void OwnChartPlaysAreGradedFromTheirCountsAndTheDetailKeepsTheBestPlaysGrade()
+	{
+		PlayScene.LogIn();
+		ResultScene.ServerPlayer(p => { p.bestScores.Clear(); p.bestGrades.Clear(); p.missionWords = 0; });
+		G2C_SetGameplayResultAck ack;
+		G2C_PlayerMissionSpot spot;
+
+		// Every note Excellent: S, no fail stamp (the client's Perfect, every note hit), a word.
+		ScoreResultInfoItem score = PlayOwnChart(true, out ack, out spot);
+		Assert.Equal(100, ack.grade);
+		Assert.Equal("S", score.m_GradeText.GetCurAnim().name);
+		Assert.True(score.m_FailedImg.IsHidden());
+		Assert.False(score.m_PerfectImg.IsHidden());
+		Assert.Equal(1, spot.forward_count);
+		ResultScene.Close();
+
+		// Three of the four notes missed: E, the fail stamp, no word.
+		score = PlayOwnChart(false, out ack, out spot);
+		Assert.Equal(25, ack.grade);
+		Assert.Equal("E", score.m_GradeText.GetCurAnim().name);
+		Assert.False(score.m_FailedImg.IsHidden());
+		Assert.Equal(0, spot.forward_count);
+
+		// The song's detail gives the best play's grade.
+		G2C_RequestMusicDetailInfoAck detail = null;
+		NetworkHandler.delegateOnReceivedPacket<G2C_RequestMusicDetailInfoAck> onDetail = packet => detail = packet;
+		NetworkHandler.Instance.Add_G2C_Handler(onDetail);
+		try
+		{
+			Network.Instance.SendPacket(new C2G_RequestMusicDetailInfo { album_idx = 1, music_idx = 101, key_level_type = GlobalData.Instance.GetKeyLevelType() });
+			Assert.True(PlayScene.RunUntil(() => detail != null), "no detail");
+		}
+		finally
+		{
+			NetworkHandler.Instance.Remove_G2C_Handler(onDetail);
+		}
+		Assert.Equal(100, detail.grade);
 	}
 
 	/// <summary>
