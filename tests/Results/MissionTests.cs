@@ -113,19 +113,7 @@ public class MissionTests : EngineTest
 		MissionReward game = OpenRewardGame(5);
 		RewardCard gold = FlipFreeCards(game);
 		long coin = NetworkData.Instance.Coin;
-		G2C_RequestAdditionBuyCardAck ack = null;
-		NetworkHandler.delegateOnReceivedPacket<G2C_RequestAdditionBuyCardAck> onAck = packet => ack = packet;
-		NetworkHandler.Instance.Add_G2C_Handler(onAck);
-		try
-		{
-			ResultScene.Tap(gold.GetComponent<UIButton>());
-			Assert.True(PlayScene.RunUntil(() => ack != null), "no buy-card ack");
-			PlayScene.Frame();
-		}
-		finally
-		{
-			NetworkHandler.Instance.Remove_G2C_Handler(onAck);
-		}
+		G2C_RequestAdditionBuyCardAck ack = ResultScene.Until<G2C_RequestAdditionBuyCardAck>(() => ResultScene.Tap(gold.GetComponent<UIButton>()));
 
 		// The stand-in draws the first item none of the open cards shows: the request carried the
 		// guitar in slot 1 and the drum in slot 3, so the gold card holds the keyboard, the last

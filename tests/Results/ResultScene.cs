@@ -256,12 +256,24 @@ public static class ResultScene
 	/// </summary>
 	public static T OpenUntil<T>(out GameResultContents result) where T : class
 	{
+		GameResultContents opened = null;
+		T received = Until<T>(() => opened = Open());
+		result = opened;
+		return received;
+	}
+
+	/// <summary>
+	/// Starts something and runs frames until the server stand-in's packet T has come (and one
+	/// more frame for its handlers).
+	/// </summary>
+	public static T Until<T>(Action start) where T : class
+	{
 		T received = null;
 		NetworkHandler.delegateOnReceivedPacket<T> onPacket = packet => received = packet;
 		NetworkHandler.Instance.Add_G2C_Handler(onPacket);
 		try
 		{
-			result = Open();
+			start();
 			Assert.True(PlayScene.RunUntil(() => received != null), "no " + typeof(T).Name);
 			PlayScene.Frame();
 		}

@@ -138,26 +138,14 @@ public class ResultTests : EngineTest
 			scene.RunTo(2.5f);
 			scene.Release(PlayScene.LongLane);
 		}
-		G2C_SetGameplayResultAck gotAck = null;
+		// The mission spot follows the result's ack. As in ResultScene.Open, the server stand-in
+		// answers once the result panel is open.
 		G2C_PlayerMissionSpot gotSpot = null;
-		NetworkHandler.delegateOnReceivedPacket<G2C_SetGameplayResultAck> onAck = packet => gotAck = packet;
-		NetworkHandler.delegateOnReceivedPacket<G2C_PlayerMissionSpot> onSpot = packet => gotSpot = packet;
-		NetworkHandler.Instance.Add_G2C_Handler(onAck);
-		NetworkHandler.Instance.Add_G2C_Handler(onSpot);
-		try
+		ack = ResultScene.Until<G2C_SetGameplayResultAck>(() => gotSpot = ResultScene.Until<G2C_PlayerMissionSpot>(() =>
 		{
-			// As in ResultScene.Open, the server stand-in answers once the result panel is open.
 			lock (TestServer.Get())
 				Assert.True(PlayScene.RunUntil(() => UnityEngine.Object.FindObjectOfType<GameResultContents>()?.m_ResultSingle.IsOpen() == true), "no result");
-			Assert.True(PlayScene.RunUntil(() => gotAck != null && gotSpot != null), "no result ack and mission spot");
-			PlayScene.Frame();
-		}
-		finally
-		{
-			NetworkHandler.Instance.Remove_G2C_Handler(onAck);
-			NetworkHandler.Instance.Remove_G2C_Handler(onSpot);
-		}
-		ack = gotAck;
+		}));
 		spot = gotSpot;
 		return Row<ScoreResultInfoItem>(null);
 	}
@@ -187,18 +175,8 @@ public class ResultTests : EngineTest
 		Assert.Equal(0, spot.forward_count);
 
 		// The song's detail gives the best play's grade.
-		G2C_RequestMusicDetailInfoAck detail = null;
-		NetworkHandler.delegateOnReceivedPacket<G2C_RequestMusicDetailInfoAck> onDetail = packet => detail = packet;
-		NetworkHandler.Instance.Add_G2C_Handler(onDetail);
-		try
-		{
-			Network.Instance.SendPacket(new C2G_RequestMusicDetailInfo { album_idx = 1, music_idx = 101, key_level_type = GlobalData.Instance.GetKeyLevelType() });
-			Assert.True(PlayScene.RunUntil(() => detail != null), "no detail");
-		}
-		finally
-		{
-			NetworkHandler.Instance.Remove_G2C_Handler(onDetail);
-		}
+		G2C_RequestMusicDetailInfoAck detail = ResultScene.Until<G2C_RequestMusicDetailInfoAck>(() =>
+			Network.Instance.SendPacket(new C2G_RequestMusicDetailInfo { album_idx = 1, music_idx = 101, key_level_type = GlobalData.Instance.GetKeyLevelType() }));
 		Assert.Equal(100, detail.grade);
 	}
 
