@@ -168,7 +168,7 @@ public class AtlasPacker
 		bestNode.height = 0;
 		
 		// Chooses the free spot whose top side ends lowest, breaking ties by smaller x.
-		float bestHeight = maxWidth;
+		float bestHeight = float.MaxValue;
 		float bestWidth = 0;
 		
 		for (int i = 0; i < freeRectangles.Count; ++i)
