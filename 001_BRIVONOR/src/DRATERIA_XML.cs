@@ -299,7 +299,10 @@ public class DRATERIA_XML
 
     public static void SerializeEncryptObject(string path, System.Object obj, System.Type type, SymmetricAlgorithm key)
     {
-        using (FileStream fileStream = File.Open(path, FileMode.Create, FileAccess.Write, FileShare.None))
+        // Written beside the file and copied over it only once serializing succeeded, so an error
+        // leaves the previous file whole.
+        string tempPath = path + ".tmp";
+        using (FileStream fileStream = File.Open(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
         {
             using (CryptoStream cryptoStream = new CryptoStream(fileStream, key.CreateEncryptor(), CryptoStreamMode.Write))
             {
@@ -318,6 +321,7 @@ public class DRATERIA_XML
                     catch (Exception e)
                     {
                         Debug.LogWarning(e.ToString());
+                        throw;
                     }
                     finally
                     {
@@ -328,6 +332,8 @@ public class DRATERIA_XML
                 }
             }
         }
+        File.Copy(tempPath, path, true);
+        File.Delete(tempPath);
     }
 
     private static void serializer_UnknownNode(object sender, XmlNodeEventArgs e)
