@@ -52,6 +52,7 @@ public class EZReflection : UnityBehaviour {
 	
 	protected override void DoStart() 
 	{
+		if ( !IsValid() ) return;
 		// update the mesh
 		UpdateMesh();
 	}
@@ -267,7 +268,7 @@ public class EZReflection : UnityBehaviour {
 				// The bottom slice is always copied at full height, and `height` now measures only
 				// the part taken from the middle slice.
 				float bottomHeight = Mathf.Clamp( mParentSprite.rectPatch9.bottom, 0, Mathf.Abs(vertices[1].y - vertices[5].y));
-				height = Mathf.Clamp( height, 0, Mathf.Abs(vertices[5].y - vertices[0].y));
+				height = Mathf.Clamp( height - bottomHeight, 0, Mathf.Abs(vertices[5].y - vertices[0].y));
 			
 
 				//   3___9_____10_2
@@ -373,7 +374,7 @@ public class EZReflection : UnityBehaviour {
 				// The middle slice height is the sprite height minus the top and bottom borders.
 				// The UV span of that slice is scaled by the part of it that gets reflected.
 				float sliceHeight = mParentSprite.height - ( mParentSprite.rectPatch9.top + mParentSprite.rectPatch9.bottom) ;
-				float uvBottom = (uv[4].y - uv[5].y) / (sliceHeight / height);
+				float uvBottom = (uv[4].y - uv[5].y) / (sliceHeight / (height - mParentSprite.rectPatch9.bottom));
 
 				Vector2[] newUV = new Vector2[12];
 			
