@@ -178,9 +178,9 @@ public class EZReflectionText : UnityBehaviour {
 			newVertices[i * 4 + 3] = D_origin;
 			newVertices[i * 4 + 3].y -= ReflectionOffset;
 			
-			// The UV ratio uses the first glyph's UVs for every character. The per-glyph UVs are
+			// The UV ratio uses this character's own UVs. The per-glyph UVs are
 			// copied from that character's own quad.
-			float uvBottom = (uv[0].y - uv[1].y) / (origin_height / verticalSize);
+			float uvBottom = (uv[copyMeshSize + 0].y - uv[copyMeshSize + 1].y) / (origin_height / verticalSize);
 
 			newUV[i * 4] 		= uv[copyMeshSize + 1];
 			newUV[i * 4 + 1]	= uv[copyMeshSize + 0];
