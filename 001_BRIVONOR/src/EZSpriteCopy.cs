@@ -35,7 +35,7 @@ public class EZSpriteCopy : IAutoSpriteBaseDoNotAwake
                 ((SpriteMesh)sprite_base.spriteMesh).material = this.sprite_base.gameObject.renderer.sharedMaterial;
             }
 
-            sprite_base.animations = new UVAnimation[sprite_base.States.Length];
+            sprite_base.animations = new UVAnimation[this.sprite_base.States.Length];
             int index = 0;
             foreach (TextureAnim state in this.sprite_base.States)
             {
