@@ -74,7 +74,10 @@ public class ExFont : MonoBehaviour
 		}
 
 		// Kept across scene loads so the Instance lookup keeps finding the same object.
-		DontDestroyOnLoad(this);
+		if(Application.isPlaying)
+		{
+			DontDestroyOnLoad(this);
+		}
 	}
 
 	// for xml mapping
