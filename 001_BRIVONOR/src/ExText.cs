@@ -26,6 +26,8 @@ public class ExText : MonoBehaviour
 	public HAlign _hAlign = HAlign.Center;
 	public VAlign _vAlign = VAlign.Center;
 
+	Mesh _mesh;
+
 	public void SetText(string t)
 	{
 		_text = t;
@@ -60,7 +62,11 @@ public class ExText : MonoBehaviour
 
 	void RefreshMesh()
 	{
-		Mesh mesh = new Mesh();
+		if(_mesh == null)
+			_mesh = new Mesh();
+		else
+			_mesh.Clear();
+		Mesh mesh = _mesh;
 		
 		List<Vector3> vertices = new List<Vector3>();
 		List<Vector2> uv = new List<Vector2>();
