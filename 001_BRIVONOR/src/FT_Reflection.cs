@@ -120,6 +120,8 @@ public class FT_Reflection : UnityBehaviour {
         // same glyph texture.
         mMeshRenderer.sharedMaterial = renderer.sharedMaterial;
         mReflectionMesh.Clear();
+        mVertices.Clear();
+        mColors.Clear();
 
         MeshFilter filter = mParentFT.GetComponent<MeshFilter>();
         if (filter == null) return;
