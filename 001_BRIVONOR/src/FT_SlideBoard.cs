@@ -48,7 +48,7 @@ public class FT_SlideBoard : UnityBehaviour
         longSideLength *= EZCamera.GetPerspectiveScale(transform);
 
         //do scrolling
-        float currentLen = m_text.StringWidth;
+        float currentLen = m_text.StringWidth * EZCamera.GetPerspectiveScale(transform);
         TextAnchor anchor = m_text.m_anchor;
 
         float xOffset = 0f;
