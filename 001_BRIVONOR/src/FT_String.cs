@@ -38,7 +38,8 @@ public class FT_String : UnityBehaviour
         if (lLanguageSpecificData != null)
         {
             lText.m_LanguageData = lLanguageSpecificData; // sync first for editor testing
-            lText.m_RuntimeLanguageData = lLanguageSpecificData;
+            lText.m_RuntimeLanguageData = new FT_Text.LanguageSpecificData();
+            BRIVONOR.ValueCopyFormatter.Instance.Copy<FT_Text.LanguageSpecificData>(lLanguageSpecificData, lText.m_RuntimeLanguageData);
         }
 
         // Runtime data already set by a loader is kept; otherwise it starts as a copy of the
