@@ -290,7 +290,7 @@ public class FT_Text : UnityBehaviour
 				clipped = true;
 				updateMesh = true;
 			}
-			else if (clipped)
+			else if (!value && clipped)
 			{
 				Unclip();
 			}
@@ -761,6 +761,7 @@ public class FT_Text : UnityBehaviour
 						cursorX = cursorX + (aVector.x >> 6);
 					}
 				}
+				previous_glyph_index = charInfo.glyph_index;
 
 				truncatedRight = (cursorX + charInfo.rect.xMax);
 				if(outlineCharInfo != null)
@@ -889,6 +890,7 @@ public class FT_Text : UnityBehaviour
 						{
 							// -1 so that the loop's ++i restarts at character 0.
 							i = -1;
+							m_fStringWidth = 0f;
 							// This writes the reduced size into m_RuntimeLanguageData, so it
 							// persists for later layouts and for SetFontSize comparisons.
 							m_RuntimeLanguageData.m_fontSize = m_RuntimeLanguageData.m_fontSize - 1;
@@ -941,6 +943,8 @@ public class FT_Text : UnityBehaviour
 						bIgnore = true;
 					}
 				}
+
+				previous_glyph_index = charInfo.glyph_index;
 
 				// The first glyph of each line sets that line's left edge (s_width). The outline
 				// rect is used when present, since it is wider.
@@ -1039,7 +1043,7 @@ public class FT_Text : UnityBehaviour
 				break;
 			case 1: // middle
 				// middle => +line_height/2
-				v_anchor.y = -(float)font.GetCenter(m_RuntimeLanguageData.m_fontSize) + Mathf.Round( ( lineWidths.Count - 1 ) * (float)s_textHeight * 0.5f );
+				v_anchor.y = -(float)font.GetCenter(m_RuntimeLanguageData.m_fontSize) + Mathf.Round( ( lineWidths.Count - 1 ) * Mathf.RoundToInt((float)(lineHeight * m_RuntimeLanguageData.m_lineSpacing)) * 0.5f );
 				break;
 			case 2: // lower
 				// lower => +line_height
@@ -1232,6 +1236,7 @@ public class FT_Text : UnityBehaviour
 						cursorX = cursorX + (aVector.x >> 6);
 					}
 				}
+				previous_glyph_index = charInfo.glyph_index;
 
 				truncatedRight = (cursorX + charInfo.rect.xMax);
 				if(outlineCharInfo != null)
@@ -1335,6 +1340,7 @@ public class FT_Text : UnityBehaviour
 							|| ((shadowCharInfo != null) && ((cursorX + shadowCharInfo.rect.xMax + m_RuntimeLanguageData.m_ShadowPosition.x > m_RuntimeLanguageData.m_maxWidth))) ) )
 						{
 							i = -1;
+							m_fStringWidth = 0f;
 							m_RuntimeLanguageData.m_fontSize = m_RuntimeLanguageData.m_fontSize - 1;
 							cursorX = 0;
 							cursorY = 0;
@@ -1383,6 +1389,8 @@ public class FT_Text : UnityBehaviour
 						bIgnore = true;
 					}
 				}
+
+				previous_glyph_index = charInfo.glyph_index;
 
 				if(bNotSet || bIgnore)
 				{
@@ -1470,7 +1478,7 @@ public class FT_Text : UnityBehaviour
 				break;
 			case 1: // middle
 				// middle => +line_height/2
-				v_anchor.y = -(float)font.GetCenter(m_RuntimeLanguageData.m_fontSize) + Mathf.Round( ( lineWidths.Count - 1 ) * (float)s_textHeight * 0.5f );
+				v_anchor.y = -(float)font.GetCenter(m_RuntimeLanguageData.m_fontSize) + Mathf.Round( ( lineWidths.Count - 1 ) * Mathf.RoundToInt((float)(lineHeight * m_RuntimeLanguageData.m_lineSpacing)) * 0.5f );
 				break;
 			case 2: // lower
 				// lower => +line_height
@@ -1606,10 +1614,10 @@ public class FT_Text : UnityBehaviour
 		// update mesh
 		m_Mesh.vertices = m_vertices;
 		m_Mesh.uv = null;
-		m_Mesh.uv = _RecycleData.UVs.ToArray();
+		m_Mesh.uv = m_uvs;
 		if(m_UseGradient)
 		{
-			m_Mesh.uv1 = _RecycleData.UVs1.ToArray();
+			m_Mesh.uv1 = m_uvs1;
 		}
 			
 		List<int> tris = new List<int>();
@@ -1821,10 +1829,10 @@ public class FT_Text : UnityBehaviour
 				}
 				
 				// check line width
-				if( i == lineWidths[ lineWidthIndex ].z +( bShadow? normalIndex: 0) + (bOutline? normalIndex: 0))
+				if( i == lineWidths[ lineWidthIndex ].z +( m_RuntimeLanguageData.m_useShadow? normalIndex: 0) + (m_RuntimeLanguageData.m_useOutline? normalIndex: 0))
 				{
 					Vector3 lineWidth = lineWidths[ lineWidthIndex ];
-					lineWidth.z = previousVertexLength;
+					lineWidth.z = previousVertexLength - m_VertexCount.shadow - m_VertexCount.outline;
 					new_lineWidth.Add( lineWidth );
 					lineWidthIndex++;
 				}
@@ -1939,7 +1947,7 @@ public class FT_Text : UnityBehaviour
 		
 		for( int i = 0; i < vertices.Count; ++i )
 		{
-			if( lineWidths.Count > 1 && lineWidth == i )
+			while( lineWidths.Count > 1 && lineWidth == i )
 			{
 				lineWidth = (int)lineWidths[linWidthIndex].z;
 				switch(m_alignment)
@@ -1955,7 +1963,7 @@ public class FT_Text : UnityBehaviour
 						break;
 					case TextAlignment.Right:
 						float v2 = v_anchor.x + minMaxX.y;
-						float w3 = lineWidths[ linWidthIndex ].x;
+						float w3 = lineWidths[ linWidthIndex ].y;
 						new_anchor.x = v2 - w3;
 						break;
 				}
