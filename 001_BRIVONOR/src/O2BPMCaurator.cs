@@ -148,6 +148,7 @@ public class O2BPMCaurator
 	{
         dt = m_fCurrentTime - m_fPrevTime;
 		dt = dt - deltaTime;
+		m_fCurrentBitGrid -= (float)((m_fCurrentTime - m_fPrevTime) * m_fBPM*m_fTempo);
 		m_fCurrentGrid = m_fPrevGrid;
 		m_fCurrentTime = m_fPrevTime;
 				
@@ -172,6 +173,7 @@ public class O2BPMCaurator
 	{
         dt = m_fCurrentTime - m_fPrevTime;
         tempTime = dt - deltaTime;
+		m_fCurrentBitGrid -= (float)(dt * m_fBPM*m_fTempo);
 		m_fCurrentGrid = m_fPrevGrid;
 		m_fCurrentTime = m_fPrevTime;
 		Calculator(tempTime);
