@@ -62,6 +62,8 @@ public class O2NotReader
 		int	nOffset = 0;
 		
 		FileStream fs = new FileStream( strFIlePath, FileMode.Open, FileAccess.Read );
+		try
+		{
 		byte[] buffer = new byte[ fs.Length ];
 		
 		// The whole file is read into memory; the offset then walks it in order, so the header,
@@ -73,7 +75,11 @@ public class O2NotReader
 		ReadNodeInfo( buffer, ref nOffset, ref m_root );
 		ReadSoundRes( buffer, ref nOffset, strFIlePath );
 		
-		fs.Close();
+		}
+		finally
+		{
+			fs.Close();
+		}
 	}
 	
 	/// <summary>
