@@ -125,28 +125,34 @@ class O2OjnReader : UnityBehaviour
 	public void OjnFileOpen( string strFilePath )
 	{
 		FileStream fs = new FileStream( strFilePath,  FileMode.Open, FileAccess.Read );
-		byte[] buffer = new byte[ fs.Length ];
-		
-		fs.Read( buffer, 0, (int)fs.Length );
-		
-		// Must run before the header is read, since it can replace the buffer.
-		CrackACode( ref buffer );
-		
-		m_header			= ReadStruct< OJNHeader >( buffer, 0 );
-		
-		ReadNoteInfo( buffer );
-		
-		fs.Close();
-		
-		string strOJMFileName	= Path.GetDirectoryName( strFilePath ) + '/' + Path.GetFileNameWithoutExtension( strFilePath ) + ".ojm";
-		
-		fs = new FileStream( strOJMFileName, FileMode.Open, FileAccess.Read );
-		
-		byte[] OJMBuffer		= new byte[ fs.Length ];
-		fs.Read( OJMBuffer, 0, (int)fs.Length );
-		
-		ReadOJMHeader( OJMBuffer );
-		fs.Close();
+		try
+		{
+			byte[] buffer = new byte[ fs.Length ];
+			
+			fs.Read( buffer, 0, (int)fs.Length );
+			
+			// Must run before the header is read, since it can replace the buffer.
+			CrackACode( ref buffer );
+			
+			m_header			= ReadStruct< OJNHeader >( buffer, 0 );
+			
+			ReadNoteInfo( buffer );
+			
+			fs.Close();
+			
+			string strOJMFileName	= Path.GetDirectoryName( strFilePath ) + '/' + Path.GetFileNameWithoutExtension( strFilePath ) + ".ojm";
+			
+			fs = new FileStream( strOJMFileName, FileMode.Open, FileAccess.Read );
+			
+			byte[] OJMBuffer		= new byte[ fs.Length ];
+			fs.Read( OJMBuffer, 0, (int)fs.Length );
+			
+			ReadOJMHeader( OJMBuffer );
+		}
+		finally
+		{
+			fs.Close();
+		}
 	}
 	
 	private void ReadOJMHeader( byte[] buffer )
