@@ -22,7 +22,9 @@ public class O2Sound : O2Node
 		audio.pan = fPan;
 		audio.Play();
 
-		if(clip.length <= time)
+		if(bLoop)
+			Begin(float.MaxValue);
+		else if(clip.length <= time)
 			Begin(0.01f);
 		else
 			Begin(clip.length - time);
