@@ -143,8 +143,8 @@ public class PBN_System : SOLVETRA_NativeCallbackBase
 	private void TriggerAlertResultEvent(string msg)
 	{
 		int buttonIndex = ParseTo<int>(0, msg, 0);
-		// Passes the pressed button index to the helper, which calls the handler stored by the
-		// last Alert and then clears it.
+		// Passes the pressed button index to the helper, which clears the handler stored by the
+		// last Alert and then calls it.
 		PBN_System_Helper.Instance.OnAlertResultNotify (buttonIndex);
 	}
 	#endregion

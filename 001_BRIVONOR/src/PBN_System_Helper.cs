@@ -131,14 +131,18 @@ public class PBN_System_Helper : SOLVETRA_NativeBase
 	}
 
 	public void OnAlertResultNotify(int buttonIndex) {
-		if (_AlertResultEventHandler != null)
-			_AlertResultEventHandler (buttonIndex, _AlertCallbackEventName, _AlertResultEventArgs);
+		AlertResultEventDelegate handler = _AlertResultEventHandler;
+		string eventName = _AlertCallbackEventName;
+		object[] args = _AlertResultEventArgs;
 
-		// Clearing after the call means each handler runs at most once, and a later result with no
+		// Clearing before the call means each handler runs at most once, and a later result with no
 		// pending alert invokes nothing.
 		_AlertResultEventHandler = null;
 		_AlertCallbackEventName = string.Empty;
 		_AlertResultEventArgs = null;
+
+		if (handler != null)
+			handler (buttonIndex, eventName, args);
 		
 	}
 	#endregion
