@@ -59,6 +59,11 @@ public class PB_DebugLogGUI : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		Application.RegisterLogCallback(null);
+	}
+
 	void OnGUI()
 	{
 		if (mIsVisible)
