@@ -495,6 +495,8 @@ public class PB_Display2D : UnityBehaviour
 		
 		// Needs Init to have run with an awake instance; _Self is null before that. Overlapping
 		// shakes each restore their own start position when they end.
+		if(!_Self.gameObject.active)
+			_Self.gameObject.SetActiveRecursively(true);
 		_Self.StartCoroutine( _Self.BeginShake(dir, duration) );
 	}
 	
