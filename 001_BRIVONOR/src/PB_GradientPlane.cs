@@ -168,10 +168,10 @@ public class PB_GradientPlane : EZCustomObject
         var uvHSize = 1.0f / hTS;
         var uvVSize = 1.0f / vTS;
 
-        // Integer division: with 2 cells an odd width loses one unit, so the plane comes out one
-        // unit smaller than requested.
-        var stepWidth = width / hTS;
-        var stepHeight = height / vTS;
+        // Float division: with 2 cells an odd width splits into two equal halves, so the plane
+        // keeps the requested size.
+        var stepWidth = width / (float)hTS;
+        var stepHeight = height / (float)vTS;
         var startW = width / 2f;
         var startH = height / 2f;
         float left = -startW;
