@@ -61,6 +61,7 @@ public class PB_Splash : UnityEngine.MonoBehaviour
 	Stopwatch		_mWaitingWatch			= null;
 	EFadeState		_FadeState			= EFadeState.FadeIn;
 	Texture2D		_BackTexture		= null;
+	Texture2D		_OwnBackTexture		= null;
 	bool		isUpsideDown		= false;
 	Texture2D 	splashTexture		= null;
 	
@@ -122,6 +123,7 @@ public class PB_Splash : UnityEngine.MonoBehaviour
 				case EFadeState.FadeExit:
 					if(_FadeOutCallback != null)
 						_FadeOutCallback();
+					_BeginSplash = false;
 					
 					break;
 				}
@@ -137,6 +139,7 @@ public class PB_Splash : UnityEngine.MonoBehaviour
 				if(AllowTouchSkip && !_EndSplash && Input.GetMouseButtonDown(0))
 				{
 					UnityEngine.Debug.Log("Touch skip!");
+					_mWaitingWatch = null;
 					if(_currentIndex < MultipleSplashImages.Length -1)
 					{
 						_currentIndex++;
@@ -191,7 +194,7 @@ public class PB_Splash : UnityEngine.MonoBehaviour
 				}
 				
 				// A missing image ends the splash through FadeExit, which calls the fade-out
-				// callback every frame from then on.
+				// callback once and then stops the splash.
 				if(splashTexture == null)
 				{
 					_FadeState = EFadeState.FadeExit;
@@ -266,10 +269,14 @@ public class PB_Splash : UnityEngine.MonoBehaviour
 	
 	void SetBackground(float alpha)
 	{
-		// A fresh 1x1 texture is made on every call, including on each switch to the next image.
-		_BackTexture = new Texture2D(1,1, TextureFormat.ARGB32, false);
+		// A fresh 1x1 texture is made for a plain colour background, replacing the previous one.
+		if(_OwnBackTexture != null)
+			Destroy(_OwnBackTexture);
+		_OwnBackTexture = null;
 		if(MultipleSplashImages[_currentIndex].BackgroundImage == null)
 		{
+			_OwnBackTexture = new Texture2D(1,1, TextureFormat.ARGB32, false);
+			_BackTexture = _OwnBackTexture;
 			Color c = MultipleSplashImages[_currentIndex].BackgroundColor;
 			c = new Color(c.r, c.g, c.b, alpha);
 			MultipleSplashImages[_currentIndex].BackgroundColor = c;
@@ -283,6 +290,12 @@ public class PB_Splash : UnityEngine.MonoBehaviour
 		{
 			_BackTexture = MultipleSplashImages[_currentIndex].BackgroundImage;
 		}
+	}
+	
+	void OnDestroy()
+	{
+		if(_OwnBackTexture != null)
+			Destroy(_OwnBackTexture);
 	}
 	
 	public static void BeginSplash()
