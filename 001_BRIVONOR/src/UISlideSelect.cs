@@ -122,6 +122,11 @@ public class UISlideSelect : AutoSpriteControlBase, IUIScrollBase
 	{
 		base.DoStart();
 
+		// NaN marks an unset threshold, so the UIManager default is taken.
+		if( float.IsNaN(dragThreshold) ){
+			dragThreshold = UIManager.instance.dragThreshold;
+		}
+
 		if( Application.isPlaying ){
 			// ensure that the objects are there, created if necessary
 			if( objects.Length == 0 ){
@@ -138,11 +143,6 @@ public class UISlideSelect : AutoSpriteControlBase, IUIScrollBase
 			}
 			
 			Initialize( 0 );
-		}
-
-		// NaN marks an unset threshold, so the UIManager default is taken.
-		if( float.IsNaN(dragThreshold) ){
-			dragThreshold = UIManager.instance.dragThreshold;
 		}
 	}
 	
@@ -193,6 +193,7 @@ public class UISlideSelect : AutoSpriteControlBase, IUIScrollBase
 		// Initialize drives the index from scrollPosition, so it must be set before
 		// UpdateSelectedIndex; the forced update recolours the dots and raises no
 		// OnChangeSelected.
+		this.selectedIndex = 0;
 		scrollPosition = selectedIndex;
 		UpdateSelectedIndex( true );
 		UpdateScrollObjects( false );
@@ -528,7 +529,7 @@ public class UISlideSelect : AutoSpriteControlBase, IUIScrollBase
 				}
 			}else if( fracPos > 0.0f && throwLen > 0.0f ){ // go left.
 				if( loopCycle || selectedIndex > 0 ){
-					targetSelectedIndex = selectedIndex - 1;
+					targetSelectedIndex = (loopCycle ? Mathf.RoundToInt( scrollPosition ) : selectedIndex) - 1;
 					scrollSpeed = Mathf.Clamp( scrollPosition - targetSelectedIndex, 0, 1) / scrollTime;
 					bMoveTarget = true;
 				}
