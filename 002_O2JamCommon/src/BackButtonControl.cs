@@ -172,6 +172,7 @@ public class BackButtonControl : UnityBehaviour
 
 			// A new handler replaces the old one; only the latest caller is notified.
 			mOnClicked = handler;
+			mEnableClick = true;
 
 			EZAnimate anim = gameObject.GetComponent<EZAnimate>();
 
@@ -225,6 +226,9 @@ public class BackButtonControl : UnityBehaviour
 	/// </summary>
 	void OnBackClicked( IUIObject obj )
 	{
+		if( !mEnableClick )
+			return;
+
 		m_BackBtnSpriteText.PlayAnim(mIsHome ? "Home_Active" : "Back_Active");
 		
 		if( HighlightOnClick )
