@@ -174,9 +174,9 @@ public class CashPanel : UnityBehaviour
     protected override void DoUpdate()
     {
         m_Coin.SetText(DRATERIA_Text.ConvertNumberTo3DigitComma((int)NetworkData.Instance.Coin));
-        // Runs every frame and looks up MusicSelect by name, so a scene without that object throws
-        // here and ends up in the handler.
-        GameObject.Find("MusicSelect").GetComponent<MusicSelect>().UpdateMusicInfo();
+        // Runs every frame and looks up MusicSelect by name; a scene without that object skips it.
+        GameObject goMusicSelect = GameObject.Find("MusicSelect");
+        if (goMusicSelect != null) goMusicSelect.GetComponent<MusicSelect>().UpdateMusicInfo();
 
         m_CoinRechargeTimer.Tick();
         // While the recharge timer is ticking, the slide board is turned off and the coin text
