@@ -97,6 +97,9 @@ public class ChipInGameManager
         if (m_ChipInGameActive == null || m_ChipInGamePassive == null || m_ChipInGamePattern == null)
         {
             m_bInit = false;
+            if (m_ChipInGameActive != null) { Object.DestroyImmediate(m_ChipInGameActive.gameObject, true); m_ChipInGameActive = null; }
+            if (m_ChipInGamePassive != null) { Object.DestroyImmediate(m_ChipInGamePassive.gameObject, true); m_ChipInGamePassive = null; }
+            if (m_ChipInGamePattern != null) { Object.DestroyImmediate(m_ChipInGamePattern.gameObject, true); m_ChipInGamePattern = null; }
             Debug.Log("ChipInGameManager Init failed...");
             return;
         }
@@ -108,8 +111,8 @@ public class ChipInGameManager
 	
     public void SetTransformOfEffect(GameObject[] _aobjSocket)
     {
-        // Expects a successful Init; only the active item is checked before all three are called.
-        if (m_ChipInGameActive == null)
+        // Expects a successful Init; all three items are checked before they are called.
+        if (m_ChipInGameActive == null || m_ChipInGamePassive == null || m_ChipInGamePattern == null)
         {
             Debug.LogError("ChipInGameManager::Init() failed...");
             return;
@@ -123,6 +126,9 @@ public class ChipInGameManager
     public void Active()
     {
         // Ticking begins here rather than in Init, so items run only after their Active setup.
+        if (m_ChipInGameActive == null || m_ChipInGamePassive == null || m_ChipInGamePattern == null)
+            return;
+
         m_bInit = true;
 
         m_ChipInGameActive.Active();
