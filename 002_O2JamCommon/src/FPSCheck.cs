@@ -12,6 +12,7 @@ public class FPSCheck : MonoBehaviour
     float frames = 0; // Frames drawn over the interval   
     float timeleft; // Left time for current interval   
     Rect boxRect = new Rect(0, 0, 200, 200);
+    float fps = 0; // Mean FPS of the last finished interval
 
     void Start()
     {
@@ -32,6 +33,7 @@ public class FPSCheck : MonoBehaviour
         // Interval ended - start new interval   
         if (timeleft <= 0.0)
         {
+            fps = accum / frames;
             timeleft = updateInterval;
             accum = 0;
             frames = 0;
@@ -45,8 +47,8 @@ public class FPSCheck : MonoBehaviour
 
         GUI.Box(boxRect, string.Empty);
 
-        // Frames can be zero straight after a reset; float 0/0 shows NaN instead of throwing.
-        GUILayout.Label((accum/frames).ToString());
+        // Shows the mean kept from the last finished interval.
+        GUILayout.Label(fps.ToString());
     }
 
 }
