@@ -244,12 +244,17 @@ public class GUI_Base : UnityBehaviour
 	}
 
 	/// <summary>
-	/// Runs the per-screen side effects (music, materials, background) first. If an activation is
-	/// still in progress it then drops the request and returns, but by that point the side effects
-	/// have already been applied.
+	/// If an activation is still in progress it drops the request and returns before any of the
+	/// per-screen side effects (music, materials, background) are applied.
 	/// </summary>
 	public void ActiveGUI(GlobalEnum.GUIType gui, bool showSplash)
 	{
+		if (mActivationInProgress == true)
+		{
+			Debug.LogWarning("ActiveGUI: Waiting activation progress!");
+			return;
+		}
+
 		switch (gui)
 		{
 			case (GlobalEnum.GUIType.Home):
@@ -322,14 +327,6 @@ public class GUI_Base : UnityBehaviour
 		} // end of switch
 
 		Debug.Log("ActiveGUI:" + gui);
-
-		// This check comes after the switch above. A second request made during a transition has
-		// therefore already changed music or materials before it is ignored here.
-		if (mActivationInProgress == true)
-		{
-			Debug.LogWarning("ActiveGUI: Waiting activation progress!");
-			return;
-		}
 
 		// The particle object is created once and reused. It is destroyed only when the selected
 		// home sub-screen counts as one where particles are destroyed.
