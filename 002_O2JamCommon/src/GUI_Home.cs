@@ -176,12 +176,16 @@ public class GUI_Home : GUIBehaviour
 			Debug.Log("GlobalData.Instance.NoticeDate " + GlobalData.Instance.NoticeDate );
 			GUI_Main.Instance.m_homeNotice.m_onCloseBtnDown = OnCloseImageNotice;
 
-			// With no notification data nothing opens and the buttons stay disabled here.
-			// PostActivation then enables them only when ad icons are on.
+			// With no notification data nothing opens and the buttons are enabled here.
+			// PostActivation also enables them when ad icons are on.
 			if(GlobalData.Instance.notifycation != null)
 			{
 				GUI_Main.Instance.m_homeNotice.Initialize(GlobalData.Instance.notifycation);
 				GUI_Main.Instance.m_homeNotice.Active();
+			}
+			else
+			{
+				this.ButtonsEnable(true, true);
 			}
 		}
 		else
