@@ -209,7 +209,7 @@ public class GUI_SubMenu : UnityBehaviour
     {
         mCloseCount--;
 
-        // Releases every button, including the chip button, which goes into the pool too.
+        // Releases every button to the pool except the chip button, which is only cleared.
         if(mCloseCount <= 0)
         {
             for (int i = 0; i < mSubMenuList.Count; i++ )
@@ -218,7 +218,8 @@ public class GUI_SubMenu : UnityBehaviour
                 {
                     // 리스트에 있는 버튼을 모두 릴리즈 한다.
                     mSubMenuList[i].Clear();
-                    mButtonPool.Release(mSubMenuList[i].gameObject);
+                    if (mSubMenuList[i] != m_ChipButton)
+                        mButtonPool.Release(mSubMenuList[i].gameObject);
                 }
             }
             mSubMenuList.Clear();
@@ -506,6 +507,11 @@ public class GUI_SubMenu : UnityBehaviour
         }
         PopupControl.Kind popupKind;
         bool isPopup = SubMenuToPopupKind(button.m_Menu, out popupKind);
+        if (isPopup == false)
+        {
+            // Menus with no popup get the click sound here.
+            PB_Audio.PlaySound(m_clickAudioName);
+        }
 
         if (isPopup == true && bSelected == true)
         {
@@ -546,9 +552,7 @@ public class GUI_SubMenu : UnityBehaviour
 
         default:
             _eOut = PopupControl.Kind.None;
-            // Menus with no popup get the click sound here, so this sound plays on every mapping
-            // lookup, including OnSubMenuSelected's first call.
-            PB_Audio.PlaySound(m_clickAudioName);
+            // Menus with no popup get the click sound in DoSubMenuAction.
             return false;
         }
     }
