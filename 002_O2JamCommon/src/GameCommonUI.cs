@@ -321,8 +321,8 @@ public class GameCommonUI : UnityBehaviour
 		m_jamComboEffect.Play();
 		m_screenEffect.gameObject.active = true;
 		m_screenEffect.PlayAnim("Play");
-		// nJam 0 reaches PlayAnim with index -1; values 1 to 9 map to animation 0 to 8.
-		if (nJam > -1 && nJam < 10)
+		// Values 1 to 9 map to animation 0 to 8; other values leave the digit as it is.
+		if (nJam > 0 && nJam < 10)
 		{
 			m_jamComboEffectNum.PlayAnim(nJam - 1);
 		}
