@@ -740,9 +740,9 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 			m_nGameScore.ComboCount += m_nGameScore.m_nJam+1;
 			if( nQuotient != (int)(m_nGameScore.ComboCount*0.005f) && m_globalData.OptionSFX )
 			{
-				// Random.Range with ints excludes the upper bound, so the last name in
-				// m_200comboSoundName is never picked. A single-entry array always picks index 0.
-				nIdx = UnityEngine.Random.Range(0,m_200comboSoundName.Length-1);
+				// Random.Range with ints excludes the upper bound, so passing the length lets any
+				// name in m_200comboSoundName be picked. A single-entry array always picks index 0.
+				nIdx = UnityEngine.Random.Range(0,m_200comboSoundName.Length);
 				PlaySound(m_200comboSoundName[nIdx]);
 			}
 
@@ -784,7 +784,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 			m_nGameScore.ComboCount += m_nGameScore.m_nJam+1;
 			if( nQuotient != (int)(m_nGameScore.ComboCount*0.005f) && m_globalData.OptionSFX)
 			{
-				nIdx = UnityEngine.Random.Range(0,m_200comboSoundName.Length-1);
+				nIdx = UnityEngine.Random.Range(0,m_200comboSoundName.Length);
 				PlaySound(m_200comboSoundName[nIdx]);
 			}
 
@@ -1005,7 +1005,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 
 				playInfo = playInfoArray[i];
 				info = track.noteInfo[playInfo.m_nGridIndex];
-				if( info.fGrid >= fTemp2 )
+				if( info.nTune+info.fGrid >= fTemp2 )
 				{
 					drawInfo.fHeight = fTemp2-fG;
 					drawInfo.fHeight = drawInfo.fHeight/fTemp3;
@@ -1263,7 +1263,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 
 	/// <summary>
 	/// Adapter settings stack up. Turning one off discards the top entry and re-applies the one
-	/// below it by popping it. If nothing is left, the adapter turns off.
+	/// below it, leaving it on the stack. If nothing is left, the adapter turns off.
 	/// </summary>
 	public void OnResultAdapter(bool _bActive, eCHECKRESULT _eOriginResult, eCHECKRESULT _eTransResult,
 		bool _bActiveLongNote = false, bool _bUnlimited = false )
@@ -1286,7 +1286,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 			
 			if( m_stkResultAdapterData.Count > 0 )
 			{
-				ResultAdapterData temp = m_stkResultAdapterData.Pop();
+				ResultAdapterData temp = m_stkResultAdapterData.Peek();
 				_bActive = true;
 				_eOriginResult = temp.eOrigin;
 				_eTransResult = temp.eTrans;
