@@ -38,9 +38,9 @@ public class HomeNotice : UnityBehaviour
 		
         m_data = list.ToArray();
 		
-        // m_bShow is allocated only on the first call. It records which notices have been
-        // displayed, which lets the close button step to the first unseen one.
-        if( m_bShow == null )
+        // m_bShow is allocated on the first call and again when the list outgrows it. It records
+        // which notices have been displayed, which lets the close button step to the first unseen one.
+        if( m_bShow == null || m_bShow.Length < m_data.Length )
         {
             m_bShow = new bool[m_data.Length];
             for( int i=0; i<m_data.Length; ++i )
