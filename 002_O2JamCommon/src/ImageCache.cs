@@ -356,6 +356,7 @@ public class ImageCache
         
         private int mLoadCount;
         private bool mIsBuildCompleted;
+        private bool mIsLoading;
         
         /// <summary>
         /// types must be at least as long as keys. mLoadCount starts at the key count, and each
@@ -518,8 +519,9 @@ public class ImageCache
             {
                 OnComplete();
             }
-            else
+            else if(!mIsLoading)
             {
+                mIsLoading = true;
                 for(int i=0; i<mImageInfoList.Count; ++i)
                 {
                     // The index i is passed as the id, and the callbacks use it to find the entry.
