@@ -269,7 +269,7 @@ public class ImageLoader : UnityBehaviour
 		}
 
 		// has texture && not has material
-		if( mTexture != null && renderer.material.mainTexture == null )
+		if( mTexture != null && renderer.material.mainTexture != mTexture )
 		{
 			renderer.material.mainTexture = mTexture;
 
@@ -391,6 +391,7 @@ public class ImageLoader : UnityBehaviour
 
 		mIsDownloading = false;
 		mIsDownloadDone = false;
+		mIsManualDownloadWait = false;
 		mDownloadId = 0;
 
 		mDownloadKey = key;
@@ -576,6 +577,8 @@ public class ImageLoader : UnityBehaviour
 			DestroyImmediate( mTexture );
 			mTexture = null;
 		}
+
+		mIsSharedTexture = false;
 
 		// Same decode rule as SetManuallyImage; a texture built from bytes here is owned and
 		// destroyed later.
