@@ -86,8 +86,8 @@ public class ItemSelect : UnityBehaviour
 		// current position; z is untouched.
 		Vector3 start = transform.localPosition;
 		Vector3 end = transform.localPosition;
-		end.x = 0f;
-		end.y = 0f;
+		start.x = 0f;
+		start.y = 0f;
 		AnimatePosition.Do(gameObject,
 			EZAnimation.ANIM_MODE.From,
 			start,
