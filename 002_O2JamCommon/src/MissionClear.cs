@@ -41,6 +41,7 @@ public class MissionClear : GUIBehaviour
 		Vector3 pos = gameObject.transform.position;
 		pos.x = 0;
 		pos.y = 0;
+		gameObject.transform.position = pos;
 		float depth = gameObject.transform.localScale.z;
 
 		ushort count = 0;
