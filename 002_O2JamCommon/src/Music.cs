@@ -168,13 +168,13 @@ public class Music : UnityBehaviour
 
 		if(m_musicLock != null)
 		{
-			// Locked and unlocked songs both hide every tag and show the lock overlay. This step
-			// dereferences all three tag sprites, whatever the null checks above allowed.
+			// Locked and unlocked songs both hide every tag and show the lock overlay. Tag sprites
+			// that are not assigned are skipped.
 			if(musicInfo.isLocked || musicInfo.isUnLocked)
 			{
-				((SpriteBase)m_newImg).Hide(true);
-				((SpriteBase)m_hotImg).Hide(true);
-				((SpriteBase)m_freeImg).Hide(true);
+				if(m_newImg != null) ((SpriteBase)m_newImg).Hide(true);
+				if(m_hotImg != null) ((SpriteBase)m_hotImg).Hide(true);
+				if(m_freeImg != null) ((SpriteBase)m_freeImg).Hide(true);
 
 				m_musicLock.On();
 			}
