@@ -179,6 +179,7 @@ public class Music2 : UnityBehaviour
 			else
 			{
 				((Component)m_dot).active = false;
+				m_rankText.SetText(string.Empty);
 				((AutoSpriteBase)m_rank).PlayAnim(rankTabel);
 			}
 
