@@ -242,6 +242,7 @@ public class MusicDetail : UnityBehaviour
 		// at _nRemoveIndex.
 		DetailItemBase item = AddScrollList(_eAddItem, _nRemoveIndex + 1);
 		RemoveScrollList(_nRemoveIndex);
+		item.nItemIndex = _nRemoveIndex;
 		EZCamera.Sort();
 		return item;
 	}
