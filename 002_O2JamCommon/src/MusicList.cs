@@ -1126,9 +1126,9 @@ public class MusicList : UnityBehaviour
 		if( m_Loading.gameObject.active )
 			EndLoading();
 		
-		// Page 0 goes through SetContainer's search and creation; no earlier pages are added for
+		// Page 1 goes through SetContainer's search and creation; no earlier pages are added for
 		// it.
-		ListContainerItem containerItem = SetContainer( 0 );		// 내 앨범은 첫페이지에.
+		ListContainerItem containerItem = SetContainer( 1 );		// 내 앨범은 첫페이지에.
 		if( containerItem == null )
 		{
 			Debug.Log( "if( containerItem == null )" );
@@ -1197,7 +1197,7 @@ public class MusicList : UnityBehaviour
 			// Adapts a my-album song to the regular info type. album_idx carries the my-album
 			// index, and is_perfect is always false.
 			minfo.title				= info.title;
-			music.Init( 0 , minfo , OnAlbumSelected , GlobalEnum.SubMenus.None );
+			music.Init( 1 , minfo , OnAlbumSelected , GlobalEnum.SubMenus.None );
 		}
 		
 		containerItem.Container.gameObject.active = false;
@@ -1207,7 +1207,7 @@ public class MusicList : UnityBehaviour
 
 		mSlideList.ReInit( GlobalData.Instance.CurrentContainerIndex );
 		
-		BeginManualDownload( 0 );
+		BeginManualDownload( 1 );
 		
 		if( !containerItem.Container.gameObject.active )
 		{
