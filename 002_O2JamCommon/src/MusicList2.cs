@@ -85,6 +85,7 @@ public class MusicList2 : UnityBehaviour
 			m_bRequestEndPage = value;
 			
 			
+			bool bInBatch = GlobalData.Instance.ReqestCount > 0;
 			GlobalData.Instance.ReqestCount--;
 			// Clamped so a reply arriving after a reset cannot push the count below zero.
 			if(GlobalData.Instance.ReqestCount < 0)
@@ -92,7 +93,7 @@ public class MusicList2 : UnityBehaviour
 				GlobalData.Instance.ReqestCount = 0;
 			}
 			
-			if( GlobalData.Instance.ReqestCount == 0 )
+			if( bInBatch && GlobalData.Instance.ReqestCount == 0 )
 			{
 				AddMusicList(true);
 			}
@@ -950,7 +951,7 @@ public class MusicList2 : UnityBehaviour
                     // m_fPageIndex encodes page plus fraction within the page, e.g. page 3, item 5
                     // of 20 gives 3.25. The 0.0001 keeps the value from rounding down below the
                     // true page when it is cast back to int.
-                    music.m_fPageIndex = pair.Key + (float)i / (float)musicInfoList.Count;
+                    music.m_fPageIndex = pair.Key + (float)(musicInfoList.Count - 1 - i) / (float)musicInfoList.Count;
                     music.m_fPageIndex += 0.0001f;
 
 
