@@ -505,7 +505,7 @@ public class MusicLoading : UnityBehaviour
             }
             
             //image파일 다운로드에 실패할 경우 기본 배경을 적용
-            mDownloadProgress = 1f / mDownloadCount;
+            mDownloadProgress = Mathf.Max(mDownloadProgress, 1f / mDownloadCount);
             SetProgress(true, mDownloadProgress);
             
 
@@ -535,7 +535,7 @@ public class MusicLoading : UnityBehaviour
         // load waits for the song data.
         if (id == mImageLoaderId)
         {
-            mDownloadProgress = 1f / mDownloadCount;
+            mDownloadProgress = Mathf.Max(mDownloadProgress, 1f / mDownloadCount);
 
             if (mPortraitMode)
             {
