@@ -39,6 +39,7 @@ public class MyAlbum : UnityBehaviour
 
 	private string mNewAlbumTitle = string.Empty;
 	private string mPreAlbumTitle = string.Empty;
+	private bool mRenameRequested = false;
 	//----------------------------------------------------------------------------
 	private MenuContentsBase mBackButton = null;
 
@@ -625,6 +626,7 @@ public class MyAlbum : UnityBehaviour
 				packet.myalbum_idx = this.mAlbumInfo.myalbum_idx;
 				packet.new_myalbum_title = this.mAlbumInfo.title;
 				
+				this.mRenameRequested = true;
 				BRIVONOR.Singleton<Network>.Instance.SendPacket( packet );
 			}
 			
@@ -862,7 +864,9 @@ public class MyAlbum : UnityBehaviour
 	}
 	
 	private void OnG2C_SetMyAlbumNewTitleAck( G2C_SetMyAlbumNewTitleAck packet ) {
-		if( packet.return_code != 0 ) {
+		bool isOwnRename = this.mRenameRequested;
+		this.mRenameRequested = false;
+		if( packet.return_code != 0 && isOwnRename ) {
 			// A failed rename puts back the title saved when the rename began, because the new
 			// title was shown and kept before the server answered.
 			this.mAlbumInfo.title = mPreAlbumTitle;
