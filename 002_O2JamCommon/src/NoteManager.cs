@@ -204,7 +204,7 @@ public class NoteManager : O2Singleton<NoteManager>
     {
         ChannelProcess();
 
-        if (m_bpm.Play)
+        if (m_bpm.Play && m_mode != null)
         {
             int currentTune = (int)m_bpm.CurrentGrid;
 
@@ -351,6 +351,11 @@ public class NoteManager : O2Singleton<NoteManager>
         m_audioNameList = new Dictionary<int, string>();
 
         JamXML jam = DRATERIA_XML.DeserializeObjectFromString(string.Empty, data, typeof(JamXML)) as JamXML;
+        if (jam == null)
+        {
+            Debug.LogError("JamXML Null");
+            return;
+        }
         m_noteData.m_mode = jam.modeInfo;
         foreach (O2AudioXML a in jam.audioInfo)
         {
@@ -371,7 +376,10 @@ public class NoteManager : O2Singleton<NoteManager>
         var m_audioNameList = new Dictionary<int, string>();
         var jam = DRATERIA_XML.DeserializeObjectFromFile(strFileName, typeof(JamXML)) as JamXML;
         if (jam == null)
+        {
             Debug.LogError("JamXML Null");
+            return;
+        }
 
         m_noteData.m_mode = jam.modeInfo;
 
@@ -416,7 +424,10 @@ public class NoteManager : O2Singleton<NoteManager>
         JamXML jam = DRATERIA_XML.DeserializeObjectFromString(string.Empty, data, typeof(JamXML)) as JamXML;
 
         if (jam == null)
+        {
             Debug.LogError("JamXML Null");
+            return;
+        }
 
         m_noteData.m_mode = jam.modeInfo;
 
@@ -623,7 +634,7 @@ public class NoteManager : O2Singleton<NoteManager>
                 }
 
 
-                if (nStartNote[nChannel] >= trackInfo.noteInfo.Length)
+                if (trackInfo.noteInfo == null || nStartNote[nChannel] >= trackInfo.noteInfo.Length)
                     continue;
 
                 // Moves every note on this channel whose position (tune plus fractional grid) is
@@ -701,9 +712,8 @@ public class NoteManager : O2Singleton<NoteManager>
         m_finalNoteIdx = new int[nLength];
         for (int i = 0; i < nLength; ++i)
         {
-            // Every track list is expected to hold at least one note; a track with no notes leaves
-            // its list null and ToArray throws here.
-            m_lstNoteInfo[i] = lists[i].ToArray();
+            // A track with no notes leaves its list null and gets an empty array here.
+            m_lstNoteInfo[i] = lists[i] != null ? lists[i].ToArray() : new PlayInfo[0];
             m_finalNoteIdx[i] = 0;
         }
 
@@ -812,6 +822,9 @@ public class NoteManager : O2Singleton<NoteManager>
             return ResultAdapterMiss();
 
         fNoteTime = Mathf.Abs(fNoteTime);
+
+        if (m_fGoodGrid * m_bpm.Speed <= fNoteTime)
+            return ResultAdapterMiss();
 
         if (m_fExcellentGrid * m_bpm.Speed <= fNoteTime)
             return ResultAdapterGood();
@@ -923,7 +936,7 @@ public class NoteManager : O2Singleton<NoteManager>
         int nLength = m_lstNoteInfo[nChannel].Length;
         // If the lane's last note already has a result, the lane is finished and presses are
         // ignored.
-        if (m_lstNoteInfo[nChannel][nLength - 1].m_result != eCHECKRESULT.CHECK_NONE)
+        if (nLength == 0 || m_lstNoteInfo[nChannel][nLength - 1].m_result != eCHECKRESULT.CHECK_NONE)
         {
             return eCHECKRESULT.CHECK_NONE;
         }
@@ -1441,7 +1454,7 @@ public class NoteManager : O2Singleton<NoteManager>
         {
             // Only key channels count; a lane whose final entry is LONGNOTEEND is finished once
             // the entry before it has a result.
-            if (nChannel < m_nStartNotePos || m_nStartNotePos + m_keyCount - 1 < nChannel)
+            if (nChannel < m_nStartNotePos || m_nStartNotePos + m_keyCount - 1 < nChannel || m_lstNoteInfo[nChannel].Length == 0)
                 continue;
 
             nSubLength = m_lstNoteInfo[nChannel].Length;
@@ -1467,7 +1480,7 @@ public class NoteManager : O2Singleton<NoteManager>
     /// </summary>
     public void InitKeyChannel(GlobalEnum.CHIP eMode, bool bReset = true)
     {
-        if(m_keyChannel == null)
+        if(m_keyChannel == null || m_keyChannel.Length != m_keyCount)
             m_keyChannel = new int[m_keyCount];
 
         switch (eMode)
