@@ -738,7 +738,7 @@ public class NoteRenderer : O2Singleton<NoteRenderer>
             // lands exactly there.
             if (bOptionImage || O2Distance(v, render.vEndPosition) > 2.5600002f || (fEnd * fHeight) < 1.7f)
             {
-                render.vStartPosition = v;
+                render.vEndPosition = v;
                 
                 tempVector.Set(0, 0, -(nIdx + m_currentIndex));
 
@@ -1274,6 +1274,8 @@ public class NoteRenderer : O2Singleton<NoteRenderer>
         m_arrLongNoteStartTr = null;
         m_arrLongNoteEnd = null;
         m_arrLongNoteEndTr = null;
+
+        m_bInit = false;
 
         Object.DestroyImmediate(m_commonUI);
         m_commonUI = null;
