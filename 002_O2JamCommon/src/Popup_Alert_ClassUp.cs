@@ -164,8 +164,7 @@ public class Popup_Alert_ClassUp : PopupBase
 		if( delegateShowNavigator != null )
 		{
 			string strGetReward = string.Empty;
-			// With only reward2 set, the text starts with ", " because the separator is added
-			// whenever reward2 exists.
+			// The ", " separator is added only when reward1 text precedes reward2.
 			if( m_classUpInfo.reward.reward1_Type != eLevelRewardType.NONE )
 			{
 				strGetReward += m_classUpInfo.reward.reward1_Type.ToString();
@@ -173,7 +172,7 @@ public class Popup_Alert_ClassUp : PopupBase
 			
 			if( m_classUpInfo.reward.reward2_Type != eLevelRewardType.NONE )
 			{
-				strGetReward += ", " + m_classUpInfo.reward.reward2_Type.ToString();
+				strGetReward += ( strGetReward.Length > 0 ? ", " : string.Empty ) + m_classUpInfo.reward.reward2_Type.ToString();
 			}
 			
 			strGetReward = string.Format( GlobalData.GetString( StringDataEnum.UITEXT.LELVEL_UP_REWARD ), strGetReward );
