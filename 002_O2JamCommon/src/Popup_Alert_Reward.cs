@@ -79,9 +79,8 @@ public class Popup_Alert_Reward : GUIBehaviour
 		}
 		else
 		{
-			// closeDelegate is null on this branch, so okDelegate is dropped and accept runs no
-			// callback.
-			this.m_okHandle = closeDelegate;
+			// closeDelegate is null on this branch, so accept runs okDelegate.
+			this.m_okHandle = okDelegate;
 			this.m_cancel.gameObject.SetActiveRecursively(false);
 			this.m_ok.gameObject.SetActiveRecursively(false);
 			this.m_accept.gameObject.SetActiveRecursively(true);
