@@ -218,7 +218,7 @@ public class PromotionBanner : UnityBehaviour
 	/// <param name='obj'>IUIObject</param>
 	private void OnCloseClicked(IUIObject obj)
 	{
-		if (mBlockClicked)
+		if (mBlockClicked || mIsAnimation)
 			return;
 		
 		this.mBlockClicked = true;
