@@ -103,8 +103,8 @@ public class PromotionBannerList : UnityBehaviour
 		
 		for(int i = 0; i<promotionList.Count; i++)
 		{
-			// Loaders are reused by index and created only for new entries. A shorter list leaves
-			// extra loaders in m_ImageLoader, and they stay in the rotation.
+			// Loaders are reused by index and created only for new entries. With a shorter list,
+			// extra loaders are removed after this loop.
 			if(m_ImageLoader.Count <= i)
 			{
 				GameObject newObj = GUI_Base.InstantiateScale(this.gameObject, bannerPrefab, Vector3.zero);
@@ -123,6 +123,12 @@ public class PromotionBannerList : UnityBehaviour
 				_Loader.SetImage(promotionList[i].asset_idx, DownloadData.DATA_TYPE.PlayBackground,true);
 				_Loader.BeginDownload(); //이미지 요청 
 			}
+		}
+		
+		for (int i = m_ImageLoader.Count - 1; i >= promotionList.Count; i--)
+		{
+			UnityEngine.Object.Destroy(m_ImageLoader[i].gameObject);
+			m_ImageLoader.RemoveAt(i);
 		}
 	}
 	
