@@ -658,6 +658,7 @@ public class ResultAlbum : ContentsPanelBase {
 			if(nLevelupRewardInfoCount == 0)
 			{
 				O2Singleton<GUI_GamePlay>.Ptr.ShowClassUpPopupNoItem(info);
+				ShowClassUpPopup();
 			}
 			else
 			{
