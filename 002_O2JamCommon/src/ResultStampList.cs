@@ -60,7 +60,7 @@ public class ResultStampList : UnityBehaviour
 		// 인게임 Exit일 경우 일단 인풋 막음
 		if (GlobalData.Instance.g_LastGUI == GlobalEnum.GUIType.GamePlay)
 		{
-			O2Singleton<GUI_GamePlay>.Ptr.Inputblock(false, false);
+			O2Singleton<GUI_GamePlay>.Ptr.Inputblock(true, false);
 		}
 	}
 
