@@ -10,7 +10,7 @@ public class StoreContents : MenuContentsBase
 	/// Coin submenu to select the next time the coin tab opens; set from the music panel's
 	/// shortfall popup and reset to Point once used.
 	/// </summary>
-	private GlobalEnum.SubMenus m_eStoreCoinSubMenu = GlobalEnum.SubMenus.STOREMUSIC_Point;
+	private GlobalEnum.SubMenus m_eStoreCoinSubMenu = GlobalEnum.SubMenus.STOREPOINTGEM_Point;
 
 	private readonly GlobalEnum.SubMenus[] SUB_MENU_COIN = new GlobalEnum.SubMenus[2]
 	{
