@@ -79,11 +79,12 @@ public class SubRewardPopup : UnityBehaviour
             m_card[i].SetControlState(UIButton.CONTROL_STATE.DISABLED);
         }
         m_image.gameObject.SetActiveRecursively(true);
+        m_text.gameObject.SetActiveRecursively(true);
         // The image and text are reparented to the clicked card and centred on it horizontally.
         m_image.transform.parent = obj.transform;
         m_text.transform.parent = obj.transform;
         m_image.transform.localPosition = new Vector3(0, m_image.transform.localPosition.y, m_image.transform.localPosition.z);
-        m_text.transform.localPosition = new Vector3(0, m_text.transform.localPosition.y, m_image.transform.localPosition.z);
+        m_text.transform.localPosition = new Vector3(0, m_text.transform.localPosition.y, m_text.transform.localPosition.z);
 
     }
 
