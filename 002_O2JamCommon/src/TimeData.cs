@@ -60,13 +60,15 @@ public class TimeData
         if(!m_bInit){ Debug.LogError("ERROR: ServerTime is Null"); }
 
         DateTime dtmRevisionPrevReviewTime;
-        // The previous review time is shifted by the offset and measured against the server time
-        // stored at Init, not the present time; with a 24-hour cycle, a review 25 hours before
-        // that server time returns true.
+        // The previous review time is shifted by the offset and measured against the present
+        // server time estimated from the local clock; with a 24-hour cycle, a review 25 hours
+        // before that server time returns true.
         ReviseStandardTime(_dtmPrevReviewTime, out dtmRevisionPrevReviewTime);
+        DateTime dtmRevisionNowTime;
+        ReviseStandardTime(out dtmRevisionNowTime);
 
         //시간 경과로 인한 갱신
-        if((m_dtmServerTime - dtmRevisionPrevReviewTime).TotalHours >= _nCycleTime)
+        if((dtmRevisionNowTime - dtmRevisionPrevReviewTime).TotalHours >= _nCycleTime)
         {
             return true;
         }
