@@ -53,9 +53,8 @@ public class UIRollingText : UnityBehaviour
             mTrickScore = 9;
 
         isRolling = true;    
-        // The step length makes a count from 0 to the target take about one second: a target of 99
-        // gives 0.01 s per step.
-        time = 1.0f / (mTrickScore + 1f);
+        // The step length makes a count from start to the target take about rollingTime seconds.
+        time = rollingTime / (Mathf.Abs(mTrickScore - start) + 1f);
         
         // 9 score
         if(mTrickScore == 0)
