@@ -1232,6 +1232,7 @@ public class ResultSingle : ContentsPanelBase
             if (nLevelupRewardInfoCount == 0)
             {
                 O2Singleton<GUI_GamePlay>.Ptr.ShowClassUpPopupNoItem(new object[] { info });
+                ShowClassUpPopup();
             }
             else
             {
