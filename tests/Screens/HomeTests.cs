@@ -74,4 +74,21 @@ public partial class ScreenTests
 		ScreenScene.Press(quitAndStay[0]);
 		Assert.True(Host.QuitRequested);
 	}
+
+	[Fact]
+	public void PromotionBannerTappedWhileOpeningStillClosesFromItsButton()
+	{
+		ScreenScene.OpenHome();
+		PromotionBanner banner = ResultScene.Build<PromotionBanner>("PromotionBanner");
+		UIButton background = ResultScene.With<UIButton>(banner);
+		banner.Initialize(new List<L_Promotions> { new L_Promotions { asset_idx = "promotion_1", url_idx = "http://promotion.test" } });
+		banner.Active(0, Vector3.zero);
+		ScreenScene.Frame();
+		// A tap on the background while the banner still opens (0.5 s), then its close button.
+		ScreenScene.Tap(background);
+		Assert.True(ScreenScene.RunUntil(() => banner.m_CloseBtn.gameObject.active), "banner not open");
+		ScreenScene.Tap(banner.m_CloseBtn);
+		Assert.True(ScreenScene.RunUntil(() => !banner.gameObject.active), "banner stays open");
+		Assert.False(banner.IsOpen);
+	}
 }
