@@ -45,7 +45,7 @@ public class MusicListScene
 	}
 
 	/// A UI button (a menu's is a toggle, Normal/Active) with its tap effect (EZButtonEffect and the EZAnimate it plays on), then T.
-	static T Button<T>(string name, Transform parent = null) where T : Component
+	internal static T Button<T>(string name, Transform parent = null) where T : Component
 	{
 		GameObject go = Sprite(name, parent);
 		if (typeof(T).IsSubclassOf(typeof(ButtonControl)))

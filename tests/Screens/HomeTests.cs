@@ -57,6 +57,23 @@ public partial class ScreenTests
 	}
 
 	[Fact]
+	public void TheHomeMenuIsUnlockedWhenTheNoticeIsDueButThereIsNone()
+	{
+		// The pop icon ads are off (as the server's settings of an earlier home visit left them).
+		ScreenScene.LogIn();
+		NetworkData.Instance.ADPopcorn = false;
+		GlobalData.Instance.ShowHomeNotice = true;
+		GlobalData.Instance.WasLogin = false;
+		GlobalData.Instance.notifycation = null;
+		GlobalData.Instance.g_LastGUI = GlobalEnum.GUIType.Home;
+		ScreenScene scene = ScreenScene.Open();
+		Assert.True(ScreenScene.RunUntil(() => scene.Showing<GUI_Home>()), "no home");
+		ScreenScene.Frame();
+		ScreenScene.Press(scene.home.GetComponentsInChildren<UIStateToggleBtn>(true)[0]);
+		Assert.True(ScreenScene.RunUntil(() => UnityEngine.Object.FindObjectOfType<MyInfoContents>() != null), "home menu locked");
+	}
+
+	[Fact]
 	public void TheBackKeyAsksToQuitWhereStayKeepsTheGameAndQuitEndsIt()
 	{
 		ScreenScene scene = ScreenScene.OpenHome();

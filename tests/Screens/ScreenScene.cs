@@ -584,6 +584,9 @@ public class ScreenScene
 	static GUI_Home Home(Transform parent)
 	{
 		var home = Add<GUI_Home>("Home", parent);
+		HomeButton myInfo = MusicListScene.Button<HomeButton>("myInfo", home.transform);
+		myInfo.m_Menu = GlobalEnum.HomeSub.MyInfo;
+		home.m_GUIObjects = new[] { new GUIBehaviour.GUIObjectData { GameObj = myInfo.gameObject } };
 		var preview = Add<MissionPreview>("mission", home.transform);
 		Transform p = preview.transform;
 		preview.m_MissionProgress = Progress("missionProgress", p);
