@@ -112,6 +112,21 @@ public class PlayTests : EngineTest
 	}
 
 	[Fact]
+	public void AnEarlyPressOutsideTheGoodWindowIsAMiss()
+	{
+		PlayScene scene = Start(FreeSong);
+		scene.RunToStart();
+		GamePlayManager m = scene.manager;
+
+		// 160 ms early is outside Good (100 ms) but inside Miss (200 ms): a Miss, as late.
+		scene.RunTo(2f, -0.16f);
+		int misses = m.GameScore.m_nMissCount;
+		scene.Tap(1);
+		Assert.Equal(0, m.GameScore.m_nGoodCount);
+		Assert.Equal(misses + 1, m.GameScore.m_nMissCount);
+	}
+
+	[Fact]
 	public void PauseHoldsTheClockSyncMovesTheJudgementTimeAndResumeGoesOnAfterTheCountDown()
 	{
 		PlayScene scene = Start(FreeSong);
