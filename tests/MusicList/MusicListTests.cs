@@ -186,15 +186,24 @@ public class MusicListTests : EngineTest
 		{
 			scene.player.albums.Clear();
 			scene.player.albums.Add(new ServerStandIn.MyAlbum { idx = 1, title = "Album", slots = new[] { 101, 0, 0, 0, 0, 0, 0, 0, 0, 0 } });
+			scene.player.albums.Add(new ServerStandIn.MyAlbum { idx = 2, title = "Second", slots = new[] { 102, 0, 0, 0, 0, 0, 0, 0, 0, 0 } });
 		}
 
 		scene.Select(GlobalEnum.MainMenus.MUSICLIST_MyAlbum);
-		MyAlbum tile = scene.Album(1);
+		MyAlbum tile = scene.Album(1), second = scene.Album(2);
 		scene.Select(GlobalEnum.SubMenus.MYALBUM_Edit);
 		MusicListScene.Tap(tile.m_RenameBtn);
 		Device.KeyboardText = "Night Songs";
 
 		Assert.True(MusicListScene.RunUntil(() => { lock (scene.server) return scene.player.albums[0].title == "Night Songs"; }));
+		Assert.Equal("Night Songs", tile.m_AlbumNameText.m_SettedText);
+
+		// A refused rename (the album is gone on the server) puts back its own title only.
+		lock (scene.server) scene.player.albums.RemoveAll(a => a.idx == 2);
+		MusicListScene.Tap(second.m_RenameBtn);
+		Device.KeyboardText = "Day Songs";
+		MusicListScene.Popup<PopupAlert>();
+		Assert.Equal("Second", second.m_AlbumNameText.m_SettedText);
 		Assert.Equal("Night Songs", tile.m_AlbumNameText.m_SettedText);
 	}
 
