@@ -108,6 +108,22 @@ public class TextTests : EngineTest
 	}
 
 	[Fact]
+	public void RightAlignedLinesEndAtTheSameEdge()
+	{
+		var go = TextObject("right");
+		var ft = go.AddComponent<FT_Text>();
+		ft.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
+		ft.m_alignment = TextAlignment.Right;
+		ft.m_InitialText = "Hello\nHi";
+		go.active = true;
+		Host.Step();
+
+		// The right edge of "o", the first line's last quad, and of "i", the second line's.
+		Vector3[] v = ft.Vertices;
+		Assert.Equal(v[4 * 4 + 1].x, v[v.Length - 3].x);
+	}
+
+	[Fact]
 	public void KoreanTextInItsOwnFontIsDrawnFromThatFontAlsoAfterTheCacheIsRebuilt()
 	{
 		var korean = MakeText("안녕하세요", 0f, s_Hangul);
