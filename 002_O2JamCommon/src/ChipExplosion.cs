@@ -84,7 +84,7 @@ public class ChipExplosion : ChipInGameInterface
         m_Property.explosionResult = (eCHECKRESULT)_Info.nProperty[2];
         m_Property.nCoolDown = _Info.nProperty[3];
         // Only results 0 to 3 are expected; a higher value is logged but still kept.
-        if ( (int)m_Property.explosionResult > 3)
+        if ( m_Property.explosionResult > eCHECKRESULT.CHECK_EXCELLENT)
             Debug.LogError("[ChipExplosion] Check Explosion Property");
 
         m_Property.remainCount = _Info.nProperty[1];

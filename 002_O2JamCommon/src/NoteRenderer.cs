@@ -665,7 +665,7 @@ public class NoteRenderer : O2Singleton<NoteRenderer>
         tempVector = Vector3.zero;
         tempRect.Set(0, 0, 0, 0);
 
-        if (info.nType == 2)
+        if (info.nType == (int)ENOTETYPE.eTYPE_LONGNOTESTART)
         {
             //long note
             RenderInfo render;
@@ -884,7 +884,7 @@ public class NoteRenderer : O2Singleton<NoteRenderer>
 
         
 
-        if (info.nType == 2) //Long Note
+        if (info.nType == (int)ENOTETYPE.eTYPE_LONGNOTESTART) //Long Note
         {
             int nIdx = m_currentLongIndex[nChannel];
             if (nIdx >= m_arrLongNote[nChannel].Length)
