@@ -198,7 +198,7 @@ public class GUI_Home : GUIBehaviour
 			// 포인트 지급 말풍선이 없어 alert창 띄움
 			
 			AlertData alertdata = new AlertData( string.Empty, string.Format( GlobalData.GetString( StringDataEnum.AlertMsg.PROVIDED_POINT ), GlobalData.Instance.ReviewReward ), GlobalData.GetString( StringDataEnum.UITEXT.OK ) );
-			((GUI_Base)GUI_Main.Instance).Popup( PopupControl.Kind.Alert, Vector3.zero, null, alertdata );
+			GUI_Main.Instance.Popup( PopupControl.Kind.Alert, Vector3.zero, null, alertdata );
 			// Set to End so the point alert shows only once.
 			GlobalData.Instance.ShowReview = GlobalEnum.ReviewType.End;
 		}
@@ -231,7 +231,7 @@ public class GUI_Home : GUIBehaviour
 
 		AlertData data = new AlertData(AlertData.AlertType.AlreadyExistsEmail);
 		data.Text1 = id;
-		((GUI_Base)GUI_Main.Instance).Popup( PopupControl.Kind.Alert, Vector3.zero, null, data);		
+		GUI_Main.Instance.Popup( PopupControl.Kind.Alert, Vector3.zero, null, data);		
 	}
 
 	void OnSessionExpired()

@@ -344,7 +344,7 @@ public class ResultAlbum : ContentsPanelBase {
 		m_RewardIcon.gameObject.active = true;
 		m_RewardValueText.SetText(DRATERIA_Text.ConvertNumberTo3DigitComma((int)packet.added_gem));
 		m_RewardExpValueText.SetText(DRATERIA_Text.ConvertNumberTo3DigitComma((int)packet.added_exp));
-		m_RewardGemText.SetText(GlobalData.GetString((object)StringDataEnum.UITEXT.GEM));
+		m_RewardGemText.SetText(GlobalData.GetString(StringDataEnum.UITEXT.GEM));
 		
 		// A level of 0 from the server is stored as 1.
 		BRIVONOR.Singleton<NetworkData>.Instance.UserLevel = packet.now_level == 0 ? 1 : (int) packet.now_level;
@@ -380,13 +380,13 @@ public class ResultAlbum : ContentsPanelBase {
 
 	public void SNSPost(eSNS_KIND _sns)
 	{
-		string strText = string.Format(GlobalData.GetString((object)StringDataEnum.SNSText.MYALBUM_DEFAULT), mMusicList.Count, mGem, GlobalData.Instance.OptionKey, GlobalData.Instance.OptionDifficulty);
-		string caption = string.Format(GlobalData.GetString((object)StringDataEnum.SNSText.CAPTION));
+		string strText = string.Format(GlobalData.GetString(StringDataEnum.SNSText.MYALBUM_DEFAULT), mMusicList.Count, mGem, GlobalData.Instance.OptionKey, GlobalData.Instance.OptionDifficulty);
+		string caption = string.Format(GlobalData.GetString(StringDataEnum.SNSText.CAPTION));
 
 		// Picks one of three consecutive description strings starting at DESCRIPTION_TYPE1; Range
 		// excludes the upper bound 3.
 		int nRandIndex = UnityEngine.Random.Range(0, 3);
-		string description = string.Format(GlobalData.GetString((object)(StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRandIndex)));
+		string description = string.Format(GlobalData.GetString(StringDataEnum.SNSText.DESCRIPTION_TYPE1 + nRandIndex));
 
 		switch(_sns)
 		{
@@ -653,7 +653,7 @@ public class ResultAlbum : ContentsPanelBase {
 		{
 			ClassUpInfo info = new ClassUpInfo();
 			info.classType = (GlobalEnum.CLASS_TYPE)BRIVONOR.Singleton<NetworkData>.Instance.UserLevel;
-			info.msg = GlobalData.GetString((object)StringDataEnum.UITEXT.LELVEL_UP_CONGRATULATION);
+			info.msg = GlobalData.GetString(StringDataEnum.UITEXT.LELVEL_UP_CONGRATULATION);
 			
 			if(nLevelupRewardInfoCount == 0)
 			{
@@ -747,12 +747,12 @@ public class ResultAlbum : ContentsPanelBase {
 			// With exactly one word left the singular text is used, otherwise the plural.
 			if((5 - m_missionSpotData.player_step) == 1)
 			{
-				m_remainWordNotice.SetText(string.Format(GlobalData.GetString((object)StringDataEnum.UITEXT.MISSION_REMAIN_COUNT), 
+				m_remainWordNotice.SetText(string.Format(GlobalData.GetString(StringDataEnum.UITEXT.MISSION_REMAIN_COUNT), 
 				                                         5 - m_missionSpotData.player_step));
 			}
 			else
 			{
-				m_remainWordNotice.SetText(string.Format(GlobalData.GetString((object)StringDataEnum.UITEXT.MISSION_REMAIN_COUNTS), 
+				m_remainWordNotice.SetText(string.Format(GlobalData.GetString(StringDataEnum.UITEXT.MISSION_REMAIN_COUNTS), 
 				                                         5 - m_missionSpotData.player_step));
 			}
 		}

@@ -276,7 +276,7 @@ public class StoreMusic : UnityBehaviour
 		// Guests are offered registration after a purchase only when all three flags allow it.
 		if (GlobalData.Instance.CurrentLoginType == GlobalEnum.LoginType.GuestLogin && GlobalData.Instance.ShowInduceFormal && _O2JamU_Application.Instance.m_useClientLoginSystem)
 		{
-			((GUI_Base)GUI_Main.Instance).Popup(PopupControl.Kind.InduceFormal, null);
+			GUI_Main.Instance.Popup(PopupControl.Kind.InduceFormal, null);
 		}
 	}
 }
