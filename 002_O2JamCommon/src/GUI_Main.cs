@@ -371,7 +371,7 @@ public class GUI_Main : GUI_Base
         /////// DUPLICATE /////////
         if (error == (int)BRIVONOR.DisconnectErrorCode.DuplicateLogin || error == (int)BRIVONOR.DisconnectErrorCode.DuplicateLogout)
         {
-            ((UnityEngine.Component)m_homeNotice).gameObject.SetActiveRecursively(false);
+            m_homeNotice.gameObject.SetActiveRecursively(false);
             ActiveGUI(GlobalEnum.GUIType.Title, true);
             m_BackgroundScript.SetBackgroundActive(false);
             return;

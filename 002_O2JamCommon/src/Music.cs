@@ -87,28 +87,28 @@ public class Music : UnityBehaviour
 		
 		if(m_rank != null)
 		{
-			((SpriteBase)m_rank).Hide(false);
+			m_rank.Hide(false);
 			// Grades whose rank table contains "E" show no rank sprite.
 			if(rankTabel.Contains("E"))
 			{
-				((SpriteBase)m_rank).Hide(true);
+				m_rank.Hide(true);
 			}
 			else
 			{
 				// PlayAnim is called with the object forced active, then the previous active state
 				// is restored.
-				bool activeSelf = ((Component)m_rank).gameObject.active;
+				bool activeSelf = m_rank.gameObject.active;
 				
 				if(!activeSelf)
 				{
-					((Component)m_rank).gameObject.active = true;
+					m_rank.gameObject.active = true;
 				}
 				
-				((AutoSpriteBase)m_rank).PlayAnim(rankTabel);
+				m_rank.PlayAnim(rankTabel);
 				
 				if(!activeSelf)
 				{
-					((Component)m_rank).gameObject.active = false;
+					m_rank.gameObject.active = false;
 				}
 			}
 		}
@@ -118,18 +118,18 @@ public class Music : UnityBehaviour
 			// Hot wins over new; at most one of the two tags is visible.
 			if(mMusicInfo.is_hot)
 			{
-				((SpriteBase)m_newImg).Hide(true);
-				((SpriteBase)m_hotImg).Hide(false);
+				m_newImg.Hide(true);
+				m_hotImg.Hide(false);
 			}
 			else if(mMusicInfo.is_new)
 			{
-				((SpriteBase)m_newImg).Hide(false);
-				((SpriteBase)m_hotImg).Hide(true);
+				m_newImg.Hide(false);
+				m_hotImg.Hide(true);
 			}
 			else
 			{
-				((SpriteBase)m_newImg).Hide(true);
-				((SpriteBase)m_hotImg).Hide(true);
+				m_newImg.Hide(true);
+				m_hotImg.Hide(true);
 			}
 		}
 
@@ -137,11 +137,11 @@ public class Music : UnityBehaviour
 		{
 			if(mMusicInfo.is_featured)
 			{
-				((SpriteBase)m_freeImg).Hide(false);
+				m_freeImg.Hide(false);
 			}
 			else
 			{
-				((SpriteBase)m_freeImg).Hide(true);
+				m_freeImg.Hide(true);
 			}
 		}
 
@@ -172,9 +172,9 @@ public class Music : UnityBehaviour
 			// that are not assigned are skipped.
 			if(musicInfo.isLocked || musicInfo.isUnLocked)
 			{
-				if(m_newImg != null) ((SpriteBase)m_newImg).Hide(true);
-				if(m_hotImg != null) ((SpriteBase)m_hotImg).Hide(true);
-				if(m_freeImg != null) ((SpriteBase)m_freeImg).Hide(true);
+				if(m_newImg != null) m_newImg.Hide(true);
+				if(m_hotImg != null) m_hotImg.Hide(true);
+				if(m_freeImg != null) m_freeImg.Hide(true);
 
 				m_musicLock.On();
 			}

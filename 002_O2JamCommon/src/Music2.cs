@@ -53,22 +53,22 @@ public class Music2 : UnityBehaviour
 		if (m_musicInfo == null)
 		{
 			Debug.Log("if (m_musicInfo == null)");
-			((AutoSpriteBase)m_bar).PlayAnim(0);
+			m_bar.PlayAnim(0);
 			m_levelRecycle.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
 			m_levelIconRecycle.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
 			m_name.SetText(FT_Manager.RecycleType.S28T240, string.Empty);
 			m_artist.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
 			
-			((SpriteBase)m_levelBG).Hide(true);
-			((SpriteBase)m_rankBG).Hide(true);
-			((SpriteBase)m_rank).Hide(true);
+			m_levelBG.Hide(true);
+			m_rankBG.Hide(true);
+			m_rank.Hide(true);
 			
 
 			m_rankText.SetText(string.Empty);
 			
-			((AutoSpriteBase)m_icon).PlayAnim(0);
+			m_icon.PlayAnim(0);
 			
-			((SpriteBase)m_albumClick).Hide(true);
+			m_albumClick.Hide(true);
 		}
 		else
 		{
@@ -122,65 +122,65 @@ public class Music2 : UnityBehaviour
 		
 		if (m_musicInfo.is_album)
 		{
-			((AutoSpriteBase)m_bar).PlayAnim(1);
-			((AutoSpriteBase)m_icon).PlayAnim(1);
-			((SpriteBase)m_albumClick).Hide(false);
+			m_bar.PlayAnim(1);
+			m_icon.PlayAnim(1);
+			m_albumClick.Hide(false);
 			m_levelRecycle.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
 			m_levelIconRecycle.SetText(FT_Manager.RecycleType.S18T140, string.Empty);
 			
-			((SpriteBase)m_levelBG).Hide(true);
-			((SpriteBase)m_rankBG).Hide(true);
-			((SpriteBase)m_rank).Hide(true);
+			m_levelBG.Hide(true);
+			m_rankBG.Hide(true);
+			m_rank.Hide(true);
 			
 			m_rankText.SetText(string.Empty);
 			
-			((SpriteBase)m_free).Hide(true);
-			((SpriteBase)m_hot).Hide(true);
-			((SpriteBase)m_new).Hide(true);
+			m_free.Hide(true);
+			m_hot.Hide(true);
+			m_new.Hide(true);
 		}
 		else
 		{
-			((AutoSpriteBase)m_bar).PlayAnim(0);
-			((AutoSpriteBase)m_icon).PlayAnim(0);
-			((SpriteBase)m_albumClick).Hide(true);
+			m_bar.PlayAnim(0);
+			m_icon.PlayAnim(0);
+			m_albumClick.Hide(true);
 			m_levelIconRecycle.SetText(FT_Manager.RecycleType.S18T140, "Lv.");
-			((SpriteBase)m_levelBG).Hide(false);
-			((SpriteBase)m_rankBG).Hide(false);
-			((SpriteBase)m_rank).Hide(false);
+			m_levelBG.Hide(false);
+			m_rankBG.Hide(false);
+			m_rank.Hide(false);
 			
 			m_levelRecycle.SetText(FT_Manager.RecycleType.S18T140, m_musicInfo.level.ToString());
 			
-			((SpriteBase)m_free).Hide(!m_musicInfo.is_featured);
+			m_free.Hide(!m_musicInfo.is_featured);
 			
 			if(m_musicInfo.is_hot)
 			{
-				((SpriteBase)m_hot).Hide(false);
-				((SpriteBase)m_new).Hide(true);
+				m_hot.Hide(false);
+				m_new.Hide(true);
 			}
 			else if(m_musicInfo.is_new)
 			{
-				((SpriteBase)m_hot).Hide(true);
-				((SpriteBase)m_new).Hide(false);
+				m_hot.Hide(true);
+				m_new.Hide(false);
 			}
 			else
 			{
-				((SpriteBase)m_hot).Hide(true);
-				((SpriteBase)m_new).Hide(true);
+				m_hot.Hide(true);
+				m_new.Hide(true);
 			}
 			
 			string rankTabel = GlobalData.Instance.GetRankTabel(m_musicInfo.grade);
 			// Grades whose rank table contains "E" show a dot and "-" instead of a rank sprite.
 			if(rankTabel.Contains("E"))
 			{
-				((SpriteBase)m_rank).Hide(true);
-				((Component)m_dot).active = true;
+				m_rank.Hide(true);
+				m_dot.active = true;
 				m_rankText.SetText("-");
 			}
 			else
 			{
-				((Component)m_dot).active = false;
+				m_dot.active = false;
 				m_rankText.SetText(string.Empty);
-				((AutoSpriteBase)m_rank).PlayAnim(rankTabel);
+				m_rank.PlayAnim(rankTabel);
 			}
 
 			if(m_musicLock != null)
@@ -205,17 +205,17 @@ public class Music2 : UnityBehaviour
 		// needs three entries.
 		if(m_musicInfo.level < 11)
 		{
-			((SpriteRoot)m_levelBG).SetColor(m_levelColor[0]);
+			m_levelBG.SetColor(m_levelColor[0]);
 			m_level.SetColor(m_levelColor[0]);
 		}
 		else if(m_musicInfo.level < 21)
 		{
-			((SpriteRoot)m_levelBG).SetColor(m_levelColor[1]);
+			m_levelBG.SetColor(m_levelColor[1]);
 			m_level.SetColor(m_levelColor[1]);
 		}
 		else
 		{
-			((SpriteRoot)m_levelBG).SetColor(m_levelColor[2]);
+			m_levelBG.SetColor(m_levelColor[2]);
 			m_level.SetColor(m_levelColor[2]);
 		}	
 	}
