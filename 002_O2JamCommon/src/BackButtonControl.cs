@@ -33,7 +33,7 @@ public class BackButtonControl : UnityBehaviour
     /// </summary>
     public void Initialize()
     {
-		(m_BackButton as AutoSpriteControlBase).SetValueChangedDelegate(OnBackClicked);
+		m_BackButton.SetValueChangedDelegate(OnBackClicked);
 
 		EZAnimate anim = gameObject.GetComponent<EZAnimate>();
 		

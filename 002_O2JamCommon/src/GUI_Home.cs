@@ -20,7 +20,7 @@ public class GUI_Home : GUIBehaviour
 		// matching name is removed.
 		if(_O2JamU_Application.Instance.m_useCustomCenter)
 		{
-			if((ScreenOrientation)GlobalData.Instance.CurrentDisplay == ScreenOrientation.LandscapeLeft)
+			if(GlobalData.Instance.CurrentDisplay == ScreenOrientation.LandscapeLeft)
 	        {
 				for(int i = 0; i < m_GUIObjects.Length; ++i)
 				{
@@ -292,7 +292,7 @@ public class GUI_Home : GUIBehaviour
 			return false;
 
 		ClassUpInfo info = new ClassUpInfo();
-		LevelUpReward reward = NetworkData.Instance.levelUpRewardInfo[0] as LevelUpReward;
+		LevelUpReward reward = NetworkData.Instance.levelUpRewardInfo[0];
 		// The reward's level is cast straight to a class type. The message uses that enum name.
 		info.classType = (GlobalEnum.CLASS_TYPE)reward.now_level;
 		info.reward = reward;

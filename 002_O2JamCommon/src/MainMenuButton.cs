@@ -271,7 +271,7 @@ public class MainMenuButton : ButtonControl
 	///
 	public override void EnableInput (Boolean enable)
 	{
-		UIStateToggleBtn button = (UIStateToggleBtn) gameObject.GetComponent<UIStateToggleBtn>();
+		UIStateToggleBtn button = gameObject.GetComponent<UIStateToggleBtn>();
 		if (button != null)
 			button.EnableInput = enable;
 	}	
@@ -392,7 +392,7 @@ public class MainMenuButton : ButtonControl
 	{
 		m_Image.PlayAnim(GetSpriteName(bSelect));
 		m_TextSprite.PlayAnim(GetSpriteName(bSelect, bUseKorean));
-		UIStateToggleBtn button = (UIStateToggleBtn) gameObject.GetComponent<UIStateToggleBtn>();
+		UIStateToggleBtn button = gameObject.GetComponent<UIStateToggleBtn>();
 		// The toggle state is changed only when it differs, so selecting from code matches the
 		// visual state.
 		if (bSelect == true && button.StateName == BTN_STATE_NORMAL)
@@ -423,7 +423,7 @@ public class MainMenuButton : ButtonControl
 	{
 		// Reattaches the click delegate without rebuilding the transitions, which Initialize skips
 		// once started.
-		UIStateToggleBtn button = (UIStateToggleBtn) gameObject.GetComponent<UIStateToggleBtn>();
+		UIStateToggleBtn button = gameObject.GetComponent<UIStateToggleBtn>();
 		mUIObject = button;
 		
 		if (!ButtonDisabled)		// Button is used as a control, not disabled

@@ -162,7 +162,7 @@ public class MyMission : UnityBehaviour
                 m_MissionCollectCount[i].SetText("MAX");
                 m_MissionCollectCount[i].SetColor(Color.red);
 
-                SimpleSprite bk = m_MissionItemImageLoader[i].GetComponent<SimpleSprite>() as SimpleSprite;
+                SimpleSprite bk = m_MissionItemImageLoader[i].GetComponent<SimpleSprite>();
                 bk.SetColor(Color.white);
             }
             //1 or more
@@ -172,7 +172,7 @@ public class MyMission : UnityBehaviour
                    + GlobalData.Mission.GetTotal(i));
                 m_MissionCollectCount[i].SetColor(Color.white);
 
-                SimpleSprite bk = m_MissionItemImageLoader[i].GetComponent<SimpleSprite>() as SimpleSprite;
+                SimpleSprite bk = m_MissionItemImageLoader[i].GetComponent<SimpleSprite>();
                 bk.SetColor(Color.white);
             }
             //0
@@ -182,7 +182,7 @@ public class MyMission : UnityBehaviour
                   + GlobalData.Mission.GetTotal(i));
                 m_MissionCollectCount[i].SetColor(Color.white);
 
-                SimpleSprite bk = m_MissionItemImageLoader[i].GetComponent<SimpleSprite>() as SimpleSprite;
+                SimpleSprite bk = m_MissionItemImageLoader[i].GetComponent<SimpleSprite>();
                 bk.SetColor(darkGray);
             }
         }

@@ -1819,7 +1819,7 @@ public class NoteManager : O2Singleton<NoteManager>
 
         for (int i = nCurIdx; i >= nFinalIdx; --i)
         {
-            PlayInfo p = m_lstNoteInfo[channel][i] as PlayInfo;
+            PlayInfo p = m_lstNoteInfo[channel][i];
             O2NoteInfo o2NoteInfo = m_mode.trackInfo[p.m_nChannel].noteInfo[p.m_nGridIndex];
 
             if (p.m_eType == ENOTETYPE.eTYPE_LONGNOTESTART)

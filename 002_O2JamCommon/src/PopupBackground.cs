@@ -107,7 +107,7 @@ public class PopupBackground : UnityBehaviour {
 
         // The prefab must carry a PopupBase on its root, otherwise the next line throws on a null
         // popup.
-        PopupBase	popup = content.GetComponent<PopupBase>() as PopupBase;
+        PopupBase	popup = content.GetComponent<PopupBase>();
 
         popup.Parent = this.gameObject;
         popup.SetParam(_Param);

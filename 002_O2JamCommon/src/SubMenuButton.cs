@@ -185,7 +185,7 @@ public class SubMenuButton : ButtonControl
         if( mStart ) return;
 
         // 애니메이션 구성	
-        EZAnimate anim = base.gameObject.GetComponent<EZAnimate>() as EZAnimate;
+        EZAnimate anim = base.gameObject.GetComponent<EZAnimate>();
 
         // Active 애니메이션
         EZTransition gotoActive_trans = new EZTransition(ACTIVE_ANIM_NAME);
@@ -231,7 +231,7 @@ public class SubMenuButton : ButtonControl
         gotoImmediateDeactive_trans.AddTransitionEndDelegate(OnDeactiveAnimEnd);
         anim.AddTransition(gotoImmediateDeactive_trans);
 
-        UIStateToggleBtn button = base.gameObject.GetComponent<UIStateToggleBtn>() as UIStateToggleBtn;
+        UIStateToggleBtn button = base.gameObject.GetComponent<UIStateToggleBtn>();
         mUIObject = button;
 
         // A button that is disabled at initialization never gets a click delegate, so enabling it
