@@ -148,7 +148,7 @@ public class O2BPMCaurator
 	{
         dt = m_fCurrentTime - m_fPrevTime;
 		dt = dt - deltaTime;
-		m_fCurrentBitGrid -= (float)((m_fCurrentTime - m_fPrevTime) * m_fBPM*m_fTempo);
+		m_fCurrentBitGrid -= (m_fCurrentTime - m_fPrevTime) * m_fBPM*m_fTempo;
 		m_fCurrentGrid = m_fPrevGrid;
 		m_fCurrentTime = m_fPrevTime;
 				
@@ -173,7 +173,7 @@ public class O2BPMCaurator
 	{
         dt = m_fCurrentTime - m_fPrevTime;
         tempTime = dt - deltaTime;
-		m_fCurrentBitGrid -= (float)(dt * m_fBPM*m_fTempo);
+		m_fCurrentBitGrid -= dt * m_fBPM*m_fTempo;
 		m_fCurrentGrid = m_fPrevGrid;
 		m_fCurrentTime = m_fPrevTime;
 		Calculator(tempTime);
@@ -195,9 +195,9 @@ public class O2BPMCaurator
 		m_fCurrentTime += deltaTime;
 		
 		m_fPrevGrid = m_fCurrentGrid;
-		m_fCurrentGrid += (float)(deltaTime * (m_fBPM*m_fSpeed));	
+		m_fCurrentGrid += deltaTime * (m_fBPM*m_fSpeed);	
 		
-		m_fCurrentBitGrid += (float)(deltaTime * m_fBPM*m_fTempo);
+		m_fCurrentBitGrid += deltaTime * m_fBPM*m_fTempo;
 		
 		m_nPrevBit = m_nCurrentBit;
 		// The cast truncates: a bit grid of 0.6 with a beat grid of 0.25 gives beat 2.
@@ -235,10 +235,10 @@ public class O2BPMCaurator
         m_fPrevTime -= deltaTime;
         m_fCurrentTime -= deltaTime;
 
-        m_fPrevGrid -= (float)(deltaTime * (m_fBPM * m_fSpeed));
-        m_fCurrentGrid -= (float)(deltaTime * (m_fBPM * m_fSpeed));
+        m_fPrevGrid -= deltaTime * (m_fBPM * m_fSpeed);
+        m_fCurrentGrid -= deltaTime * (m_fBPM * m_fSpeed);
 
-        m_fCurrentBitGrid -= (float)(deltaTime * m_fBPM * m_fTempo);
+        m_fCurrentBitGrid -= deltaTime * m_fBPM * m_fTempo;
 
         m_nCurrentBit = (int)(m_fCurrentBitGrid / m_fBeatGrid);
         m_nPrevBit--;

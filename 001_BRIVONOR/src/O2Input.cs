@@ -310,16 +310,16 @@ public class O2Input : O2Singleton<O2Input>
             {
                 if (m_touch != null)
                 {
-                    Vector3 vLU = Camera.mainCamera.ScreenToWorldPoint(new Vector3((float)m_rect[i].x, (float)m_rect[i].y, 0.5f));
+                    Vector3 vLU = Camera.mainCamera.ScreenToWorldPoint(new Vector3(m_rect[i].x, m_rect[i].y, 0.5f));
                     vLU.z = m_touch[i].transform.position.z;
-                    Vector3 vRU = Camera.mainCamera.ScreenToWorldPoint(new Vector3((float)m_rect[i].x + (float)m_rect[i].width, (float)m_rect[i].y, 0.5f));
+                    Vector3 vRU = Camera.mainCamera.ScreenToWorldPoint(new Vector3(m_rect[i].x + m_rect[i].width, m_rect[i].y, 0.5f));
                     vRU.z = m_touch[i].transform.position.z;
 
-                    Vector3 vLD = Camera.mainCamera.ScreenToWorldPoint(new Vector3((float)m_rect[i].x, (float)m_rect[i].y + (float)m_rect[i].height, 0.5f));
+                    Vector3 vLD = Camera.mainCamera.ScreenToWorldPoint(new Vector3(m_rect[i].x, m_rect[i].y + m_rect[i].height, 0.5f));
                     vLD.z = m_touch[i].transform.position.z;
 
 
-                    Vector3 vRD = Camera.mainCamera.ScreenToWorldPoint(new Vector3((float)m_rect[i].x + (float)m_rect[i].width, (float)m_rect[i].y + (float)m_rect[i].height, 0.5f));
+                    Vector3 vRD = Camera.mainCamera.ScreenToWorldPoint(new Vector3(m_rect[i].x + m_rect[i].width, m_rect[i].y + m_rect[i].height, 0.5f));
                     vRD.z = m_touch[i].transform.position.z;
 
                     Gizmos.DrawLine(vLU, vRU);
