@@ -21,7 +21,7 @@ public class XmlAndCryptoTests : EngineTest
 		return new JamXML
 		{
 			fVersion = 1.5f,
-			modeInfo = new[] { new O2Mode { nKeyCount = 7, nNumBeat = 4, trackInfo = new[] { new O2Track { nType = 2, noteInfo = new[] { new O2NoteInfo { nTune = 3, fGrid = 0.25f } } } } } },
+			modeInfo = new[] { new O2Mode { nKeyCount = 7, nNumBeat = 4, trackInfo = new[] { new O2Track { nType = (int)ENOTECHANNEL.eCHANNEL_NOTE, noteInfo = new[] { new O2NoteInfo { nTune = 3, fGrid = 0.25f } } } } } },
 			audioInfo = new[] { new O2AudioXML { nIdx = 1, strFileName = "드럼.ogg" } },
 		};
 	}

@@ -36,7 +36,7 @@ public class ChipTests : EngineTest
 	public void MissCareTurnsAMissIntoAGood()
 	{
 		// MissCare 30,1,1,2: for 30 seconds after one tap, a Miss (1) is judged Good (2).
-		PlayScene scene = Start(GlobalEnum.CHIP.MissCare, GlobalEnum.CHIP.None, new[] { new[] { 1f }, new[] { 2f }, new[] { 3f }, new float[0] });
+		PlayScene scene = Start(GlobalEnum.CHIP.MissCare, GlobalEnum.CHIP.None, Singles);
 		GamePlayManager m = scene.manager;
 
 		scene.TapChip();
@@ -50,7 +50,7 @@ public class ChipTests : EngineTest
 	public void LifeRecoveryRestoresItsShareOfTheLife()
 	{
 		// LifeRecovery 5,2: each of two taps restores 5 % of the 1000 life, not while life is full.
-		PlayScene scene = Start(GlobalEnum.CHIP.LifeRecovery, GlobalEnum.CHIP.None, new[] { new[] { 1f }, new[] { 2f }, new[] { 3f }, new float[0] });
+		PlayScene scene = Start(GlobalEnum.CHIP.LifeRecovery, GlobalEnum.CHIP.None, Singles);
 		GamePlayManager m = scene.manager;
 
 		scene.TapChip();
@@ -66,7 +66,7 @@ public class ChipTests : EngineTest
 	public void MirrorReversesTheLanes()
 	{
 		// The note charted on lane 0 comes down on key 3; key 0 now has lane 3's long note.
-		PlayScene scene = Start(GlobalEnum.CHIP.None, GlobalEnum.CHIP.Mirror, new[] { new[] { 1f }, new[] { 2f }, new[] { 3f }, new float[0] });
+		PlayScene scene = Start(GlobalEnum.CHIP.None, GlobalEnum.CHIP.Mirror, Singles);
 		GamePlayManager m = scene.manager;
 
 		Assert.Equal(GlobalEnum.CHIP.Mirror, m.m_pattern);

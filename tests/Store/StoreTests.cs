@@ -138,7 +138,7 @@ public class StoreTests : EngineTest
 		scene.store.m_Item.Init();
 		scene.store.m_Item.UpdateItemInfo();
 		if (button == scene.ticketButton)
-			scene.store.m_Item.ScreenInOut(true, true, (ContentsPanelBase.delegateAnimationEnd)null);
+			scene.store.m_Item.ScreenInOut(true, true, null);
 		else
 			coin.ScreenInOut(true, false, button == scene.gemButton ? GlobalEnum.SubMenus.STOREPOINTGEM_Gem : GlobalEnum.SubMenus.STOREPOINTGEM_Point);
 		StoreScene.RunFrames(2);
