@@ -73,11 +73,10 @@ public abstract class EZAnimation
 	// Eased progress for a progress p in 0..1.
 	static Func<float, float> Curve(EASING_TYPE type)
 	{
-		const float PI = Mathf.PI;
 		switch (type)
 		{
 			case EASING_TYPE.Instant: return p => 1f;
-			case EASING_TYPE.Ease: return p => 0.5f - 0.5f * Mathf.Cos(p * PI);
+			case EASING_TYPE.Ease: return p => 0.5f - 0.5f * Mathf.Cos(p * Mathf.PI);
 			case EASING_TYPE.QuadEaseIn: return p => p * p;
 			case EASING_TYPE.QuadEaseInOut: return p => p < 0.5f ? 2f * p * p : 1f - 2f * (1f - p) * (1f - p);
 			case EASING_TYPE.CubicEaseInOut: return p => p < 0.5f ? 4f * p * p * p : 1f - 4f * Pow(1f - p, 3);
@@ -96,9 +95,9 @@ public abstract class EZAnimation
 			case EASING_TYPE.BounceOut: return Bounce;
 			case EASING_TYPE.ElasticOut:
 			case EASING_TYPE.Elastic_OutEnd:
-				return p => p <= 0f ? 0f : p >= 1f ? 1f : Mathf.Pow(2f, -10f * p) * Mathf.Sin((p * 10f - 0.75f) * (2f * PI / 3f)) + 1f;
+				return p => p <= 0f ? 0f : p >= 1f ? 1f : Mathf.Pow(2f, -10f * p) * Mathf.Sin((p * 10f - 0.75f) * (2f * Mathf.PI / 3f)) + 1f;
 			case EASING_TYPE.Spring:
-				return p => (Mathf.Sin(p * PI * (0.2f + 2.5f * p * p * p)) * Mathf.Pow(1f - p, 2.2f) + p) * (1f + 1.2f * (1f - p));
+				return p => (Mathf.Sin(p * Mathf.PI * (0.2f + 2.5f * p * p * p)) * Mathf.Pow(1f - p, 2.2f) + p) * (1f + 1.2f * (1f - p));
 			default: return p => p;
 		}
 	}

@@ -194,7 +194,7 @@ namespace ServerStandIn
 
         private void Accept(Socket socket, bool bGame)
         {
-            ClientSession session = new ClientSession(this, socket, bGame, bGame ? (IPacketHandlerManager)m_GameManager : m_LoginManager);
+            ClientSession session = new ClientSession(this, socket, bGame, bGame ? m_GameManager : m_LoginManager);
             session.OnDisconnectedCallback = delegate(Session s, int code, string message) { m_Sessions.Remove((ClientSession)s); };
             m_Sessions.Add(session);
         }
