@@ -148,7 +148,7 @@ public class FT_Manager : UnityBehaviour
 
 			// Entry i is white with alpha i, so an 8-bit coverage value maps straight to a colour.
 			for(int i = 0; i < m_ColorTable.Length; i++)
-				m_ColorTable[i] = new Color32((byte)255, (byte)255, (byte)255, (byte)i);
+				m_ColorTable[i] = new Color32(255, 255, 255, (byte)i);
 		}
 	}
 
