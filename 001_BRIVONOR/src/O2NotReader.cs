@@ -139,8 +139,8 @@ public class O2NotReader
 					// 0.
 					if ( note.nType < 3 )
 					{
-						note.lpdwVals[2] = 127;
-						note.lpdwVals[3] = 0;
+						note.lpdwVals[(int)NIVI_KEY.NIVI_KEY_VOL] = 127;
+						note.lpdwVals[(int)NIVI_KEY.NIVI_KEY_PAN] = 0;
 					}
 					// Loops over the stored count, not the padded size, so only real values
 					// advance the offset.
@@ -413,13 +413,13 @@ public class O2NotReader
 
 								int nNum			= 0;
 								
-								if ( note.nType == 3 )
+								if ( note.nType == (uint)NOTETYPE.NOTETYPE_TEMPO )
 								{
 									nNum			= 0;
 									
 									info.fData		= note.lpfVals[ 0 ];
 								}
-								else if ( note.nType == 4 )
+								else if ( note.nType == (uint)NOTETYPE.NOTETYPE_SPEED )
 								{
 									nNum			= 1;
 									
@@ -493,8 +493,8 @@ public class O2NotReader
 											info.fData			= note.lpdwVals[ 0 ];
 											// Volume is scaled so 127 maps to 1.0; pan is divided
 											// by 64.
-											info.fVolume		= note.lpdwVals[ 2 ] / 127.0f;
-											info.fPan			= note.lpdwVals[ 3 ] / 64.0f;
+											info.fVolume		= note.lpdwVals[ (int)NIVI_KEY.NIVI_KEY_VOL ] / 127.0f;
+											info.fPan			= note.lpdwVals[ (int)NIVI_KEY.NIVI_KEY_PAN ] / 64.0f;
 										}
 									}
 									else
@@ -537,19 +537,19 @@ public class O2NotReader
 				// lane-number order.
 				if ( pair.Key == 0 )
 				{
-					OjnData.trackInfo[ nLaneIdx ].nType = 0;
+					OjnData.trackInfo[ nLaneIdx ].nType = (int)ENOTECHANNEL.eCHANNEL_TEMPO;
 				}
 				else if ( pair.Key == 1 )
 				{
-					OjnData.trackInfo[ nLaneIdx ].nType = 1;
+					OjnData.trackInfo[ nLaneIdx ].nType = (int)ENOTECHANNEL.eCHANNEL_SPEED;
 				}
 				else if ( pair.Key < ( 2 + OjnData.nKeyCount ) )
 				{
-					OjnData.trackInfo[ nLaneIdx ].nType = 2;
+					OjnData.trackInfo[ nLaneIdx ].nType = (int)ENOTECHANNEL.eCHANNEL_NOTE;
 				}
 				else if ( pair.Key >= ( 2 + OjnData.nKeyCount ) )
 				{
-					OjnData.trackInfo[ nLaneIdx ].nType = 3;
+					OjnData.trackInfo[ nLaneIdx ].nType = (int)ENOTECHANNEL.eCHANNEL_AUTO;
 				}
 				OjnData.trackInfo[ nLaneIdx ].noteInfo = pair.Value.ToArray();
 				nLaneIdx++;
