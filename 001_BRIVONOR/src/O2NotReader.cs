@@ -364,7 +364,7 @@ public class O2NotReader
 			OjnData.nNumTune	= (int)mode.Info.dwTotalTune;
 			OjnData.nKeyCount	= (int)mode.Info.dwNumKey;
 			OjnData.nDifficuty	= (int)mode.Info.dwDifficulty;
-			// NoteManager hands these to O2BPMCaurator, which divides by the beat count.
+			// NoteManager hands these to O2BPMCalculator, which divides by the beat count.
 			OjnData.nBeat		= (int)mode.Info.dwBeat;
 			OjnData.nNumBeat	= (int)mode.Info.dwNumBeat;
 			OjnData.nGrid		= (int)mode.Info.dwNumGrid;

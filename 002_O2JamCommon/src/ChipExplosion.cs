@@ -145,7 +145,7 @@ public class ChipExplosion : ChipInGameInterface
         int nTotalCombo = 0;
 
         O2Mode mode = m_noteManager.Mode;
-        O2BPMCaurator bpm = m_noteManager.BPM;
+        O2BPMCalculator bpm = m_noteManager.BPM;
 
         // Upate Combo Time.
         m_Property.comboUpdateTime = (1 / 12f) * bpm.BPM;

@@ -114,7 +114,7 @@ public class GamePlayManager : O2Singleton<GamePlayManager>
 	#region 작업용 변수
 	int				i;
 	eCHECKRESULT	result;
-	O2BPMCaurator	m_bpm;
+	O2BPMCalculator	m_bpm;
 	eINPUTSTATE		ketState;
 	eCHECKRESULT	original;
 	AudioClip		clip;

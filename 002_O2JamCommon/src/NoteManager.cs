@@ -31,7 +31,7 @@ public class NoteManager : O2Singleton<NoteManager>
     private Dictionary<int, AudioClip> m_audio;
 
     private float[] m_fDummySpace;
-    private O2BPMCaurator m_bpm;
+    private O2BPMCalculator m_bpm;
 
     public float m_fMusicStartTime = 0f;
 
@@ -139,7 +139,7 @@ public class NoteManager : O2Singleton<NoteManager>
         }
     }
 
-    public O2BPMCaurator BPM
+    public O2BPMCalculator BPM
     {
         get { return m_bpm; }
     }
@@ -193,7 +193,7 @@ public class NoteManager : O2Singleton<NoteManager>
     protected override void DoAwake()
     {
         if (m_bpm == null)
-            m_bpm = new O2BPMCaurator();
+            m_bpm = new O2BPMCalculator();
     }
 
     /// <summary>
@@ -776,7 +776,7 @@ public class NoteManager : O2Singleton<NoteManager>
         // Scales the window to nMaxGrid units per tune and then divides by NumBeat, because BPM
         // counts beats rather than quarter notes.
         m_fMaxGrid = m_fMaxGrid / O2NoteConst.nMaxGrid * 4f;
-        // 2014-05-11 BPMCaurator에서 BPM을 분당 비트 수로 계산하도록 변경하면서 NumBeat(4분음표 기준 이므로 /4 한다)
+        // 2014-05-11 BPMCalculator에서 BPM을 분당 비트 수로 계산하도록 변경하면서 NumBeat(4분음표 기준 이므로 /4 한다)
         m_fMaxGrid /= m_bpm.NumBeat;
         Debug.Log("m_fMaxGrid - : " + m_fMaxGrid);
 

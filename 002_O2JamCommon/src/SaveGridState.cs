@@ -10,7 +10,7 @@ public struct SaveGridState
 	public eCHECKRESULT[] noteJudgment;
 	public int saveCount;
 	public GamePlayManager.ScoreState gameScore;
-	public O2BPMCaurator bpm;
+	public O2BPMCalculator bpm;
 	public int nPassiveCount;
 
 	public void Init()
@@ -19,7 +19,7 @@ public struct SaveGridState
 		// Creates bpm on first use, so Copy relies on Init having run first.
 		if (bpm == null)
 		{
-			bpm = new O2BPMCaurator();
+			bpm = new O2BPMCalculator();
 		}
 		bpm.Init();
 		saveCount = 0;

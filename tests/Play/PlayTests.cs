@@ -30,7 +30,7 @@ public class PlayTests : EngineTest
 		PlayScene scene = Start(FreeSong);
 		scene.RunToStart();
 
-		// O2BPMCaurator keeps the BPM as tunes per second: 132 / (4 beats * 60).
+		// O2BPMCalculator keeps the BPM as tunes per second: 132 / (4 beats * 60).
 		Assert.Equal(Bpm / 240f, scene.notes.BPM.BPM, 5);
 		Assert.Equal(6, scene.notes.MaxNotecount);
 	}

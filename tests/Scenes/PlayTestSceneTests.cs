@@ -58,7 +58,7 @@ public class PlayTestSceneTests : EngineTest
 				t.m_MP3Data = new List<AudioClip> { new AudioClip { name = "bgm", length = 10f } };
 			});
 			scene.RunToStart();
-			// Play(140, ...): O2BPMCaurator keeps the BPM as tunes per second, 140 / (4 beats * 60).
+			// Play(140, ...): O2BPMCalculator keeps the BPM as tunes per second, 140 / (4 beats * 60).
 			Assert.Equal(140 / 240f, scene.notes.BPM.BPM, 5);
 			Assert.Equal(6, scene.notes.MaxNotecount);
 

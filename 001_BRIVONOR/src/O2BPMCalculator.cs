@@ -6,9 +6,9 @@
  */
 using UnityEngine;
 
-public class O2BPMCaurator 
+public class O2BPMCalculator 
 {
-	public O2BPMCaurator( )
+	public O2BPMCalculator( )
 	{ 
 	}
 
@@ -207,7 +207,7 @@ public class O2BPMCaurator
 	/// <summary>
 	/// Copies m_fBPM directly, which avoids the setter's division, and leaves the copy stopped.
 	/// </summary>
-	public void Copy( O2BPMCaurator src )
+	public void Copy( O2BPMCalculator src )
 	{
 		m_bPlay = false;
 		m_fTempo = src.Tempo;
