@@ -637,6 +637,7 @@ public class ScreenScene
 		profile.m_textUserStateChange = Text("stateChange", p);
 		var cash = Add<CashPanel>("cash", p);
 		cash.m_Coin = Text("coin", cash.transform);
+		cash.m_Coin.gameObject.AddComponent<FT_SlideBoard>();
 		cash.m_Gem = Text("gem", cash.transform);
 		cash.m_CoinRechargeTimer = Add<CoinRechargeTimer>("timer", cash.transform);
 		cash.m_CoinRechargeTimer.mCoinPrgBack = Add<PackedSprite>("back", cash.m_CoinRechargeTimer.transform);
