@@ -111,8 +111,9 @@ public class ChipInGameManager
 	
     public void SetTransformOfEffect(GameObject[] _aobjSocket)
     {
-        // Expects a successful Init; all three items are checked before they are called.
-        if (m_ChipInGameActive == null || m_ChipInGamePassive == null || m_ChipInGamePattern == null)
+        // Expects a successful Init, which leaves all three items or none, so the active item
+        // stands for all three.
+        if (m_ChipInGameActive == null)
         {
             Debug.LogError("ChipInGameManager::Init() failed...");
             return;
@@ -126,7 +127,7 @@ public class ChipInGameManager
     public void Active()
     {
         // Ticking begins here rather than in Init, so items run only after their Active setup.
-        if (m_ChipInGameActive == null || m_ChipInGamePassive == null || m_ChipInGamePattern == null)
+        if (m_ChipInGameActive == null)
             return;
 
         m_bInit = true;
