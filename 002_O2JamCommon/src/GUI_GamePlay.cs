@@ -1334,8 +1334,7 @@ public class GUI_GamePlay : O2Singleton<GUI_GamePlay>
 	
 	public static GameResultContents LoadResultAlbum(GameObject rootObject)
 	{
-		// Loads the exit-dialog prefab, not the result prefab that LoadResultSingle uses.
-		GameObject prefab = GUI_Base.PrefabLoad("_Android/GUI_Exit");
+		GameObject prefab = GUI_Base.PrefabLoad("NotePrefabs/ResultPrefab");
 		GameObject obj = (GameObject)Instantiate(prefab);
 		obj.transform.parent = rootObject.transform;
 		EZCamera.Rescale(obj);

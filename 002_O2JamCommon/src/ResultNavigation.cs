@@ -35,6 +35,14 @@ public class ResultNavigation : GUIBehaviour
 	protected override void DoAwake()
 	{
 		base.DoAwake();
+		foreach( UseStaticMaterialTextInfo info in m_lstUseStaticMaterialTextInfo )
+		{
+			if( !m_dctUseStaticMaterialTextInfo.ContainsKey( info.strKey ) )
+			{
+				m_dctUseStaticMaterialTextInfo.Add( info.strKey, info.txtValue );
+				info.txtValue.gameObject.active = false;
+			}
+		}
 		m_UseDefaultMaterialText.gameObject.active = false;
 	}
 

@@ -109,6 +109,27 @@ public class ResultTests : EngineTest
 		// The mission spot after it: the cleared song's row shows the word it collected.
 		Assert.True(PlayScene.RunUntil(() => !rows[0].m_WordCollect.IsHidden()), "no word collected");
 		Assert.True(rows[1].m_WordCollect.IsHidden());
+
+		// The album result's loader opens the result prefab, as the single one does.
+		UnityEngine.Resources.Prefabs["NotePrefabs/ResultPrefab"] = UnityEngine.Resources.Prefabs["NotePrefabs/Result"];
+		Assert.NotNull(GUI_GamePlay.LoadResultAlbum(new GameObject("root")));
+	}
+
+	[Fact]
+	public void TheResultBannerShowsAListedTextWithItsOwnPrebuiltText()
+	{
+		PlayScene.LogIn();
+		var banner = ResultScene.Build<ResultNavigation>("ResultNavigation");
+		ResultScene.With<SimpleSprite>(banner);
+		FT_Text prebuilt = ResultScene.Build<FT_Text>("prebuilt");
+		prebuilt.transform.parent = banner.transform;
+		banner.m_lstUseStaticMaterialTextInfo.Add(new ResultNavigation.UseStaticMaterialTextInfo { strKey = "New Record", txtValue = prebuilt });
+		banner.gameObject.SetActiveRecursively(true);
+		PlayScene.Frame();
+
+		banner.Show("New Record");
+		Assert.True(prebuilt.gameObject.active);
+		Assert.False(banner.m_UseDefaultMaterialText.gameObject.active);
 	}
 
 	/// <summary>
