@@ -215,8 +215,8 @@ public class MyInfoContents : MenuContentsBase {
 		}
 		else
 		{
-			// Input stays off until the account panel's slide-out callback turns it back on; it is
-			// re-enabled only when the previous tab was account.
+			// Input stays off until the new sub menu has finished its animation
+			// (OnSubMenuActivation); the account panel's slide-out callback also turns it back on.
 			mMainMenuInstance.EnableInputAll(false);	
 			UpdateScreenInOut();
 	
