@@ -966,8 +966,10 @@ public class PB_Audio : UnityBehaviour
 				object[] params1 = music.GetComponent<DRATERIA_TimedCallbackComponent>().Param;
 				
 				// The remaining time is the clip length minus the play position; e.g. 30 s clip at
-				// 12 s sets an 18 s timeout.
-				music.GetComponent<DRATERIA_TimedCallbackComponent>().Begin(music.audio.clip.length-music.audio.time, _Self.OnPlayTimeoutHandler, params1);
+				// 12 s sets an 18 s timeout. A looping track played without a duration never had a
+				// timer (no Param), so none is started for it.
+				if (params1 != null)
+					music.GetComponent<DRATERIA_TimedCallbackComponent>().Begin(music.audio.clip.length-music.audio.time, _Self.OnPlayTimeoutHandler, params1);
 			}
 		}
 	}

@@ -35,4 +35,27 @@ public class AudioTests : EngineTest
 			PB_Audio.AudioUnload();
 		}
 	}
+
+	[Fact]
+	public void LoopingMusicKeepsPlayingAfterPauseAndResume()
+	{
+		new GameObject("Audio").AddComponent<PB_Audio>();
+		try
+		{
+			var clip = AudioClip.Create("theme", 44100 * 4, 2, 44100, false, false);
+			GameObject music = PB_Audio.PlayMusic(clip, true, PB_Audio.AudioFade.None);
+			Host.RunFor(1f);
+			PB_Audio.MusicPause();
+			PB_Audio.MusicResum();
+
+			Host.RunFor(5f);
+			Assert.True(music.audio.isPlaying);
+			Assert.Same(music.audio, PB_Audio.GetMusic(0));
+			PB_Audio.StopAudio(music, true);
+		}
+		finally
+		{
+			PB_Audio.AudioUnload();
+		}
+	}
 }
