@@ -54,6 +54,8 @@ public class O2Sound : O2Node
 	{
 		if( audio ) 
 			audio.Pause();
+		// The countdown stops with the sound, so a long pause does not time the node out.
+		enabled = false;
 	}
 	
 	/// <summary>
@@ -61,6 +63,7 @@ public class O2Sound : O2Node
 	/// </summary>
 	public void Resume()
 	{
+		enabled = true;
 		if( audio ) 
 			audio.Play();
 	}

@@ -58,4 +58,21 @@ public class AudioTests : EngineTest
 			PB_Audio.AudioUnload();
 		}
 	}
+
+	[Fact]
+	public void MainSoundPausedLongerThanItsRestPlaysOnWhenResumed()
+	{
+		var pool = new GameObject("sounds").AddComponent<O2SoundManager>();
+		var song = AudioClip.Create("song", 44100 * 12, 2, 44100, false, false);
+		pool.Play(song, 0f);
+		O2Sound main = pool.MainSound;
+		Host.RunFor(2f);
+
+		pool.Pause();
+		Host.RunFor(15f);
+		pool.Resume();
+		Host.Step();
+		Assert.Same(main, pool.MainSound);
+		Assert.True(main.gameObject.active && main.audio.isPlaying);
+	}
 }
