@@ -166,7 +166,15 @@ public class DRATERIA_ZIP
         }
         else
         {
-            return new FileStream(mInputFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            try
+            {
+                return new FileStream(mInputFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            }
+            catch (Exception ex)
+            {
+                mErrorString = ex.ToString();
+                return null;
+            }
         }
     }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
+using UnityEngine;
 using Xunit;
 
 public class ZipTests : EngineTest
@@ -46,5 +47,22 @@ public class ZipTests : EngineTest
 			Assert.Equal(small, File.ReadAllBytes(written));
 		}
 		finally { if (Directory.Exists(outDir)) Directory.Delete(outDir, true); }
+	}
+
+	// The async unpack ends with exactly one error or complete call; a failure gives the error.
+	static (int errors, int completes) DecompressAsync(DRATERIA_ZIP zip)
+	{
+		int errors = 0, completes = 0;
+		var runner = new GameObject("unzip").AddComponent<UnityBehaviour>();
+		runner.StartCoroutine(zip.DecompressAsync(null, null, null, id => completes++, (id, msg) => errors++));
+		Host.RunFrames(10);
+		return (errors, completes);
+	}
+
+	[Fact]
+	public void DecompressAsyncReportsAMissingFileAsAnError()
+	{
+		string missing = Path.Combine(Path.GetTempPath(), "zip-" + System.Guid.NewGuid().ToString("N") + ".zip");
+		Assert.Equal((1, 0), DecompressAsync(new DRATERIA_ZIP(1, missing)));
 	}
 }
