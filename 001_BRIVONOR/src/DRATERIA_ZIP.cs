@@ -311,7 +311,17 @@ public class DRATERIA_ZIP
 
                                 while (copying)
                                 {
-                                    int bytesRead = zipStream.Read(readBuffer, 0, READ_BUFFER_SIZE);
+                                    int bytesRead = 0;
+                                    try
+                                    {
+                                        bytesRead = zipStream.Read(readBuffer, 0, READ_BUFFER_SIZE);
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        mErrorString = ex.ToString();
+                                        isFail = true;
+                                        break;
+                                    }
 
                                     if (bytesRead > 0)
                                     {

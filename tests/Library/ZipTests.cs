@@ -65,4 +65,14 @@ public class ZipTests : EngineTest
 		string missing = Path.Combine(Path.GetTempPath(), "zip-" + System.Guid.NewGuid().ToString("N") + ".zip");
 		Assert.Equal((1, 0), DecompressAsync(new DRATERIA_ZIP(1, missing)));
 	}
+
+	[Fact]
+	public void DecompressAsyncReportsACorruptEntryAsAnError()
+	{
+		byte[] data = MakeZip(null, ("song.xml", Encoding.UTF8.GetBytes("<chart/>")));
+		// the entry's first deflate block header, past the local header, name and extra field,
+		// turned to the reserved block type
+		data[30 + data[26] + data[28]] = 0x07;
+		Assert.Equal((1, 0), DecompressAsync(new DRATERIA_ZIP(2, data)));
+	}
 }
