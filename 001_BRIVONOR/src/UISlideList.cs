@@ -698,13 +698,13 @@ public class UISlideList : UnityBehaviour, IUIScrollBase, IUIObject {
 		for(int i = 0; i < objectActives.Count; i++) {
 			objectActives[i] = false;
 		}
-		// At rest only the selected item is active; while moving, one neighbour on the side the
-		// position leans to is active too. Example: selectedIndex 2 at 2.4 shows items 2 and 3,
-		// and at 1.7 shows 1 and 2.
-		int startIndex = selectedIndex;
-		int endIndex = selectedIndex;
+		// At rest only the selected item is active; while moving, the item nearest the position
+		// and one neighbour on the side the position leans to are active, as the selection is
+		// kept until the move ends. Example: 2.4 shows items 2 and 3, and 1.7 shows 1 and 2.
+		int startIndex = Mathf.RoundToInt(scrollPosition);
+		int endIndex = startIndex;
 		if(bMove) {
-			if(scrollPosition > selectedIndex) {
+			if(scrollPosition > startIndex) {
 				endIndex++;
 			}
 			else {

@@ -58,6 +58,38 @@ public class UIHelperTests : EngineTest
 		Assert.Equal(0f, pages[1].transform.localPosition.x, 3);
 	}
 
+	static GameObject[] SlidePages(UISlideList list, int count)
+	{
+		var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		camera.orthographic = true;
+		list.viewableArea = new Vector2(300f, 200f);
+		var pages = new GameObject[count];
+		for (int i = 0; i < pages.Length; i++)
+		{
+			pages[i] = new GameObject("page" + i);
+			pages[i].AddComponent<UIListItem>();
+		}
+		list.sceneObjects = pages;
+		return pages;
+	}
+
+	[Fact]
+	public void SlideListShowsThePagesInViewWhileADragGoesPastTheNextPage()
+	{
+		var list = new GameObject("pages").AddComponent<UISlideList>();
+		var pages = SlidePages(list, 4);
+		Host.Step();
+
+		// 480 pixels to the left is 1.6 pages: page 1 shows on the left, page 2 on the right.
+		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.PRESS, 700f, 700f));
+		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.DRAG, 700f, 220f));
+		Assert.Equal(-180f, pages[1].transform.localPosition.x, 3);
+		Assert.Equal(120f, pages[2].transform.localPosition.x, 3);
+		Assert.True(pages[1].active);
+		Assert.True(pages[2].active);
+		Assert.False(pages[0].active);
+	}
+
 	public override void Dispose()
 	{
 		EZCamera.m_CameraScale = 1f;
