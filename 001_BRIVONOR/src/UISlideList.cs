@@ -440,7 +440,9 @@ public class UISlideList : UnityBehaviour, IUIScrollBase, IUIObject {
 			}
 			else if(diff > 0 && throw_ > 0) {
 				if(loopCycleActual || selectedIndex > 0) {
-					targetSelectedIndex = selectedIndex - 1;
+					// A drag right from the first item has already wrapped the position to the
+					// end, so when looping the target is taken from the position.
+					targetSelectedIndex = (loopCycleActual ? Mathf.RoundToInt(scrollPosition) : selectedIndex) - 1;
 					scrollSpeed = Mathf.Clamp(scrollPosition - targetSelectedIndex, backgroundColliderOffset, 1f) / scrollTime;
 					bMoveTarget = true;
 				}
@@ -552,7 +554,7 @@ public class UISlideList : UnityBehaviour, IUIScrollBase, IUIObject {
 
 		gameObject.active = true;
 
-		loopCycleActual = false;
+		loopCycleActual = loopCycle;
 		if(loopCycle && m_Items.Count <= showCountRange * 2 + 1)
 			loopCycleActual = false;
 
@@ -713,7 +715,10 @@ public class UISlideList : UnityBehaviour, IUIScrollBase, IUIObject {
 		}
 
 		for(int i = 0; i < m_Items.Count; i++) {
-			if((bMove && i >= startIndex && i <= endIndex) || (!bMove && i == selectedIndex)) {
+			// When looping, item i takes its place a whole count away when that is in the active
+			// range, so the first item follows the last. Example: 3 items at 2.7 put item 0 at 3.
+			int place = loopCycleActual ? startIndex + (int)Mathf.Repeat(i - startIndex, m_Items.Count) : i;
+			if((bMove && place >= startIndex && place <= endIndex) || (!bMove && i == selectedIndex)) {
 				objectActives[i] = true;
 			}
 			else {
@@ -726,9 +731,9 @@ public class UISlideList : UnityBehaviour, IUIScrollBase, IUIObject {
 			ORIENTATION curOrientation = LockOrientation ? LockedOrientation : orientation;
 			// position item
 			if(curOrientation == ORIENTATION.HORIZONTAL)
-				m_Items[i].transform.localPosition = new Vector3((i - scrollPosition) * (viewableAreaActual.x + itemSpacingActual), 0, 0);
+				m_Items[i].transform.localPosition = new Vector3((place - scrollPosition) * (viewableAreaActual.x + itemSpacingActual), 0, 0);
 			else
-				m_Items[i].transform.localPosition = new Vector3(0, (i - scrollPosition) * (viewableAreaActual.y + itemSpacingActual), 0);
+				m_Items[i].transform.localPosition = new Vector3(0, (place - scrollPosition) * (viewableAreaActual.y + itemSpacingActual), 0);
 		}
 
 		// now turn on, turn on off those changed

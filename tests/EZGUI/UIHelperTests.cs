@@ -90,6 +90,31 @@ public class UIHelperTests : EngineTest
 		Assert.False(pages[0].active);
 	}
 
+	[Fact]
+	public void SlideListWithLoopCycleWrapsFromTheFirstPageToTheLast()
+	{
+		var list = new GameObject("pages").AddComponent<UISlideList>();
+		var pages = SlidePages(list, 3);
+		list.loopCycle = true;
+		var changes = new List<(int from, int to)>();
+		list.OnChangeSelected = (from, to) => changes.Add((from, to));
+		Host.Step();
+
+		// 90 pixels to the right on the first page brings the last page in on its left.
+		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.PRESS, 400f, 400f));
+		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.DRAG, 400f, 490f));
+		Assert.True(pages[2].active);
+		Assert.Equal(-210f, pages[2].transform.localPosition.x, 3);
+		Assert.Equal(90f, pages[0].transform.localPosition.x, 3);
+		list.OnInput(Pointer(POINTER_INFO.INPUT_EVENT.RELEASE, 400f, 520f));
+		Host.RunFor(0.5f);
+
+		Assert.Equal(new[] { (0, 2) }, changes);
+		Assert.Equal(2, list.GetSelectedIndex());
+		Assert.Equal(0f, pages[2].transform.localPosition.x, 3);
+		Assert.False(pages[0].active);
+	}
+
 	public override void Dispose()
 	{
 		EZCamera.m_CameraScale = 1f;
