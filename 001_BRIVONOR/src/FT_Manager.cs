@@ -214,7 +214,7 @@ public class FT_Manager : UnityBehaviour
 
         foreach (FT_CharInfo charInfo in m_RecycleCharInfos.Values)
         {
-            if (charInfo.c == ' ')
+            if (charInfo.c == ' ' || charInfo.image == null)
                 continue;
 
             charInfo.uv_rect = m_StaticAtlasPacker.AddRect((int)charInfo.rect.width, (int)charInfo.rect.height);
@@ -241,7 +241,7 @@ public class FT_Manager : UnityBehaviour
 
         foreach (FT_CharInfo charInfo in m_RecycleCharInfos.Values)
         {
-            if (charInfo.c == ' ')
+            if (charInfo.c == ' ' || charInfo.image == null)
                 continue;
 
             int width = (int)charInfo.uv_rect.width;
@@ -286,7 +286,7 @@ public class FT_Manager : UnityBehaviour
 
 		foreach(FT_CharInfo charInfo in m_StaticCharInfos.Values)
 		{
-			if(charInfo.c == ' ')
+			if(charInfo.c == ' ' || charInfo.image == null)
 				continue;
 
 			charInfo.uv_rect = m_StaticAtlasPacker.AddRect((int)charInfo.rect.width, (int)charInfo.rect.height);
@@ -313,7 +313,7 @@ public class FT_Manager : UnityBehaviour
 		int count = 0;
 		foreach(FT_CharInfo charInfo in m_StaticCharInfos.Values)
 		{
-			if(charInfo.c == ' ')
+			if(charInfo.c == ' ' || charInfo.image == null)
 				continue;
 
 			int width	= (int)charInfo.uv_rect.width;
@@ -354,7 +354,7 @@ public class FT_Manager : UnityBehaviour
 		// uv_rect.
 		foreach(FT_CharInfo charInfo in m_DynamicCharInfos.Values)
 		{
-			if(charInfo.c == ' ' || charInfo.bMakeTexture)
+			if(charInfo.c == ' ' || charInfo.image == null || charInfo.bMakeTexture)
 				continue;
 
 			charInfo.uv_rect = m_AtlasPacker.AddRect((int)charInfo.rect.width, (int)charInfo.rect.height);
@@ -386,7 +386,7 @@ public class FT_Manager : UnityBehaviour
 
 		foreach(FT_CharInfo charInfo in m_DynamicCharInfos.Values)
 		{
-			if(charInfo.c == ' ' || charInfo.bMakeTexture)
+			if(charInfo.c == ' ' || charInfo.image == null || charInfo.bMakeTexture)
 				continue;
 
 			int width	= (int)charInfo.uv_rect.width;
@@ -573,7 +573,7 @@ public class FT_Manager : UnityBehaviour
 						else
 						{
 							// A glyph with no bitmap, such as a space, keeps an empty image and
-							// rect; the atlas passes skip ' ' so it never gets a slot.
+							// rect; the atlas passes skip a glyph with no image, so it gets no slot.
 							if(c != ' ')
 								Debug.LogWarning(index);
 						}
