@@ -719,6 +719,9 @@ public class FT_Text : UnityBehaviour
 		bool bTruncated = false;
 
 		float truncatedRight = 0f;
+		// An earlier pass may have cut m_SettedText, so the layout starts again from the whole text.
+		if(m_RuntimeLanguageData.m_useTruncate)
+			m_SettedText = m_InitialText;
 		if(m_RuntimeLanguageData.m_useTruncate && m_RuntimeLanguageData.m_maxWidth > 0f && !string.IsNullOrEmpty(m_RuntimeLanguageData.m_truncateText))
 		{
 			// Measure the truncate suffix once. truncatedRight ends as the right edge of its last

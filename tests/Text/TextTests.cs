@@ -108,6 +108,23 @@ public class TextTests : EngineTest
 	}
 
 	[Fact]
+	public void TruncatedTextIsShownWholeAgainWhenItsMaxWidthIsRaised()
+	{
+		var go = TextObject("truncated");
+		var ft = go.AddComponent<FT_Text>();
+		ft.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20, m_maxWidth = 70f, m_useTruncate = true };
+		ft.m_InitialText = "Hello Hello";
+		go.active = true;
+		Host.Step();
+		Assert.EndsWith("...", ft.m_SettedText);
+
+		ft.SetMaxWidth(500f);
+		Host.Step();
+		Assert.Equal("Hello Hello", ft.m_SettedText);
+		Assert.Equal(10 * 4, ft.Mesh.vertexCount);
+	}
+
+	[Fact]
 	public void RightAlignedLinesEndAtTheSameEdge()
 	{
 		var go = TextObject("right");
