@@ -663,7 +663,7 @@ public class FT_Manager : UnityBehaviour
 
 	public static void RemoveText(FT_Text text)
 	{
-		if(text.m_isStatic || text.m_isRecycle)
+		if(!m_Texts.Contains(text))
 			return;
 
 		m_RefreshTexts.Remove(text); 

@@ -445,8 +445,8 @@ public class FT_Text : UnityBehaviour
 	{
 		if( Application.isPlaying )
 		{
-			// Static and recycled texts are never registered with FT_Manager. bAdded keeps AddText
-			// and RemoveText paired.
+			// Texts static or recycled when enabled are not registered with FT_Manager. bAdded keeps
+			// AddText and RemoveText paired.
 			if(!bAdded && !m_isStatic && !m_isRecycle)
 			{
 				bAdded = true;
@@ -465,7 +465,9 @@ public class FT_Text : UnityBehaviour
 	{
 		if( Application.isPlaying )
 		{
-			if(bAdded == true && !m_isStatic && !m_isRecycle)
+			// A text made static after it was registered is removed as well, so a destroyed text
+			// is not left in FT_Manager.
+			if(bAdded == true)
 			{
 				bAdded = false;
 				FT_Manager.RemoveText(this);

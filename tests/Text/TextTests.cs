@@ -62,6 +62,18 @@ public class TextTests : EngineTest
 		return ft;
 	}
 
+	/// <summary>A text with FT_Static, made static by MakeStaticText on its root as a screen does.</summary>
+	static FT_Text StaticText(string id)
+	{
+		var go = TextObject(id);
+		var ft = go.AddComponent<FT_Text>();
+		ft.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
+		go.AddComponent<FT_Static>().text_id = id;
+		go.active = true;
+		FT_Manager.MakeStaticText(go);
+		return ft;
+	}
+
 	static int GlyphPixels()
 	{
 		return FT_Manager.Texture.GetPixels().Count(c => c.a > 0f);
@@ -228,6 +240,19 @@ public class TextTests : EngineTest
 		Assert.Equal(5 * 4, text.Mesh.uv.Length);
 		Assert.Equal(plain.GetVerticesWidth(), text.GetVerticesWidth());
 		FT_Manager.m_dctRecycle.Clear();
+		NoErrors();
+	}
+
+	[Fact]
+	public void ADestroyedStaticTextIsNotLaidOutAgainWhenTheAtlasGrows()
+	{
+		Object.Destroy(StaticText("UITEXT_CANCEL").gameObject);
+		Host.Step();
+
+		// Glyphs this large outgrow the first atlas size, so every registered text gets new UVs.
+		var big = MakeText("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz", fontSize: 60);
+		Host.Step();
+		Assert.Equal(52 * 4, big.Mesh.uv.Length);
 		NoErrors();
 	}
 
