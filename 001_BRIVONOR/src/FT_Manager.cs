@@ -284,9 +284,10 @@ public class FT_Manager : UnityBehaviour
 
 		Debug.Log(string.Format("MakeStaticAtlas : {0} - count:{1}", m_StaticCharInfos.Count, m_StaticTexts.Count));
 
+		// Only glyphs not yet drawn get a slot; glyphs an earlier call drew keep their uv_rect.
 		foreach(FT_CharInfo charInfo in m_StaticCharInfos.Values)
 		{
-			if(charInfo.c == ' ' || charInfo.image == null)
+			if(charInfo.c == ' ' || charInfo.image == null || charInfo.bMakeTexture)
 				continue;
 
 			charInfo.uv_rect = m_StaticAtlasPacker.AddRect((int)charInfo.rect.width, (int)charInfo.rect.height);
@@ -313,7 +314,7 @@ public class FT_Manager : UnityBehaviour
 		int count = 0;
 		foreach(FT_CharInfo charInfo in m_StaticCharInfos.Values)
 		{
-			if(charInfo.c == ' ' || charInfo.image == null)
+			if(charInfo.c == ' ' || charInfo.image == null || charInfo.bMakeTexture)
 				continue;
 
 			int width	= (int)charInfo.uv_rect.width;
@@ -324,6 +325,7 @@ public class FT_Manager : UnityBehaviour
 									  width, 
 									  height, 
 									  charInfo.image);
+			charInfo.bMakeTexture = true;
 			count++;
 		}
 		Debug.Log(string.Format("MakeStaticTexture({0}) : {1}ms", count, (DateTime.Now - time).TotalMilliseconds));
@@ -896,6 +898,9 @@ public class FT_Manager : UnityBehaviour
 
 		if( m_StaticAtlasPacker != null )
 			m_StaticAtlasPacker.Clear();
+		// The emptied static atlas needs every cached static glyph packed and drawn again.
+		foreach(FT_CharInfo charInfo in m_StaticCharInfos.Values)
+			charInfo.bMakeTexture = false;
 		m_StaticTexts.Clear();
 
 

@@ -244,6 +244,19 @@ public class TextTests : EngineTest
 	}
 
 	[Fact]
+	public void StaticGlyphsKeepTheirAtlasSlotsWhenALaterRootMakesItsStaticTexts()
+	{
+		FT_Text cancel = StaticText("UITEXT_CANCEL");
+		Vector2[] uvs = cancel.Mesh.uv;
+
+		// Each screen makes the static texts under its own root at its start.
+		FT_Text ok = StaticText("UITEXT_OK");
+		Assert.Equal(uvs, cancel.Mesh.uv);
+		Assert.Equal(2 * 4, ok.Mesh.uv.Length);
+		NoErrors();
+	}
+
+	[Fact]
 	public void ADestroyedStaticTextIsNotLaidOutAgainWhenTheAtlasGrows()
 	{
 		Object.Destroy(StaticText("UITEXT_CANCEL").gameObject);
