@@ -79,6 +79,9 @@ public class O2SoundManager : O2Pool<O2SoundManager, O2Sound>
 
 	public void Clear()
 	{
+		// A paused main sound counts down again, so its node goes back to the pool when it times out.
+		if(m_mainSound != null)
+			m_mainSound.enabled = true;
 		m_mainSound = null;
 		
 		for(int index = 0; index < m_lstNode.Count ; index++)

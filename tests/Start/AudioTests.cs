@@ -74,5 +74,11 @@ public class AudioTests : EngineTest
 		Host.Step();
 		Assert.Same(main, pool.MainSound);
 		Assert.True(main.gameObject.active && main.audio.isPlaying);
+
+		// Cleared while paused, it still goes back to the pool once its time is up.
+		pool.Pause();
+		pool.Clear();
+		Host.RunFor(15f);
+		Assert.Equal(pool.NodeList.Count, pool.Freelist.Count);
 	}
 }
