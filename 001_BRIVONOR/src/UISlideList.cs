@@ -1,6 +1,7 @@
 /*
  * Shows list items one at a time on a sliding strip, driven by a float scrollPosition counted in
- * items: item i sits (i - scrollPosition) item pitches from the centre. OnInput sends pointer
+ * items: item i sits (i - scrollPosition) item pitches from the centre (a looping list moves it a
+ * whole count along, so the first item follows the last). OnInput sends pointer
  * events onward: PRESS records a start point, DRAG goes to ListDragged, which moves scrollPosition
  * directly, and TAP or RELEASE choose a target and a scrollSpeed. DoUpdate then eases
  * scrollPosition each frame, while no pointer is down, toward that target or the nearest whole
