@@ -517,6 +517,7 @@ public class FT_Text : UnityBehaviour
 		}
 
 		m_RuntimeLanguageData.m_fontSize = size;
+		m_SettedText = m_InitialText;
 		Refresh();
 	}
 
@@ -528,6 +529,7 @@ public class FT_Text : UnityBehaviour
 		}
 
 		m_RuntimeLanguageData.m_maxWidth = size;
+		m_SettedText = m_InitialText;
 		Refresh();
 	}
 
@@ -721,9 +723,6 @@ public class FT_Text : UnityBehaviour
 		bool bTruncated = false;
 
 		float truncatedRight = 0f;
-		// An earlier pass may have cut m_SettedText, so the layout starts again from the whole text.
-		if(m_RuntimeLanguageData.m_useTruncate)
-			m_SettedText = m_InitialText;
 		if(m_RuntimeLanguageData.m_useTruncate && m_RuntimeLanguageData.m_maxWidth > 0f && !string.IsNullOrEmpty(m_RuntimeLanguageData.m_truncateText))
 		{
 			// Measure the truncate suffix once. truncatedRight ends as the right edge of its last

@@ -74,6 +74,33 @@ public class TextTests : EngineTest
 		return ft;
 	}
 
+	/// <summary>
+	/// A music tile's title: its recycle source (S20T240) truncates at 240 pixels, and the pooled
+	/// tile gets its title before its first Start, with the prefab's text still in m_InitialText.
+	/// </summary>
+	static FT_Text RecycledTitle(string title)
+	{
+		var source = TextObject("S20T240_Recycle");
+		var sourceText = source.AddComponent<FT_Text>();
+		sourceText.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20, m_maxWidth = 240f, m_useTruncate = true, m_truncateText = "..." };
+		sourceText.m_isRecycle = true;
+		source.AddComponent<FT_Static>();
+		FT_Manager.m_dctRecycle[FT_Manager.RecycleType.S20T240] = source.AddComponent<FT_Recycle>();
+		source.active = true;
+		source.active = false;
+
+		var go = TextObject("title");
+		var text = go.AddComponent<FT_Text>();
+		text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
+		text.m_InitialText = "Title";
+		go.AddComponent<FT_Static>();
+		var recycle = go.AddComponent<FT_Recycle>();
+		go.active = true;
+		recycle.SetText(FT_Manager.RecycleType.S20T240, title);
+		FT_Manager.m_dctRecycle.Clear();
+		return text;
+	}
+
 	static int GlyphPixels()
 	{
 		return FT_Manager.Texture.GetPixels().Count(c => c.a > 0f);
@@ -240,6 +267,17 @@ public class TextTests : EngineTest
 		Assert.Equal(5 * 4, text.Mesh.uv.Length);
 		Assert.Equal(plain.GetVerticesWidth(), text.GetVerticesWidth());
 		FT_Manager.m_dctRecycle.Clear();
+		NoErrors();
+	}
+
+	[Fact]
+	public void RecycledTitleSetBeforeTheTilesFirstStartIsKept()
+	{
+		FT_Text title = RecycledTitle("Song");
+		Host.Step();
+
+		Assert.Equal("Song", title.m_SettedText);
+		Assert.Equal(4 * 4, title.Mesh.vertexCount);
 		NoErrors();
 	}
 
