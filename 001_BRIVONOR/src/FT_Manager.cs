@@ -274,6 +274,7 @@ public class FT_Manager : UnityBehaviour
 				{
 					static_text.Init();
 					m_StaticTexts.Add(static_text);
+					RemoveText(static_text);
 				}
 			}
 		}

@@ -1589,6 +1589,7 @@ public class FT_Text : UnityBehaviour
 	/// </summary>
 	public void UpdateMeshForRecycleText(FT_Recycle.RecycleData _RecycleData)
 	{
+		FT_Manager.RemoveText(this);
 		if(_RecycleData.UVs != null)
 		{
 			m_uvs = null;

@@ -282,6 +282,23 @@ public class TextTests : EngineTest
 	}
 
 	[Fact]
+	public void RefreshCacheRebuildsTheDynamicAtlasBesideStaticAndRecycledTexts()
+	{
+		StaticText("UITEXT_CANCEL");
+		RecycledTitle("Song");
+		var hello = MakeText("Hello");
+		Host.Step();
+
+		// A screen's deactivation rebuilds the dynamic atlas from the dynamic texts alone.
+		FT_Manager.RefreshCache();
+		Assert.Equal(0, GlyphPixels());
+		Host.Step();
+		Assert.True(GlyphPixels() > 100);
+		Assert.Equal(5 * 4, hello.Mesh.uv.Length);
+		NoErrors();
+	}
+
+	[Fact]
 	public void StaticGlyphsKeepTheirAtlasSlotsWhenALaterRootMakesItsStaticTexts()
 	{
 		FT_Text cancel = StaticText("UITEXT_CANCEL");
