@@ -60,6 +60,8 @@ public class UIHelperTests : EngineTest
 
 	static GameObject[] SlidePages(UISlideList list, int count)
 	{
+		// Pointer positions are clamped to the screen, which an earlier test may have turned.
+		Screen.SetResolution(960, 640, true);
 		var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 		camera.orthographic = true;
 		list.viewableArea = new Vector2(300f, 200f);
