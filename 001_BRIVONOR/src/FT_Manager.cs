@@ -666,11 +666,10 @@ public class FT_Manager : UnityBehaviour
 
 	public static void RemoveText(FT_Text text)
 	{
-		if(!m_Texts.Contains(text))
+		if(!m_Texts.Remove(text))
 			return;
 
 		m_RefreshTexts.Remove(text); 
-		m_Texts.Remove(text);
 	}
 
 	static void ClearCache()
