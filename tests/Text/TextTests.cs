@@ -75,30 +75,47 @@ public class TextTests : EngineTest
 	}
 
 	/// <summary>
+	/// The recycle source a prefab such as "S18T140_Recycle" holds (a static text with the type's
+	/// settings), registered for its type.
+	/// </summary>
+	static void RecycleSource(FT_Manager.RecycleType type, FT_Text.LanguageSpecificData data)
+	{
+		var source = TextObject(type + "_Recycle");
+		var sourceText = source.AddComponent<FT_Text>();
+		sourceText.m_LanguageData = data;
+		sourceText.m_InitialText = "";
+		sourceText.m_isRecycle = true;
+		source.AddComponent<FT_Static>();
+		var recycle = source.AddComponent<FT_Recycle>();
+		source.active = true;
+		source.active = false;
+		FT_Manager.m_dctRecycle[type] = recycle;
+	}
+
+	/// <summary>A text that takes its glyphs from a recycle source, with the prefab's own text.</summary>
+	static FT_Recycle RecycleTarget(string name, int fontSize, string initialText)
+	{
+		var go = TextObject(name);
+		var text = go.AddComponent<FT_Text>();
+		text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = fontSize };
+		text.m_InitialText = initialText;
+		go.AddComponent<FT_Static>();
+		var recycle = go.AddComponent<FT_Recycle>();
+		go.active = true;
+		return recycle;
+	}
+
+	/// <summary>
 	/// A music tile's title: its recycle source (S20T240) truncates at 240 pixels, and the pooled
 	/// tile gets its title before its first Start, with the prefab's text still in m_InitialText.
 	/// </summary>
 	static FT_Text RecycledTitle(string title)
 	{
-		var source = TextObject("S20T240_Recycle");
-		var sourceText = source.AddComponent<FT_Text>();
-		sourceText.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20, m_maxWidth = 240f, m_useTruncate = true, m_truncateText = "..." };
-		sourceText.m_isRecycle = true;
-		source.AddComponent<FT_Static>();
-		FT_Manager.m_dctRecycle[FT_Manager.RecycleType.S20T240] = source.AddComponent<FT_Recycle>();
-		source.active = true;
-		source.active = false;
-
-		var go = TextObject("title");
-		var text = go.AddComponent<FT_Text>();
-		text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 20 };
-		text.m_InitialText = "Title";
-		go.AddComponent<FT_Static>();
-		var recycle = go.AddComponent<FT_Recycle>();
-		go.active = true;
+		RecycleSource(FT_Manager.RecycleType.S20T240, new FT_Text.LanguageSpecificData { m_fontSize = 20, m_maxWidth = 240f, m_useTruncate = true, m_truncateText = "..." });
+		FT_Recycle recycle = RecycleTarget("title", 20, "Title");
 		recycle.SetText(FT_Manager.RecycleType.S20T240, title);
 		FT_Manager.m_dctRecycle.Clear();
-		return text;
+		return recycle.GetComponent<FT_Text>();
 	}
 
 	static int GlyphPixels()
@@ -239,24 +256,9 @@ public class TextTests : EngineTest
 	public void RecycledTextIsLaidOutWithItsRecycleTypesSettings()
 	{
 		// The recycle source the prefab "S18T140_Recycle" holds: an 18-pixel static text.
-		var source = TextObject("S18T140_Recycle");
-		var sourceText = source.AddComponent<FT_Text>();
-		sourceText.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 18 };
-		sourceText.m_InitialText = "";
-		sourceText.m_isRecycle = true;
-		source.AddComponent<FT_Static>();
-		var recycle = source.AddComponent<FT_Recycle>();
-		source.active = true;
-		source.active = false;
-		FT_Manager.m_dctRecycle[FT_Manager.RecycleType.S18T140] = recycle;
-
-		var go = TextObject("level");
-		var text = go.AddComponent<FT_Text>();
-		text.m_LanguageData = new FT_Text.LanguageSpecificData { m_fontSize = 30 };
-		text.m_InitialText = "";
-		go.AddComponent<FT_Static>();
-		var level = go.AddComponent<FT_Recycle>();
-		go.active = true;
+		RecycleSource(FT_Manager.RecycleType.S18T140, new FT_Text.LanguageSpecificData { m_fontSize = 18 });
+		FT_Recycle level = RecycleTarget("level", 30, "");
+		FT_Text text = level.GetComponent<FT_Text>();
 		var plain = MakeText("Lv.12", fontSize: 18);
 		Host.Step();
 
