@@ -359,9 +359,7 @@ public class DRATERIA_ZIP
                             }
 
 
-                            // An empty entry counts as failure, so a zero-length file stops the
-                            // whole unpack.
-                            if (isFail == true || entryBuffer == null || entryBuffer.Length <= 0)
+                            if (isFail == true || entryBuffer == null)
                             {
                                 Debug.Log(string.Format("Fail Reading({0}) =========== [{1}] ms", entryPath, (DateTime.Now - startTick).TotalMilliseconds));
                             }
@@ -372,7 +370,7 @@ public class DRATERIA_ZIP
 
                             if (isFail == false)
                             {
-                                if (entryBuffer == null || entryBuffer.Length <= 0)
+                                if (entryBuffer == null)
                                 {
                                     mErrorString = "Invalid EntryBuffer:" + entryPath;
                                     isFail = true;
@@ -593,6 +591,14 @@ public class DRATERIA_ZIP
                     if (mOnEntryCompleteHandler != null)
                     {
                         mOnEntryCompleteHandler(mID, entryPath, null, true);
+                    }
+                }
+                else if (IsIgnoreFile(entryName) == true)
+                {
+                    // Reported with null data, as the async unpack does.
+                    if (mOnEntryCompleteHandler != null)
+                    {
+                        mOnEntryCompleteHandler(mID, entryPath, null, false);
                     }
                 }
                 else

@@ -49,6 +49,25 @@ public class ZipTests : EngineTest
 		finally { if (Directory.Exists(outDir)) Directory.Delete(outDir, true); }
 	}
 
+	[Fact]
+	public void DecompressSkipsTheEntriesTheIgnoreFiltersName()
+	{
+		var got = new Dictionary<string, byte[]>();
+		var zip = new DRATERIA_ZIP(8, MakeZip(null, ("song.bin", new byte[] { 1, 2 }), ("song.xml", new byte[] { 3 })));
+		string outDir = Path.Combine(Path.GetTempPath(), "zip-" + System.Guid.NewGuid().ToString("N"));
+		zip.SetOutputPath(outDir);
+		zip.SetIgnoreFilter(new[] { "*.bin" });
+		try
+		{
+			Assert.True(zip.Decompress(null, (id, path, bytes, dir) => got[Path.GetFileName(path)] = bytes, null));
+
+			Assert.Null(got["song.bin"]);
+			Assert.False(File.Exists(Path.Combine(outDir, "song.bin")));
+			Assert.Equal(new byte[] { 3 }, got["song.xml"]);
+		}
+		finally { if (Directory.Exists(outDir)) Directory.Delete(outDir, true); }
+	}
+
 	// The async unpack ends with exactly one error or complete call; a failure gives the error.
 	static (int errors, int completes) DecompressAsync(DRATERIA_ZIP zip)
 	{
@@ -74,5 +93,11 @@ public class ZipTests : EngineTest
 		// turned to the reserved block type
 		data[30 + data[26] + data[28]] = 0x07;
 		Assert.Equal((1, 0), DecompressAsync(new DRATERIA_ZIP(2, data)));
+	}
+
+	[Fact]
+	public void DecompressAsyncUnpacksAnEmptyFileAndGoesOn()
+	{
+		Assert.Equal((0, 1), DecompressAsync(new DRATERIA_ZIP(3, MakeZip(null, ("empty.txt", new byte[0]), ("song.xml", new byte[] { 3 })))));
 	}
 }
