@@ -368,15 +368,6 @@ public class DRATERIA_ZIP
                                 Debug.Log(string.Format("End Reading({0} bytes) =========== [{1}] ms", entryBuffer.Length, (DateTime.Now - startTick).TotalMilliseconds));
                             }
 
-                            if (isFail == false)
-                            {
-                                if (entryBuffer == null)
-                                {
-                                    mErrorString = "Invalid EntryBuffer:" + entryPath;
-                                    isFail = true;
-                                }
-                            }
-
                             /// 파일 출력 지정이 되어있다면 파일로 저장한다.
                             /// 
                             if (fileOut == true && isFail == false)
